@@ -1,0 +1,160 @@
+using System;
+using System.Collections;
+
+public class MemberDefinition
+{
+	public string name;
+	public TypeReference returnType;
+	public int typeKind;
+	public int accessLevel;
+	public int scopeDepth;
+	public bool hasExplicitMarshal;
+	public bool isFlagged;
+	public int explicitSize;
+	public bool isRefParam;
+	public MemberDefinition nextOverload;
+	public IFileConverter owner;
+	public int argKind;
+	public MemberDefinition childLeft;
+	public MemberDefinition treeLeft;
+	public MemberDefinition treeRight;
+	public MemberDefinition parentScope;
+
+	public ArrayList parameters;
+	public TypeWriter modifiers;
+
+	public MethodWriter writer;
+
+	public string originalName = null;
+	public Type sourceType = null;
+
+	public int ordinal = 0;
+	public string summaryText = null;
+
+	public string signature = null;
+	public string attributeText = null;
+
+	public string headerText = null;
+
+	public bool isDeclared = false;
+
+	public MemberDefinition( string text )
+	{
+		if( ScriptTypeMapper.IsCSharpKeyword(text) )
+			name = "__" + text;
+		else
+			name = text;
+
+		argKind = 0;
+		scopeDepth = 0;
+
+		originalName = text;
+		isDeclared = false;
+
+        returnType = CommonTypes.ObjectType;		
+	}
+	
+	public bool IsNoType()
+	{
+		if( returnType == null )
+			return true;
+
+		return returnType.Equals(CommonTypes.ObjectType);
+	}
+
+	public int GetSize()
+	{
+		if( explicitSize > 0 )
+			return explicitSize;
+		
+		if( returnType!=null && returnType.ArrayRank > 0 )
+			return returnType.ArrayRank;
+
+		return 0;
+	}
+
+	public void Clear()
+	{
+		name = null;
+		returnType = null;
+
+		if( nextOverload!=null )
+			nextOverload.Clear();
+		nextOverload = null;
+		owner = null;
+
+		if( childLeft!=null )
+			childLeft.Clear();
+		childLeft = null;
+
+		if( treeLeft!=null )
+			treeLeft.Clear();
+		treeLeft = null;
+
+		if( treeRight!=null )
+			treeRight.Clear();
+		treeRight = null;
+
+		parentScope = null;
+
+		if (parameters != null)
+			parameters.Clear();
+		parameters = null;
+
+		originalName = null;
+	}
+
+	private static string Capitalize( string text )
+	{
+		string result = text.Substring(0,1).ToUpper();
+		result += text.Substring(1);
+		return result;
+	}
+
+	public bool IsRefArgument() // var parameter
+	{
+		if( argKind == 1 && isRefParam )
+			return true;
+		return false;
+	}
+
+	public string GetTypeName()
+	{
+		if (typeKind == SymbolTable.KindVoid)
+			return "void";
+
+		if (returnType == null)
+		{
+			if (typeKind == SymbolTable.KindVoid)
+				return "void";
+			return "";
+		}
+
+		return returnType.TypeName;
+	}
+
+	public bool IsArray()
+	{
+		if (hasExplicitMarshal)
+			return true;
+
+		if (returnType!=null && returnType.IsArray)
+			return true;
+		return false;
+	}
+
+	public bool IsFormType()
+	{
+		if( returnType!=null )
+		{
+			if( returnType.ClassRef!=null )
+			{
+				if( returnType.ClassRef.bbz!=null && ( returnType.ClassRef.bbz.FullName.Equals("System.Windows.Forms.Form") || returnType.ClassRef.bbz.FullName.Equals("System.Windows.Forms.UserControl") ) )
+					return true;
+			}
+			else if( returnType.Origin!=null && returnType.Origin != this )
+				return returnType.Origin.IsFormType();
+		}
+		return false;
+	}
+}
