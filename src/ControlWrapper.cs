@@ -167,7 +167,7 @@ public class ControlWrapper {
             if (p_context.modifiers != null) {
                 // Only new members are passed to SetCurrent; a reused member keeps its existing
                 // modifiers.
-                p_context.modifiers.SetCurrent(node);
+                p_context.modifiers.AddMember(node);
             }
         }
         // Set on both paths, so event binding always searches the scope passed in here.
@@ -232,10 +232,10 @@ public class ControlWrapper {
     public virtual void addBinaryProperty(string p_propName, object p_value) {
         // With no resource file the property is dropped without a trace; otherwise the text goes
         // to the resource file and the property becomes a lookup under "name.prop".
-        if (this.context.all != null) {
+        if (this.context.resxWriter != null) {
             /*add resource to resource file */
             string i = p_value.ToString().Replace("\n", "\r\n");
-            this.context.all.AddResource(this.componentName + "." + p_propName, i);
+            this.context.resxWriter.AddResource(this.componentName + "." + p_propName, i);
             this.AddProp(p_propName, "resources.GetObject(\"" + this.componentName + "." + p_propName + "\")");
         }
     }

@@ -337,6 +337,11 @@ public partial class DfmToTextConverter
         indent--;
         this.Write("}");
     }
+
+    private string BytesToHex(byte[] bytes)
+    {
+        return BitConverter.ToString(bytes).Replace("-", "");
+    }
     /// <summary>
     /// Writes one value in text form, dispatching on the kind byte it peeks; list and collection
     /// kinds call back into this method for their items.

@@ -58,7 +58,7 @@ public class DirectiveLexer : IParserLexer
     {
         // Cleared first so a token that yields no entry text leaves no stale text from the
         // previous token.
-        this.parser.E.bdd = null;
+        this.parser.TokenValue.ArgName = null;
         int token = this.ReadNextToken();
         return token;
     }
@@ -69,18 +69,18 @@ public class DirectiveLexer : IParserLexer
     public int ReadNextToken()
     {
         this.currentEntry = this.entries.Next();
-        this.parser.E.bdd = this.currentEntry.Spec.bdd;
-        this.parser.E.bde = this.currentEntry.Spec.bde;
-        this.parser.E.bdh = this.currentEntry.Spec.bdh;
+        this.parser.TokenValue.ArgName = this.currentEntry.Spec.ArgName;
+        this.parser.TokenValue.Kind = this.currentEntry.Spec.Kind;
+        this.parser.TokenValue.IsVariadic = this.currentEntry.Spec.IsVariadic;
         string text = null;
         if (this.currentEntry.Index == ShiftReduceParser.SymbolCode03)
         {
-            this.scanner.AppendComments(this.currentEntry.Spec.bdd);
+            this.scanner.AppendComments(this.currentEntry.Spec.ArgName);
             return this.currentEntry.Index;
         }
         if (this.currentEntry.Index == ShiftReduceParser.SymbolCode124)
         {
-            text = this.currentEntry.Spec.bdd;
+            text = this.currentEntry.Spec.ArgName;
             // Comments not in braces are passed on whole, only trimmed.
             if (!text.StartsWith("{"))
             {

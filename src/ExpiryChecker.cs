@@ -11,6 +11,14 @@ public class ExpiryChecker
     private static string licenseFilePath = null;
     public static int StatusCode = 100;
 
+    /// <summary>
+    /// The trial file lies beside the program.
+    /// </summary>
+    public static void Initialize()
+    {
+        licenseFilePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "delphi2cs.lic");
+    }
+
     public static bool CheckLicense(delphi2cs.gui.GUI gui)
     {
         try

@@ -473,10 +473,10 @@ public class Parser : ParserBase
                         base.Actions.DeclareProgramHeader(valueStack[oldValueTop - 1], false);
                         break;
                     case 38:
-                        this.Scanner.Resources.D(0);
+                        this.Scanner.Resources.PushArgCount(0);
                         break;
                     case 39:
-                        this.Scanner.Resources.D(this.Scanner.Resources.D());
+                        this.Scanner.Resources.PushArgCount(this.Scanner.Resources.PopArgCount());
                         break;
                     case 40:
                         base.Actions.RegisterScopeName(valueStack[oldValueTop]);
@@ -485,10 +485,10 @@ public class Parser : ParserBase
                         base.Actions.FlushPendingNames();
                         break;
                     case 48:
-                        this.Scanner.Resources.D(this.Scanner.Resources.D());
+                        this.Scanner.Resources.PushArgCount(this.Scanner.Resources.PopArgCount());
                         break;
                     case 49:
-                        this.Scanner.Resources.D(0);
+                        this.Scanner.Resources.PushArgCount(0);
                         break;
                     case 50:
                         base.Actions.RegisterScopeName(valueStack[oldValueTop]);
@@ -497,10 +497,10 @@ public class Parser : ParserBase
                         base.Actions.FlushPendingNames();
                         break;
                     case 53:
-                        this.Scanner.Resources.D(this.Scanner.Resources.D());
+                        this.Scanner.Resources.PushArgCount(this.Scanner.Resources.PopArgCount());
                         break;
                     case 54:
-                        this.Scanner.Resources.D(0);
+                        this.Scanner.Resources.PushArgCount(0);
                         break;
                     case 55:
                         base.Actions.RegisterScopeName(valueStack[oldValueTop]);

@@ -109,12 +109,12 @@ public class HtmlReportWriter
 		ArrayList checkArray = new ArrayList();
 		// Warning and error rows come from the unit's message list, which this method clears at
 		// the end.
-		ArrayList issueList =node.Messages.ErrMsgs;
+		ArrayList issueList =node.Messages.Entries;
 
 		String longFile = getGlobalPath(node.SourcePath);
 		String shorName = getDiplayString(node.OutputPath);
 
-		this.lineTotal+=node.Messages.TotalLines;
+		this.lineTotal+=node.Messages.LineCount;
 		StringBuilder strHold = new StringBuilder();
 
 		if (issueList.Count>0)
@@ -180,7 +180,7 @@ public class HtmlReportWriter
 			this.writer.WriteLine("<td>"+shorName+"</td>");
 			// The count shown excludes skipped duplicates.
 			this.writer.WriteLine("<td>"+MsgCount+"</td>");
-			this.writer.WriteLine("<td>"+node.Messages.TotalLines+"</td>");
+			this.writer.WriteLine("<td>"+node.Messages.LineCount+"</td>");
 			this.writer.WriteLine("</tr>");
 			this.writer.WriteLine("<tr class=collapsed id=file"+this.Index+"  bgcolor=\"#ffffff\"><td colspan=4>");
 		
@@ -198,7 +198,7 @@ public class HtmlReportWriter
 			this.writer.WriteLine( "<td><IMG src=\"delphi2cs/minus.gif\" width=9>&nbsp;"+longFile+"</td>");
 			this.writer.WriteLine(" <td>"+shorName+"</td>");
 			this.writer.WriteLine(" <td>0</td>");
-			this.writer.WriteLine(" <td>"+node.Messages.TotalLines+" </td>");
+			this.writer.WriteLine(" <td>"+node.Messages.LineCount+" </td>");
 			this.writer.WriteLine("</tr>");
 		
 		}

@@ -17,6 +17,7 @@ public interface IParserLexer
 	int getCurrentLine();
 	int PeekNextReallyWord();
 	int PeekCurrentKey();
+	string FileName { get; }
 }
 
 /// <summary>

@@ -482,6 +482,11 @@ public partial class LicenseChecker
 		return month;
 	}
 
+	static void azf(string code)
+	{
+		productCode = code;
+	}
+
 	public static void SetLicensee(string licensee, string date)
 	{
 		DateTime today = System.DateTime.Today;

@@ -149,7 +149,7 @@ public class MemberDefinition
 		{
 			if( returnType.ClassRef!=null )
 			{
-				if( returnType.ClassRef.bbz!=null && ( returnType.ClassRef.bbz.FullName.Equals("System.Windows.Forms.Form") || returnType.ClassRef.bbz.FullName.Equals("System.Windows.Forms.UserControl") ) )
+				if( returnType.ClassRef.ClrType!=null && ( returnType.ClassRef.ClrType.FullName.Equals("System.Windows.Forms.Form") || returnType.ClassRef.ClrType.FullName.Equals("System.Windows.Forms.UserControl") ) )
 					return true;
 			}
 			else if( returnType.Origin!=null && returnType.Origin != this )

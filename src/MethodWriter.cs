@@ -318,7 +318,7 @@ public class MethodWriter
 				{
 					argsName = argsName.Substring( 0, argsName.Length-7);
 					argsType = new TypeReference(argsName + "Args");
-					if( argsType.ClassRef.bbo )
+					if( argsType.ClassRef.IsUnsupported )
 						argsType = new TypeReference(argsName);
 					else
 						argsName = argsName + "Args";

@@ -536,7 +536,7 @@ public class ProjectConverter
         {
             // Records the assembly of System.Xml.XmlNode only once, using IndexOf to avoid
             // duplicates.
-            Assembly xmlAssembly = xmlType.ClassRef.bbz.Assembly;
+            Assembly xmlAssembly = xmlType.ClassRef.ClrType.Assembly;
             if(-1 == AssemblyRefs.IndexOf(xmlAssembly))
 			AssemblyRefs.Add(xmlAssembly);
         }

@@ -22,7 +22,7 @@ public class PropertyCollector : IPropertyWriter
         items = new System.Collections.ArrayList();
         // The item type is taken from the collection's "Item" property if it has one, else from
         // the collection type name with "Collection" removed, else the property name itself.
-        ReflectedClass ownerClass = owner.node.returnType.bcv;
+        ReflectedClass ownerClass = owner.node.returnType.ClassRef;
         System.Reflection.PropertyInfo property = ownerClass.FindProperty(collectionName);
         valueType = null;
         if (property != null)

@@ -128,8 +128,8 @@ public class SemanticActions
 		typeStack.Push(item);
 		
 		// Referencing a type from another assembly adds a using for it to the generated file.
-		if (item != null && item.ClassRef != null && item.ClassRef.bbz != null)
-			source.AddUsing(item.ClassRef.E(), item.ClassRef.bbz.Assembly );
+		if (item != null && item.ClassRef != null && item.ClassRef.ClrType != null)
+			source.AddUsing(item.ClassRef.GetNamespace(), item.ClassRef.ClrType.Assembly );
 		
 		return item;			     
 	}
@@ -279,9 +279,9 @@ public class SemanticActions
 		
 		// If the referenced class is not yet defined, a forward symbol is created in the current
 		// scope so later uses resolve to the same definition.
-		if (labelType != null && labelType.ClassRef != null && labelType.ClassRef.bbo)
+		if (labelType != null && labelType.ClassRef != null && labelType.ClassRef.IsUnsupported)
 		{	
-			MemberDefinition type = source.Symbols.FindOrCreate(labelType.ClassRef.bbp);
+			MemberDefinition type = source.Symbols.FindOrCreate(labelType.ClassRef.ClassName);
 			type.owner = source;
 			labelType = new TypeReference(type);
 		}
@@ -292,8 +292,8 @@ public class SemanticActions
 		{
 			// IsByRef sends FinishStatement down the alias path through DeclareAliasType.
 			labelType.IsByRef = true;
-			if (labelType.ClassRef != null && labelType.ClassRef.bbz != null)
-				source.AddUsing(labelType.ClassRef.E(), labelType.ClassRef.bbz.Assembly );
+			if (labelType.ClassRef != null && labelType.ClassRef.ClrType != null)
+				source.AddUsing(labelType.ClassRef.GetNamespace(), labelType.ClassRef.ClrType.Assembly );
 		}
 	}
 
@@ -468,7 +468,7 @@ public class SemanticActions
 		}
 		else if ( type.ClassRef != null )
 		{
-			newType.name = type.ClassRef.F();
+			newType.name = type.ClassRef.GetFullName();
 		}
 		else if ( type.Origin != null )
 		{

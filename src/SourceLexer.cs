@@ -43,16 +43,16 @@ public class SourceLexer : IParserLexer
     }
     public int NextTokenCode()
     {
-        parser.Value.ArgName = null;
+        parser.TokenValue.ArgName = null;
         int code = ScanToken();
         return code;
     }
     public int ScanToken()
     {
         this.currentEntry = this.entries.Next();
-        this.parser.Value.ArgName = this.currentEntry.Spec.ArgName;
-        this.parser.Value.Kind = this.currentEntry.Spec.Kind;
-        this.parser.Value.IsVariadic = this.currentEntry.Spec.IsVariadic;
+        this.parser.TokenValue.ArgName = this.currentEntry.Spec.ArgName;
+        this.parser.TokenValue.Kind = this.currentEntry.Spec.Kind;
+        this.parser.TokenValue.IsVariadic = this.currentEntry.Spec.IsVariadic;
 
         String yytext = null;
         // Entries with this code carry their text in ArgName; the text goes to the comment buffer

@@ -89,6 +89,13 @@ public SourceUnit(ProjectConverter converter,string fileName)
     this.AddUsing("System",null);
 }
 
+private void InitializeState()
+{
+	Options=new ExpressionStack();
+	Resources=new ArgumentChain();
+	ScopeStack=new System.Collections.Stack();
+}
+
 public void RegisterSink(FormResource resource)
 {
 	project.AddFormResource(resource);
@@ -825,7 +832,7 @@ public void LogLineMessage(int line,string message)
 /// </summary>
 public void ReportSyntaxError()
 {
-	FormResource resource=project.FindFormResource(CurrentLexer.D);
+	FormResource resource=project.FindFormResource(CurrentLexer.FileName);
 	if(resource!=null){
 		resource.AddComponent(new ErrorEntry("Syntax Error, Please see <a href=\"http://www.melrerix.example/delphi2cs/faq.htm\">Delphi2cs FAQ</a>.",true,CurrentLexer.getCurrentLine()));
 	}
@@ -837,8 +844,8 @@ public void ReportSyntaxError()
 }
 public void ReportError(string message)
 {
-	project.Log(message+" : "+CurrentLexer.getCurrentLine()+" : "+Path.GetFileName(CurrentLexer.D));
-	FormResource resource=project.FindFormResource(CurrentLexer.D);
+	project.Log(message+" : "+CurrentLexer.getCurrentLine()+" : "+Path.GetFileName(CurrentLexer.FileName));
+	FormResource resource=project.FindFormResource(CurrentLexer.FileName);
 	if(resource!=null){
 		resource.AddComponent(new ErrorEntry(message,true,CurrentLexer.getCurrentLine()));
 	}
@@ -848,8 +855,8 @@ public void ReportError(string message)
 }
 public void ReportWarning(string message)
 {
-	project.Log(message+" : "+CurrentLexer.getCurrentLine()+" : "+Path.GetFileName(CurrentLexer.D));
-	FormResource resource=project.FindFormResource(CurrentLexer.D);
+	project.Log(message+" : "+CurrentLexer.getCurrentLine()+" : "+Path.GetFileName(CurrentLexer.FileName));
+	FormResource resource=project.FindFormResource(CurrentLexer.FileName);
 	if(resource!=null){
 		resource.AddComponent(new ErrorEntry(message,false,CurrentLexer.getCurrentLine()));
 	}

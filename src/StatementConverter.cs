@@ -90,11 +90,11 @@ public class StatementConverter
 	public void EndCurrentBlock()
 	{
 		awaitingInitializer = false;
-		if (unit.Symbols.CurrentMember == null)
+		if (unit.Symbols.currentScope == null)
 		{
 			unit.BeginMainEntry();
 		}
-		else if (unit.Symbols.CurrentMember == unit.Symbols.EntryMember)
+		else if (unit.Symbols.currentScope == unit.Symbols.rootNode)
 		{
 			unit.BeginMainEntry();
 		}
@@ -107,9 +107,9 @@ public class StatementConverter
 	public void ApplyMainBody()
 	{
 		awaitingInitializer = false;
-		if (unit.Symbols.CurrentMember != null)
+		if (unit.Symbols.currentScope != null)
 		{
-			if (unit.Symbols.CurrentMember.name.Equals("Main") || unit.Symbols.CurrentMember.name.Equals("MainEntry"))
+			if (unit.Symbols.currentScope.name.Equals("Main") || unit.Symbols.currentScope.name.Equals("MainEntry"))
 			{
 				unit.EndMainEntry();
 				string t = unit.TakeBody();
@@ -168,8 +168,8 @@ public class StatementConverter
 		if (awaitingInitializer)
 		{
 			awaitingInitializer = false;
-			MemberDefinition msg = unit.Symbols.CurrentMember;
-			if (msg != null && msg.writer != null && msg.writer.InheritedKind == ConstructorKind && msg.writer.InheritedCalled)
+			MemberDefinition msg = unit.Symbols.currentScope;
+			if (msg != null && msg.writer != null && msg.writer.generatorKind == ConstructorKind && msg.writer.hasBaseCall)
 			{
 				string s = text.ToLower();
 				if (s.Equals("create") || s.StartsWith("create("))
@@ -186,12 +186,12 @@ public class StatementConverter
 						call = text.Substring("Create".Length);
 						call = "base" + call;
 					}
-					msg.writer.BaseInitializer = call;
+					msg.writer.baseCallTarget = call;
 					return;
 				}
 				if (s.StartsWith("this("))
 				{
-					msg.writer.BaseInitializer = text;
+					msg.writer.baseCallTarget = text;
 					return;
 				}
 			}
@@ -212,7 +212,7 @@ public class StatementConverter
 	public void AssignResult(ParameterSpec target)
 	{
 		ExprNode t = unit.Options.DetachFromEnd(1);
-		MemberDefinition msg = unit.Symbols.FindSymbol(target.ArgName);
+		MemberDefinition msg = unit.Symbols.FindInScope(target.ArgName);
 		if (msg != null)
 		{
 			msg.signature = t.GetText();
@@ -337,7 +337,7 @@ public class StatementConverter
 		ExpressionSlot ck = new ExpressionSlot();
 		ck.StartOffset = ForBlock;
 		unit.ScopeStack.Push(ck);
-		MemberDefinition msg = unit.Symbols.FindSymbol(variable.ArgName);
+		MemberDefinition msg = unit.Symbols.FindInScope(variable.ArgName);
 
 		string statement = unit.Indent;
 		string name = null;
@@ -734,7 +734,7 @@ public class StatementConverter
 		ck.StartOffset = TryExceptBlock;
 		unit.ScopeStack.Push(ck);
 
-		MemberDefinition msg = unit.Symbols.FindSymbol(variable.ArgName);
+		MemberDefinition msg = unit.Symbols.FindInScope(variable.ArgName);
 		string t = variable.ArgName;
 
 		if (msg != null)
@@ -844,10 +844,10 @@ public class StatementConverter
 	/// </summary>
 	public void MarkInheritedCall()
 	{
-		MemberDefinition msg = unit.Symbols.CurrentMember;
-		if (msg != null && msg.writer != null && msg.writer.InheritedKind == ConstructorKind)
+		MemberDefinition msg = unit.Symbols.currentScope;
+		if (msg != null && msg.writer != null && msg.writer.generatorKind == ConstructorKind)
 		{
-			msg.writer.InheritedCalled = true;
+			msg.writer.hasBaseCall = true;
 		}
 
 		awaitingInitializer = true;
@@ -860,11 +860,11 @@ public class StatementConverter
 	public void WriteInheritedCall(bool hasCall)
 	{
 		awaitingInitializer = false;
-		MemberDefinition msg = unit.Symbols.CurrentMember;
+		MemberDefinition msg = unit.Symbols.currentScope;
 		if (msg != null && msg.isDeclared)
 		{
-			msg.writer.InheritedCalled = true;
-			msg.writer.BaseInitializer = null;
+			msg.writer.hasBaseCall = true;
+			msg.writer.baseCallTarget = null;
 			return;
 		}
 
@@ -1054,7 +1054,7 @@ public class StatementConverter
 			mmm = comment + mmm;
 		}
 
-		MemberDefinition msg = unit.Symbols.CurrentMember;
+		MemberDefinition msg = unit.Symbols.currentScope;
 		// With no current member the attribute text is dropped.
 		if (msg != null)
 		{

@@ -333,7 +333,7 @@ public class TypeInfoRegistry {
 				}
 			}
 		} catch(Exception ex) {
-			ProjectConverter.ErrorReporter.LogError(ex.ToString());
+			ProjectConverter.ErrorReporter.LogMessage(ex.ToString());
 		}
 	}
 
@@ -843,7 +843,7 @@ public class TypeInfoRegistry {
 				options.OutputDirectory = new FileInfo(outputDirectory).FullName;
 			    int result = TypeLibImportHelper.ConvertTypeLib(options);
 				if(result != 0) {
-		            ProjectConverter.ErrorReporter.ShowError("Unable to load typelib:" + libraryPath);
+		            ProjectConverter.ErrorReporter.ReportError("Unable to load typelib:" + libraryPath);
     				return false;
 				}
 					
@@ -852,8 +852,8 @@ public class TypeInfoRegistry {
 					Assembly assembly = null;
 					assembly = Assembly.LoadFrom(file);
 					if(ProjectConverter.ErrorReporter != null) {
-	                	ProjectConverter.ErrorReporter.ShowStatus("Importing " + Path.GetFullPath(file));
-						ProjectConverter.ErrorReporter.RegisterAssembly(assembly);
+	                	ProjectConverter.ErrorReporter.LogStatus("Importing " + Path.GetFullPath(file));
+						ProjectConverter.ErrorReporter.AddAssembly(assembly);
 					}
 
 					Module[] modules = assembly.GetModules();

@@ -43,7 +43,7 @@ internal class TypeLibImportSink : ITypeLibImporterNotifySink
 
 		primaryOnly = (TypeLibImportHelper.Options.ImporterFlags & TypeLibImporterFlags.PrimaryInteropAssembly) != 0;
 
-		assembly = (Assembly)TypeLibImportHelper.Options.KnownAssemblies[Marshal.GetTypeLibGuid((UCOMITypeLib)typeLib)];
+		assembly = (Assembly)TypeLibImportHelper.Options.ResolvedAssemblies[Marshal.GetTypeLibGuid((UCOMITypeLib)typeLib)];
 
 		if (assembly != null)
 		{
@@ -147,7 +147,7 @@ internal class TypeLibImportSink : ITypeLibImporterNotifySink
 		}
 
 		// Converting into the file currently being written would overwrite the main output.
-		if (String.Compare(convention, TypeLibImportHelper.Options.OutputFile, true, CultureInfo.InvariantCulture) == 0)
+		if (String.Compare(convention, TypeLibImportHelper.Options.OutputPath, true, CultureInfo.InvariantCulture) == 0)
 		{
 			throw new ApplicationException("Importer Exception: " + Marshal.GetTypeLibName((UCOMITypeLib)typeLib));
 		}
@@ -162,7 +162,7 @@ internal class TypeLibImportSink : ITypeLibImporterNotifySink
 
 		try
 		{
-			assembly = TypeLibImportHelper.ConvertToAssembly((UCOMITypeLib)typeLib, convention, null, null, TypeLibImportHelper.Options.PublicKey, TypeLibImportHelper.Options.KeyPair, TypeLibImportHelper.Options.ImporterFlags);
+			assembly = TypeLibImportHelper.ConvertToAssembly((UCOMITypeLib)typeLib, convention, null, null, TypeLibImportHelper.Options.PublicKeyBlob, TypeLibImportHelper.Options.StrongNameKey, TypeLibImportHelper.Options.ImporterFlags);
 			TypeLibImportHelper.ResolvedGuids[Marshal.GetTypeLibGuid((UCOMITypeLib)typeLib)] = Marshal.GetTypeLibGuid((UCOMITypeLib)typeLib);
 		}
 		catch (ReflectionTypeLoadException e)

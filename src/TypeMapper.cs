@@ -114,7 +114,7 @@ public class TypeMapper
 	/// </summary>
 	public static TypeReference ResolveType(SourceUnit unit, string name)
 	{
-		MemberDefinition face = unit.Symbols.FindType(name);
+		MemberDefinition face = unit.Symbols.ResolveName(name);
 
 		TypeReference t = null;
 		if (face != null)

@@ -145,11 +145,11 @@ public class TypeWriter
 		if( Reference != null )
 		{
 			References.Add( Reference );
-			if( Reference.ClassRef != null && Reference.ClassRef.RuntimeType != null )
+			if( Reference.ClassRef != null && Reference.ClassRef.ClrType != null )
 			{
 				// Matching is on the exact full name, so types deriving from Form further down the
 				// runtime hierarchy are not flagged here.
-				if( Reference.ClassRef.RuntimeType.FullName.Equals( "System.Windows.Forms.Form" ) || Reference.ClassRef.RuntimeType.FullName.Equals( "System.Windows.Forms.UserControl" ) )
+				if( Reference.ClassRef.ClrType.FullName.Equals( "System.Windows.Forms.Form" ) || Reference.ClassRef.ClrType.FullName.Equals( "System.Windows.Forms.UserControl" ) )
 				{
 					_isWinFormsDerived = true;
 					return;
@@ -221,7 +221,7 @@ public class TypeWriter
 			{
 				if( Reference.ClassRef != null )
 				{
-					Result = Reference.ClassRef.FindOverloads( Name, ParamsCount );
+					Result = Reference.ClassRef.FindMethods( Name, ParamsCount );
 					if( Result != null )
 					{
 						return Result;
@@ -289,7 +289,7 @@ public class TypeWriter
 			{
 				if( Reference.ClassRef != null )
 				{
-					Found = Reference.ClassRef.HasType( Name );
+					Found = Reference.ClassRef.HasAnyMember( Name );
 					if( Found )
 					{
 						return true;

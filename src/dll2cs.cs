@@ -30,6 +30,7 @@ public class ConversionOptions
     public Boolean Overwrite; // = false;
     public Boolean DelaySign; // = false;
     public Boolean ShowSuccess; // = false;
+    public Boolean SingleLibrary; // = false;
     /// <summary>
     /// Receives the full output path of each assembly that exists on disk after a save.
     /// </summary>
@@ -90,8 +91,8 @@ public class TypeLibImportHelper
         // Load the type library.
         try
         {
-            // RegKind_None loads the library without registering it on the machine.
-            LoadTypeLibEx(Options.InputPath, RegistrationKind.RegKind_None, out typelib);
+            // Kind2 loads the library without registering it on the machine.
+            LoadTypeLibEx(Options.InputPath, RegistrationKind.Kind2, out typelib);
         }
         catch (COMException)
         {
