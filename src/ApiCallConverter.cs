@@ -130,7 +130,7 @@ public class ApiCallConverter : TranslatorBase
 		// The list is handed to conv.Options before delegating, because the bool overload finds it
 		// again through getPosition and getArgumentList. These steps must stay in this order.
 		ExprNode origArgList = argumentList;
-		if(argumentList != null) conv.Options.nextArgument(argumentList);
+		if(argumentList != null) conv.Options.PushChain(argumentList);
 		if(origArgList != null)
 		{
 			getCode(unitName, conv, true);
@@ -156,8 +156,8 @@ public class ApiCallConverter : TranslatorBase
 		{
 			// Without an argument list, argList stays null, and the default case writes the bare
 			// name with no parentheses.
-			arglistIndex = conv.Options.getPosition();
-			argList = conv.Options.getArgumentList(arglistIndex);
+			arglistIndex = conv.Options.PopArgCount();
+			argList = conv.Options.DetachFromEnd(arglistIndex);
 		}
 		TypeReference retType = null;
 		// An index of -1, or a listed name that has no case here, falls to default and is reported
@@ -220,8 +220,8 @@ public class ApiCallConverter : TranslatorBase
 		// Only the MessageBox case sets retType; every other case appends its text without a
 		// result type.
 		if(retType == null)
-			conv.Options.addAppendString(retVal);
-		else conv.Options.addAppendWithReturnTypeIfNecessary(retVal, retType);
+			conv.Options.PushName(retVal);
+		else conv.Options.PushTyped(retVal, retType);
 	}
 	/// <summary>
 	/// Builds the same MessageBox.Show text as the MessageBox case in getCode, but reads the
@@ -234,8 +234,8 @@ public class ApiCallConverter : TranslatorBase
 
 		// Get argument list.  This should do a recursive parse of all expressions in the
 		// argument list.
-		int arglistIndex = conv.Options.getPosition();
-		ExprNode argList = conv.Options.getArgumentList(arglistIndex);
+		int arglistIndex = conv.Options.PopArgCount();
+		ExprNode argList = conv.Options.DetachFromEnd(arglistIndex);
 		string msg = "MessageBox.Show(";
 		// As in getCode, the first node is skipped and the text is taken from the node after it.
 		argList = argList.GetNext();
@@ -246,7 +246,7 @@ public class ApiCallConverter : TranslatorBase
 		argList = argList.GetNext();
 		msg += ", (MessageBoxButtons)" + ScriptTypeMapper.FormatValueByKind(argList, TypeKind.Int32);
 		msg += ")";
-		conv.Options.addAppendWithReturnTypeIfNecessary(msg,
+		conv.Options.PushTyped(msg,
 			new TypeReference("System.Windows.Forms.DialogResult"));
 		// This function wants both arg1 and arg2 to be string objects,
 		// and arg3 needs to be reinterpreted to be a message box buttons enum

@@ -83,7 +83,7 @@ public class ApplicationFunctionHandler : TranslatorBase
         ExprNode oldParams = Params;
         if (Params != null)
         {
-            sd.Options.AddArguments(Params);
+            sd.Options.PushChain(Params);
         }
         if (oldParams != null)
         {
@@ -107,8 +107,8 @@ public class ApplicationFunctionHandler : TranslatorBase
         ExprNode paramToken = null;
         if (paramsCounted)
         {
-            pir_countIn = sd.Options.CountArguments();
-            paramToken = sd.Options.TakeArguments(pir_countIn);
+            pir_countIn = sd.Options.PopArgCount();
+            paramToken = sd.Options.DetachFromEnd(pir_countIn);
         }
 
         // The cast depends on functionNames and ApplicationMember sharing one order.
@@ -148,11 +148,11 @@ public class ApplicationFunctionHandler : TranslatorBase
         }
         if (rt == null)
         {
-            sd.Options.Push(memberName);
+            sd.Options.PushName(memberName);
         }
         else
         {
-            sd.Options.Push(memberName, rt);
+            sd.Options.PushTyped(memberName, rt);
         }
     }
 

@@ -43,7 +43,7 @@ public class ClassRoutineConverter : TranslatorBase
 		// not the stored state.
 		ExprNode internal_list = argList;
 		if ( argList != null )
-			xpc.Options.setParameters(argList); // list!=null if user passes params
+			xpc.Options.PushChain(argList); // list!=null if user passes params
 
 		if (internal_list != null)
 			getCode(name, xpc, true);
@@ -70,8 +70,8 @@ public class ClassRoutineConverter : TranslatorBase
 		if ( found )
 		{
 			// The last stored parameter list is the one set by the caller just before this.
-			count = xpc.Options.getParamCount();
-			list = xpc.Options.getParameter(count);
+			count = xpc.Options.PopArgCount();
+			list = xpc.Options.DetachFromEnd(count);
  
 		}
 		TypeReference typeTemp = null;
@@ -138,8 +138,8 @@ public class ClassRoutineConverter : TranslatorBase
 
 		// With no known type, the code is stored without one.
 		if ( typeTemp == null )
-			xpc.Options.setCode(strtemp);			
+			xpc.Options.PushName(strtemp);			
 		else
-			xpc.Options.setCode(strtemp, typeTemp);			
+			xpc.Options.PushTyped(strtemp, typeTemp);			
 	}
 }

@@ -66,7 +66,7 @@ public class DateRoutineConverter : TranslatorBase
 		// stores.
 		ExprNode internal_list = argList;
 		if ( argList != null )
-			xpc.Options.setParameters(argList); // list!=null if user passes params
+			xpc.Options.PushChain(argList); // list!=null if user passes params
 
 		if (internal_list != null)
 			getCode(name, xpc, true);
@@ -89,9 +89,9 @@ public class DateRoutineConverter : TranslatorBase
 		ExprNode list = null;
 		if ( found )
 		{
-			count = xpc.Options.getParamCount();
+			count = xpc.Options.PopArgCount();
 			// The parameter list just stored by the other overload is read back by its count.
-			list = xpc.Options.getParameter(count);
+			list = xpc.Options.DetachFromEnd(count);
 		}
 
 		TypeReference typeTemp = null;
@@ -461,8 +461,8 @@ public class DateRoutineConverter : TranslatorBase
 		}
 		// Without a known type, only the code text is stored.
 		if ( typeTemp == null )
-			xpc.Options.setCode(strtemp2);
+			xpc.Options.PushName(strtemp2);
 		else
-			xpc.Options.setCode(strtemp2, typeTemp);
+			xpc.Options.PushTyped(strtemp2, typeTemp);
 	}
 }

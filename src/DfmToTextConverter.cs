@@ -435,12 +435,12 @@ public partial class DfmToTextConverter
                             {
                                 lineBreak = true;
                             }
-                            this.Write("\"");
+                            this.Write("'");
                             for (; runStart < position; runStart++)
                             {
                                 this.Write(wideText[runStart] + "");
                             }
-                            this.Write("\"");
+                            this.Write("'");
                         }
                         else
                         {
@@ -697,33 +697,24 @@ public partial class DfmToTextConverter
     /// </summary>
     public void SkipFileHeader()
     {
-        byte[] header = null;
-        byte value = 0;
-        int start = 0;
-        header = reader.ReadBytes(80);
-        if (header.Length > 0)
+        byte[] header = reader.ReadBytes(4);
+        // A bare stream starts with the "TPF0" signature itself.
+        if (header.Length == 4 && header[0] == 'T' && header[1] == 'P' && header[2] == 'F' && header[3] == '0')
         {
-            if (header[0] != 0xff || header[1] != 0x0a)
-            {
-                throw new System.Exception("Invalid DFM Format");
-            }
-            for (int i = 0; i < header.Length; i++)
-            {
-                value = header[i];
-                // Reading header[i + 1] fails when the only zero is the last byte read.
-                if (value == 0 && header[i + 1] == 0)
-                {
-                    start = i + 2;
-                    break;
-                }
-            }
-        }
-        if (start > 0)
-        {
-            reader.BaseStream.Position = start;
+            reader.BaseStream.Position = 0;
             return;
         }
-        throw new System.Exception("Invalid DFM format");
+        if (header.Length < 4 || header[0] != 0xff || header[1] != 0x0a)
+        {
+            throw new System.Exception("Invalid DFM Format");
+        }
+        // The resource header: type 0xFF 0x0A 0x00, the zero-ended name, two flag bytes and the
+        // four-byte data size.
+        reader.BaseStream.Position = 3;
+        while (reader.ReadByte() != 0)
+        {
+        }
+        reader.ReadBytes(6);
     }
     public void WriteIndent()
     {

@@ -60,7 +60,7 @@ public class DialogFunctionHandler : TranslatorBase
         ExprNode oldParams = Params;
         if (Params != null)
         {
-            sd.Options.AddArguments(Params);
+            sd.Options.PushChain(Params);
         }
         if (oldParams != null)
         {
@@ -89,8 +89,8 @@ public class DialogFunctionHandler : TranslatorBase
         {
             // Counting must happen before TakeArguments, because the count tells it how many to
             // take.
-            pir_countIn = sd.Options.CountArguments();
-            paramToken = sd.Options.TakeArguments(pir_countIn);
+            pir_countIn = sd.Options.PopArgCount();
+            paramToken = sd.Options.DetachFromEnd(pir_countIn);
         }
 
         TypeReference rt = null;
@@ -325,11 +325,11 @@ public class DialogFunctionHandler : TranslatorBase
         // When no result type was set (the unsupported path), the text is pushed without one.
         if (rt == null)
         {
-            sd.Options.Push(memberName);
+            sd.Options.PushName(memberName);
         }
         else
         {
-            sd.Options.Push(memberName, rt);
+            sd.Options.PushTyped(memberName, rt);
         }
     }
 }

@@ -92,177 +92,231 @@ public enum TypeKind
 	Custom = 12,
 	Object = 13,
 	NullReference = 14,
-	Kind15 = 15,
-	Kind16 = 16,
+	Optional = 15,
+	Void = 16,
 	/// <summary>
-	/// Unspecified sits at 8192, a single bit (0x2000) far above the 0 to 16 run. A range check
+	/// Set is only compared against (TextFormatHelper), never produced by a conversion; it takes the
+	/// next free value so it aliases no other kind.
+	/// </summary>
+	Set = 17,
+	/// <summary>
+	/// Unspecified sits at 8192, a single bit (0x2000) far above the 0 to 17 run. A range check
 	/// over the other kinds therefore leaves it out.
 	/// </summary>
 	Unspecified = 8192
 }
 
-public enum FunctionId
+public enum ClassRoutine
 {
 	/// <summary>
 	/// The explicit value on every tenth member equals what auto-numbering would give, so it acts
 	/// as a check. Inserting a member before it pushes the preceding member onto the same number,
 	/// and C# accepts the duplicate without error. Removing a member leaves a gap instead. The same
-	/// pattern is used in ProcedureId, DialogKind, ApplicationMember, MathFunction, FunctionKind,
-	/// BuiltinFunction, SysUtilsFunctionCode and VariantFunctionCode.
+	/// pattern is used in DateRoutine, DialogKind, ApplicationMember, MathFunction, FunctionKind,
+	/// BuiltinFunction, SysUtilsFunctionCode, VariantFunctionCode and ApiFunction.
 	/// </summary>
-	Function0 = 0, Function1, Function2, Function3, Function4, Function5, Function6, Function7, Function8, Function9,
-	Function10 = 10, Function11, Function12, Function13, Function14, Function15, Function16, Function17, Function18, Function19,
-	Function20 = 20, Function21, Function22, Function23, Function24, Function25, Function26, Function27, Function28, Function29,
-	Function30 = 30, Function31, Function32, Function33, Function34, Function35, Function36, Function37, Function38, Function39,
-	Function40 = 40, Function41, Function42, Function43, Function44, Function45, Function46, Function47
+	ActivateClassGroup = 0, AllocateHWnd, BinToHex, CheckSynchronize, CollectionsEqual, CountGenerations, CreateVCLComObjectProc, CurrentGroup, DeallocateHWnd, EqualRect,
+	ExtractStrings = 10, FindClass, FindGlobalComponent, GetClass, GroupDescendantsWith, HexToBin, IdentToInt, InitInheritedComponent, IntToIdent, InvalidPoint,
+	IsUniqueGlobalComponentName = 20, LineStart, ObjectBinaryToText, ObjectResourceToText, ObjectTextToBinary, ObjectTextToResource, Point, PointsEqual, ReadComponentRes, ReadComponentResEx,
+	ReadComponentResFile = 30, Rect, RegisterClass, RegisterClassAlias, RegisterClasses, RegisterComponents, RegisterIntegerConsts, RegisterNoIcon, RegisterNonActivex, SmallPoint,
+	StartClassGroup = 40, TestStreamFormat, UnregisterClass, UnregisterClasses, UnregisterIntegerConsts, UnregisterModuleClasses, WakeMainThread, WriteComponentResFile
 }
 
-public enum ProcedureId
+public enum DateRoutine
 {
 	/// <summary>
-	/// Procedure148 is the last member, so valid values run from 0 to 148, which is 149 members.
+	/// Yesterday is the last member, so valid values run from 0 to 148, which is 149 members.
 	/// </summary>
-	Procedure0 = 0, Procedure1, Procedure2, Procedure3, Procedure4, Procedure5, Procedure6, Procedure7, Procedure8, Procedure9,
-	Procedure10 = 10, Procedure11, Procedure12, Procedure13, Procedure14, Procedure15, Procedure16, Procedure17, Procedure18, Procedure19,
-	Procedure20 = 20, Procedure21, Procedure22, Procedure23, Procedure24, Procedure25, Procedure26, Procedure27, Procedure28, Procedure29,
-	Procedure30 = 30, Procedure31, Procedure32, Procedure33, Procedure34, Procedure35, Procedure36, Procedure37, Procedure38, Procedure39,
-	Procedure40 = 40, Procedure41, Procedure42, Procedure43, Procedure44, Procedure45, Procedure46, Procedure47, Procedure48, Procedure49,
-	Procedure50 = 50, Procedure51, Procedure52, Procedure53, Procedure54, Procedure55, Procedure56, Procedure57, Procedure58, Procedure59,
-	Procedure60 = 60, Procedure61, Procedure62, Procedure63, Procedure64, Procedure65, Procedure66, Procedure67, Procedure68, Procedure69,
-	Procedure70 = 70, Procedure71, Procedure72, Procedure73, Procedure74, Procedure75, Procedure76, Procedure77, Procedure78, Procedure79,
-	Procedure80 = 80, Procedure81, Procedure82, Procedure83, Procedure84, Procedure85, Procedure86, Procedure87, Procedure88, Procedure89,
-	Procedure90 = 90, Procedure91, Procedure92, Procedure93, Procedure94, Procedure95, Procedure96, Procedure97, Procedure98, Procedure99,
-	Procedure100 = 100, Procedure101, Procedure102, Procedure103, Procedure104, Procedure105, Procedure106, Procedure107, Procedure108, Procedure109,
-	Procedure110 = 110, Procedure111, Procedure112, Procedure113, Procedure114, Procedure115, Procedure116, Procedure117, Procedure118, Procedure119,
-	Procedure120 = 120, Procedure121, Procedure122, Procedure123, Procedure124, Procedure125, Procedure126, Procedure127, Procedure128, Procedure129,
-	Procedure130 = 130, Procedure131, Procedure132, Procedure133, Procedure134, Procedure135, Procedure136, Procedure137, Procedure138, Procedure139,
-	Procedure140 = 140, Procedure141, Procedure142, Procedure143, Procedure144, Procedure145, Procedure146, Procedure147, Procedure148
+	CompareDate = 0, CompareDateTime, CompareTime, DateOf, DateTimeToJulianDate, DateTimeToModifiedJulianDate, DateTimeToUnix, DayOf, DayOfTheMonth, DayOfTheWeek,
+	DayOfTheYear = 10, DaysBetween, DaysInAMonth, DaysInAYear, DaysInMonth, DaysInYear, DaySpan, DecodeDateDay, DecodeDateMonthWeek, DecodeDateTime,
+	DecodeDateWeek = 20, DecodeDayOfWeekInMonth, EncodeDateDay, EncodeDateMonthWeek, EncodeDateTime, EncodeDateWeek, EncodeDayOfWeekInMonth, EndOfADay, EndOfAMonth, EndOfAWeek,
+	EndOfAYear = 30, EndOfTheDay, EndOfTheMonth, EndOfTheWeek, EndOfTheYear, HourOf, HourOfTheDay, HourOfTheMonth, HourOfTheWeek, HourOfTheYear,
+	HoursBetween = 40, HourSpan, IncDay, IncHour, IncMillisecond, IncMinute, IncSecond, IncWeek, IncYear, IsInLeapYear,
+	IsPM = 50, IsSameDay, IsToday, IsValidDate, IsValidDateDay, IsValidDateMonthWeek, IsValidDateTime, IsValidDateWeek, IsValidTime, JulianDateToDateTime,
+	MillisecondOf = 60, MillisecondOfTheDay, MillisecondOfTheHour, MillisecondOfTheMinute, MillisecondOfTheMonth, MillisecondOfTheSecond, MillisecondOfTheWeek, MillisecondOfTheYear, MillisecondsBetween, MillisecondSpan,
+	MinuteOf = 70, MinuteOfTheDay, MinuteOfTheHour, MinuteOfTheMonth, MinuteOfTheWeek, MinuteOfTheYear, MinutesBetween, MinuteSpan, ModifiedJulianDateToDateTime, MonthOf,
+	MonthOfTheYear = 80, MonthsBetween, MonthSpan, NthDayOfWeek, OneHour, OneMillisecond, OneMinute, OneSecond, RecodeDate, RecodeDateTime,
+	RecodeDay = 90, RecodeHour, RecodeMillisecond, RecodeMinute, RecodeMonth, RecodeSecond, RecodeTime, RecodeYear, SameDate, SameDateTime,
+	SameTime = 100, SecondOf, SecondOfTheDay, SecondOfTheHour, SecondOfTheMinute, SecondOfTheMonth, SecondOfTheWeek, SecondOfTheYear, SecondsBetween, SecondSpan,
+	StartOfADay = 110, StartOfAMonth, StartOfAWeek, StartOfAYear, StartOfTheDay, StartOfTheMonth, StartOfTheWeek, StartOfTheYear, TimeOf, Today,
+	Tomorrow = 120, TryEncodeDateDay, TryEncodeDateMonthWeek, TryEncodeDateTime, TryEncodeDateWeek, TryEncodeDayOfWeekInMonth, TryJulianDateToDateTime, TryModifiedJulianDateToDateTime, TryRecodeDateTime, UnixToDateTime,
+	WeekOf = 130, WeekOfTheMonth, WeekOfTheYear, WeeksBetween, WeeksInAYear, WeeksInYear, WeekSpan, WithinPastDays, WithinPastHours, WithinPastMilliseconds,
+	WithinPastMinutes = 140, WithinPastMonths, WithinPastSeconds, WithinPastWeeks, WithinPastYears, YearOf, YearsBetween, YearSpan, Yesterday
 }
 
 public enum DialogKind
 {
-	Dialog0 = 0, Dialog1, Dialog2, Dialog3, Dialog4, Dialog5, Dialog6, Dialog7, Dialog8, Dialog9,
-	Dialog10 = 10, Dialog11, Dialog12, Dialog13, Dialog14, Dialog15, Dialog16, Dialog17, Dialog18, Dialog19,
-	Dialog20 = 20, Dialog21
+	CreateMessageDialog = 0, FileDialogFormClass, ForceCurrentDirectory, InputBox, InputQuery, IsAbortResult, IsNegativeResult, IsPositiveResult, LoginDialog, LoginDialogEx,
+	MessageDlg = 10, MessageDlgPos, MessageDlgPosHelp, PromptForFileName, RegisterFilePreviewer, RemoteLoginDialog, SelectDirectory, ShowMessage, ShowMessageFmt, ShowMessagePos,
+	StripAllFromResult = 20, UnregisterFilePreviewer
 }
 
 /// <summary>
-/// Member51 is the last member, so valid values run from 0 to 51.
+/// WindowClass is the last member, so valid values run from 0 to 51.
 /// </summary>
 public enum ApplicationMember
 {
-	Member0 = 0, Member1, Member2, Member3, Member4, Member5, Member6, Member7, Member8, Member9,
-	Member10 = 10, Member11, Member12, Member13, Member14, Member15, Member16, Member17, Member18, Member19,
-	Member20 = 20, Member21, Member22, Member23, Member24, Member25, Member26, Member27, Member28, Member29,
-	Member30 = 30, Member31, Member32, Member33, Member34, Member35, Member36, Member37, Member38, Member39,
-	Member40 = 40, Member41, Member42, Member43, Member44, Member45, Member46, Member47, Member48, Member49,
-	Member50 = 50, Member51
+	Application = 0, AppVisible, DisableTaskWindows, DoDisableWindow, DoFindWindow, DoneApplication, DoNestedActivation, EnableTaskWindows, Finalization, FindGlobalComponent,
+	FindTopmostWindow = 10, FocusCount, FocusMessages, ForegroundTask, GetAnimation, GetHint, GetHintControl, GetNonClientMetrics, GetParentForm, HintDoneEvent,
+	HintGetMsgHook = 20, HintHook, HintHookDelegate, HintMouseThread, HintThread, HintThreadDelegate, HintThreadId, HintTimerDelegate, HintTimerProc, HintWindowClass,
+	HookHintHooks = 30, InitProcs, IsAccel, KeyboardStateToShiftState, KeyDataToShiftState, KeysToShiftState, MonitorDefaultFlags, RestoreFocusState, SaveFocusState, Screen,
+	SendFocusMessage = 40, SetAnimation, ShowMDIClientEdge, ShowWinNoAnimate, SupportsLayeredWindowAttributes, TaskActiveWindow, TaskFirstTopmost, TaskFirstWindow, TaskWindowList, UnhookHintHooks,
+	ValidParentForm = 50, WindowClass
 }
 
 /// <summary>
-/// Function111 is the last member, so valid values run from 0 to 111.
+/// Variance is the last member, so valid values run from 0 to 111.
 /// </summary>
 public enum MathFunction
 {
-	Function0 = 0, Function1, Function2, Function3, Function4, Function5, Function6, Function7, Function8, Function9,
-	Function10 = 10, Function11, Function12, Function13, Function14, Function15, Function16, Function17, Function18, Function19,
-	Function20 = 20, Function21, Function22, Function23, Function24, Function25, Function26, Function27, Function28, Function29,
-	Function30 = 30, Function31, Function32, Function33, Function34, Function35, Function36, Function37, Function38, Function39,
-	Function40 = 40, Function41, Function42, Function43, Function44, Function45, Function46, Function47, Function48, Function49,
-	Function50 = 50, Function51, Function52, Function53, Function54, Function55, Function56, Function57, Function58, Function59,
-	Function60 = 60, Function61, Function62, Function63, Function64, Function65, Function66, Function67, Function68, Function69,
-	Function70 = 70, Function71, Function72, Function73, Function74, Function75, Function76, Function77, Function78, Function79,
-	Function80 = 80, Function81, Function82, Function83, Function84, Function85, Function86, Function87, Function88, Function89,
-	Function90 = 90, Function91, Function92, Function93, Function94, Function95, Function96, Function97, Function98, Function99,
-	Function100 = 100, Function101, Function102, Function103, Function104, Function105, Function106, Function107, Function108, Function109,
-	Function110 = 110, Function111
+	ArcCos = 0, ArcCosh, ArcCot, ArcCoth, ArcCsc, ArcCsch, ArcSec, ArcSech, ArcSin, ArcSinh,
+	ArcTan2 = 10, ArcTanh, ArgError, C1, C2, Ceil, CompareValue, Compound, Cosecant, Cosh,
+	Cot = 20, Cotan, Coth, Csc, Csch, CycleToDeg, CycleToGrad, CycleToRad, DegToCycle, DegToGrad,
+	DegToRad = 30, DivMod, DoubleDecliningBalance, EnsureRange, Floor, Frexp, FutureValue, GradToCycle, GradToDeg, GradToRad,
+	Hypot = 40, IfThen, InRange, InterestPayment, InterestRate, InternalRateOfReturn, IntPower, IsInfinite, IsNan, IsZero,
+	Ldexp = 50, LnXP1, Log10, Log2, LogN, Max, MaxComp, MaxDouble, MaxExtended, MaxIntValue,
+	MaxSingle = 60, MaxValue, Mean, MeanAndStdDev, Min, MinComp, MinDouble, MinExtended, MinIntValue, MinSingle,
+	MinValue = 70, MomentSkewKurtosis, NetPresentValue, Norm, NumberOfPeriods, Payment, PaymentParts, PeriodPayment, Poly, PolyX,
+	PopnStdDev = 80, PopnVariance, Power, PresentValue, RadToCycle, RadToDeg, RadToGrad, RaiseOverflowError, Randg, RandomFrom,
+	RandomRange = 90, RelSmall, RoundTo, SameValue, Sec, Secant, Sech, Sign, SimpleRoundTo, SinCos,
+	Sinh = 100, SlnDepreciation, StdDev, Sum, SumInt, SumOfSquares, SumsAndSquares, SydDepreciation, Tan, Tanh,
+	TotalVariance = 110, Variance
 }
 
 public enum FunctionKind
 {
-	Kind0 = 0, Kind1, Kind2, Kind3, Kind4, Kind5, Kind6, Kind7, Kind8, Kind9,
-	Kind10 = 10, Kind11, Kind12, Kind13, Kind14, Kind15, Kind16, Kind17, Kind18, Kind19,
-	Kind20 = 20, Kind21, Kind22, Kind23, Kind24, Kind25, Kind26, Kind27, Kind28, Kind29,
-	Kind30 = 30, Kind31, Kind32, Kind33, Kind34, Kind35, Kind36
+	AnsiContainsStr = 0, AnsiContainsText, AnsiEndsStr, AnsiEndsText, AnsiIndexStr, AnsiIndexText, AnsiLeftStr, AnsiMatchStr, AnsiMatchText, AnsiMidStr,
+	AnsiReplaceStr = 10, AnsiReplaceText, AnsiResemblesProc, AnsiResemblesText, AnsiReverseString, AnsiRightStr, AnsiStartsStr, AnsiStartsText, DecodeSoundexInt, DecodeSoundexWord,
+	DupeString = 20, LeftBStr, LeftStr, MidBStr, MidStr, PosEx, ReverseString, RightBStr, RightStr, SearchBuf,
+	Soundex = 30, SoundexCompare, SoundexInt, SoundexProc, SoundexSimilar, SoundexWord, StuffString
 }
 
 /// <summary>
-/// Function170 carries an explicit value with nothing after it, so valid values run from 0 to 170.
+/// writeln carries an explicit value with nothing after it, so valid values run from 0 to 170.
 /// </summary>
 public enum BuiltinFunction
 {
-	Function0 = 0, Function1, Function2, Function3, Function4, Function5, Function6, Function7, Function8, Function9,
-	Function10 = 10, Function11, Function12, Function13, Function14, Function15, Function16, Function17, Function18, Function19,
-	Function20 = 20, Function21, Function22, Function23, Function24, Function25, Function26, Function27, Function28, Function29,
-	Function30 = 30, Function31, Function32, Function33, Function34, Function35, Function36, Function37, Function38, Function39,
-	Function40 = 40, Function41, Function42, Function43, Function44, Function45, Function46, Function47, Function48, Function49,
-	Function50 = 50, Function51, Function52, Function53, Function54, Function55, Function56, Function57, Function58, Function59,
-	Function60 = 60, Function61, Function62, Function63, Function64, Function65, Function66, Function67, Function68, Function69,
-	Function70 = 70, Function71, Function72, Function73, Function74, Function75, Function76, Function77, Function78, Function79,
-	Function80 = 80, Function81, Function82, Function83, Function84, Function85, Function86, Function87, Function88, Function89,
-	Function90 = 90, Function91, Function92, Function93, Function94, Function95, Function96, Function97, Function98, Function99,
-	Function100 = 100, Function101, Function102, Function103, Function104, Function105, Function106, Function107, Function108, Function109,
-	Function110 = 110, Function111, Function112, Function113, Function114, Function115, Function116, Function117, Function118, Function119,
-	Function120 = 120, Function121, Function122, Function123, Function124, Function125, Function126, Function127, Function128, Function129,
-	Function130 = 130, Function131, Function132, Function133, Function134, Function135, Function136, Function137, Function138, Function139,
-	Function140 = 140, Function141, Function142, Function143, Function144, Function145, Function146, Function147, Function148, Function149,
-	Function150 = 150, Function151, Function152, Function153, Function154, Function155, Function156, Function157, Function158, Function159,
-	Function160 = 160, Function161, Function162, Function163, Function164, Function165, Function166, Function167, Function168, Function169,
-	Function170 = 170
+	abs = 0, acquireexceptionobject, addr, allocmemcount, allocmemsize, ansitoutf8, append, arctan, assert, asserterrorproc,
+	assigned = 10, assignfile, beginthread, blockread, blockwrite, @break, chdir, chr, close, closefile,
+	cmdline = 20, cmdshow, compilerversion, comptocurrency, comptodouble, concat, @continue, copy, cos, dec,
+	default8087cw = 30, defaulttextlinebreakstyle, delete, dispose, doubletocomp, endthread, enummodules, enumresourcemodules, eof, eoln,
+	erase = 40, erroraddr, errorproc, erroutput, exceptaddr, exceptobject, exceptproc, exclude, exit, exitcode,
+	exitproc = 50, exitprocessproc, exp, fileaccessrights, filemode, filepos, filesize, fillchar, finalize, findclasshinstance,
+	findhinstance = 60, findresourcehinstance, flush, frac, freemem, get8087cw, getdir, getlasterror, getmem, getmemorymanager,
+	getmodulefilename = 70, getvariantmanager, halt, heapallocflags, hi, high, inc, include, initialize, initproc,
+	input = 80, insert, @int, ioresult, isconsole, islibrary, ismemorymanagerset, ismultithread, isvariantmanagerset, jitenable,
+	length = 90, libmodulelist, ln, lo, low, maininstance, mainthreadid, maxint, maxlongint, mkdir,
+	move = 100, @new, noerrmsg, odd, olestrtostring, olestrtostrvar, ord, output, paramcount, paramstr,
+	pi = 110, pos, pred, ptr, pucs4chars, random, randomize, randseed, read, readln,
+	reallocmem = 120, releaseexceptionobject, rename, reset, rewrite, rmdir, round, rtlversion, runerror, seek,
+	seekeof = 130, seekeoln, set8087cw, setlength, setlinebreakstyle, setmemorymanager, setstring, settextbuf, setvariantmanager, sin,
+	@sizeof = 140, slice, sqr, sqrt, str, stringofchar, stringtoolestr, stringtowidechar, succ, swap,
+	trunc = 150, truncate, typeinfo, ucs4stringtowidestring, unicodetoutf8, uniquestring, upcase, utf8decode, utf8encode, utf8toansi,
+	utf8tounicode = 160, val, vararrayredim, varclear, widecharlentostring, widecharlentostrvar, widechartostring, widechartostrvar, widestringtoucs4string, write,
+	writeln = 170
 }
 
 /// <summary>
-/// Code258 is the last member, so values run from 0 to 258. The upper end does not fit in a byte,
+/// WrapText is the last member, so values run from 0 to 258. The upper end does not fit in a byte,
 /// which holds at most 255.
 /// </summary>
 public enum SysUtilsFunctionCode
 {
-	Code0 = 0, Code1, Code2, Code3, Code4, Code5, Code6, Code7, Code8, Code9,
-	Code10 = 10, Code11, Code12, Code13, Code14, Code15, Code16, Code17, Code18, Code19,
-	Code20 = 20, Code21, Code22, Code23, Code24, Code25, Code26, Code27, Code28, Code29,
-	Code30 = 30, Code31, Code32, Code33, Code34, Code35, Code36, Code37, Code38, Code39,
-	Code40 = 40, Code41, Code42, Code43, Code44, Code45, Code46, Code47, Code48, Code49,
-	Code50 = 50, Code51, Code52, Code53, Code54, Code55, Code56, Code57, Code58, Code59,
-	Code60 = 60, Code61, Code62, Code63, Code64, Code65, Code66, Code67, Code68, Code69,
-	Code70 = 70, Code71, Code72, Code73, Code74, Code75, Code76, Code77, Code78, Code79,
-	Code80 = 80, Code81, Code82, Code83, Code84, Code85, Code86, Code87, Code88, Code89,
-	Code90 = 90, Code91, Code92, Code93, Code94, Code95, Code96, Code97, Code98, Code99,
-	Code100 = 100, Code101, Code102, Code103, Code104, Code105, Code106, Code107, Code108, Code109,
-	Code110 = 110, Code111, Code112, Code113, Code114, Code115, Code116, Code117, Code118, Code119,
-	Code120 = 120, Code121, Code122, Code123, Code124, Code125, Code126, Code127, Code128, Code129,
-	Code130 = 130, Code131, Code132, Code133, Code134, Code135, Code136, Code137, Code138, Code139,
-	Code140 = 140, Code141, Code142, Code143, Code144, Code145, Code146, Code147, Code148, Code149,
-	Code150 = 150, Code151, Code152, Code153, Code154, Code155, Code156, Code157, Code158, Code159,
-	Code160 = 160, Code161, Code162, Code163, Code164, Code165, Code166, Code167, Code168, Code169,
-	Code170 = 170, Code171, Code172, Code173, Code174, Code175, Code176, Code177, Code178, Code179,
-	Code180 = 180, Code181, Code182, Code183, Code184, Code185, Code186, Code187, Code188, Code189,
-	Code190 = 190, Code191, Code192, Code193, Code194, Code195, Code196, Code197, Code198, Code199,
-	Code200 = 200, Code201, Code202, Code203, Code204, Code205, Code206, Code207, Code208, Code209,
-	Code210 = 210, Code211, Code212, Code213, Code214, Code215, Code216, Code217, Code218, Code219,
-	Code220 = 220, Code221, Code222, Code223, Code224, Code225, Code226, Code227, Code228, Code229,
-	Code230 = 230, Code231, Code232, Code233, Code234, Code235, Code236, Code237, Code238, Code239,
-	Code240 = 240, Code241, Code242, Code243, Code244, Code245, Code246, Code247, Code248, Code249,
-	Code250 = 250, Code251, Code252, Code253, Code254, Code255, Code256, Code257, Code258
+	Abort = 0, AddExitProc, AddTerminateProc, AdjustLineBreaks, AllocMem, AnsiCompareFileName, AnsiCompareStr, AnsiCompareText, AnsiDequotedStr, AnsiExtractQuotedStr,
+	AnsiLastChar = 10, AnsiLowerCase, AnsiLowerCaseFileName, AnsiPos, AnsiQuotedStr, AnsiSameStr, AnsiSameText, AnsiStrComp, AnsiStrIComp, AnsiStrLastChar,
+	AnsiStrLComp = 20, AnsiStrLIComp, AnsiStrLower, AnsiStrPos, AnsiStrRScan, AnsiStrScan, AnsiStrUpper, AnsiUpperCase, AnsiUpperCaseFileName, AppendStr,
+	AssignStr = 30, Beep, BoolToStr, ByteToCharIndex, ByteToCharLen, ByteType, CallTerminateProcs, ChangeFileExt, CharLength, CharToByteIndex,
+	CharToByteLen = 40, CompareMem, CompareStr, CompareText, CreateDir, CreateGuid, CurrentYear, CurrToStr, CurrToStrF, Date,
+	DateDelta = 50, DateTimeToFileDate, DateTimeToStr, DateTimeToString, DateTimeToSystemTime, DateTimeToTimeStamp, DateToStr, DayOfWeek, DecodeDate, DecodeDateFully,
+	DecodeTime = 60, DeleteFile, DirectoryExists, DiskFree, DiskSize, DisposeStr, DllProc, EncodeDate, EncodeTime, ExceptionErrorMessage,
+	ExcludeTrailingBackslash = 70, ExcludeTrailingPathDelimiter, ExpandFileName, ExpandFileNameCase, ExpandUNCFileName, ExtractFileDir, ExtractFileDrive, ExtractFileExt, ExtractFileName, ExtractFilePath,
+	ExtractRelativePath = 80, ExtractShortPathName, FalseBoolStrs, FileAge, FileClose, FileCreate, FileDateToDateTime, FileExists, FileGetAttr, FileGetDate,
+	FileIsReadOnly = 90, FileOpen, FileRead, FileSearch, FileSeek, FileSetAttr, FileSetDate, FileSetReadOnly, FileWrite, FinalizePackage,
+	FindClose = 100, FindCmdLineSwitch, FindFirst, FindNext, FloatToCurr, FloatToDateTime, FloatToDecimal, FloatToStr, FloatToStrF, FloatToText,
+	FloatToTextFmt = 110, FmtLoadStr, FmtStr, ForceDirectories, Format, FormatBuf, FormatCurr, FormatDateTime, FormatFloat, FreeAndNil,
+	GetCurrentDir = 120, GetEnvironmentVariable, GetFileVersion, GetFormatSettings, GetLocaleFormatSettings, GetModuleName, GetPackageDescription, GetPackageInfo, GetTime, GuidToString,
+	HInstance = 130, IncAMonth, IncludeTrailingBackslash, IncludeTrailingPathDelimiter, IncMonth, InitializePackage, InterlockedDecrement, InterlockedExchange, InterlockedExchangeAdd, InterlockedIncrement,
+	IntToHex = 140, IntToStr, IsDelimiter, IsEqualGuid, IsLeapYear, IsPathDelimiter, IsValidIdent, Languages, LastDelimiter, LeadBytes,
+	LoadPackage = 150, LoadStr, LowerCase, MsecsToTimeStamp, NewStr, NextCharIndex, Now, NullStr, OutOfMemoryError, QuotedStr,
+	RaiseLastOSError = 160, RaiseLastWin32Error, RemoveDir, RenameFile, ReplaceDate, ReplaceTime, SafeLoadLibrary, SameFileName, SameText, SetCurrentDir,
+	ShowException = 170, Sleep, StrAlloc, StrBufSize, StrByteType, StrCat, StrCharLength, StrComp, StrCopy, StrDispose,
+	StrECopy = 180, StrEnd, StrFmt, StrIComp, StringReplace, StringToGuid, StrLCat, StrLComp, StrLCopy, StrLen,
+	StrLFmt = 190, StrLIComp, StrLower, StrMove, StrNew, StrNextChar, StrPas, StrPCopy, StrPLCopy, StrPos,
+	StrRScan = 200, StrScan, StrToBool, StrToBoolDef, StrToCurr, StrToCurrDef, StrToDate, StrToDateDef, StrToDateTime, StrToDateTimeDef,
+	StrToFloat = 210, StrToFloatDef, StrToInt, StrToInt64, StrToInt64Def, StrToIntDef, StrToTime, StrToTimeDef, StrUpper, Supports,
+	SysErrorMessage = 220, SystemTimeToDateTime, TextToFloat, Time, TimeStampToDateTime, TimeStampToMsecs, TimeToStr, Trim, TrimLeft, TrimRight,
+	Trims = 230, TrueBoolStrs, TryEncodeDate, TryEncodeTime, TryFloatToCurr, TryFloatToDateTime, TryStrToBool, TryStrToCurr, TryStrToDate, TryStrToDateTime,
+	TryStrToFloat = 240, TryStrToInt, TryStrToInt64, TryStrToTime, UnixDateDelta, UnloadPackage, UpperCase, WideCompareStr, WideCompareText, WideFmtStr,
+	WideFormat = 250, WideFormatBuf, WideLowerCase, WideSameStr, WideSameText, WideUpperCase, Win32Check, Win32Platform, WrapText
 }
 
 public enum GeometryFunctionCode
 {
 	/// <summary>
-	/// This enum has no explicit anchors after Code0, so an inserted member silently renumbers
+	/// This enum has no explicit anchors after Bounds, so an inserted member silently renumbers
 	/// every member after it.
 	/// </summary>
-	Code0 = 0, Code1, Code2, Code3, Code4, Code5, Code6, Code7, Code8
+	Bounds = 0, CenterPoint, IntersectRect, IsRectEmpty, OffsetRect, Point, PtInRect, Rect, UnionRect
 }
 
 /// <summary>
-/// Code56 is the last member, so valid values run from 0 to 56.
+/// VarTypeIsValidElementType is the last member, so valid values run from 0 to 56.
 /// </summary>
 public enum VariantFunctionCode
 {
-	Code0 = 0, Code1, Code2, Code3, Code4, Code5, Code6, Code7, Code8, Code9,
-	Code10 = 10, Code11, Code12, Code13, Code14, Code15, Code16, Code17, Code18, Code19,
-	Code20 = 20, Code21, Code22, Code23, Code24, Code25, Code26, Code27, Code28, Code29,
-	Code30 = 30, Code31, Code32, Code33, Code34, Code35, Code36, Code37, Code38, Code39,
-	Code40 = 40, Code41, Code42, Code43, Code44, Code45, Code46, Code47, Code48, Code49,
-	Code50 = 50, Code51, Code52, Code53, Code54, Code55, Code56
+	DynArrayFromVariant = 0, DynArrayToVariant, FindCustomVariantType, FindVarData, HandleConversionException, Null, Unassigned, VarArrayCreate, VarArrayCreateError, VarArrayDimCount,
+	VarArrayGet = 10, VarArrayHighBound, VarArrayLock, VarArrayLowBound, VarArrayOf, VarArrayPut, VarArrayRef, VarArrayUnlock, VarAsError, VarAsType,
+	VarCastError = 20, VarCheckEmpty, VarCompareValue, VarCopyNoInd, VarDispProc, VarEnsureRange, VarFromDateTime, VarInRange, VarInvalidNullOp, VarInvalidOp,
+	VarIsArray = 30, VarIsByRef, VarIsClear, VarIsCustom, VarIsEmpty, VarIsEmptyParam, VarIsError, VarIsFloat, VarIsNull, VarIsNumeric,
+	VarIsOrdinal = 40, VarIsStr, VarIsType, VarOverflowError, VarRangeCheckError, VarResultCheck, VarSameValue, VarSupports, VarToDateTime, VarToStr,
+	VarToStrDef = 50, VarToWideStr, VarToWideStrDef, VarType, VarTypeAsText, VarTypeIsValidArrayType, VarTypeIsValidElementType
+}
+
+/// <summary>
+/// Values are positions in ApiCallConverter.UnitFunctionMembersList, which getCode casts the found
+/// index to. Yield is the last member, so valid values run from 0 to 408.
+/// </summary>
+public enum ApiFunction
+{
+	AbortDoc = 0, AdjustWindowRectEx, AnimateWindow, Arc, BeginDeferWindowPos, BeginPaint, BitBlt, BringWindowToTop, CallNextHookEx, CallWindowProc,
+	CheckMenuItem = 10, ChildWindowFromPoint, Chord, ClientToScreen, CloseClipboard, CloseEnhMetaFile, CloseHandle, Cmyk, CombineRgn, CopyEnhMetaFile,
+	CopyIcon = 20, CreateAcceleratorTable, CreateBitmap, CreateBrushIndirect, CreateCompatibleBitmap, CreateCompatibleDC, CreateDC, CreateDialog, CreateDialogA, CreateDialogIndirect,
+	CreateDialogIndirectA = 30, CreateDialogIndirectParam, CreateDialogIndirectParamA, CreateDialogIndirectParamW, CreateDialogIndirectW, CreateDialogParam, CreateDialogParamA, CreateDialogParamW, CreateDialogW, CreateEvent,
+	CreateFontIndirect = 40, CreateIC, CreateMenu, CreatePalette, CreatePen, CreatePenIndirect, CreatePopupMenu, CreateRectRgn, CreateSolidBrush, CreateThread,
+	CreateWindow = 50, CreateWindowA, CreateWindowEx, CreateWindowExA, CreateWindowExW, CreateWindowW, DeferWindowPos, DefFrameProc, DefHookProc, DefineHandleTable,
+	DefMDIChildProc = 60, DefWindowProc, DeleteCriticalSection, DeleteDC, DeleteEnhMetaFile, DeleteMenu, DeleteObject, DestroyCursor, DestroyIcon, DestroyMenu,
+	DestroyWindow = 70, DialogBox, DialogBoxA, DialogBoxIndirect, DialogBoxIndirectA, DialogBoxIndirectParam, DialogBoxIndirectParamA, DialogBoxIndirectParamW, DialogBoxIndirectW, DialogBoxParam,
+	DialogBoxParamA = 80, DialogBoxParamW, DialogBoxW, DispatchMessage, DrawEdge, DrawFocusRect, DrawFrameControl, DrawIcon, DrawIconEx, DrawMenuBar,
+	DrawText = 90, Ellipse, EmptyClipboard, EnableMenuItem, EnableWindow, EndDeferWindowPos, EndDoc, EndPage, EndPaint, EnterCriticalSection,
+	EnumFontFamiliesEx = 100, EnumFonts, EnumTaskWindows, EnumThreadWindows, EnumWindows, ExcludeClipRect, ExitWindows, ExitWindowsEx, ExtCreatePen, ExtFloodFill,
+	ExtTextOut = 110, Failed, FileTimeToDosDateTime, FileTimeToLocalFileTime, FillRect, FindClose, FindFirstFile, FindNextFile, FindWindow, FindWindowEx,
+	FormatMessage = 120, FrameRect, FreeLibrary, FreeModule, FreeProcInstance, GetActiveWindow, GetBrushOrgEx, GetBValue, GetCapture, GetCaretPos,
+	GetClassInfo = 130, GetClassName, GetClientRect, GetClipboardData, GetClipBox, GetClipRgn, GetCurrentPositionEx, GetCurrentProcessId, GetCurrentThreadId, GetCurrentTime,
+	GetCursor = 140, GetCursorPos, GetCValue, GetDC, GetDCEx, GetDCOrgEx, GetDesktopWindow, GetDeviceCaps, GetDIBits, GetDiskFreeSpaceEx,
+	GetDlgItem = 150, GetDoubleClickTime, GetDriveType, GetEnhMetaFileDescription, GetFileVersionInfo, GetFileVersionInfoSize, GetFocus, GetForegroundWindow, GetFreeSpace, GetGValue,
+	GetKeyboardLayout = 160, GetKeyboardState, GetKeyNameText, GetKeyState, GetKValue, GetLastActivePopup, GetLastError, GetLocaleInfo, GetLogicalDrives, GetMenu,
+	GetMenuItemCount = 170, GetMenuItemId, GetMenuState, GetMenuString, GetMessagePos, GetMessageTime, GetModuleFileName, GetModuleHandle, GetMValue, GetNextWindow,
+	GetObject = 180, GetPaletteEntries, GetParent, GetPixel, GetPrivateProfileString, GetProcAddress, GetProfileInt, GetProp, GetRgnBox, GetRValue,
+	GetScrollInfo = 190, GetScrollPos, GetScrollRange, GetShortPathName, GetStartupInfo, GetStockObject, GetSubMenu, GetSysColor, GetSysColorBrush, GetSystemMenu,
+	GetSystemMetrics = 200, GetTextExtentPoint, GetTextExtentPoint32, GetTextMetrics, GetTickCount, GetTopWindow, GetUpdateRect, GetVersion, GetVersionEx, GetVolumeInformation,
+	GetWindow = 210, GetWindowDC, GetWindowLong, GetWindowOrgEx, GetWindowPlacement, GetWindowRect, GetWindowTask, GetWindowText, GetWindowThreadProcessId, GetYValue,
+	GlobalAddAtom = 220, GlobalAlloc, GlobalDeleteAtom, GlobalFindAtom, GlobalFree, GlobalLock, GlobalSize, GlobalUnlock, GradientFill, HiByte,
+	HiWord = 230, HresultCode, HresultFacility, HresultFromNT, HresultFromWin32, HresultSeverity, HWndMsWheel, InflateRect, InitializeCriticalSection, InsertMenu,
+	InsertMenuItem = 240, IntersectClipRect, IntersectRect, InvalidateRect, IsCharAlpha, IsCharAlphaNumeric, IsChild, IsClipboardFormatAvailable, IsDialogMessage, IsError,
+	IsIconic = 250, IsWindow, IsWindowEnabled, IsWindowVisible, IsZoomed, KillTimer, LeaveCriticalSection, LimitEMSPages, LineTo, LoadBitmap,
+	LoadCursor = 260, LoadIcon, LoadLibrary, LockWindowUpdate, MakeLong, MakeLparam, MakeLresult, MakeProcInstance, MakeResult, MakeRop4,
+	MakeWord = 270, MakeWparam, MapVirtualKey, MapWindowPoints, MaskBlt, MessageBeep, MessageBox, MoveToEx, MulDiv, OffsetRect,
+	OpenClipboard = 280, PaletteIndex, PaletteRGB, PatBlt, PeekMessage, Pie, PlayEnhMetaFile, PointToSmallPoint, PolyBezier, PolyBezierTo,
+	Polygon = 290, Polyline, PolyPolyline, PostAppMessage, PostAppMessageA, PostAppMessageW, PostMessage, PostQuitMessage, PostThreadMessage, PostThreadMessageA,
+	PostThreadMessageW = 300, PtInRect, RealizePalette, Rectangle, RectVisible, RedrawWindow, RegCloseKey, RegConnectRegistry, RegCreateKeyEx, RegDeleteKey,
+	RegDeleteValue = 310, RegEnumKeyEx, RegEnumValue, RegFlushKey, RegisterClass, RegisterWindowMessage, RegLoadKey, RegOpenKeyEx, RegQueryInfoKey, RegQueryValueEx,
+	RegReplaceKey = 320, RegRestoreKey, RegSaveKey, RegSetValueEx, RegUnloadKey, ReleaseCapture, ReleaseDC, RemoveMenu, RemoveProp, ResetEvent,
+	RestoreDC = 330, RGB, RoundRect, SaveDC, ScreenToClient, ScrollWindow, ScrollWindowEx, SelectClipRgn, SelectObject, SelectPalette,
+	SendDlgItemMessage = 340, SendMessage, SetAbortProc, SetActiveWindow, SetBitmapBits, SetBkColor, SetBkMode, SetBrushOrgEx, SetCapture, SetClassLong,
+	SetClipboardData = 350, SetCursor, SetCursorPos, SetErrorMode, SetEvent, SetFocus, SetForegroundWindow, SetKeyboardState, SetLayeredWindowAttributes, SetMapMode,
+	SetMenu = 360, SetParent, SetPixel, SetRect, SetROP2, SetScrollInfo, SetScrollPos, SetScrollRange, SetStretchBltMode, SetSwapAreaSize,
+	SetTextColor = 370, SetThreadLocale, SetTimer, SetViewportExtEx, SetViewportOrgEx, SetWindowExtEx, SetWindowLong, SetWindowOrgEx, SetWindowPlacement, SetWindowPos,
+	SetWindowsHookEx = 380, SetWindowText, ShowOwnedPopups, ShowWindow, SmallPointToPoint, StartDoc, StartPage, StretchBlt, StretchDIBits, Succeeded,
+	SystemParametersInfo = 390, TextOut, TrackPopupMenu, TranslateMDISysAccel, TranslateMessage, UnhookWindowsHookEx, UnlockResource, UnrealizeObject, UnregisterClass, UpdateWindow,
+	ValidateRect = 400, VerQueryValue, WaitForSingleObject, WaitMessage, WindowFromPoint, WNetGetConnection, WNetGetUniversalName, WritePrivateProfileString, Yield
 }

@@ -28,17 +28,17 @@ public class ExpressionEmitter
 		{
 			// Numeric literals carry their parsed value; text Double.Parse rejects, such as hex
 			// forms, falls back to value 0 below while the text is kept as written.
-			walk.Options.Add(node.ArgName,Double.Parse(node.ArgName),new TypeReference(node.Kind));
+			walk.Options.PushNumber(node.ArgName,Double.Parse(node.ArgName),new TypeReference(node.Kind));
 		}
 		catch
 		{
-			walk.Options.Add(node.ArgName,0,new TypeReference(node.Kind));
+			walk.Options.PushNumber(node.ArgName,0,new TypeReference(node.Kind));
 		}
 	}
 
 	public void EmitStringLiteral(ParameterSpec node)
 	{
-		walk.Options.Add(node.ArgName,0,new TypeReference(node.Kind));
+		walk.Options.PushNumber(node.ArgName,0,new TypeReference(node.Kind));
 	}
 
 	public void EmitBoolean(bool isTrue)
@@ -46,31 +46,31 @@ public class ExpressionEmitter
 		if (isTrue) 
 		{
 			// True is stored with value -1 and false with 0, so a bitwise not of true gives false.
-			walk.Options.Add("true",-1,CommonTypes.BoolType);
+			walk.Options.PushNumber("true",-1,CommonTypes.BoolType);
 		} 
 		else 
 		{
-			walk.Options.Add("false",0,CommonTypes.BoolType);
+			walk.Options.PushNumber("false",0,CommonTypes.BoolType);
 		}
 	}
 
 	public void EmitNullLiteral()
 	{
-		walk.Options.Add("null",CommonTypes.NullType);
+		walk.Options.PushTyped("null",CommonTypes.NullType);
 	}
 
 
 	public void EmitNullReference()
 	{
 
-		walk.Options.Add("null",CommonTypes.AnyType);
+		walk.Options.PushTyped("null",CommonTypes.AnyType);
 	}
 
 	public void EmitNegation()
 	{
 		// Every unary emitter pops one operand and pushes one result, so the stack depth is
 		// unchanged.
-		ExprNode stax=walk.Options.removeLast(1);
+		ExprNode stax=walk.Options.DetachFromEnd(1);
 		TypeKind typeHolder=stax.GetKind();
 
 		// An object operand is dropped and replaced by a null literal; its text is not kept.
@@ -80,7 +80,7 @@ public class ExpressionEmitter
 		}
 		else if(typeHolder ==TypeKind.Boolean)
 		{
-			walk.Options.Add("!"+stax.GetText(),CommonTypes.BoolType);
+			walk.Options.PushTyped("!"+stax.GetText(),CommonTypes.BoolType);
 		}
 		else
 		{
@@ -102,7 +102,7 @@ public class ExpressionEmitter
 			}
 			newText+=stax.GetText();
 
-			walk.Options.Add(newText,wt);			
+			walk.Options.PushTyped(newText,wt);			
 		}
 	}
 
@@ -121,20 +121,20 @@ public class ExpressionEmitter
 
 	public void EmitUnaryPlus()
 	{
-		ExprNode stax=walk.Options.removeLast(1);
+		ExprNode stax=walk.Options.DetachFromEnd(1);
 		// The leading space keeps a sign from merging with a preceding operator, e.g. "a - -b"
 		// rather than "a --b".
 		String newText=" +"+stax.GetText();
 
-		walk.Options.Add(newText,stax.GetTypeInfo());
+		walk.Options.PushTyped(newText,stax.GetTypeInfo());
 	}
 
 	public void EmitUnaryMinus()
 	{
-		ExprNode stax=walk.Options.removeLast(1);
+		ExprNode stax=walk.Options.DetachFromEnd(1);
 		String newText=" -"+stax.GetText();
 
-		walk.Options.Add(newText,stax.GetTypeInfo());
+		walk.Options.PushTyped(newText,stax.GetTypeInfo());
 	}
 
 	public void EmitCharOperator(ParameterSpec node)
@@ -151,7 +151,7 @@ public class ExpressionEmitter
 
 		// Pops two nodes; stax2 is the left operand and GetNext() the right, so output keeps
 		// source order.
-		ExprNode stax2=walk.Options.removeLast(2);
+		ExprNode stax2=walk.Options.DetachFromEnd(2);
 
 		String strNew=null;
 
@@ -182,13 +182,13 @@ public class ExpressionEmitter
 			case '+':
 				strNew =stax2.GetText() + " + "+ stax2.GetNext().GetText();
 				
-				walk.Options.Add(strNew,CommonTypes.ForTypeKind(typeHolder));
+				walk.Options.PushTyped(strNew,CommonTypes.ForTypeKind(typeHolder));
 				break;
 			case '-':
 				strNew =stax2.GetText();
 				strNew+=" - ";
 				strNew+=stax2.GetNext().GetText();
-				walk.Options.Add(strNew,CommonTypes.ForTypeKind(typeHolder));
+				walk.Options.PushTyped(strNew,CommonTypes.ForTypeKind(typeHolder));
 				break;
 			case '*':
 				// Multiplication is always typed Double, whatever the operand kinds.
@@ -196,14 +196,14 @@ public class ExpressionEmitter
 				strNew =stax2.GetText();
 				strNew+=" * ";
 				strNew+=stax2.GetNext().GetText();
-				walk.Options.Add(strNew,CommonTypes.ForTypeKind(typeHolder));
+				walk.Options.PushTyped(strNew,CommonTypes.ForTypeKind(typeHolder));
 				break;
 			case 'M':
 				typeHolder =TypeKind.Int32;
 				strNew =stax2.GetText();
 				strNew+=" % ";
 				strNew+=stax2.GetNext().GetText();
-				walk.Options.Add(strNew,CommonTypes.Int32Type.Clone());
+				walk.Options.PushTyped(strNew,CommonTypes.Int32Type.Clone());
 				break;
 			case 'D':
 				strNew =stax2.GetText();
@@ -211,49 +211,49 @@ public class ExpressionEmitter
 				strNew+=stax2.GetNext().GetText();
 				// Unlike '/', this builds a fresh TypeReference from the widened kind rather than
 				// going through ForTypeKind.
-				walk.Options.Add(strNew,new TypeReference(typeHolder));
+				walk.Options.PushTyped(strNew,new TypeReference(typeHolder));
 				break;
 			case '/':
 				strNew =stax2.GetText();
 				strNew+=" / ";
 				strNew+=stax2.GetNext().GetText();
-				walk.Options.Add(strNew,CommonTypes.ForTypeKind(typeHolder));
+				walk.Options.PushTyped(strNew,CommonTypes.ForTypeKind(typeHolder));
 				break;
 			case '>':
 				strNew =stax2.GetText();
 				strNew+=" > ";
 				strNew+=stax2.GetNext().GetText();
-				walk.Options.Add(strNew,CommonTypes.BoolType);
+				walk.Options.PushTyped(strNew,CommonTypes.BoolType);
 				break;
 			case '<':
 				strNew =stax2.GetText();
 				strNew+=" < ";
 				strNew+=stax2.GetNext().GetText();
-				walk.Options.Add(strNew,CommonTypes.BoolType);
+				walk.Options.PushTyped(strNew,CommonTypes.BoolType);
 				break;
 			case '=':
 				strNew =stax2.GetText();
 				strNew+=" == ";
 				strNew+=stax2.GetNext().GetText();
-				walk.Options.Add(strNew,CommonTypes.BoolType);
+				walk.Options.PushTyped(strNew,CommonTypes.BoolType);
 				break;
 			case 'N':
 				strNew =stax2.GetText();
 				strNew+=" != ";
 				strNew+=stax2.GetNext().GetText();
-				walk.Options.Add(strNew,CommonTypes.BoolType);
+				walk.Options.PushTyped(strNew,CommonTypes.BoolType);
 				break;
 			case 'L':
 				strNew =stax2.GetText();
 				strNew+=" <= ";
 				strNew+=stax2.GetNext().GetText();
-				walk.Options.Add(strNew,CommonTypes.BoolType);
+				walk.Options.PushTyped(strNew,CommonTypes.BoolType);
 				break;
 			case 'G':
 				strNew =stax2.GetText();
 				strNew+=" >= ";
 				strNew+=stax2.GetNext().GetText();
-				walk.Options.Add(strNew,CommonTypes.BoolType);
+				walk.Options.PushTyped(strNew,CommonTypes.BoolType);
 				break;
 			case 'A':
 				// strNew starts null here; appending to a null string in C# yields just the
@@ -263,21 +263,21 @@ public class ExpressionEmitter
 					strNew +=stax2.GetText();
 					strNew+=" && ";
 					strNew+=stax2.GetNext().GetText();
-					walk.Options.Add(strNew,CommonTypes.BoolType);						
+					walk.Options.PushTyped(strNew,CommonTypes.BoolType);						
 				}
 				else if (typeHolder ==TypeKind.Int32 || typeHolder==TypeKind.Int64 || typeHolder==TypeKind.Double)
 				{
 					strNew +=stax2.GetText();
 					strNew+=" & ";
 					strNew+=stax2.GetNext().GetText();
-					walk.Options.Add(strNew,CommonTypes.Int32Type.Clone());	
+					walk.Options.PushTyped(strNew,CommonTypes.Int32Type.Clone());	
 				}
 				else
 				{
 					strNew +=stax2.GetText();
 					strNew+=" && ";
 					strNew+=stax2.GetNext().GetText();
-					walk.Options.Add(strNew,CommonTypes.BoolType);					
+					walk.Options.PushTyped(strNew,CommonTypes.BoolType);					
 				}
 				break;
 			case 'O':  //逻辑或
@@ -286,21 +286,21 @@ public class ExpressionEmitter
 					strNew +=stax2.GetText();
 					strNew+=" || ";
 					strNew+=stax2.GetNext().GetText();
-					walk.Options.Add(strNew,CommonTypes.BoolType);						
+					walk.Options.PushTyped(strNew,CommonTypes.BoolType);						
 				}
 				else if (typeHolder ==TypeKind.Int32 || typeHolder==TypeKind.Int64 || typeHolder==TypeKind.Double)
 				{
 					strNew +=stax2.GetText();
 					strNew+=" | ";
 					strNew+=stax2.GetNext().GetText();
-					walk.Options.Add(strNew,CommonTypes.Int32Type.Clone());	
+					walk.Options.PushTyped(strNew,CommonTypes.Int32Type.Clone());	
 				}
 				else
 				{
 					strNew +=stax2.GetText();
 					strNew+=" || ";
 					strNew+=stax2.GetNext().GetText();
-					walk.Options.Add(strNew,CommonTypes.BoolType);					
+					walk.Options.PushTyped(strNew,CommonTypes.BoolType);					
 				}
 				break;
 			case 'X':
@@ -308,18 +308,18 @@ public class ExpressionEmitter
 				strNew =stax2.GetText();
 				strNew+=" ^ ";
 				strNew+=stax2.GetNext().GetText();
-				walk.Options.Add(strNew,CommonTypes.ForTypeKind(typeHolder));	
+				walk.Options.PushTyped(strNew,CommonTypes.ForTypeKind(typeHolder));	
 				break;
 			case 'S':
 				strNew =stax2.GetText();
 				strNew+=" is ";
 				strNew+=stax2.GetNext().GetText();
-				walk.Options.Add(strNew,CommonTypes.BoolType);					
+				walk.Options.PushTyped(strNew,CommonTypes.BoolType);					
 				break;
 			case 'B':
 				strNew =stax2.GetText() +" as "+ stax2.GetNext().GetText();
 				// The result takes the type of the right operand, the target type of the cast.
-				walk.Options.Add(strNew,stax2.GetNext().GetTypeInfo());					
+				walk.Options.PushTyped(strNew,stax2.GetNext().GetTypeInfo());					
 				break;
 			case 'I': //IN
 
@@ -332,7 +332,7 @@ public class ExpressionEmitter
 					strNew = varExpr+" >= "+ wt.leftText;
 					strNew+= " && ";
 					strNew+= varExpr+"<= "+wt.rightText;
-					walk.Options.Add(strNew,CommonTypes.BoolType);
+					walk.Options.PushTyped(strNew,CommonTypes.BoolType);
 				}
 				else
 				{
@@ -342,7 +342,7 @@ public class ExpressionEmitter
 					strNew ="new ArrayList("+strNew+")";
 					strNew +=".Contains(";
 					strNew+=stax2.GetText() +")";
-					walk.Options.Add(strNew,CommonTypes.BoolType);					
+					walk.Options.PushTyped(strNew,CommonTypes.BoolType);					
 				}
 
 				break;
@@ -350,13 +350,13 @@ public class ExpressionEmitter
 				strNew =stax2.GetText();
 				strNew+=" << ";
 				strNew+=stax2.GetNext().GetText();
-				walk.Options.Add(strNew,CommonTypes.Int32Type);	
+				walk.Options.PushTyped(strNew,CommonTypes.Int32Type);	
 				break;
 			case 'R':
 				strNew =stax2.GetText();
 				strNew+=" >> ";
 				strNew+=stax2.GetNext().GetText();
-				walk.Options.Add(strNew,CommonTypes.Int32Type);	
+				walk.Options.PushTyped(strNew,CommonTypes.Int32Type);	
 				break;
 			// These operator codes consume both operands and push nothing, so the stack shrinks by
 			// two.
@@ -397,7 +397,7 @@ public class ExpressionEmitter
 	
 	public void EmitGroupedOperand()
 	{
-		ExprNode stax=walk.Options.removeLast(1);			
+		ExprNode stax=walk.Options.DetachFromEnd(1);			
 		string strNew=null;
 		// Parentheses are added only when the operand text is not a single token, e.g. "a + b"
 		// becomes "(a + b)" but "x" stays "x".
@@ -410,7 +410,7 @@ public class ExpressionEmitter
 			strNew="("+stax.GetText()+")";
 		}
 		
-		walk.Options.Add(strNew,stax.GetTypeInfo());	
+		walk.Options.PushTyped(strNew,stax.GetTypeInfo());	
 		
 	}
 
@@ -472,7 +472,7 @@ public class ExpressionEmitter
 	{
 		// Pops two nodes, unlinks them and pushes the second with the first attached as its owner,
 		// so only one entry returns to the stack.
-		ExprNode stax=walk.Options.removeLast(2);			
+		ExprNode stax=walk.Options.DetachFromEnd(2);			
 
 
 		ExprNode stax2=stax.GetNext();
@@ -481,6 +481,6 @@ public class ExpressionEmitter
 		stax2.previous=null;
 		stax2.owner=stax;
 
-		walk.Options.Add(stax2);
+		walk.Options.AppendNode(stax2);
 	}
 }

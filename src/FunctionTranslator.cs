@@ -27,7 +27,7 @@ public class FunctionTranslator: TranslatorBase
     {
       // The argument list is pushed so the overload below can pop it back; without this push it
       // would read nothing.
-      unit.Options.Push(args);
+      unit.Options.PushChain(args);
     }
     if (first != null)
     {
@@ -51,8 +51,8 @@ public class FunctionTranslator: TranslatorBase
     {
       // Takes every value on the Options stack as arguments, not only the ones pushed by the
       // caller, so the stack must hold only this call's arguments here.
-      count = unit.Options.GetCount();
-      arg = unit.Options.PopList(count);
+      count = unit.Options.PopArgCount();
+      arg = unit.Options.DetachFromEnd(count);
     }
     string argText = null;
     TypeReference resultType = null;
@@ -234,11 +234,11 @@ public class FunctionTranslator: TranslatorBase
     // Unsupported calls carry no result type, so the expression is pushed untyped.
     if (resultType != null)
     {
-      unit.Options.Push(text, resultType);
+      unit.Options.PushTyped(text, resultType);
     }
     else
     {
-      unit.Options.Push(text);
+      unit.Options.PushName(text);
     }
   }
   #endregion Public functions and procedures

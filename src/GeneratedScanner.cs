@@ -37,7 +37,7 @@ public class ParserBase
     }
 }
 
-public class Parser : ParserBase
+public partial class Parser : ParserBase
 {
     public static int[] ExceptionTable;
     public static int[] ActionTable;

@@ -22,7 +22,7 @@ public class GraphicsTranslator : TranslatorBase
         ExprNode first = args;
         if (args != null)
         {
-            unit.Options.PushArguments(args);
+            unit.Options.PushChain(args);
         }
 
         if (first != null)
@@ -48,8 +48,8 @@ public class GraphicsTranslator : TranslatorBase
 
         if (hasArgs == true)
         {
-            count = unit.Options.CountArguments();
-            arg = unit.Options.PopArguments(count);
+            count = unit.Options.PopArgCount();
+            arg = unit.Options.DetachFromEnd(count);
         }
         TypeReference resultType = null;
 
@@ -124,11 +124,11 @@ public class GraphicsTranslator : TranslatorBase
         }
         if (resultType == null)
         {
-            unit.Options.PushResult(code);
+            unit.Options.PushName(code);
         }
         else
         {
-            unit.Options.PushResult(code, resultType);
+            unit.Options.PushTyped(code, resultType);
         }
     }
 

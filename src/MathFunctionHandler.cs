@@ -143,7 +143,7 @@ public class MathFunctionHandler : TranslatorBase
         ExprNode oldParams = Params;
         if (Params != null)
         {
-            sd.Options.AddArguments(Params);
+            sd.Options.PushChain(Params);
         }
         if (oldParams != null)
         {
@@ -171,8 +171,8 @@ public class MathFunctionHandler : TranslatorBase
         ExprNode paramToken = null;
         if (paramsCounted)
         {
-            pir_countIn = sd.Options.CountArguments();
-            paramToken = sd.Options.TakeArguments(pir_countIn);
+            pir_countIn = sd.Options.PopArgCount();
+            paramToken = sd.Options.DetachFromEnd(pir_countIn);
         }
 
         String paramsStr = null;
@@ -489,11 +489,11 @@ public class MathFunctionHandler : TranslatorBase
         // type.
         if (rt == null)
         {
-            sd.Options.Push(memberName);
+            sd.Options.PushName(memberName);
         }
         else
         {
-            sd.Options.Push(memberName, rt);
+            sd.Options.PushTyped(memberName, rt);
         }
     }
 

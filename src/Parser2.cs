@@ -51,13 +51,13 @@ public class Parser2 : ParserBase {
 	/// stack and the first shift clones E into F.
 	/// </summary>
 	public Parser2(SourceUnit source) {
-		base.F = new ParameterSpec();
-		base.E = new ParameterSpec();
+		base.Value = new ParameterSpec();
+		base.TokenValue = new ParameterSpec();
 		errorFlag = 0;
 		errorCount = 0;
 		lookahead = -1;
 		Scanner = source;
-		dz(source);
+		Initialize(source);
 		IncludeManager manager = new IncludeManager(this);
 		// The whole source is parsed inside the constructor; the result code from Parse is not
 		// kept.
@@ -90,10 +90,10 @@ public class Parser2 : ParserBase {
 
 				// The value is cloned so that later rule actions that change F, such as setting
 				// IsOptional or ArgName, do not change values already on the stack.
-				if (base.F == null) {
-					valueStack[valueTop] = base.F;
+				if (base.Value == null) {
+					valueStack[valueTop] = base.Value;
 				} else {
-					valueStack[valueTop] = (ParameterSpec)base.F.Clone();
+					valueStack[valueTop] = (ParameterSpec)base.Value.Clone();
 				}
 
 				while (true) {
@@ -123,10 +123,10 @@ public class Parser2 : ParserBase {
 							// The token is consumed, and its semantic value from E becomes the new
 							// F that is pushed on the next pass of the outer loop.
 							lookahead = -1;
-							if (base.E == null) {
-								base.F = base.E;
+							if (base.TokenValue == null) {
+								base.Value = base.TokenValue;
 							} else {
-								base.F = (ParameterSpec)base.E.Clone();
+								base.Value = (ParameterSpec)base.TokenValue.Clone();
 							}
 							state = action;
 							if (errorFlag > 0) errorFlag--;
@@ -229,9 +229,9 @@ public class Parser2 : ParserBase {
 						// The default result is a copy of the rule's first symbol value. For an
 						// empty rule this is the slot just above the remaining stack.
 						if (valueStack[valueTop + 1] == null) {
-							base.F = valueStack[valueTop + 1];
+							base.Value = valueStack[valueTop + 1];
 						} else {
-							base.F = (ParameterSpec)valueStack[valueTop + 1].Clone();
+							base.Value = (ParameterSpec)valueStack[valueTop + 1].Clone();
 						}
 						int rule = action;
 						action = RuleSymbol[action];
@@ -246,711 +246,711 @@ public class Parser2 : ParserBase {
 						// Rules not listed keep the default result set above.
 						switch (rule) {
 							case 1:
-							this.G.aot();
+							this.Actions.EndSymbolTable();
 							break;
 							case 7:
-							this.G.N(valueStack[reduceTop - 1]);
+							this.Actions.CloseNamedUnit(valueStack[reduceTop - 1]);
 							break;
 							case 14:
-							this.G.O(valueStack[reduceTop - 1]);
+							this.Actions.CloseNamedBody(valueStack[reduceTop - 1]);
 							break;
 							case 15:
-							base.J.F();
+							base.Converter.ApplyMainBody();
 							break;
 							case 34:
-							this.G.L(valueStack[reduceTop - 2]);
+							this.Actions.CloseNamedScope(valueStack[reduceTop - 2]);
 							break;
 							case 35:
-							this.G.L(valueStack[reduceTop - 1]);
+							this.Actions.CloseNamedScope(valueStack[reduceTop - 1]);
 							break;
 							case 38:
-							Scanner.Resources.D(0);
+							Scanner.Resources.PushArgCount(0);
 							break;
 							case 39:
-							Scanner.Resources.D(Scanner.Resources.D());
+							Scanner.Resources.PushArgCount(Scanner.Resources.PopArgCount());
 							break;
 							case 40:
-							this.G.H(valueStack[reduceTop]);
+							this.Actions.RegisterScopeName(valueStack[reduceTop]);
 							break;
 							case 41:
-							base.J.F();
+							base.Converter.ApplyMainBody();
 							break;
 							case 58:
-							this.G.M(valueStack[reduceTop - 1]);
+							this.Actions.CloseNamedRegion(valueStack[reduceTop - 1]);
 							break;
 							case 64:
-							this.G.apk();
+							this.Actions.FlushAndPop();
 							break;
 							case 65:
-							this.G.apk();
+							this.Actions.FlushAndPop();
 							break;
 							case 67:
-							this.G.api();
+							this.Actions.BeginInitialization();
 							break;
 							case 68:
-							this.G.apj();
+							this.Actions.EndFinalization();
 							break;
 							case 95:
-							this.G.S(valueStack[reduceTop - 2]);
+							this.Actions.DeclareConstantSimple(valueStack[reduceTop - 2]);
 							break;
 							case 111:
-							this.G.aon();
+							this.Actions.EndBlockCleanup();
 							break;
 							case 112:
-							this.G.aon();
+							this.Actions.EndBlockCleanup();
 							break;
 							case 115:
-							this.G.S(valueStack[reduceTop - 2]);
+							this.Actions.DeclareConstantSimple(valueStack[reduceTop - 2]);
 							break;
 							case 116:
-							this.G.R(valueStack[reduceTop - 4]);
+							this.Actions.DeclareConstant(valueStack[reduceTop - 4]);
 							break;
 							case 119:
-							base.I.H(valueStack[reduceTop - 1]);
+							base.Emitter.EmitCharOperator(valueStack[reduceTop - 1]);
 							break;
 							case 121:
-							base.I.H(valueStack[reduceTop - 1]);
+							base.Emitter.EmitCharOperator(valueStack[reduceTop - 1]);
 							break;
 							case 123:
-							base.I.H(valueStack[reduceTop - 1]);
+							base.Emitter.EmitCharOperator(valueStack[reduceTop - 1]);
 							break;
 							case 124:
-							base.H.I(valueStack[reduceTop]);
+							base.Translator.TranslateOrSkip(valueStack[reduceTop]);
 							break;
 							case 127:
-							base.I.D();
+							base.Emitter.EmitNullLiteral();
 							break;
 							case 128:
-							base.I.D();
+							base.Emitter.EmitNullLiteral();
 							break;
 							case 131:
-							base.I.F();
+							base.Emitter.EmitNegation();
 							break;
 							case 132:
-							base.I.G(valueStack[reduceTop - 1]);
+							base.Emitter.EmitUnarySign(valueStack[reduceTop - 1]);
 							break;
 							case 133:
-							base.J.asp();
+							base.Converter.WriteSetLiteral();
 							break;
 							case 134:
 							// These rules pass the last symbol's value up without cloning, so the
 							// same object sits in F and in the released stack slot.
-							base.F = valueStack[reduceTop];
+							base.Value = valueStack[reduceTop];
 							break;
 							case 135:
-							base.F = valueStack[reduceTop];
+							base.Value = valueStack[reduceTop];
 							break;
 							case 136:
-							base.F = base.H.E(valueStack[reduceTop - 1], valueStack[reduceTop]);
+							base.Value = base.Translator.PrepareArgument(valueStack[reduceTop - 1], valueStack[reduceTop]);
 							break;
 							case 137:
 							// Setting IsOptional and IsOut here changes F, which is either the
 							// default copy or a value from an earlier case, before F is pushed.
-							base.F.IsOptional = true;
-							base.F.IsOut = true;
+							base.Value.IsOptional = true;
+							base.Value.IsOut = true;
 							break;
 							case 138:
-							base.F = valueStack[reduceTop];
+							base.Value = valueStack[reduceTop];
 							break;
 							case 139:
-							base.F = valueStack[reduceTop];
+							base.Value = valueStack[reduceTop];
 							break;
 							case 140:
-							base.F.IsOptional = true;
-							base.F.IsOut = false;
+							base.Value.IsOptional = true;
+							base.Value.IsOut = false;
 							break;
 							case 141:
-							Scanner.Options.D(0);
+							Scanner.Options.PushArgCount(0);
 							break;
 							case 142:
-							Scanner.Options.D(Scanner.Options.D());
+							Scanner.Options.PushArgCount(Scanner.Options.PopArgCount());
 							break;
 							case 143:
-							Scanner.Options.D(0);
+							Scanner.Options.PushArgCount(0);
 							break;
 							case 144:
-							Scanner.Options.D(Scanner.Options.D());
+							Scanner.Options.PushArgCount(Scanner.Options.PopArgCount());
 							break;
 							case 145:
-							base.J.D(false);
+							base.Converter.ClearStatementIfFalse(false);
 							break;
 							case 146:
-							base.J.D(true);
+							base.Converter.ClearStatementIfFalse(true);
 							break;
 							case 147:
-							Scanner.Options.D(0);
+							Scanner.Options.PushArgCount(0);
 							break;
 							case 148:
-							Scanner.Options.D(Scanner.Options.D());
+							Scanner.Options.PushArgCount(Scanner.Options.PopArgCount());
 							break;
 							case 150:
-							base.J.R();
+							base.Converter.MakeRange();
 							break;
 							case 151:
-							base.I.E(valueStack[reduceTop]);
+							base.Emitter.EmitLiteral(valueStack[reduceTop]);
 							break;
 							case 152:
-							base.I.D(true);
+							base.Emitter.EmitBoolean(true);
 							break;
 							case 153:
-							base.I.D(false);
+							base.Emitter.EmitBoolean(false);
 							break;
 							case 154:
 							// These rules record a one-character tag in ArgName. Later rules read
 							// it back through valueStack[reduceTop].ArgName, so each tag must stay
 							// distinct and must match what those readers expect.
-							base.F.ArgName = "+";
+							base.Value.ArgName = "+";
 							break;
 							case 155:
-							base.F.ArgName = "-";
+							base.Value.ArgName = "-";
 							break;
 							case 159:
-							base.J.asq();
+							base.Converter.WriteEmptySet();
 							break;
 							case 160:
-							base.J.asr();
+							base.Converter.WriteBracedSet();
 							break;
 							case 161:
-							Scanner.Options.D(0);
+							Scanner.Options.PushArgCount(0);
 							break;
 							case 162:
-							Scanner.Options.D(Scanner.Options.D());
+							Scanner.Options.PushArgCount(Scanner.Options.PopArgCount());
 							break;
 							case 163:
-							base.J.ass();
+							base.Converter.WriteBracedSetWithSpace();
 							break;
 							case 164:
-							Scanner.Options.D(0);
+							Scanner.Options.PushArgCount(0);
 							break;
 							case 165:
-							Scanner.Options.D(Scanner.Options.D());
+							Scanner.Options.PushArgCount(Scanner.Options.PopArgCount());
 							break;
 							case 169:
 							// aob is set to -1 before aov is called, so the call sees the reset
 							// value.
-							this.G.aob = -1;
-							this.G.aov();
+							this.Actions.parseMode = -1;
+							this.Actions.FinishDocument();
 							break;
 							case 170:
-							this.G.Q(valueStack[reduceTop - 1]);
+							this.Actions.DeclareReferenceWithDoc(valueStack[reduceTop - 1]);
 							break;
 							case 180:
-							base.J.F(2);
+							base.Converter.DiscardValues(2);
 							break;
 							case 182:
-							base.J.F(1);
+							base.Converter.DiscardValues(1);
 							break;
 							case 189:
-							base.J.D(valueStack[reduceTop - 2]);
+							base.Converter.AssignResult(valueStack[reduceTop - 2]);
 							break;
 							case 202:
-							this.G.apm();
+							this.Actions.ApplyDocComment();
 							break;
 							case 203:
-							this.G.apl();
+							this.Actions.ExitRecord();
 							break;
 							case 212:
-							this.G.aow();
+							this.Actions.BuildArgumentList();
 							break;
 							case 213:
-							Scanner.Resources.D(0);
+							Scanner.Resources.PushArgCount(0);
 							break;
 							case 214:
-							Scanner.Resources.D(Scanner.Resources.D());
+							Scanner.Resources.PushArgCount(Scanner.Resources.PopArgCount());
 							break;
 							case 215:
-							this.G.H(valueStack[reduceTop]);
+							this.Actions.RegisterScopeName(valueStack[reduceTop]);
 							break;
 							case 249:
-							this.G.aob = 1;
+							this.Actions.parseMode = 1;
 							break;
 							case 261:
-							this.G.aow();
+							this.Actions.BuildArgumentList();
 							break;
 							case 262:
-							Scanner.Resources.D(0);
+							Scanner.Resources.PushArgCount(0);
 							break;
 							case 263:
-							Scanner.Resources.D(Scanner.Resources.D());
+							Scanner.Resources.PushArgCount(Scanner.Resources.PopArgCount());
 							break;
 							case 264:
-							this.G.H(valueStack[reduceTop]);
+							this.Actions.RegisterScopeName(valueStack[reduceTop]);
 							break;
 							case 265:
-							this.G.aon();
+							this.Actions.EndBlockCleanup();
 							break;
 							case 272:
-							this.G.G(valueStack[reduceTop], false);
+							this.Actions.BeginConvert(valueStack[reduceTop], false);
 							break;
 							case 275:
-							this.G.G(valueStack[reduceTop], false);
+							this.Actions.BeginConvert(valueStack[reduceTop], false);
 							break;
 							case 284:
-							this.G.aob = 1;
+							this.Actions.parseMode = 1;
 							break;
 							case 285:
-							this.G.aob = 1;
+							this.Actions.parseMode = 1;
 							break;
 							case 307:
-							this.G.aoh();
+							this.Actions.ClearProperty();
 							break;
 							case 308:
-							this.G.aow();
+							this.Actions.BuildArgumentList();
 							break;
 							case 309:
-							Scanner.Resources.D(0);
+							Scanner.Resources.PushArgCount(0);
 							break;
 							case 310:
-							Scanner.Resources.D(Scanner.Resources.D());
+							Scanner.Resources.PushArgCount(Scanner.Resources.PopArgCount());
 							break;
 							case 311:
-							this.G.H(valueStack[reduceTop]);
+							this.Actions.RegisterScopeName(valueStack[reduceTop]);
 							break;
 							case 313:
-							this.G.aon();
+							this.Actions.EndBlockCleanup();
 							break;
 							case 314:
-							this.G.aon();
+							this.Actions.EndBlockCleanup();
 							break;
 							case 315:
-							this.G.aon();
+							this.Actions.EndBlockCleanup();
 							break;
 							case 316:
-							this.G.aon();
+							this.Actions.EndBlockCleanup();
 							break;
 							case 318:
-							this.G.aon();
+							this.Actions.EndBlockCleanup();
 							break;
 							case 319:
-							this.G.aon();
+							this.Actions.EndBlockCleanup();
 							break;
 							// H must run before apd, because both act on the generator state that
 							// the same rule builds.
 							case 351:
-							this.G.H(valueStack[reduceTop]);
-							this.G.apd();
+							this.Actions.RegisterScopeName(valueStack[reduceTop]);
+							this.Actions.BindPropertyFromArgs();
 							break;
 							case 357:
-							this.G.J(valueStack[reduceTop - 1]);
+							this.Actions.SetIndexFlag(valueStack[reduceTop - 1]);
 							break;
 							case 380:
-							this.G.Z();
+							this.Actions.NoOpStep();
 							break;
 							case 381:
-							this.G.ape();
+							this.Actions.SetPropertyAccessor();
 							break;
 							case 382:
-							this.G.aoe();
+							this.Actions.NoOpMarker();
 							break;
 							case 383:
-							this.G.aof();
+							this.Actions.NoOpBoundary();
 							break;
 							case 384:
-							this.G.aog();
+							this.Actions.SetDefaultValue();
 							break;
 							case 386:
-							this.G.G(valueStack[reduceTop].ArgName);
+							this.Actions.SetGetterName(valueStack[reduceTop].ArgName);
 							break;
 							case 387:
-							this.G.I(valueStack[reduceTop].ArgName);
+							this.Actions.SetSetterName(valueStack[reduceTop].ArgName);
 							break;
 							case 392:
-							this.G.H(valueStack[reduceTop].ArgName);
+							this.Actions.IgnoreLabel(valueStack[reduceTop].ArgName);
 							break;
 							case 400:
-							this.G.aob = 2;
+							this.Actions.parseMode = 2;
 							break;
 							case 405:
-							this.G.aob = 2;
+							this.Actions.parseMode = 2;
 							break;
 							case 412:
-							this.G.aon();
+							this.Actions.EndBlockCleanup();
 							break;
 							case 413:
-							this.G.aon();
+							this.Actions.EndBlockCleanup();
 							break;
 							case 415:
-							this.G.aon();
+							this.Actions.EndBlockCleanup();
 							break;
 							case 416:
-							this.G.aon();
+							this.Actions.EndBlockCleanup();
 							break;
 							case 419:
-							base.J.E(valueStack[reduceTop - 3], valueStack[reduceTop - 1]);
+							base.Converter.WriteSimpleAssignment(valueStack[reduceTop - 3], valueStack[reduceTop - 1]);
 							break;
 							case 420:
-							base.J.E(valueStack[reduceTop - 3], valueStack[reduceTop - 1]);
+							base.Converter.WriteSimpleAssignment(valueStack[reduceTop - 3], valueStack[reduceTop - 1]);
 							break;
 							case 424:
-							this.G.aox();
+							this.Actions.EmitFieldDeclarations();
 							break;
 							case 429:
-							Scanner.Resources.D(0);
+							Scanner.Resources.PushArgCount(0);
 							break;
 							case 430:
-							Scanner.Resources.D(Scanner.Resources.D());
+							Scanner.Resources.PushArgCount(Scanner.Resources.PopArgCount());
 							break;
 							case 431:
-							this.G.H(valueStack[reduceTop]);
+							this.Actions.RegisterScopeName(valueStack[reduceTop]);
 							break;
 							case 432:
-							base.J.ast();
+							base.Converter.DiscardTopValue();
 							break;
 							case 439:
-							this.G.aoy();
+							this.Actions.FinishClassBody();
 							break;
 							case 440:
-							this.G.aoy();
+							this.Actions.FinishClassBody();
 							break;
 							case 447:
-							this.G.aoy();
+							this.Actions.FinishClassBody();
 							break;
 							case 448:
-							this.G.aoy();
+							this.Actions.FinishClassBody();
 							break;
 							case 453:
-							this.G.G(valueStack[reduceTop], false);
+							this.Actions.BeginConvert(valueStack[reduceTop], false);
 							break;
 							case 455:
-							this.G.G(valueStack[reduceTop], true);
+							this.Actions.BeginConvert(valueStack[reduceTop], true);
 							break;
 							case 482:
-							this.G.apa();
+							this.Actions.AddInteropReference();
 							break;
 							case 483:
-							this.G.apb();
+							this.Actions.AddDllImport();
 							break;
 							case 484:
-							this.G.apc();
+							this.Actions.AddDllImportWithEntry();
 							break;
 							case 495:
-							base.J.F();
+							base.Converter.ApplyMainBody();
 							break;
 							case 501:
-							this.G.aph();
+							this.Actions.SkipArgumentTail();
 							break;
 							case 502:
-							this.G.apf();
+							this.Actions.SkipArgument();
 							break;
 							case 503:
-							this.G.apf();
+							this.Actions.SkipArgument();
 							break;
 							case 504:
-							this.G.apg();
+							this.Actions.SkipEntry();
 							break;
 							case 505:
-							this.G.apg();
+							this.Actions.SkipEntry();
 							break;
 							case 508:
-							this.G.apg();
+							this.Actions.SkipEntry();
 							break;
 							case 509:
-							this.G.aph();
+							this.Actions.SkipArgumentTail();
 							break;
 							case 513:
-							base.F.IsInput = true;
+							base.Value.IsInput = true;
 							break;
 							case 514:
-							base.F.IsInput = false;
+							base.Value.IsInput = false;
 							break;
 							case 515:
-							Scanner.Resources.D(0);
+							Scanner.Resources.PushArgCount(0);
 							break;
 							case 516:
-							Scanner.Resources.D(Scanner.Resources.D());
+							Scanner.Resources.PushArgCount(Scanner.Resources.PopArgCount());
 							break;
 							case 517:
-							this.G.H(valueStack[reduceTop]);
+							this.Actions.RegisterScopeName(valueStack[reduceTop]);
 							break;
 							case 526:
-							base.J.G(valueStack[reduceTop - 1]);
+							base.Converter.WriteLabel(valueStack[reduceTop - 1]);
 							break;
 							case 532:
-							base.J.K();
+							base.Converter.EndIf();
 							break;
 							case 542:
-							base.H.J(valueStack[reduceTop - 2]);
+							base.Translator.TranslateAndRelease(valueStack[reduceTop - 2]);
 							break;
 							case 543:
-							base.H.I(valueStack[reduceTop]);
-							base.J.H();
+							base.Translator.TranslateOrSkip(valueStack[reduceTop]);
+							base.Converter.WriteExpressionStatement();
 							break;
 							case 544:
-							base.J.D(valueStack[reduceTop].ArgName);
+							base.Converter.WriteGoto(valueStack[reduceTop].ArgName);
 							break;
 							case 547:
-							base.J.E();
+							base.Converter.EndCurrentBlock();
 							break;
 							case 551:
-							base.J.I();
+							base.Converter.BeginIf();
 							break;
 							case 552:
-							base.J.J();
+							base.Converter.BeginElse();
 							break;
 							case 557:
-							base.J.E(true);
+							base.Converter.EndCase(true);
 							break;
 							case 558:
-							base.J.E(false);
+							base.Converter.EndCase(false);
 							break;
 							case 559:
-							base.J.Q();
+							base.Converter.BeginCase();
 							break;
 							case 563:
-							base.J.W();
+							base.Converter.WriteCaseBreak();
 							break;
 							case 564:
-							base.J.U();
+							base.Converter.WriteCaseLabel();
 							break;
 							case 565:
-							base.J.S();
+							base.Converter.PushEmpty();
 							break;
 							case 566:
-							base.J.T();
+							base.Converter.DuplicateTop();
 							break;
 							case 568:
-							base.J.R();
+							base.Converter.MakeRange();
 							break;
 							case 569:
-							base.J.W();
+							base.Converter.WriteCaseBreak();
 							break;
 							case 570:
-							base.J.V();
+							base.Converter.WriteCaseDefault();
 							break;
 							case 571:
-							base.J.M();
+							base.Converter.EndRepeat();
 							break;
 							case 572:
-							base.J.L();
+							base.Converter.BeginRepeat();
 							break;
 							case 573:
-							base.J.O();
+							base.Converter.EndWhile();
 							break;
 							case 574:
-							base.J.N();
+							base.Converter.BeginWhile();
 							break;
 							case 575:
-							base.J.D(valueStack[reduceTop - 2], valueStack[reduceTop]);
+							base.Converter.BeginFor(valueStack[reduceTop - 2], valueStack[reduceTop]);
 							break;
 							case 576:
-							base.J.P();
+							base.Converter.EndFor();
 							break;
 							case 577:
-							base.F.IsOptional = true;
+							base.Value.IsOptional = true;
 							break;
 							case 578:
-							base.F.IsOptional = false;
+							base.Value.IsOptional = false;
 							break;
 							case 580:
-							base.H.H();
+							base.Translator.EndTemp();
 							break;
 							case 581:
-							base.H.G();
+							base.Translator.NoOpEnd();
 							break;
 							case 584:
-							base.H.F();
+							base.Translator.BeginNestedTemp();
 							break;
 							case 585:
-							base.H.F();
+							base.Translator.BeginNestedTemp();
 							break;
 							case 586:
-							base.H.E();
+							base.Translator.BeginTemp();
 							break;
 							case 587:
-							base.J.G(false);
+							base.Converter.WriteInheritedCall(false);
 							break;
 							case 589:
-							base.J.X();
+							base.Converter.BeginTry();
 							break;
 							case 590:
-							base.J.asl();
+							base.Converter.EndTryBlock();
 							break;
 							case 591:
-							base.J.ask();
+							base.Converter.EndExceptBlock();
 							break;
 							case 592:
-							base.J.asm();
+							base.Converter.BeginFinally();
 							break;
 							case 593:
-							base.J.Y();
+							base.Converter.BeginFinallyGuard();
 							break;
 							case 600:
-							base.J.Z();
+							base.Converter.EndCatch();
 							break;
 							case 601:
-							base.J.asj();
+							base.Converter.BeginCatchAll();
 							break;
 							case 602:
-							base.J.Z();
+							base.Converter.EndCatch();
 							break;
 							case 603:
-							base.J.F(valueStack[reduceTop]);
+							base.Converter.BeginCatchTyped(valueStack[reduceTop]);
 							break;
 							case 604:
-							base.J.F(valueStack[reduceTop - 2], valueStack[reduceTop]);
+							base.Converter.BeginCatchOnVariable(valueStack[reduceTop - 2], valueStack[reduceTop]);
 							break;
 							case 605:
-							base.F = valueStack[reduceTop];
+							base.Value = valueStack[reduceTop];
 							break;
 							case 606:
-							base.F = valueStack[reduceTop];
+							base.Value = valueStack[reduceTop];
 							break;
 							case 608:
-							base.J.F(false);
+							base.Converter.WriteThrow(false);
 							break;
 							case 609:
-							base.J.F(true);
+							base.Converter.WriteThrow(true);
 							break;
 							case 610:
-							base.J.F(true);
+							base.Converter.WriteThrow(true);
 							break;
 							case 613:
-							base.F = valueStack[reduceTop];
+							base.Value = valueStack[reduceTop];
 							break;
 							case 614:
-							base.F = valueStack[reduceTop];
+							base.Value = valueStack[reduceTop];
 							break;
 							case 617:
-							base.F = valueStack[reduceTop];
+							base.Value = valueStack[reduceTop];
 							break;
 							case 618:
-							base.F = valueStack[reduceTop];
-							base.J.asn();
+							base.Value = valueStack[reduceTop];
+							base.Converter.MarkInheritedCall();
 							break;
 							case 619:
-							base.F = valueStack[reduceTop];
+							base.Value = valueStack[reduceTop];
 							break;
 							case 620:
-							base.F = base.H.E(valueStack[reduceTop - 1], valueStack[reduceTop]);
+							base.Value = base.Translator.PrepareArgument(valueStack[reduceTop - 1], valueStack[reduceTop]);
 							break;
 							case 621:
-							base.I.I();
-							base.F.IsDefault = true;
+							base.Emitter.EmitGroupedOperand();
+							base.Value.IsDefault = true;
 							break;
 							case 622:
-							base.F.IsOptional = true;
-							base.F.IsOut = true;
+							base.Value.IsOptional = true;
+							base.Value.IsOut = true;
 							break;
 							case 623:
-							base.F = valueStack[reduceTop];
+							base.Value = valueStack[reduceTop];
 							break;
 							case 624:
-							base.F = valueStack[reduceTop];
+							base.Value = valueStack[reduceTop];
 							break;
 							case 625:
-							base.F.IsOptional = true;
-							base.F.IsOut = false;
+							base.Value.IsOptional = true;
+							base.Value.IsOut = false;
 							break;
 							case 626:
-							base.J.D(false);
+							base.Converter.ClearStatementIfFalse(false);
 							break;
 							case 628:
-							Scanner.Options.D(0);
+							Scanner.Options.PushArgCount(0);
 							break;
 							case 629:
-							Scanner.Options.D(Scanner.Options.D());
+							Scanner.Options.PushArgCount(Scanner.Options.PopArgCount());
 							break;
 							case 631:
-							base.I.H(valueStack[reduceTop - 1]);
+							base.Emitter.EmitCharOperator(valueStack[reduceTop - 1]);
 							break;
 							case 634:
-							base.F.ArgName = ">";
+							base.Value.ArgName = ">";
 							break;
 							case 635:
-							base.F.ArgName = "<";
+							base.Value.ArgName = "<";
 							break;
 							case 636:
-							base.F.ArgName = "L";
+							base.Value.ArgName = "L";
 							break;
 							case 637:
-							base.F.ArgName = "G";
+							base.Value.ArgName = "G";
 							break;
 							case 638:
-							base.F.ArgName = "N";
+							base.Value.ArgName = "N";
 							break;
 							case 639:
-							base.F.ArgName = "I";
+							base.Value.ArgName = "I";
 							break;
 							case 640:
-							base.F.ArgName = "S";
+							base.Value.ArgName = "S";
 							break;
 							case 641:
-							base.F.ArgName = "B";
+							base.Value.ArgName = "B";
 							break;
 							case 642:
-							base.F.ArgName = "=";
+							base.Value.ArgName = "=";
 							break;
 							case 643:
-							base.F.ArgName = "+";
+							base.Value.ArgName = "+";
 							break;
 							case 644:
-							base.F.ArgName = "-";
+							base.Value.ArgName = "-";
 							break;
 							case 645:
-							base.F.ArgName = "O";
+							base.Value.ArgName = "O";
 							break;
 							case 646:
-							base.F.ArgName = "X";
+							base.Value.ArgName = "X";
 							break;
 							case 647:
-							base.F.ArgName = "*";
+							base.Value.ArgName = "*";
 							break;
 							case 648:
-							base.F.ArgName = "/";
+							base.Value.ArgName = "/";
 							break;
 							case 649:
-							base.F.ArgName = "D";
+							base.Value.ArgName = "D";
 							break;
 							case 650:
-							base.F.ArgName = "M";
+							base.Value.ArgName = "M";
 							break;
 							case 651:
-							base.F.ArgName = "A";
+							base.Value.ArgName = "A";
 							break;
 							case 652:
-							base.F.ArgName = "H";
+							base.Value.ArgName = "H";
 							break;
 							case 653:
-							base.F.ArgName = "R";
+							base.Value.ArgName = "R";
 							break;
 							case 655:
-							base.I.H(valueStack[reduceTop - 1]);
+							base.Emitter.EmitCharOperator(valueStack[reduceTop - 1]);
 							break;
 							case 657:
-							base.I.H(valueStack[reduceTop - 1]);
+							base.Emitter.EmitCharOperator(valueStack[reduceTop - 1]);
 							break;
 							case 658:
-							base.H.I(valueStack[reduceTop]);
+							base.Translator.TranslateOrSkip(valueStack[reduceTop]);
 							break;
 							case 661:
-							base.J.aso();
+							base.Converter.WriteArrayLiteral();
 							break;
 							case 662:
-							base.I.D();
+							base.Emitter.EmitNullLiteral();
 							break;
 							case 663:
-							base.I.D();
+							base.Emitter.EmitNullLiteral();
 							break;
 							case 664:
-							base.I.F();
+							base.Emitter.EmitNegation();
 							break;
 							case 665:
-							base.I.G(valueStack[reduceTop - 1]);
+							base.Emitter.EmitUnarySign(valueStack[reduceTop - 1]);
 							break;
 							case 666:
-							base.J.D(false);
+							base.Converter.ClearStatementIfFalse(false);
 							break;
 							case 668:
-							Scanner.Options.D(0);
+							Scanner.Options.PushArgCount(0);
 							break;
 							case 669:
-							Scanner.Options.D(Scanner.Options.D());
+							Scanner.Options.PushArgCount(Scanner.Options.PopArgCount());
 							break;
 							case 671:
-							base.J.R();
+							base.Converter.MakeRange();
 							break;
 							case 672:
-							base.I.F(valueStack[reduceTop]);
+							base.Emitter.EmitStringLiteral(valueStack[reduceTop]);
 							break;
 						}
 						// After a reduce, the outer loop pushes the goto state together with F as

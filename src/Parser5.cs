@@ -1,4 +1,4 @@
-public class Parser5 : ParserBase {
+public partial class Parser5 : ParserBase {
     public static int[] ReduceLookup;
     public static int[] NextState;
     public static int[] ActionBase;
@@ -154,13 +154,13 @@ public class Parser5 : ParserBase {
     /// away; the parse result is not kept.
     /// </summary>
     public Parser5(SourceUnit unit) {
-        base.F = new ParameterSpec();
-        base.E = new ParameterSpec();
+        base.Value = new ParameterSpec();
+        base.TokenValue = new ParameterSpec();
         errorFlag = 0;
         errorCount = 0;
         lookahead = -1;
         Scanner = unit;
-        dz(unit);
+        Initialize(unit);
         IncludeManager2 lexer = new IncludeManager2(this);
         this.Parse(lexer);
     }
@@ -221,7 +221,7 @@ public class Parser5 : ParserBase {
                 valueTop++;
                 // Each value slot gets its own copy of the current semantic value, so later
                 // changes to base.F by actions do not change values already on the stack.
-                valueStack[valueTop] = base.F == null ? null : (ParameterSpec)base.F.Clone();
+                valueStack[valueTop] = base.Value == null ? null : (ParameterSpec)base.Value.Clone();
                 int rule;
                 bool pushState = false;
                 while (true) {
@@ -240,7 +240,7 @@ public class Parser5 : ParserBase {
                             lookahead = -1;
                             // The value shifted for a token is a copy of base.E, which the lexer
                             // side is expected to have filled in for that token.
-                            base.F = base.E == null ? null : (ParameterSpec)base.E.Clone();
+                            base.Value = base.TokenValue == null ? null : (ParameterSpec)base.TokenValue.Clone();
                             state = NextState[index];
                             if (errorFlag > 0) {
                                 errorFlag--;
@@ -307,7 +307,7 @@ public class Parser5 : ParserBase {
                 // The default result of a reduction is a copy of the first right-hand-side value.
                 // For an empty rule this is the slot just above the new top, which was left over
                 // from an earlier push.
-                base.F = first == null ? null : (ParameterSpec)first.Clone();
+                base.Value = first == null ? null : (ParameterSpec)first.Clone();
                 int symbol = RuleSymbol[rule];
                 // Goto entries are negated symbols in CheckTable so they cannot collide with
                 // terminal entries. If the lookup misses, the entry at GotoBase[symbol] is the
@@ -335,24 +335,24 @@ public class Parser5 : ParserBase {
     private void RunAction(int rule, ParameterSpec[] values, int last) {
         switch (rule) {
         case 1:
-            base.G.aot();
+            base.Actions.EndSymbolTable();
             break;
         case 7:
-            base.G.N(values[last - 1]);
+            base.Actions.CloseNamedUnit(values[last - 1]);
             break;
         case 14:
-            base.G.O(values[last - 1]);
+            base.Actions.CloseNamedBody(values[last - 1]);
             break;
         case 15:
         case 41:
         case 518:
-            base.J.F();
+            base.Converter.ApplyMainBody();
             break;
         case 34:
-            base.G.L(values[last - 2]);
+            base.Actions.CloseNamedScope(values[last - 2]);
             break;
         case 35:
-            base.G.L(values[last - 1]);
+            base.Actions.CloseNamedScope(values[last - 1]);
             break;
         case 38:
         case 214:
@@ -360,7 +360,7 @@ public class Parser5 : ParserBase {
         case 324:
         case 447:
         case 538:
-            Scanner.Resources.D(0);
+            Scanner.Resources.PushArgCount(0);
             break;
         case 39:
         case 215:
@@ -368,7 +368,7 @@ public class Parser5 : ParserBase {
         case 325:
         case 448:
         case 539:
-            Scanner.Resources.D(Scanner.Resources.D());
+            Scanner.Resources.PushArgCount(Scanner.Resources.PopArgCount());
             break;
         case 40:
         case 216:
@@ -376,24 +376,24 @@ public class Parser5 : ParserBase {
         case 326:
         case 449:
         case 540:
-            base.G.H(values[last]);
+            base.Actions.RegisterScopeName(values[last]);
             break;
         case 59:
-            base.G.M(values[last - 1]);
+            base.Actions.CloseNamedRegion(values[last - 1]);
             break;
         case 65:
         case 66:
-            base.G.apk();
+            base.Actions.FlushAndPop();
             break;
         case 68:
-            base.G.api();
+            base.Actions.BeginInitialization();
             break;
         case 69:
-            base.G.apj();
+            base.Actions.EndFinalization();
             break;
         case 94:
         case 114:
-            base.G.S(values[last - 2]);
+            base.Actions.DeclareConstantSimple(values[last - 2]);
             break;
         case 110:
         case 111:
@@ -406,10 +406,10 @@ public class Parser5 : ParserBase {
         case 430:
         case 432:
         case 433:
-            base.G.aon();
+            base.Actions.EndBlockCleanup();
             break;
         case 115:
-            base.G.R(values[last - 4]);
+            base.Actions.DeclareConstant(values[last - 4]);
             break;
         case 118:
         case 120:
@@ -417,28 +417,28 @@ public class Parser5 : ParserBase {
         case 654:
         case 678:
         case 680:
-            base.I.H(values[last - 1]);
+            base.Emitter.EmitCharOperator(values[last - 1]);
             break;
         case 123:
         case 681:
-            base.H.I(values[last]);
+            base.Translator.TranslateOrSkip(values[last]);
             break;
         case 126:
         case 127:
         case 685:
         case 686:
-            base.I.D();
+            base.Emitter.EmitNullLiteral();
             break;
         case 130:
         case 687:
-            base.I.F();
+            base.Emitter.EmitNegation();
             break;
         case 131:
         case 688:
-            base.I.G(values[last - 1]);
+            base.Emitter.EmitUnarySign(values[last - 1]);
             break;
         case 132:
-            base.J.asp();
+            base.Converter.WriteSetLiteral();
             break;
         case 133:
         case 134:
@@ -460,23 +460,23 @@ public class Parser5 : ParserBase {
         case 731:
             // Passes the last symbol's value through unchanged. This is the same instance as the
             // stack slot, not a copy, and the next push clones it.
-            base.F = values[last];
+            base.Value = values[last];
             break;
         case 135:
         case 643:
-            base.F = base.H.E(values[last - 1], values[last]);
+            base.Value = base.Translator.PrepareArgument(values[last - 1], values[last]);
             break;
         case 136:
         case 645:
             // Changes the default value, which is a copy of the first right-hand-side value, so
             // the flags only affect this reduction's result.
-            base.F.IsOptional = true;
-            base.F.IsOut = true;
+            base.Value.IsOptional = true;
+            base.Value.IsOut = true;
             break;
         case 139:
         case 648:
-            base.F.IsOptional = true;
-            base.F.IsOut = false;
+            base.Value.IsOptional = true;
+            base.Value.IsOut = false;
             break;
         case 140:
         case 142:
@@ -485,7 +485,7 @@ public class Parser5 : ParserBase {
         case 163:
         case 651:
         case 691:
-            Scanner.Options.D(0);
+            Scanner.Options.PushArgCount(0);
             break;
         case 141:
         case 143:
@@ -494,408 +494,408 @@ public class Parser5 : ParserBase {
         case 164:
         case 652:
         case 692:
-            Scanner.Options.D(Scanner.Options.D());
+            Scanner.Options.PushArgCount(Scanner.Options.PopArgCount());
             break;
         case 144:
         case 649:
         case 689:
-            base.J.D(false);
+            base.Converter.ClearStatementIfFalse(false);
             break;
         case 145:
-            base.J.D(true);
+            base.Converter.ClearStatementIfFalse(true);
             break;
         case 149:
         case 591:
         case 694:
-            base.J.R();
+            base.Converter.MakeRange();
             break;
         case 150:
-            base.I.E(values[last]);
+            base.Emitter.EmitLiteral(values[last]);
             break;
         case 151:
-            base.I.D(true);
+            base.Emitter.EmitBoolean(true);
             break;
         case 152:
-            base.I.D(false);
+            base.Emitter.EmitBoolean(false);
             break;
         case 153:
         case 666:
             // ArgName here holds a one-character operator or kind code that later actions read
             // through values[last].ArgName.
-            base.F.ArgName = "+";
+            base.Value.ArgName = "+";
             break;
         case 154:
         case 667:
-            base.F.ArgName = "-";
+            base.Value.ArgName = "-";
             break;
         case 158:
-            base.J.asq();
+            base.Converter.WriteEmptySet();
             break;
         case 159:
-            base.J.asr();
+            base.Converter.WriteBracedSet();
             break;
         case 162:
-            base.J.ass();
+            base.Converter.WriteBracedSetWithSpace();
             break;
         case 168:
         case 169:
             // Clears aob to -1 before aov runs; other rules set it to 1 or 2.
-            base.G.aob = -1;
-            base.G.aov();
+            base.Actions.parseMode = -1;
+            base.Actions.FinishDocument();
             break;
         case 170:
-            base.G.Q(values[last - 1]);
+            base.Actions.DeclareReferenceWithDoc(values[last - 1]);
             break;
         case 180:
-            base.J.F(2);
+            base.Converter.DiscardValues(2);
             break;
         case 182:
-            base.J.F(1);
+            base.Converter.DiscardValues(1);
             break;
         case 190:
-            base.J.D(values[last - 2]);
+            base.Converter.AssignResult(values[last - 2]);
             break;
         case 203:
-            base.G.apm();
+            base.Actions.ApplyDocComment();
             break;
         case 204:
-            base.G.apl();
+            base.Actions.ExitRecord();
             break;
         case 213:
         case 262:
         case 323:
-            base.G.aow();
+            base.Actions.BuildArgumentList();
             break;
         case 250:
         case 285:
         case 286:
-            base.G.aob = 1;
+            base.Actions.parseMode = 1;
             break;
         case 273:
         case 276:
         case 473:
-            base.G.G(values[last], false);
+            base.Actions.BeginConvert(values[last], false);
             break;
         case 322:
-            base.G.aoh();
+            base.Actions.ClearProperty();
             break;
         case 364:
         case 365:
-            base.G.H(values[last]);
-            base.G.apd();
+            base.Actions.RegisterScopeName(values[last]);
+            base.Actions.BindPropertyFromArgs();
             break;
         case 371:
-            base.G.J(values[last - 1]);
+            base.Actions.SetIndexFlag(values[last - 1]);
             break;
         case 394:
-            base.G.Z();
+            base.Actions.NoOpStep();
             break;
         case 395:
-            base.G.ape();
+            base.Actions.SetPropertyAccessor();
             break;
         case 396:
-            base.G.aoe();
+            base.Actions.NoOpMarker();
             break;
         case 397:
-            base.G.aof();
+            base.Actions.NoOpBoundary();
             break;
         case 398:
-            base.G.aog();
+            base.Actions.SetDefaultValue();
             break;
         case 400:
-            base.G.G(values[last].ArgName);
+            base.Actions.SetGetterName(values[last].ArgName);
             break;
         case 401:
-            base.G.I(values[last].ArgName);
+            base.Actions.SetSetterName(values[last].ArgName);
             break;
         case 406:
-            base.G.H(values[last].ArgName);
+            base.Actions.IgnoreLabel(values[last].ArgName);
             break;
         case 415:
         case 420:
-            base.G.aob = 2;
+            base.Actions.parseMode = 2;
             break;
         case 436:
         case 437:
-            base.J.E(values[last - 3], values[last - 1]);
+            base.Converter.WriteSimpleAssignment(values[last - 3], values[last - 1]);
             break;
         case 442:
-            base.G.aox();
+            base.Actions.EmitFieldDeclarations();
             break;
         case 450:
-            base.J.ast();
+            base.Converter.DiscardTopValue();
             break;
         case 457:
         case 458:
         case 465:
         case 466:
-            base.G.aoy();
+            base.Actions.FinishClassBody();
             break;
         case 477:
-            base.G.G(values[last], true);
+            base.Actions.BeginConvert(values[last], true);
             break;
         case 505:
-            base.G.apa();
+            base.Actions.AddInteropReference();
             break;
         case 506:
-            base.G.apb();
+            base.Actions.AddDllImport();
             break;
         case 507:
-            base.G.apc();
+            base.Actions.AddDllImportWithEntry();
             break;
         case 524:
         case 532:
-            base.G.aph();
+            base.Actions.SkipArgumentTail();
             break;
         case 525:
         case 526:
-            base.G.apf();
+            base.Actions.SkipArgument();
             break;
         case 527:
         case 528:
         case 531:
-            base.G.apg();
+            base.Actions.SkipEntry();
             break;
         case 536:
-            base.F.IsInput = true;
+            base.Value.IsInput = true;
             break;
         case 537:
-            base.F.IsInput = false;
+            base.Value.IsInput = false;
             break;
         case 548:
-            base.J.G(values[last - 1]);
+            base.Converter.WriteLabel(values[last - 1]);
             break;
         case 554:
-            base.J.K();
+            base.Converter.EndIf();
             break;
         case 565:
-            base.H.J(values[last - 2]);
+            base.Translator.TranslateAndRelease(values[last - 2]);
             break;
         case 566:
-            base.H.I(values[last]);
-            base.J.H();
+            base.Translator.TranslateOrSkip(values[last]);
+            base.Converter.WriteExpressionStatement();
             break;
         case 567:
-            base.J.D(values[last].ArgName);
+            base.Converter.WriteGoto(values[last].ArgName);
             break;
         case 570:
-            base.J.E();
+            base.Converter.EndCurrentBlock();
             break;
         case 574:
-            base.J.I();
+            base.Converter.BeginIf();
             break;
         case 575:
-            base.J.J();
+            base.Converter.BeginElse();
             break;
         case 580:
-            base.J.E(true);
+            base.Converter.EndCase(true);
             break;
         case 581:
-            base.J.E(false);
+            base.Converter.EndCase(false);
             break;
         case 582:
-            base.J.Q();
+            base.Converter.BeginCase();
             break;
         case 586:
         case 592:
-            base.J.W();
+            base.Converter.WriteCaseBreak();
             break;
         case 587:
-            base.J.U();
+            base.Converter.WriteCaseLabel();
             break;
         case 588:
-            base.J.S();
+            base.Converter.PushEmpty();
             break;
         case 589:
-            base.J.T();
+            base.Converter.DuplicateTop();
             break;
         case 593:
-            base.J.V();
+            base.Converter.WriteCaseDefault();
             break;
         case 594:
-            base.J.M();
+            base.Converter.EndRepeat();
             break;
         case 595:
-            base.J.L();
+            base.Converter.BeginRepeat();
             break;
         case 596:
-            base.J.O();
+            base.Converter.EndWhile();
             break;
         case 597:
-            base.J.N();
+            base.Converter.BeginWhile();
             break;
         case 598:
-            base.J.D(values[last - 2], values[last]);
+            base.Converter.BeginFor(values[last - 2], values[last]);
             break;
         case 599:
-            base.J.P();
+            base.Converter.EndFor();
             break;
         case 600:
-            base.F.IsOptional = true;
+            base.Value.IsOptional = true;
             break;
         case 601:
-            base.F.IsOptional = false;
+            base.Value.IsOptional = false;
             break;
         case 603:
-            base.H.H();
+            base.Translator.EndTemp();
             break;
         case 604:
-            base.H.G();
+            base.Translator.NoOpEnd();
             break;
         case 607:
         case 608:
-            base.H.F();
+            base.Translator.BeginNestedTemp();
             break;
         case 609:
-            base.H.E();
+            base.Translator.BeginTemp();
             break;
         case 610:
-            base.J.G(false);
+            base.Converter.WriteInheritedCall(false);
             break;
         case 612:
-            base.J.X();
+            base.Converter.BeginTry();
             break;
         case 613:
-            base.J.asl();
+            base.Converter.EndTryBlock();
             break;
         case 614:
-            base.J.ask();
+            base.Converter.EndExceptBlock();
             break;
         case 615:
-            base.J.asm();
+            base.Converter.BeginFinally();
             break;
         case 616:
-            base.J.Y();
+            base.Converter.BeginFinallyGuard();
             break;
         case 623:
         case 625:
-            base.J.Z();
+            base.Converter.EndCatch();
             break;
         case 624:
-            base.J.asj();
+            base.Converter.BeginCatchAll();
             break;
         case 626:
-            base.J.F(values[last]);
+            base.Converter.BeginCatchTyped(values[last]);
             break;
         case 627:
-            base.J.F(values[last - 2], values[last]);
+            base.Converter.BeginCatchOnVariable(values[last - 2], values[last]);
             break;
         case 631:
-            base.J.F(false);
+            base.Converter.WriteThrow(false);
             break;
         case 632:
         case 633:
-            base.J.F(true);
+            base.Converter.WriteThrow(true);
             break;
         case 641:
-            base.F = values[last];
-            base.J.asn();
+            base.Value = values[last];
+            base.Converter.MarkInheritedCall();
             break;
         case 644:
-            base.I.I();
-            base.F.IsDefault = true;
+            base.Emitter.EmitGroupedOperand();
+            base.Value.IsDefault = true;
             break;
         case 657:
-            base.F.ArgName = ">";
+            base.Value.ArgName = ">";
             break;
         case 658:
-            base.F.ArgName = "<";
+            base.Value.ArgName = "<";
             break;
         case 659:
-            base.F.ArgName = "L";
+            base.Value.ArgName = "L";
             break;
         case 660:
-            base.F.ArgName = "G";
+            base.Value.ArgName = "G";
             break;
         case 661:
-            base.F.ArgName = "N";
+            base.Value.ArgName = "N";
             break;
         case 662:
-            base.F.ArgName = "I";
+            base.Value.ArgName = "I";
             break;
         case 663:
-            base.F.ArgName = "S";
+            base.Value.ArgName = "S";
             break;
         case 664:
-            base.F.ArgName = "B";
+            base.Value.ArgName = "B";
             break;
         case 665:
-            base.F.ArgName = "=";
+            base.Value.ArgName = "=";
             break;
         case 668:
-            base.F.ArgName = "O";
+            base.Value.ArgName = "O";
             break;
         case 669:
-            base.F.ArgName = "X";
+            base.Value.ArgName = "X";
             break;
         case 670:
-            base.F.ArgName = "*";
+            base.Value.ArgName = "*";
             break;
         case 671:
-            base.F.ArgName = "/";
+            base.Value.ArgName = "/";
             break;
         case 672:
-            base.F.ArgName = "D";
+            base.Value.ArgName = "D";
             break;
         case 673:
-            base.F.ArgName = "M";
+            base.Value.ArgName = "M";
             break;
         case 674:
-            base.F.ArgName = "A";
+            base.Value.ArgName = "A";
             break;
         case 675:
-            base.F.ArgName = "H";
+            base.Value.ArgName = "H";
             break;
         case 676:
-            base.F.ArgName = "R";
+            base.Value.ArgName = "R";
             break;
         case 684:
-            base.J.aso();
+            base.Converter.WriteArrayLiteral();
             break;
         case 695:
-            base.I.F(values[last]);
+            base.Emitter.EmitStringLiteral(values[last]);
             break;
         case 714:
-            base.J.D(values[last - 3], values[last - 2], values[last - 1]);
+            base.Converter.WriteAttributeBlock(values[last - 3], values[last - 2], values[last - 1]);
             break;
         case 715:
-            base.J.D(values[last - 2], values[last - 1], (ParameterSpec)null);
+            base.Converter.WriteAttributeBlock(values[last - 2], values[last - 1], (ParameterSpec)null);
             break;
         case 716:
-            base.F = base.J.K(values[last - 1]);
+            base.Value = base.Converter.BuildLabelNode(values[last - 1]);
             break;
         case 719:
         case 725:
         case 732:
-            base.F = base.J.G(values[last - 2], values[last]);
+            base.Value = base.Converter.BuildCommaList(values[last - 2], values[last]);
             break;
         case 720:
-            base.F = base.J.H(values[last - 1], values[last]);
+            base.Value = base.Converter.BuildConcatenation(values[last - 1], values[last]);
             break;
         case 722:
         case 727:
         case 734:
             // Empty productions get a fresh value instead of the leftover copy taken from the
             // stack slot.
-            base.F = new ParameterSpec();
+            base.Value = new ParameterSpec();
             break;
         case 723:
-            base.F = base.J.J(values[last - 1]);
+            base.Value = base.Converter.BuildParenthesized(values[last - 1]);
             break;
         case 729:
-            base.F = base.J.I((ParameterSpec)null);
+            base.Value = base.Converter.BuildArgumentList((ParameterSpec)null);
             break;
         case 730:
-            base.F = base.J.I(values[last - 2]);
+            base.Value = base.Converter.BuildArgumentList(values[last - 2]);
             break;
         case 733:
-            base.F = base.J.H(values[last - 2]);
+            base.Value = base.Converter.BuildAssignmentNode(values[last - 2]);
             break;
         case 735:
-            base.F = values[last];
+            base.Value = values[last];
             // Replaces ArgName on the passed-through instance, which also changes the value still
             // held in that stack slot.
-            base.F.ArgName = ", ";
+            base.Value.ArgName = ", ";
             break;
         }
     }

@@ -22,7 +22,7 @@ public class PascalCallTranslator : TranslatorBase {
 		// The operands are pushed onto the option stack first so that the bool overload can pop
 		// them again through getOperandCount and popOperands.
 		if (operands != null)
-			session.Options.pushScope(operands);
+			session.Options.PushChain(operands);
 		if (operands != null) {
 			getCode(token, session, true);
 		} else {
@@ -76,8 +76,8 @@ public class PascalCallTranslator : TranslatorBase {
 		int cnt = 0;
 		ExprNode operand = null;
 		if (hasOperands) {
-			cnt = session.Options.getOperandCount();
-			operand = session.Options.popOperands(cnt);
+			cnt = session.Options.PopArgCount();
+			operand = session.Options.DetachFromEnd(cnt);
 		}
 		ExprNode operands = operand;
 		TypeReference returnType = null;
@@ -734,9 +734,9 @@ public class PascalCallTranslator : TranslatorBase {
 			// Statements such as break or assignments leave returnType null and are pushed without
 			// type information.
 			if (returnType == null)
-				session.Options.add(cs_stmt);
+				session.Options.PushName(cs_stmt);
 			else
-				session.Options.add(cs_stmt, returnType);
+				session.Options.PushTyped(cs_stmt, returnType);
 
 		} catch {
 			cs_stmt = token;
@@ -757,9 +757,9 @@ public class PascalCallTranslator : TranslatorBase {
 			session.EmitStatement(session.Indent + "// Unsupported function or procedure: '" + token + "'");
 			session.ReportWarning("Unsupported function or procedure: '" + token + "'");
 			if (returnType == null)
-				session.Options.add(cs_stmt);
+				session.Options.PushName(cs_stmt);
 			else
-				session.Options.add(cs_stmt, returnType);
+				session.Options.PushTyped(cs_stmt, returnType);
 		}
 	}
 }

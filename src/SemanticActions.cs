@@ -879,7 +879,7 @@ public class SemanticActions
 	{
 		// The expression is read even when the spec is not "index", and only used for an index
 		// specifier.
-		ExprNode indexExpr = source.Options.G(1);
+		ExprNode indexExpr = source.Options.DetachFromEnd(1);
 		if (spec.ArgName.ToLower().Equals("index") && currentProperty != null)
 		{
 			currentProperty.IndexText = indexExpr.GetText();
@@ -888,7 +888,7 @@ public class SemanticActions
 
 	public void SetDefaultValue()
 	{
-		ExprNode defaultValueExpr = source.Options.G(1);
+		ExprNode defaultValueExpr = source.Options.DetachFromEnd(1);
 		
 		if (currentProperty != null)
 		{
@@ -1610,7 +1610,7 @@ public class SemanticActions
 	public void DeclareConstant( ParameterSpec spec )
 	{
 		MemberDefinition consName = source.Symbols.FindInScope( spec.ArgName );
-		ExprNode constValue = source.Options.G(1);
+		ExprNode constValue = source.Options.DetachFromEnd(1);
 		
 		if (consName != null) 
 		{
@@ -1662,7 +1662,7 @@ public class SemanticActions
 	public void DeclareConstantSimple( ParameterSpec spec )
 	{
 		MemberDefinition consName = source.Symbols.FindInScope( spec.ArgName );
-		ExprNode constValue = source.Options.G(1);
+		ExprNode constValue = source.Options.DetachFromEnd(1);
 		
 		if (consName != null) 
 		{
@@ -1704,7 +1704,7 @@ public class SemanticActions
 		int identCount = source.Resources.PopArgCount();
 		ChainNode identList = source.Resources.TakeFromEnd(identCount);
 
-		ExprNode constValue = source.Options.G(1);
+		ExprNode constValue = source.Options.DetachFromEnd(1);
 		String value = null;
 		if (!constValue.isEmpty)
 		{ 
@@ -1953,7 +1953,7 @@ public class SemanticActions
 
 		// Hands control to the parser helper after the scope is set up, so body parsing sees the
 		// method scope.
-		parser.H.I();
+		parser.Translator.ResetTemps();
 		return;
 	}
 
@@ -1976,7 +1976,7 @@ public class SemanticActions
 		if (newType.writer != null)
 		{
 			newType.writer.useDllImport = true;
-			ExprNode constValue = source.Options.G(1);
+			ExprNode constValue = source.Options.DetachFromEnd(1);
 			newType.writer.dllName = constValue.GetText();
 		}
 	}
@@ -1992,7 +1992,7 @@ public class SemanticActions
 			
 			// Two option values are read: the library name first and then the entry-point name,
 			// linked through GetNext.
-			ExprNode constValue = source.Options.G(2);
+			ExprNode constValue = source.Options.DetachFromEnd(2);
 			newType.writer.dllName = constValue.GetText();
 			newType.writer.entryPointOverride = constValue.GetNext().GetText();
 		}
@@ -2025,7 +2025,7 @@ public class SemanticActions
 
 	public void SetPropertyAccessor()
 	{
-		ExprNode constValue = source.Options.G(1);
+		ExprNode constValue = source.Options.DetachFromEnd(1);
 		
 		if (currentProperty != null)
 		{
@@ -2052,19 +2052,19 @@ public class SemanticActions
 
 	public void ForwardDeclaration( ParameterSpec spec )
 	{
-		parser.H.D( spec );
+		parser.Translator.TranslateCommand( spec );
 	}
 
 	public void ForwardOptions( ParameterSpec spec )
 	{
-		parser.H.D( spec );
+		parser.Translator.TranslateCommand( spec );
 	}
 
 	public void ForwardMarkedDeclaration( ParameterSpec spec )
 	{
 		// Marks the forwarded spec as an out parameter before handing it on.
 		spec.IsOut = true;
-		parser.H.D( spec );
+		parser.Translator.TranslateCommand( spec );
 	}
 
 	public void BeginInitialization()

@@ -6,7 +6,7 @@ using System.Windows.Forms;
 /// Table-driven shift-reduce parser: the constructor runs the whole parse, and each reduced rule
 /// triggers its code-generation step through PerformAction.
 /// </summary>
-public class ShiftReduceParser : ParserBase
+public partial class ShiftReduceParser : ParserBase
 {
   public static int[] ExceptionActions;
   public static int[] ParseTable;

@@ -1198,7 +1198,7 @@ public class StatementTranslator
                 MemberDefinition nestedSelf = this.unit.Symbols.currentScope;
                 // A declared constructor becomes "create(...)" when the parser flag is set and the
                 // current scope is declared. Otherwise it becomes "new Type(...)".
-                if (nestedSelf.isDeclared && this.parser.J.D)
+                if (nestedSelf.isDeclared && this.parser.Converter.IsAwaitingInitializer)
                 {
                     if (found.isDeclared)
                     {
@@ -1480,7 +1480,7 @@ public class StatementTranslator
         ExprNode top = this.unit.Options.DetachFromEnd(1);
         this.TranslateOrSkip(node);
         this.unit.Options.AppendNode(top);
-        this.parser.J.G();
+        this.parser.Converter.WriteAssignment();
     }
 
     /// <summary>

@@ -45,7 +45,7 @@ public class SysUtilsTranslator : TranslatorBase
         ExprNode first = args;
         if (args != null)
         {
-            unit.Options.PushArguments(args);
+            unit.Options.PushChain(args);
         }
 
         if (first != null)
@@ -76,8 +76,8 @@ public class SysUtilsTranslator : TranslatorBase
         // least one argument or it throws.
         if (hasArgs == true)
         {
-            count = unit.Options.CountArguments();
-            arg = unit.Options.PopArguments(count);
+            count = unit.Options.PopArgCount();
+            arg = unit.Options.DetachFromEnd(count);
         }
         TypeReference resultType = null;
         string target = null;
@@ -720,12 +720,12 @@ public class SysUtilsTranslator : TranslatorBase
         if (resultType == null)
         {
 
-            unit.Options.PushResult(code);
+            unit.Options.PushName(code);
         }
         else
         {
 
-            unit.Options.PushResult(code, resultType);
+            unit.Options.PushTyped(code, resultType);
         }
     }
 

@@ -176,7 +176,7 @@ public class TypeInfoRegistry {
 	}
 	
 	/// <summary>
-	/// Example: "D2CS.Forms.StdCtrls.TEdit" reads "&lt;RulesDirectory&gt;StdCtrls/TEdit.xml". Names
+	/// Example: "D2CS.Forms.StdCtrls.TEdit" reads "&lt;RulesDirectory&gt;stdctrls/TEdit.xml". Names
 	/// without the "D2CS." prefix are ignored. Each EXTENDS entry recurses, merging the members of
 	/// its base type into the same info.
 	/// </summary>
@@ -197,7 +197,7 @@ public class TypeInfoRegistry {
 			return;
 		}
 
-		string path = ScriptTypeMapper.RulesDirectory + unitName + System.IO.Path.DirectorySeparatorChar + typeName + ".xml";
+		string path = ScriptTypeMapper.RulesDirectory + unitName.ToLower() + System.IO.Path.DirectorySeparatorChar + typeName + ".xml";
 		
 		try {
 			if(File.Exists(path)) {
@@ -275,6 +275,12 @@ public class TypeInfoRegistry {
 		string path = ScriptTypeMapper.RulesDirectory + unitName + System.IO.Path.DirectorySeparatorChar + typeName + ".xml";
 
 		try {
+			// The source may spell the type differently ("Tform"); the disk may be case-sensitive.
+			if(!File.Exists(path) && Directory.Exists(Path.GetDirectoryName(path))) {
+				foreach(string file in Directory.GetFiles(Path.GetDirectoryName(path),"*.xml")) {
+					if(String.Compare(Path.GetFileName(file),typeName + ".xml",true) == 0) path = file;
+				}
+			}
 			if(File.Exists(path)) {
 				XmlDocument document = new XmlDocument();
 				document.Load(path);
@@ -440,7 +446,7 @@ public class TypeInfoRegistry {
     /// </summary>
     public static ArrayList ReadEnumNames(string unitName) {
     	ArrayList enumNames = new ArrayList();
-	
+		unitName = unitName.ToLower();
 		string path = ScriptTypeMapper.RulesDirectory + unitName + System.IO.Path.DirectorySeparatorChar + unitName + ".xml";
 		try {
 			if(File.Exists(path)) {
@@ -484,6 +490,7 @@ public class TypeInfoRegistry {
 			}
 		}
 
+		unitName = unitName.ToLower();
 		string folder = ScriptTypeMapper.RulesDirectory + unitName;
 		if(Directory.Exists(folder)) {
 			isAssemblyNamespace = false;
@@ -493,8 +500,7 @@ public class TypeInfoRegistry {
 			string typeName;
 			foreach(string file in files) {
 				fileName = Path.GetFileName(file).ToLower();
-				// fileName is lower-cased but unitName is not, so the "<unit>.xml" exclusion only
-				// matches a lower-case unitName.
+				// Both fileName and unitName are lower-cased here.
 				if(!fileName.Equals(unitName + ".xml") && !fileName.Equals("unit.xml")) {
 					typeName = Path.GetFileNameWithoutExtension(file);
 					if(!typeList.Contains(typeName)) {
@@ -623,7 +629,8 @@ public class TypeInfoRegistry {
 			}
 		}
 
-		Type comType = Type.GetTypeFromProgID(info.ClassName);
+		Type comType = null;
+		try { comType = Type.GetTypeFromProgID(info.ClassName); } catch {} // throws on Mono
 		if(comType != null) {
 		    if (info.NeedsLoad == true) {
 		        info.NeedsLoad = false;
