@@ -388,30 +388,35 @@ public partial class ShiftReduceParser : ParserBase
   /// </summary>
   private void PerformAction(int rule, ParameterSpec[] values, int top)
   {
+    // Pass 1 (variable pass). Case numbers and production shapes: /work/main/tools/pass1-cases.md.
+    // Identifier lists: PushArgCount(0) starts a list (stores a count of 1), and
+    // PushArgCount(PopArgCount()) counts one more item.
     switch (rule)
     {
       case 1:
-        base.Generator.FinishProgram(); break;
+        base.Actions.EndSymbolTable(); break;
+      // File headers: each returns to the root scope that pass 0 created.
       case 7:
-        base.Generator.StartProgram(values[top - 1]); break;
+        base.Actions.CloseNamedUnit(values[top - 1]); break;
       case 14:
-        base.Generator.StartUnit(values[top - 1]); break;
+        base.Actions.CloseNamedBody(values[top - 1]); break;
       case 34:
-        base.Generator.UseUnit(values[top - 2]); break;
+        base.Actions.CloseNamedScope(values[top - 2]); break;
       case 35:
-        base.Generator.UseUnit(values[top - 1]); break;
+        base.Actions.CloseNamedScope(values[top - 1]); break;
       case 58:
-        base.Generator.StartLibrary(values[top - 1]); break;
+        base.Actions.CloseNamedRegion(values[top - 1]); break;
+      // Constants: IDENT = value (no type) and IDENT : type = value (pops the type).
       case 95:
-        base.Generator.DeclareRoutine(values[top - 2], false); break;
+        base.Actions.AssignValue(values[top - 2], false); break;
       case 111:
-        base.Generator.EndDeclaration(); break;
+        base.Actions.DiscardBlock(); break;
       case 112:
-        base.Generator.EndDeclaration(); break;
+        base.Actions.DiscardBlock(); break;
       case 115:
-        base.Generator.DeclareRoutine(values[top - 2], false); break;
+        base.Actions.AssignValue(values[top - 2], false); break;
       case 116:
-        base.Generator.DeclareRoutine(values[top - 4], true); break;
+        base.Actions.AssignValue(values[top - 4], true); break;
       case 134:
         // Passes the last right-hand-side value up instead of the default first one.
         this.Value = values[top];
@@ -420,198 +425,198 @@ public partial class ShiftReduceParser : ParserBase
         this.Value = values[top];
         break;
       case 169:
-        // Section is set to -1 before StartTypeSection, so the type section begins with that
-        // section value.
-        base.Generator.Section = -1;
-        base.Generator.StartTypeSection(); break;
+        // parseMode is set to -1 before the type declaration is finished.
+        base.Actions.parseMode = -1;
+        base.Actions.FinishStatement(); break;
       case 170:
-        base.Generator.DeclareTypeName(values[top - 1]); break;
+        base.Actions.ClearPendingStack(values[top - 1]); break;
       case 178:
-        base.Generator.EndTypeDeclaration(); break;
+        base.Actions.FinishLookup(); break;
       case 179:
-        base.Generator.SetTypeName(values[top].ArgName); break;
+        base.Actions.PushSymbolByName(values[top].ArgName); break;
       case 180:
-        base.Generator.SetTypeName("Integer"); break;
+        base.Actions.PushSymbolByName("Integer"); break;
       case 181:
-        base.Generator.StartArray(); break;
+        base.Actions.BeginEnum(); break;
       case 182:
-        base.Generator.AddArrayBound(values[top - 1]); break;
+        base.Actions.BeginEnumAt(values[top - 1]); break;
       case 183:
-        base.Generator.EndArray(); break;
+        base.Actions.FinishEnum(); break;
       case 185:
-        // Resources is used as a stack of flags: one rule pushes a fresh 0 or 1, and the repeating
-        // rule pushes a copy of the current top, so each entry in a list sees the same flag.
-        Scanner.Resources.Push(1); break;
+        Scanner.Resources.PushArgCount(0); break;
       case 186:
-        Scanner.Resources.Push(Scanner.Resources.Peek()); break;
+        Scanner.Resources.PushArgCount(Scanner.Resources.PopArgCount()); break;
       case 187:
-        base.Generator.AddIdentifier(values[top]); break;
+        base.Actions.RegisterScopeName(values[top]); break;
       case 189:
-        base.Generator.AddIdentifier(values[top - 2]); break;
+        base.Actions.RegisterScopeName(values[top - 2]); break;
       case 190:
-        base.Generator.EndRecord(); break;
+        base.Actions.MarkPublicSymbol(); break;
       case 197:
-        base.Generator.StartRecord(true); break;
+        base.Actions.FinishListBlock(true); break;
       case 198:
-        base.Generator.StartRecord(false); break;
+        base.Actions.FinishListBlock(false); break;
+      // Array index types are counted on argumentCounter, which FinishListBlock(true) pops.
       case 200:
-        // The push comes before StartConstSection, so the flag is in place when the section
-        // starts.
-        base.Generator.Nesting.Push(0); break;
+        base.Actions.argumentCounter.PushArgCount(0); break;
       case 201:
-        base.Generator.Nesting.Push(base.Generator.Nesting.Peek()); break;
+        base.Actions.argumentCounter.PushArgCount(base.Actions.argumentCounter.PopArgCount()); break;
       case 202:
-        base.Generator.StartClass(); break;
+        base.Actions.BeginRecordType(); break;
       case 203:
-        base.Generator.EndClass(); break;
+        base.Actions.EnterRecordIfNamed(); break;
       case 212:
-        base.Generator.StartVarSection(); break;
+        base.Actions.DeclareMembers(); break;
       case 213:
-        Scanner.Resources.Push(0); break;
+        Scanner.Resources.PushArgCount(0); break;
       case 214:
-        Scanner.Resources.Push(Scanner.Resources.Peek()); break;
+        Scanner.Resources.PushArgCount(Scanner.Resources.PopArgCount()); break;
       case 215:
-        base.Generator.AddIdentifier(values[top]); break;
+        base.Actions.RegisterScopeName(values[top]); break;
       case 229:
-        base.Generator.StartFileType(); break;
+        base.Actions.PushOperatorDefault(); break;
       case 230:
-        base.Generator.SetTypeName("file"); break;
+        base.Actions.PushSymbolByName("file"); break;
       case 231:
-        base.Generator.SetTypeName("File"); break;
+        base.Actions.PushSymbolByName("File"); break;
       case 232:
-        base.Generator.SetSizedTypeName("string", 1); break;
+        base.Actions.PushSymbolWithCount("string", 1); break;
       case 242:
-        base.Generator.SetSetType(false); break;
+        base.Actions.AddAnonymousSymbol(false); break;
       case 243:
-        base.Generator.SetSetType(true); break;
+        base.Actions.AddAnonymousSymbol(true); break;
       case 249:
-        base.Generator.Section = 1; break;
+        base.Actions.parseMode = 1; break;
       case 259:
-        base.Generator.StartConstSection(); break;
+        base.Actions.BindArrayElements(); break;
       case 260:
-        // The identifier is added before the flag is pushed.
-        base.Generator.AddIdentifier(values[top]);
-        Scanner.Resources.Push(0); break;
+        // A single identifier is registered and counted as a one-item list.
+        base.Actions.RegisterScopeName(values[top]);
+        Scanner.Resources.PushArgCount(0); break;
       case 261:
-        base.Generator.StartVarSection(); break;
+        base.Actions.DeclareMembers(); break;
       case 262:
-        Scanner.Resources.Push(0); break;
+        Scanner.Resources.PushArgCount(0); break;
       case 263:
-        Scanner.Resources.Push(Scanner.Resources.Peek()); break;
+        Scanner.Resources.PushArgCount(Scanner.Resources.PopArgCount()); break;
       case 264:
-        base.Generator.AddIdentifier(values[top]); break;
+        base.Actions.RegisterScopeName(values[top]); break;
       case 265:
-        base.Generator.EndDeclaration(); break;
+        base.Actions.DiscardBlock(); break;
       case 272:
-        base.Generator.DeclareParameter(values[top], false); break;
+        base.Actions.BeginParse(values[top], false); break;
       case 275:
-        base.Generator.DeclareParameter(values[top], false); break;
+        base.Actions.BeginParse(values[top], false); break;
       case 284:
-        base.Generator.Section = 1; break;
+        base.Actions.parseMode = 1; break;
       case 285:
-        base.Generator.Section = 1; break;
+        base.Actions.parseMode = 1; break;
       case 288:
-        base.Generator.StartConstSection(); break;
+        base.Actions.BindArrayElements(); break;
       case 290:
-        Scanner.Resources.Push(0); break;
+        Scanner.Resources.PushArgCount(0); break;
       case 291:
-        Scanner.Resources.Push(Scanner.Resources.Peek()); break;
+        Scanner.Resources.PushArgCount(Scanner.Resources.PopArgCount()); break;
       case 307:
-        base.Generator.EndParameterList(); break;
+        base.Actions.EnablePublicFlag(); break;
       case 308:
-        base.Generator.StartVarSection(); break;
+        base.Actions.DeclareMembers(); break;
       case 309:
-        Scanner.Resources.Push(0); break;
+        Scanner.Resources.PushArgCount(0); break;
       case 310:
-        Scanner.Resources.Push(Scanner.Resources.Peek()); break;
+        Scanner.Resources.PushArgCount(Scanner.Resources.PopArgCount()); break;
       case 311:
-        base.Generator.AddIdentifier(values[top]); break;
+        base.Actions.RegisterScopeName(values[top]); break;
       case 313:
-        base.Generator.EndDeclaration(); break;
+        base.Actions.DiscardBlock(); break;
       case 314:
-        base.Generator.EndDeclaration(); break;
+        base.Actions.DiscardBlock(); break;
       case 315:
-        base.Generator.EndDeclaration(); break;
+        base.Actions.DiscardBlock(); break;
       case 316:
-        base.Generator.EndDeclaration(); break;
+        base.Actions.DiscardBlock(); break;
       case 318:
-        base.Generator.EndDeclaration(); break;
+        base.Actions.DiscardBlock(); break;
       case 319:
-        base.Generator.EndDeclaration(); break;
+        base.Actions.DiscardBlock(); break;
       case 354:
-        base.Generator.AddIdentifier(values[top]);
-        base.Generator.StartProperty(); break;
+        // BeginProperty takes back the one identifier registered just before it.
+        base.Actions.RegisterScopeName(values[top]);
+        base.Actions.BeginProperty(); break;
       case 357:
-        base.Generator.EndProperty(); break;
+        base.Actions.EndProperty(); break;
       case 358:
-        base.Generator.EndProperty(); break;
+        base.Actions.EndProperty(); break;
       case 366:
-        base.Generator.StartLabelSection(); break;
+        base.Actions.AddPropertyParameters(); break;
       case 370:
-        Scanner.Resources.Push(0); break;
+        Scanner.Resources.PushArgCount(0); break;
       case 371:
-        Scanner.Resources.Push(Scanner.Resources.Peek()); break;
+        Scanner.Resources.PushArgCount(Scanner.Resources.PopArgCount()); break;
       case 372:
-        base.Generator.AddIdentifier(values[top]); break;
+        base.Actions.RegisterScopeName(values[top]); break;
       case 403:
-        base.Generator.Section = 2; break;
+        base.Actions.parseMode = 2; break;
       case 405:
-        Scanner.Resources.Push(0);
-        base.Generator.StartConstSection(); break;
+        // The parent registered by 409 is counted as a one-item list, then bound.
+        Scanner.Resources.PushArgCount(0);
+        base.Actions.BindArrayElements(); break;
       case 408:
-        base.Generator.Section = 2; break;
+        base.Actions.parseMode = 2; break;
       case 409:
-        base.Generator.AddIdentifier(values[top]); break;
+        base.Actions.RegisterScopeName(values[top]); break;
       case 415:
-        base.Generator.EndDeclaration(); break;
+        base.Actions.DiscardBlock(); break;
       case 416:
-        base.Generator.EndDeclaration(); break;
+        base.Actions.DiscardBlock(); break;
       case 418:
-        base.Generator.EndDeclaration(); break;
+        base.Actions.DiscardBlock(); break;
       case 419:
-        base.Generator.EndDeclaration(); break;
+        base.Actions.DiscardBlock(); break;
       case 422:
-        base.Generator.AddAssignment(values[top - 3], values[top - 1]); break;
+        base.Actions.AliasSymbol(values[top - 3], values[top - 1]); break;
       case 423:
-        base.Generator.AddAssignment(values[top - 3], values[top - 1]); break;
+        base.Actions.AliasSymbol(values[top - 3], values[top - 1]); break;
       case 430:
-        base.Generator.StartStatement(); break;
+        base.Actions.BindEnumOrVars(); break;
       case 432:
-        Scanner.Resources.Push(0); break;
+        Scanner.Resources.PushArgCount(0); break;
       case 433:
-        Scanner.Resources.Push(Scanner.Resources.Peek()); break;
+        Scanner.Resources.PushArgCount(Scanner.Resources.PopArgCount()); break;
       case 434:
-        base.Generator.AddIdentifier(values[top]); break;
+        base.Actions.RegisterScopeName(values[top]); break;
       case 442:
-        base.Generator.EndStatement(); break;
+        base.Actions.ClosePendingBlock(); break;
       case 443:
-        base.Generator.EndStatement(); break;
+        base.Actions.ClosePendingBlock(); break;
       case 450:
-        base.Generator.EndStatement(); break;
+        base.Actions.ClosePendingBlock(); break;
       case 451:
-        base.Generator.EndStatement(); break;
+        base.Actions.ClosePendingBlock(); break;
       case 456:
-        base.Generator.DeclareParameter(values[top], false); break;
+        base.Actions.BeginParse(values[top], false); break;
       case 458:
-        base.Generator.DeclareParameter(values[top], true); break;
+        base.Actions.BeginParse(values[top], true); break;
       case 459:
-        base.Generator.EndBlock(); break;
+        base.Actions.SetResultValue(); break;
       case 460:
-        base.Generator.EndBlock(); break;
+        base.Actions.SetResultValue(); break;
+      // Parameter groups: typed (pops the type), untyped (empty type); SymbolCode43 (out) gives
+      // argKind 1.
       case 505:
-        base.Generator.AddOperator(SymbolCode28); break;
+        base.Actions.DeclareMembersByKind(SymbolCode28); break;
       case 506:
-        base.Generator.StartOperator(SymbolCode65); break;
+        base.Actions.DeclareMemberList(SymbolCode65); break;
       case 507:
-        base.Generator.StartOperator(SymbolCode43); break;
+        base.Actions.DeclareMemberList(SymbolCode43); break;
       case 508:
-        base.Generator.EndOperator(SymbolCode65); break;
+        base.Actions.DeclareMemberTail(SymbolCode65); break;
       case 509:
-        base.Generator.EndOperator(SymbolCode43); break;
+        base.Actions.DeclareMemberTail(SymbolCode43); break;
       case 512:
-        base.Generator.EndOperator(SymbolCode08); break;
+        base.Actions.DeclareMemberTail(SymbolCode08); break;
       case 513:
-        base.Generator.AddOperator(SymbolCode08); break;
+        base.Actions.DeclareMembersByKind(SymbolCode08); break;
       case 517:
         // Changes only the default value about to be pushed for this rule's result, not the stored
         // stack entries.
@@ -619,26 +624,26 @@ public partial class ShiftReduceParser : ParserBase
       case 518:
         this.Value.IsInput = false; break;
       case 519:
-        Scanner.Resources.Push(0); break;
+        Scanner.Resources.PushArgCount(0); break;
       case 520:
-        Scanner.Resources.Push(Scanner.Resources.Peek()); break;
+        Scanner.Resources.PushArgCount(Scanner.Resources.PopArgCount()); break;
       case 521:
-        base.Generator.AddIdentifier(values[top]); break;
+        base.Actions.RegisterScopeName(values[top]); break;
       case 522:
-        base.Generator.SetTypeName(values[top].ArgName); break;
+        base.Actions.PushSymbolByName(values[top].ArgName); break;
       case 525:
-        base.Generator.StartRecord(false); break;
+        base.Actions.FinishListBlock(false); break;
       case 526:
-        base.Generator.StartCall(); break;
+        base.Actions.PushEmptyBlock(); break;
       case 587:
-        base.Generator.EndCall(); break;
+        base.Actions.PopValue(); break;
       case 588:
-        base.Generator.StartStatement(); break;
+        base.Actions.BindEnumOrVars(); break;
       case 589:
-        base.Generator.SetTypeName(values[top].ArgName); break;
+        base.Actions.PushSymbolByName(values[top].ArgName); break;
       case 590:
-        base.Generator.AddIdentifier(values[top]);
-        Scanner.Resources.Push(0);
+        base.Actions.RegisterScopeName(values[top]);
+        Scanner.Resources.PushArgCount(0);
         break;
     }
   }
