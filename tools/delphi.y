@@ -21,9 +21,11 @@
  * Regenerate the tables with:   python3 tools/gentables.py tools/delphi.y
  * Check conflicts with:         bison --xml=/tmp/o.xml -Wcounterexamples tools/delphi.y
  *
- * Conflicts: the only ones are the classic dangling `else` (if-then-if-then-else, and an
- * if-then statement directly before the ELSE of a case statement or of an exception-handler
- * list); bison's default shift binds the ELSE to the innermost IF, which is Delphi's rule.
+ * Conflicts (%expect 2), both resolved by bison's default shift:
+ *  - the classic dangling `else`: ELSE binds to the innermost IF, which is Delphi's rule;
+ *  - `type T = (A = 1 ...` : after '(' IDENT the '=' is taken as an enum value, so an
+ *    enumeration with explicit values works; a one-element `(A = 1)` or a subrange whose
+ *    lower bound starts with `(Ident = ...` does not parse (never seen in practice).
  */
 
 %token AND 257 AS 258 ASM 259 ARRAY 260 BEGIN_ 261 CASE 262 CLASS 263 CONST 264
@@ -47,8 +49,7 @@
 %token NUMBER 375 STRINGLIT 376 TRUE_ 377 FALSE_ 378 LOCAL 379 COMMENT 380
 %token STRICT 381 STATIC 382 SEALED 383
 
-%expect 3
-%expect-rr 1
+%expect 2
 %start goal
 
 %%
@@ -258,7 +259,7 @@ const_decl
     ;
 
 const_def
-    : IDENT '=' cexpr                                   /* S=115 C=114 */
+    : IDENT '=' cexpr                                   /* S=95 C=94 */
     | IDENT ':' type_def '=' tconst                     /* S=116 C=115 */
     ;
 
@@ -276,7 +277,7 @@ rs_decl
     ;
 
 rs_def
-    : IDENT '=' cexpr                                   /* S=95 C=94 */
+    : IDENT '=' cexpr                                   /* S=115 C=114 */
     ;
 
 /* typed constant values: expressions, ( a, b, c ) arrays and ( f: v; g: w ) records */
@@ -327,13 +328,21 @@ var_decls
     ;
 
 var_decl
-    : var_idlist ':' type_def var_init ';'              /* S=430 C=442 */
+    : var_core var_init ';'                             /* C=442 */
+    ;
+
+var_core
+    : var_idlist ':' type_def                           /* S=430 */
     ;
 
 var_init
-    : %empty                                            /* C=450 */
+    : var_noinit                                        /* C=450 */
     | '=' tconst
-    | ABSOLUTE IDENT                                    /* C=450 */
+    ;
+
+var_noinit
+    : %empty
+    | ABSOLUTE IDENT
     ;
 
 var_idlist
@@ -376,7 +385,7 @@ type_def
     | array_type
     | set_type
     | file_type
-    | pointer_type
+    | ref_type                                          /* S=178 */
     | string_type
     | record_type
     | proc_type
@@ -385,11 +394,21 @@ type_def
     | PACKED set_type
     | PACKED file_type
     | TYPE IDENT
-    | CLASS OF IDENT
+    | '(' cexpr ')'                                     /* S=182 C=182 */
+    ;
+
+ref_type
+    : '^' type_ref
+    | CLASS OF type_ref
     ;
 
 type_ref
-    : IDENT                                             /* S=179 */
+    : type_name                                         /* S=179 */
+    ;
+
+type_name
+    : IDENT
+    | STRING
     ;
 
 subrange
@@ -397,17 +416,24 @@ subrange
     ;
 
 string_type
-    : STRING                                            /* S=232 */
-    | STRING '[' cexpr ']'                              /* S=182 C=182 */
+    : STRING '[' cexpr ']'                              /* S=232 */
     ;
 
 enum_type
-    : '(' enum_list ')'
+    : '(' enum_list ')'                                 /* S=181 */
     ;
 
 enum_list
+    : enum_first enum_next
+    | enum_list enum_next
+    ;
+
+enum_next
+    : ',' enum_item                                     /* S=186 */
+    ;
+
+enum_first
     : enum_item                                         /* S=185 */
-    | enum_list ',' enum_item                           /* S=186 */
     ;
 
 enum_item
@@ -430,24 +456,30 @@ index_type
     : type_ref
     | subrange
     | enum_type
+    | '(' cexpr ')'
     ;
 
 set_type
-    : SET OF type_def                                   /* S=242 */
+    : SET OF type_def                                   /* S=183 */
     ;
 
 file_type
-    : FILE_ OF type_def                                 /* S=229 */
+    : FILE_ OF IDENT                                    /* S=231 */
     | FILE_                                             /* S=230 */
     ;
 
-pointer_type
-    : '^' IDENT
+proc_type
+    : proc_type_head formal_params result_opt of_object_opt   /* S=229 */
     ;
 
-proc_type
-    : PROCEDURE formal_params of_object_opt
-    | FUNCTION formal_params ':' result_type of_object_opt
+proc_type_head
+    : PROCEDURE                                         /* S=242 */
+    | FUNCTION                                          /* S=243 */
+    ;
+
+result_opt
+    : %empty
+    | ':' result_type
     ;
 
 of_object_opt
@@ -471,8 +503,12 @@ field_list
     ;
 
 field_decl
-    : rf_idlist ':' type_def ';'                        /* S=212 C=213 */
-    | rf_idlist ':' type_def                            /* S=212 C=213 */
+    : field_core ';'
+    | field_core
+    ;
+
+field_core
+    : rf_idlist ':' type_def                            /* S=212 C=213 */
     ;
 
 rf_idlist
@@ -510,14 +546,70 @@ variant_labels
 struct_def
     : class_start heritage_opt class_body END
     | class_start heritage_opt
-    | intf_start heritage_opt guid_opt intf_members END
-    | intf_start heritage_opt
+    | obj_start obj_heritage_opt obj_body END
+    | intf_start intf_heritage_opt guid_opt intf_members END
+    | intf_start intf_heritage_opt
+    ;
+
+obj_start
+    : OBJECT                                            /* P=249 S=249 C=250 */
     ;
 
 class_start
-    : CLASS                                             /* P=249 S=249 C=250 */
-    | OBJECT                                            /* P=284 S=284 C=285 */
+    : CLASS                                             /* P=284 S=284 C=285 */
     | CLASS class_mod                                   /* P=285 S=285 C=286 */
+    ;
+
+obj_heritage_opt
+    : %empty
+    | '(' obj_parent ')'                                /* S=259 */
+    ;
+
+obj_parent
+    : IDENT                                             /* S=260 */
+    ;
+
+obj_body
+    : %empty
+    | obj_body obj_member
+    ;
+
+obj_member
+    : of_decl
+    | od_method
+    | visibility
+    ;
+
+of_decl
+    : of_idlist ':' type_def ';'                        /* S=261 C=262 */
+    ;
+
+of_idlist
+    : of_id                                             /* S=262 C=263 */
+    | of_idlist ',' of_id                               /* S=263 C=264 */
+    ;
+
+of_id
+    : IDENT                                             /* S=264 C=265 */
+    ;
+
+od_method
+    : any_head ';' mdirs                                /* P=265 S=265 C=266 */
+    ;
+
+any_head
+    : cd_head
+    | proc_head
+    | func_head
+    ;
+
+intf_heritage_opt
+    : %empty
+    | '(' intf_parent ')'                               /* S=405 */
+    ;
+
+intf_parent
+    : IDENT                                             /* S=409 */
     ;
 
 class_mod
@@ -532,12 +624,12 @@ intf_start
 
 heritage_opt
     : %empty
-    | '(' heritage_list ')'
+    | '(' heritage_list ')'                             /* S=288 */
     ;
 
 heritage_list
-    : IDENT
-    | heritage_list ',' IDENT
+    : cf2_id                                            /* S=290 */
+    | heritage_list ',' cf2_id                          /* S=291 */
     ;
 
 guid_opt
@@ -547,7 +639,7 @@ guid_opt
     ;
 
 class_body
-    : member_list0 vis_sections
+    : member_list1 vis_sections
     ;
 
 vis_sections
@@ -556,7 +648,7 @@ vis_sections
     ;
 
 vis_section
-    : visibility member_list1                           /* S=307 C=322 */
+    : visibility member_list1
     ;
 
 visibility
@@ -567,16 +659,6 @@ visibility
     | AUTOMATED
     | STRICT PRIVATE
     | STRICT PROTECTED
-    ;
-
-member_list0
-    : %empty
-    | member_list0 member0
-    ;
-
-member0
-    : cf_decl
-    | member
     ;
 
 member_list1
@@ -593,23 +675,14 @@ member
     : method_decl
     | property_decl
     | attr_sect
-    | CLASS VAR cf2_decl
+    | class_var_head cf2_decl
     | VAR cf2_decl
-    | CONST const_decls
-    | TYPE type_decls
+    | PROCEDURE IDENT '=' IDENT ';'                     /* S=422 C=436 */
+    | FUNCTION IDENT '=' IDENT ';'                      /* S=423 C=437 */
     ;
 
-cf_decl
-    : cf_idlist ':' type_def ';'                        /* S=261 C=262 */
-    ;
-
-cf_idlist
-    : cf_id                                             /* S=262 C=263 */
-    | cf_idlist ',' cf_id                               /* S=263 C=264 */
-    ;
-
-cf_id
-    : IDENT                                             /* S=264 C=265 */
+class_var_head
+    : CLASS VAR                                         /* S=307 C=322 */
     ;
 
 cf2_decl
@@ -626,11 +699,19 @@ cf2_id
     ;
 
 method_decl
-    : cd_head ';' mdirs                                 /* P=265 S=265 C=266 */
-    | proc_head ';' mdirs                               /* P=313 S=313 C=328 */
-    | func_head ';' mdirs                               /* P=314 S=314 C=329 */
-    | CLASS proc_head ';' mdirs                         /* P=315 S=315 C=331 */
-    | CLASS func_head ';' mdirs                         /* P=316 S=316 C=332 */
+    : cd_head ';' mdirs                                 /* P=313 S=313 C=328 */
+    | proc_head ';' mdirs                               /* P=314 S=314 C=329 */
+    | func_head ';' mdirs                               /* P=315 S=315 C=331 */
+    | cm_head ';' mdirs                                 /* P=316 S=316 C=332 */
+    ;
+
+cm_head
+    : CLASS mhead                                       /* S=190 */
+    ;
+
+mhead
+    : proc_head
+    | func_head
     ;
 
 mdirs
@@ -753,7 +834,8 @@ proc_head
     ;
 
 func_head
-    : func_name formal_params ':' result_type
+    : func_name fparams ':' result_type                 /* S=459 */
+    | func_name ':' result_type                         /* S=460 */
     | func_name formal_params
     ;
 
@@ -766,15 +848,17 @@ func_name
     ;
 
 result_type
-    : IDENT                                             /* S=589 */
-    | STRING
-    | FILE_
+    : type_ref
     ;
 
 formal_params
     : %empty                                            /* S=518 C=537 */
-    | '(' ')'                                           /* S=518 C=537 */
-    | '(' param_groups ')'                              /* S=517 C=536 */
+    | fparams                                           /* S=517 C=536 */
+    ;
+
+fparams
+    : '(' ')'
+    | '(' param_groups ')'
     ;
 
 param_groups
@@ -798,10 +882,13 @@ param_type_def
     ;
 
 param_type
-    : IDENT                                             /* S=522 */
-    | ARRAY OF IDENT                                    /* S=525 */
-    | ARRAY OF CONST
-    | ARRAY OF STRING
+    : ptype_name                                        /* S=522 */
+    | ARRAY OF ptype_name                               /* S=525 */
+    | ARRAY OF CONST                                    /* S=526 */
+    ;
+
+ptype_name
+    : IDENT
     | STRING
     | FILE_
     ;
@@ -1082,8 +1169,16 @@ handler
     ;
 
 on_head
-    : ON IDENT                                          /* C=626 */
-    | ON IDENT ':' IDENT                                /* C=627 */
+    : ON on_type                                        /* S=587 C=626 */
+    | ON on_var ':' on_type                             /* S=588 C=627 */
+    ;
+
+on_type
+    : IDENT                                             /* S=589 */
+    ;
+
+on_var
+    : IDENT                                             /* S=590 */
     ;
 
 raise_stmt
@@ -1162,12 +1257,12 @@ set_elem
 
 cexpr
     : cexpr relop csexpr                                /* C=118 */
-    | csexpr                                            /* C=133 */
+    | csexpr                                            /* S=134 C=133 */
     ;
 
 csexpr
     : csexpr addop cterm                                /* C=120 */
-    | cterm                                             /* C=134 */
+    | cterm                                             /* S=135 C=134 */
     ;
 
 cterm
