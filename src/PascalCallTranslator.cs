@@ -677,9 +677,7 @@ public class PascalCallTranslator : TranslatorBase {
 					}
 					cs_stmt = "";
 					while (operand != null) {
-						// Each argument gets its own Write call; Writeln(f, a, b) becomes
-						// f.WriteLine(a); then f.WriteLine(b), which ends a line after every
-						// argument.
+						// Each argument gets its own Write call.
 						cs_stmt = cs_stmt + receiver + "(" + operand.GetText() + ")";
 						operand = operand.GetNext();
 						if (operand != null) {
@@ -703,8 +701,9 @@ public class PascalCallTranslator : TranslatorBase {
 						operand = operand.GetNext();
 					}
 					cs_stmt = "";
+					// Writeln(f, a, b) becomes f.Write(a); f.WriteLine(b): only the last argument ends the line.
 					while (operand != null) {
-						cs_stmt = cs_stmt + receiver + "(" + operand.GetText() + ")";
+						cs_stmt = cs_stmt + (operand.GetNext() != null ? receiver.Substring(0, receiver.Length - 4) : receiver) + "(" + operand.GetText() + ")";
 						operand = operand.GetNext();
 						if (operand != null) {
 							session.EmitStatement(session.Indent + cs_stmt + ";");

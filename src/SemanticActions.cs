@@ -1222,9 +1222,9 @@ public class SemanticActions
 			newType.returnType = paramType.Clone();	// type
 			newType.isRefParam = true;	// it's a variable
 			newType.typeKind = SymbolTable.KindDefault;   // type is a variable
-			// SymbolCode43 is the token that marks a by-reference parameter, and argKind records
-			// it as 1.
-			if (token == ShiftReduceParser.SymbolCode43)
+			// var (SymbolCode65) and out (SymbolCode43) mark a by-reference parameter, and argKind
+			// records it as 1.
+			if (token == ShiftReduceParser.SymbolCode43 || token == ShiftReduceParser.SymbolCode65)
 			{
 				newType.argKind = 1;	// it's a reference (&)
 			}
@@ -1259,7 +1259,7 @@ public class SemanticActions
 			newType.returnType = paramType.Clone();	// type
 			newType.isRefParam = true;	// it's a variable
 			newType.typeKind = SymbolTable.KindDefault;   // type is a variable
-			if (token == ShiftReduceParser.SymbolCode43)
+			if (token == ShiftReduceParser.SymbolCode43 || token == ShiftReduceParser.SymbolCode65)
 			{
 				newType.argKind = 1;	// it's a reference (&)
 			}

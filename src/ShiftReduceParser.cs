@@ -601,7 +601,7 @@ public partial class ShiftReduceParser : ParserBase
         base.Actions.SetResultValue(); break;
       case 460:
         base.Actions.SetResultValue(); break;
-      // Parameter groups: typed (pops the type), untyped (empty type); SymbolCode43 (out) gives
+      // Parameter groups: typed (pops the type), untyped (empty type); var and out give
       // argKind 1.
       case 505:
         base.Actions.DeclareMembersByKind(SymbolCode28); break;

@@ -276,12 +276,12 @@ public void BeginMainEntry()
 	this.IncreaseIndent();
 }
 /// <summary>
-/// Must pair with BeginMainEntry; only a program appends Application.Run with MainArgument before
-/// the scope closes.
+/// Must pair with BeginMainEntry; only a program that creates a form appends Application.Run with
+/// MainArgument before the scope closes.
 /// </summary>
 public void EndMainEntry()
 {
-	if(ProjectKind.Equals("program"))
+	if(ProjectKind.Equals("program")&&mainArgument!=null)
 	{
 	EmitStatement(Indent+"Application.Run("+mainArgument+");");
 	}

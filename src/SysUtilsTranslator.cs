@@ -471,6 +471,7 @@ public class SysUtilsTranslator : TranslatorBase
             case SysUtilsFunctionCode.FloatToStr:
             case SysUtilsFunctionCode.FloatToStrF:
             case SysUtilsFunctionCode.FloatToText:
+                resultType = CommonTypes.StringType;
                 unit.AddUsing("System.IO", null);
                 code = "Convert.ToString(" + arg.GetText() + ")";
                 break;
