@@ -1,0 +1,56 @@
+using System.Diagnostics;
+using System.IO;
+using Xunit;
+
+public class ConversionTests
+{
+	static string Run(string file, string arguments, string folder)
+	{
+		ProcessStartInfo info = new ProcessStartInfo(file, arguments);
+		info.WorkingDirectory = folder;
+		info.UseShellExecute = false;
+		info.RedirectStandardOutput = true;
+		Process process = Process.Start(info);
+		string output = process.StandardOutput.ReadToEnd();
+		process.WaitForExit();
+		Assert.Equal(0, process.ExitCode);
+		return output.Replace("\r\n", "\n");
+	}
+
+	[Fact]
+	public void ConsoleProjectBecomesClassesMainAndStatements()
+	{
+		string output = Program.Convert("console", "shapes.dpr");
+		string main = File.ReadAllText(Path.Combine(output, "shapes.cs"));
+		Assert.Contains("namespace Shapes", main);
+		Assert.Contains("public static void Main(string[] args)", main);
+		Assert.Contains("for (i = 1; i <= Limit; i ++ )", main);
+		Assert.Contains("Bump(ref i, 3);", main);
+		Assert.Contains("catch(Exception E) {", main);
+		string unit = File.ReadAllText(Path.Combine(output, "geometry.cs"));
+		Assert.Contains("public class TRect", unit);
+		Assert.Contains("public int Area()", unit);
+	}
+
+	[Fact]
+	public void ConvertedConsoleProgramPrintsWhatTheDelphiProgramPrints()
+	{
+		string output = Program.Convert("console", "shapes.dpr");
+		Run("mcs", "-out:shapes.exe shapes.cs geometry.cs", output);
+		Assert.Equal("Sum of squares: 55\n11\ngreen\nhas blue\nArea: 12\ndone\nnot a number\nHELLO 5\n4\n",
+			Run("mono", "shapes.exe", output));
+	}
+
+	[Fact]
+	public void ReportNamesEachUnitAndTheSyntaxErrorAndTheProjectNamesEachFile()
+	{
+		string output = Program.Convert("broken", "broken.dpr");
+		string report = File.ReadAllText(Path.Combine(output, "_delphi2cs.htm"));
+		foreach (string unit in new string[] { "broken.dpr", "good.pas", "bad.pas" })
+			Assert.Contains(unit, report);
+		Assert.Matches("Error</td>\\s*<td[^>]*>9</td>\\s*<td[^>]*>Syntax Error", report);
+		string project = File.ReadAllText(Path.Combine(output, "broken.csproj"));
+		Assert.Contains("RelPath = \"broken.cs\"", project);
+		Assert.Contains("RelPath = \"good.cs\"", project);
+	}
+}

@@ -1,0 +1,12 @@
+unit Bad;
+
+interface
+
+implementation
+
+procedure Oops;
+begin
+  if then;
+end;
+
+end.

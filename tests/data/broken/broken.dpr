@@ -1,0 +1,9 @@
+program Broken;
+
+uses
+  Good in 'good.pas',
+  Bad in 'bad.pas';
+
+begin
+  Hello;
+end.

@@ -1,0 +1,13 @@
+unit Good;
+
+interface
+
+procedure Hello;
+
+implementation
+
+procedure Hello;
+begin
+end;
+
+end.

@@ -1,0 +1,28 @@
+unit Geometry;
+
+interface
+
+type
+  TRect = class
+  private
+    FWidth, FHeight: Integer;
+  public
+    constructor Create(AWidth, AHeight: Integer);
+    function Area: Integer;
+    property Width: Integer read FWidth write FWidth;
+  end;
+
+implementation
+
+constructor TRect.Create(AWidth, AHeight: Integer);
+begin
+  FWidth := AWidth;
+  FHeight := AHeight;
+end;
+
+function TRect.Area: Integer;
+begin
+  Result := FWidth * FHeight;
+end;
+
+end.

@@ -1,0 +1,72 @@
+program Shapes;
+
+{$APPTYPE CONSOLE}
+
+uses
+  SysUtils,
+  Geometry in 'geometry.pas';
+
+type
+  TColor = (clRed, clGreen, clBlue);
+  TColors = set of TColor;
+
+const
+  Limit = 5;
+
+var
+  i, n: Integer;
+  c: TColor;
+  colors: TColors;
+  r: TRect;
+  s: string;
+
+function Square(v: Integer): Integer;
+begin
+  Result := v * v;
+end;
+
+procedure Bump(var count: Integer; step: Integer);
+begin
+  count := count + step;
+end;
+
+begin
+  n := 0;
+  for i := 1 to Limit do
+    n := n + Square(i);
+  writeln('Sum of squares: ', n);
+  i := 8;
+  while i > 2 do
+    i := i - 1;
+  repeat
+    Bump(i, 3);
+  until i > 10;
+  writeln(i);
+  c := clGreen;
+  case c of
+    clRed: writeln('red');
+    clGreen: writeln('green');
+  else
+    writeln('blue');
+  end;
+  colors := [clRed, clBlue];
+  if clBlue in colors then
+    writeln('has blue')
+  else
+    writeln('no blue');
+  r := TRect.Create(3, 4);
+  try
+    writeln('Area: ', r.Area);
+  finally
+    writeln('done');
+  end;
+  try
+    n := StrToInt('abc');
+  except
+    on E: Exception do
+      writeln('not a number');
+  end;
+  s := UpperCase('hello');
+  writeln(s, ' ', Length(s));
+  writeln(FloatToStr(Sqrt(16.0)));
+end.
