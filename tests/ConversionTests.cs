@@ -49,8 +49,17 @@ public class ConversionTests
 		foreach (string unit in new string[] { "broken.dpr", "good.pas", "bad.pas" })
 			Assert.Contains(unit, report);
 		Assert.Matches("Error</td>\\s*<td[^>]*>9</td>\\s*<td[^>]*>Syntax Error", report);
+		Assert.Contains("Unsupported class 'TStringGrid'.", report);
 		string project = File.ReadAllText(Path.Combine(output, "broken.csproj"));
 		Assert.Contains("RelPath = \"broken.cs\"", project);
 		Assert.Contains("RelPath = \"good.cs\"", project);
+	}
+
+	[Fact]
+	public void ExpiredTrialWritesEmptyUnitsAndReportsIt()
+	{
+		string output = Program.Convert("console", "shapes.dpr", false);
+		Assert.DoesNotContain("Main", File.ReadAllText(Path.Combine(output, "shapes.cs")));
+		Assert.Contains("Delphi2CS has expired.", File.ReadAllText(Path.Combine(output, "_delphi2cs.htm")));
 	}
 }

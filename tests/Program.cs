@@ -34,12 +34,13 @@ static class Program
 	}
 
 	/// <summary>
-	/// Converts a sample project behind a valid trial and returns the output folder.
+	/// Converts a sample project behind a valid trial (or an expired one) and returns the output
+	/// folder.
 	/// </summary>
-	public static string Convert(string folder, string project)
+	public static string Convert(string folder, string project, bool valid = true)
 	{
 		Start();
-		ExpiryChecker.StatusCode = 100;
+		ExpiryChecker.StatusCode = valid ? 100 : 1000;
 		string output = Path.Combine(Path.GetTempPath(), "d2cs-tests", folder + "-out");
 		if (Directory.Exists(output))
 			Directory.Delete(output, true);
