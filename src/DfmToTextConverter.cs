@@ -58,8 +58,8 @@ public partial class DfmToTextConverter
     }
     /// <summary>
     /// A first byte with the high nibble all set (0xF0 through 0xFF) is a prefix flag; the low
-    /// nibble gives the kind, e.g. 0xF1 is Indexed and is followed by an integer index. Otherwise
-    /// nothing is consumed and the defaults stay.
+    /// nibble holds Delphi's filer flags: 1 inherited, 2 child position (followed by an integer
+    /// index), 4 inline. Otherwise nothing is consumed and the defaults stay.
     /// </summary>
     private void ReadPrefix(ref PrefixKind prefix, ref int index)
     {
@@ -67,8 +67,8 @@ public partial class DfmToTextConverter
         if ((value & 240) == 240)
         {
             value = reader.ReadByte();
-            prefix = (PrefixKind)(value & 15);
-            if (PrefixKind.Indexed == prefix)
+            prefix = (value & 1) != 0 ? PrefixKind.Inherited : (value & 4) != 0 ? PrefixKind.Inline : (value & 2) != 0 ? PrefixKind.Indexed : PrefixKind.Object;
+            if ((value & 2) != 0)
             {
                 index = this.ReadInteger();
             }
@@ -435,12 +435,12 @@ public partial class DfmToTextConverter
                             {
                                 lineBreak = true;
                             }
-                            this.Write("'");
+                            this.Write("\"");
                             for (; runStart < position; runStart++)
                             {
                                 this.Write(wideText[runStart] + "");
                             }
-                            this.Write("'");
+                            this.Write("\"");
                         }
                         else
                         {

@@ -522,8 +522,8 @@ rf_id
 
 variant_opt
     : %empty
-    | CASE IDENT ':' type_ref OF variant_list
-    | CASE type_ref OF variant_list
+    | CASE IDENT ':' IDENT OF variant_list
+    | CASE IDENT OF variant_list
     ;
 
 variant_list
@@ -917,16 +917,11 @@ impl_routine
     : cd_head body_rest                                 /* P=442 S=442 C=457 */
     | proc_head body_rest                               /* P=443 S=443 C=458 */
     | func_head body_rest                               /* P=450 S=450 C=465 */
-    | class_head body_rest                              /* P=451 S=451 C=466 */
+    | cm_head body_rest                                 /* P=451 S=451 C=466 */
     | cd_head nobody_rest
     | proc_head nobody_rest
     | func_head nobody_rest
-    | class_head nobody_rest
-    ;
-
-class_head
-    : CLASS proc_head
-    | CLASS func_head
+    | cm_head nobody_rest
     ;
 
 body_rest

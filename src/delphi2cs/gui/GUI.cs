@@ -86,6 +86,11 @@ namespace delphi2cs.gui
 
 		private void ConvertClick(object sender, System.EventArgs e)
 		{
+			if (source.Text.Trim().Length == 0 || output.Text.Trim().Length == 0)
+			{
+				MessageBox.Show(this, "Choose a Delphi project and an output folder.", this.Text);
+				return;
+			}
 			Convert(source.Text, output.Text);
 		}
 
@@ -108,7 +113,7 @@ namespace delphi2cs.gui
 				}
 				catch (Exception ex)
 				{
-					view.BeginInvoke(new MethodInvoker(delegate() { view.outlist.Items.Add("Error: " + ex.Message); }));
+					view.BeginInvoke(new MethodInvoker(delegate() { MessageBox.Show(view, ex.Message, view.Text); }));
 				}
 			});
 			view.Load += delegate { worker.Start(); };
