@@ -435,12 +435,12 @@ public partial class DfmToTextConverter
                             {
                                 lineBreak = true;
                             }
-                            this.Write("\"");
+                            this.Write("'");
                             for (; runStart < position; runStart++)
                             {
                                 this.Write(wideText[runStart] + "");
                             }
-                            this.Write("\"");
+                            this.Write("'");
                         }
                         else
                         {
