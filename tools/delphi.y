@@ -197,6 +197,7 @@ intf_decl
     | proc_head decl_rest
     | func_head decl_rest
     | cd_head decl_rest
+    | ext_routine
     ;
 
 decl_list
@@ -213,6 +214,7 @@ decl_item
     | exports_section
     | attr_sect
     | impl_routine
+    | ext_routine
     ;
 
 label_section
@@ -910,18 +912,27 @@ decl_rest
 
 decl_rest_in
     : ';' rdirs
-    | ';' rdirs nobody_dir ';' rdirs
+    | ';' rdirs fwd_dir ';' rdirs
     ;
 
 impl_routine
     : cd_head body_rest                                 /* P=442 S=442 C=457 */
     | proc_head body_rest                               /* P=443 S=443 C=458 */
-    | func_head body_rest                               /* P=450 S=450 C=465 */
-    | cm_head body_rest                                 /* P=451 S=451 C=466 */
+    | func_head body_rest                               /* P=442 S=450 C=465 */
+    | cm_head body_rest                                 /* P=443 S=451 C=466 */
     | cd_head nobody_rest
     | proc_head nobody_rest
     | func_head nobody_rest
     | cm_head nobody_rest
+    ;
+
+/* external routines are emitted in pass 0 like routines with a body (EndBlockAndEmit), so
+   that pass 2 finds their writer and makes a DllImport of it */
+ext_routine
+    : cd_head ext_rest                                  /* P=450 */
+    | proc_head ext_rest                                /* P=450 */
+    | func_head ext_rest                                /* P=450 */
+    | cm_head ext_rest                                  /* P=450 */
     ;
 
 body_rest
@@ -929,12 +940,19 @@ body_rest
     ;
 
 nobody_rest
-    : ';' rdirs nobody_dir ';' rdirs                    /* P=112 S=112 C=111 */
+    : ';' rdirs fwd_dir ';' rdirs                       /* P=112 S=112 C=111 */
     ;
 
-nobody_dir
+ext_rest
+    : ';' rdirs ext_dir ';' rdirs                       /* S=318 C=432 */
+    ;
+
+fwd_dir
     : FORWARD                                           /* P=482 */
-    | EXTERNAL                                          /* C=505 */
+    ;
+
+ext_dir
+    : EXTERNAL                                          /* C=505 */
     | EXTERNAL cexpr                                    /* C=506 */
     | EXTERNAL cexpr IDENT cexpr                        /* C=507 */
     ;
