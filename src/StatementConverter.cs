@@ -716,7 +716,8 @@ public class StatementConverter
 		unit.EmitStatement(s);
 		if (exceptionNames != null && exceptionNames.Count > 0)
 		{
-			exceptionName = (string)exceptionNames.Pop();
+			exceptionNames.Pop();
+			exceptionName = exceptionNames.Count > 0 ? (string)exceptionNames.Peek() : null;
 			return;
 		}
 
@@ -760,6 +761,8 @@ public class StatementConverter
 		unit.ScopeStack.Push(ck);
 
 		string s = unit.Indent + "catch {";
+		exceptionName = null;
+		exceptionNames.Push(exceptionName);
 		unit.EmitStatement(s);
 		unit.IncreaseIndent();
 	}
