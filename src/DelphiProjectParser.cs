@@ -35,36 +35,28 @@ public class DelphiProjectParser
 		SourceScanner TZ = new SourceScanner(text);
 		string txt = null;
 		string s2 = null;
-		while((txt=TZ.ReadToken())!=null)
+		while((txt=ReadToken(TZ))!=null)
 		{
-			// ignore empty lines
-			if (txt.Equals("\r\n")||txt.Equals("\n")||txt.Trim()=="") 
-				continue;
-
 			if (txt.Equals("program")) 
 			{
-				programName=TZ.ReadToken();
-				while( TZ.ReadToken()!=";" ) {}
+				programName=ReadToken(TZ);
+				while((txt=ReadToken(TZ))!=null && txt!=";") {}
 				continue;
 			}
+			// unitAliases[i] is the file of unitNames[i] ("in" clause, quotes removed), or null.
 			if (txt.Equals("uses")) 
 			{
-				while((s2=TZ.ReadToken())!=";") 
+				while((s2=ReadToken(TZ))!=null && s2!=";") 
 				{
-					// ignore empty lines
-					if (s2.Equals("\r\n")||s2.Equals("\n")||s2.Trim()=="") 
+					if (s2.Equals(","))
 						continue;
-
-					unitNames.Add(s2);
-					txt = TZ.ReadToken();
-					if (txt.Equals("in"))
+					if (s2.Equals("in") && unitAliases.Count>0)
 					{
-						s2 = TZ.ReadToken();
-						unitAliases.Add(s2);
+						unitAliases[unitAliases.Count-1]=ReadToken(TZ)?.Trim('"');
+						continue;
 					}
-					txt = TZ.PeekToken();
-					if (txt.Equals(",")) 
-						TZ.ReadToken();
+					unitNames.Add(s2);
+					unitAliases.Add(null);
 				}
 				continue;
 			}
@@ -75,5 +67,23 @@ public class DelphiProjectParser
 				break;
 			}
 		}
+	}
+
+	/// <summary>
+	/// The next token that is not a line end or a comment (such as a form's {Form1} after its
+	/// file); null at the end of the text, also when the scanner stops advancing, as it does on a
+	/// "(" that ends the text.
+	/// </summary>
+	private static string ReadToken( SourceScanner TZ )
+	{
+		string txt;
+		do
+		{
+			int at = TZ.Position;
+			txt = TZ.ReadToken();
+			if (txt == null || TZ.Position <= at)
+				return null;
+		} while (txt.Trim()=="" || txt.StartsWith("{") || txt.StartsWith("(*"));
+		return txt;
 	}
 }

@@ -177,82 +177,95 @@ public class ExpressionEmitter
 		// order sets the widening rank.
 		TypeKind typeHolder =(typeHolder1> typeHolder2? typeHolder1:typeHolder2);
 
+		// Operand texts wrapped where C# binds an operator of theirs more loosely than ch.
+		bool bits = typeHolder==TypeKind.Int32 || typeHolder==TypeKind.Int64 || typeHolder==TypeKind.Double;
+		int rank = "*/DM".IndexOf(ch)>=0 ? 13 : "+-".IndexOf(ch)>=0 ? 12 : "HR".IndexOf(ch)>=0 ? 11
+			: "<>LG".IndexOf(ch)>=0 ? 10 : "=N".IndexOf(ch)>=0 ? 9 : ch=='A' ? (bits ? 8 : 5) : ch=='X' ? 7 : ch=='O' ? (bits ? 6 : 4) : 0;
+		string lt = Operand(stax2.GetText(), rank);
+		string rt = Operand(stax2.GetNext().GetText(), rank);
+
 		switch (ch)
 		{
 			case '+':
-				strNew =stax2.GetText() + " + "+ stax2.GetNext().GetText();
+				strNew =lt + " + "+ rt;
 				
 				walk.Options.PushTyped(strNew,CommonTypes.ForTypeKind(typeHolder));
 				break;
 			case '-':
-				strNew =stax2.GetText();
+				strNew =lt;
 				strNew+=" - ";
-				strNew+=stax2.GetNext().GetText();
+				strNew+=rt;
 				walk.Options.PushTyped(strNew,CommonTypes.ForTypeKind(typeHolder));
 				break;
 			case '*':
 				// Multiplication is always typed Double, whatever the operand kinds.
 				typeHolder =TypeKind.Double;
-				strNew =stax2.GetText();
+				strNew =lt;
 				strNew+=" * ";
-				strNew+=stax2.GetNext().GetText();
+				strNew+=rt;
 				walk.Options.PushTyped(strNew,CommonTypes.ForTypeKind(typeHolder));
 				break;
 			case 'M':
 				typeHolder =TypeKind.Int32;
-				strNew =stax2.GetText();
+				strNew =lt;
 				strNew+=" % ";
-				strNew+=stax2.GetNext().GetText();
+				strNew+=rt;
 				walk.Options.PushTyped(strNew,CommonTypes.Int32Type.Clone());
 				break;
 			case 'D':
-				strNew =stax2.GetText();
+				strNew =lt;
 				strNew+=" / ";
-				strNew+=stax2.GetNext().GetText();
+				strNew+=rt;
 				// Unlike '/', this builds a fresh TypeReference from the widened kind rather than
 				// going through ForTypeKind.
 				walk.Options.PushTyped(strNew,new TypeReference(typeHolder));
 				break;
 			case '/':
-				strNew =stax2.GetText();
+				// Delphi's '/' is a real division also between integers.
+				if (typeHolder==TypeKind.Byte || typeHolder==TypeKind.Int16 || typeHolder==TypeKind.Int32 || typeHolder==TypeKind.Int64)
+				{
+					lt = "(double)" + lt;
+					typeHolder = TypeKind.Double;
+				}
+				strNew =lt;
 				strNew+=" / ";
-				strNew+=stax2.GetNext().GetText();
+				strNew+=rt;
 				walk.Options.PushTyped(strNew,CommonTypes.ForTypeKind(typeHolder));
 				break;
 			case '>':
-				strNew =stax2.GetText();
+				strNew =lt;
 				strNew+=" > ";
-				strNew+=stax2.GetNext().GetText();
+				strNew+=rt;
 				walk.Options.PushTyped(strNew,CommonTypes.BoolType);
 				break;
 			case '<':
-				strNew =stax2.GetText();
+				strNew =lt;
 				strNew+=" < ";
-				strNew+=stax2.GetNext().GetText();
+				strNew+=rt;
 				walk.Options.PushTyped(strNew,CommonTypes.BoolType);
 				break;
 			case '=':
-				strNew =stax2.GetText();
+				strNew =lt;
 				strNew+=" == ";
-				strNew+=stax2.GetNext().GetText();
+				strNew+=rt;
 				walk.Options.PushTyped(strNew,CommonTypes.BoolType);
 				break;
 			case 'N':
-				strNew =stax2.GetText();
+				strNew =lt;
 				strNew+=" != ";
-				strNew+=stax2.GetNext().GetText();
+				strNew+=rt;
 				walk.Options.PushTyped(strNew,CommonTypes.BoolType);
 				break;
 			case 'L':
-				strNew =stax2.GetText();
+				strNew =lt;
 				strNew+=" <= ";
-				strNew+=stax2.GetNext().GetText();
+				strNew+=rt;
 				walk.Options.PushTyped(strNew,CommonTypes.BoolType);
 				break;
 			case 'G':
-				strNew =stax2.GetText();
+				strNew =lt;
 				strNew+=" >= ";
-				strNew+=stax2.GetNext().GetText();
+				strNew+=rt;
 				walk.Options.PushTyped(strNew,CommonTypes.BoolType);
 				break;
 			case 'A':
@@ -260,54 +273,54 @@ public class ExpressionEmitter
 				// appended text.
 				if (typeHolder ==TypeKind.Boolean)
 				{
-					strNew +=stax2.GetText();
+					strNew +=lt;
 					strNew+=" && ";
-					strNew+=stax2.GetNext().GetText();
+					strNew+=rt;
 					walk.Options.PushTyped(strNew,CommonTypes.BoolType);						
 				}
 				else if (typeHolder ==TypeKind.Int32 || typeHolder==TypeKind.Int64 || typeHolder==TypeKind.Double)
 				{
-					strNew +=stax2.GetText();
+					strNew +=lt;
 					strNew+=" & ";
-					strNew+=stax2.GetNext().GetText();
+					strNew+=rt;
 					walk.Options.PushTyped(strNew,CommonTypes.Int32Type.Clone());	
 				}
 				else
 				{
-					strNew +=stax2.GetText();
+					strNew +=lt;
 					strNew+=" && ";
-					strNew+=stax2.GetNext().GetText();
+					strNew+=rt;
 					walk.Options.PushTyped(strNew,CommonTypes.BoolType);					
 				}
 				break;
 			case 'O':  //逻辑或
 				if (typeHolder ==TypeKind.Boolean)
 				{
-					strNew +=stax2.GetText();
+					strNew +=lt;
 					strNew+=" || ";
-					strNew+=stax2.GetNext().GetText();
+					strNew+=rt;
 					walk.Options.PushTyped(strNew,CommonTypes.BoolType);						
 				}
 				else if (typeHolder ==TypeKind.Int32 || typeHolder==TypeKind.Int64 || typeHolder==TypeKind.Double)
 				{
-					strNew +=stax2.GetText();
+					strNew +=lt;
 					strNew+=" | ";
-					strNew+=stax2.GetNext().GetText();
+					strNew+=rt;
 					walk.Options.PushTyped(strNew,CommonTypes.Int32Type.Clone());	
 				}
 				else
 				{
-					strNew +=stax2.GetText();
+					strNew +=lt;
 					strNew+=" || ";
-					strNew+=stax2.GetNext().GetText();
+					strNew+=rt;
 					walk.Options.PushTyped(strNew,CommonTypes.BoolType);					
 				}
 				break;
 			case 'X':
 				typeHolder =TypeKind.Int32;
-				strNew =stax2.GetText();
+				strNew =lt;
 				strNew+=" ^ ";
-				strNew+=stax2.GetNext().GetText();
+				strNew+=rt;
 				walk.Options.PushTyped(strNew,CommonTypes.ForTypeKind(typeHolder));	
 				break;
 			case 'S':
@@ -347,15 +360,15 @@ public class ExpressionEmitter
 
 				break;
 			case 'H':
-				strNew =stax2.GetText();
+				strNew =lt;
 				strNew+=" << ";
-				strNew+=stax2.GetNext().GetText();
+				strNew+=rt;
 				walk.Options.PushTyped(strNew,CommonTypes.Int32Type);	
 				break;
 			case 'R':
-				strNew =stax2.GetText();
+				strNew =lt;
 				strNew+=" >> ";
-				strNew+=stax2.GetNext().GetText();
+				strNew+=rt;
 				walk.Options.PushTyped(strNew,CommonTypes.Int32Type);	
 				break;
 			// These operator codes consume both operands and push nothing, so the stack shrinks by
@@ -395,6 +408,40 @@ public class ExpressionEmitter
 
 
 	
+	private static string[] csOps = { " || ", " && ", " | ", " ^ ", " & ", " == ", " != ", " < ", " > ", " <= ", " >= ", " is ", " as ", " << ", " >> ", " + ", " - ", " * ", " / ", " % " };
+	private static int[] csRank = { 4, 5, 6, 7, 8, 9, 9, 10, 10, 10, 10, 10, 10, 11, 11, 12, 12, 13, 13, 13 };
+
+	/// <summary>
+	/// Puts parentheses around an operand text that has, outside brackets and literals, a C#
+	/// operator binding more loosely than rank (Delphi's shl/shr/and/or/xor bind tighter).
+	/// </summary>
+	private static string Operand(string text, int rank)
+	{
+		int depth = 0;
+		char quote = (char)0;
+		for (int i = 0; i < text.Length; i++)
+		{
+			char c = text[i];
+			if (quote != 0)
+			{
+				if (c == '\\') i++;
+				else if (c == quote) quote = (char)0;
+			}
+			else if (c == '"' || c == '\'') quote = c;
+			else if (c == '(' || c == '[' || c == '{') depth++;
+			else if (c == ')' || c == ']' || c == '}') depth--;
+			else if (c == ' ' && depth == 0)
+			{
+				for (int k = 0; k < csOps.Length; k++)
+				{
+					if (csRank[k] < rank && string.CompareOrdinal(text, i, csOps[k], 0, csOps[k].Length) == 0)
+						return "(" + text + ")";
+				}
+			}
+		}
+		return text;
+	}
+
 	public void EmitGroupedOperand()
 	{
 		ExprNode stax=walk.Options.DetachFromEnd(1);			

@@ -502,6 +502,9 @@ public partial class LicenseChecker
 
 	public static void Initialize(string text)
 	{
+		// Each text is checked on its own: a field it lacks must not be taken from an earlier one.
+		licenseKey = null;
+		dateText = null;
 		try
 		{
 			string rest = text.Trim();
@@ -550,6 +553,8 @@ public partial class LicenseChecker
 		}
 		catch( Exception )
 		{
+			// A text that cannot be checked (a short key, an unreadable date) is refused.
+			licenseStatus = 1;
 		}
 	}
 }

@@ -306,7 +306,8 @@ public class PascalCallTranslator : TranslatorBase {
 						// Inside a function (value kind) Exit returns the variable named result,
 						// so the translated body must declare result.
 						if (session.Symbols.currentScope.typeKind == SymbolTable.KindValue) {
-							cs_stmt = "return result";
+							// Exit(value) returns the value.
+							cs_stmt = operand != null ? "return " + operand.GetText() : "return result";
 						} else {
 							cs_stmt = "return";
 						}
@@ -663,7 +664,7 @@ public class PascalCallTranslator : TranslatorBase {
 					typeInfo = operand.GetTypeInfo();
 					// Same target-or-file test as read; output goes to the console when the first
 					// operand is not a file.
-					if (typeInfo.TypeName != null && !typeInfo.TypeName.StartsWith("System.IO")) {
+					if (CsIoMap[operand.GetText()] == null && (typeInfo.TypeName == null || !typeInfo.TypeName.StartsWith("System.IO"))) {
 						receiver = "Console.Out.Write";
 					} else {
 						delphi_IO = operand.GetText();
@@ -687,8 +688,13 @@ public class PascalCallTranslator : TranslatorBase {
 					}
 					break;
 				case BuiltinFunction.writeln:
+					// A writeln without arguments only ends the line.
+					if (operand == null) {
+						cs_stmt = "Console.Out.WriteLine()";
+						break;
+					}
 					typeInfo = operand.GetTypeInfo();
-					if (typeInfo.TypeName != null && !typeInfo.TypeName.StartsWith("System.IO")) {
+					if (CsIoMap[operand.GetText()] == null && (typeInfo.TypeName == null || !typeInfo.TypeName.StartsWith("System.IO"))) {
 						receiver = "Console.Out.WriteLine";
 					} else {
 						delphi_IO = operand.GetText();

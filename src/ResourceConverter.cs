@@ -227,14 +227,8 @@ internal class ResourceConverter
 
 		ri.Type = lpszType;
 		ri.Name = lpszName;
-		if (lpszName != IntPtr.Zero) 
-			ri.NameText = Marshal.PtrToStringAuto(lpszName);
-		else
-			ri.NameText = null;
-		if (lpszType != IntPtr.Zero) 
-			ri.TypeName = Marshal.PtrToStringAuto(lpszType);
-		else
-			ri.TypeName = null;
+		ri.NameText = ResName(lpszName);
+		ri.TypeName = ResName(lpszType);
 
 		ArrayList a = (ArrayList)EntriesByType[wIDLanguage];
 		if (a == null) 
@@ -244,6 +238,15 @@ internal class ResourceConverter
 		}
 		a.Add(ri);
 		return 1;
+	}
+
+	/// <summary>
+	/// An integer id (IS_INTRESOURCE: below 0x10000, or zero) gives null, as .NET Framework's
+	/// PtrToStringAuto does; Mono's would read at that address.
+	/// </summary>
+	private static string ResName(IntPtr p)
+	{
+		return (p.ToInt64() >> 16) == 0 ? null : Marshal.PtrToStringAuto(p);
 	}
 
 	/// <summary>
@@ -329,7 +332,7 @@ internal class ResourceConverter
 
 		foreach(ResourceEntry ri in alist) 
 		{
-			switch ((RT)(int)ri.Type) 
+			switch ((RT)(ri.TypeName == null ? (int)ri.Type : 0)) 
 			{
 				case RT.STRING:
 					Do_RT_STRING(ri);
@@ -417,7 +420,7 @@ internal class ResourceConverter
 		ms = new MemoryStream();
 		s = new BinaryWriter(ms);
 		nIDs = Marshal.ReadInt16(src,4);
-		src = new IntPtr((int)src+6);
+		src += 6;
 
 		// The stream header is reserved 0, type 1, then the count. Directory space (16 bytes per
 		// entry) is reserved first, and images are appended after it. Each entry is filled in once
@@ -435,12 +438,12 @@ internal class ResourceConverter
 		{
 			imageSize = 0;
 			entry = (GroupIconEntry)Marshal.PtrToStructure(src,typeof(GroupIconEntry));
-			src = new IntPtr((int)src+Marshal.SizeOf(entry));
+			src += Marshal.SizeOf(entry);
 			blongval = ms.Position;
 			p = locateRes(new IntPtr(1),new IntPtr(entry.Id),ref imageSize);
 			// Each cursor image starts with a 4-byte hotspot, which is dropped so the data begins
 			// at the bitmap header.
-			p = new IntPtr((int)p+4);
+			p += 4;
 			imageSize -= 4;
 			b = new byte[imageSize];
 			Marshal.Copy(p,b,0,imageSize);
@@ -497,7 +500,7 @@ internal class ResourceConverter
 		pos1 = bw.BaseStream.Position;
 		bw.BaseStream.SetLength(pos1+Marshal.SizeOf(im)*nIDs);
 		bw.BaseStream.Seek(Marshal.SizeOf(im)*nIDs,SeekOrigin.Current);
-		src = new IntPtr((int)src+offset);
+		src += offset;
 
 		int imageSize = 0;
 		long pos2 = 0;
@@ -506,7 +509,7 @@ internal class ResourceConverter
 		{
 			imageSize = 0;
 			grpEntry = (IconGroupEntry)Marshal.PtrToStructure(src,typeof(IconGroupEntry));
-			src = new IntPtr((int)src + Marshal.SizeOf(grpEntry));
+			src += Marshal.SizeOf(grpEntry);
 			pos2 = bw.BaseStream.Position;
 			dst = locateRes(new IntPtr(3), new IntPtr(grpEntry.Id), ref imageSize);
 			if (dst != IntPtr.Zero) 
@@ -575,19 +578,19 @@ internal class ResourceConverter
 		p = ResourceConverter.LockResource(data);
 
 		int resSize = ResourceConverter.SizeofResource(ModuleHandle,src);
-		dataEnd = new IntPtr((int)p + resSize);
+		dataEnd = p + resSize;
 
 		char []buf = new char[100];
 
 		short stringLength;
 		String myString;
 		int i=((int)ri.Name-1)*16;
-		while ((int)p < (int)dataEnd) 
+		while (p.ToInt64() < dataEnd.ToInt64()) 
 		{
 			// The length counts UTF-16 characters, not bytes, so the pointer advances by
 			// stringLength*2.
 			stringLength=Marshal.ReadInt16(p);
-			p = new IntPtr((int)(p)+2);
+			p += 2;
 
 			// empty strings are not saved
 			if (stringLength!=0)
@@ -597,7 +600,7 @@ internal class ResourceConverter
 				if (buf.Length <= stringLength)
 					buf = new char[stringLength+1];
 				Marshal.Copy(p,buf,0, stringLength);
-				p = new IntPtr((int)(p) + (stringLength*2));
+				p += stringLength*2;
 
 				myString = new String(buf,0,stringLength);
 				ResxWriter.AddResource("str"+i,myString);

@@ -1825,6 +1825,11 @@ public class SemanticActions
 				}
 			}
 		}
+		else
+		{
+			// A "Class.Method" routine leaves to its class: back to the file's scope.
+			source.Symbols.SetCurrent( source.Symbols.rootNode );
+		}
 	}
 
 	public void ClosePendingBlock()
@@ -1846,6 +1851,10 @@ public class SemanticActions
 					source.Symbols.SetCurrent( method.member );
 				}
 			}
+		}
+		else
+		{
+			source.Symbols.SetCurrent( source.Symbols.rootNode );
 		}
 	}
 

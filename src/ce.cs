@@ -7,7 +7,9 @@ using System.Text;
 
 public  class RuleDocBuilder
 {
-	public const string RulesRootDirectory="d:\\delphi2cs\\delphi2cs\\rules\\";
+	public static readonly string RulesRootDirectory=ScriptTypeMapper.RulesDirectory;
+	// The pages are written beside the rules folder: htmldoc/datatype.htm and htmldoc/rules/.
+	public static readonly string HtmlRootDirectory=ScriptTypeMapper.BinDirectory+"htmldoc"+Path.DirectorySeparatorChar;
 	private static Hashtable unitEntries;
 	private static ArrayList  unitNames;
 	
@@ -62,7 +64,7 @@ public  class RuleDocBuilder
 
 	private void WriteUnitsIndex()
 	{
-		string url=@"d:\delphi2cs\htmldoc\rules\index.htm";
+		string url=DocEntry.RulesRootDirectory+"index.htm";
 		FileInfo s=new FileInfo(url);
 		if (s.Exists) s.Delete();
 		try
@@ -88,7 +90,7 @@ public  class RuleDocBuilder
 				// A unit is listed only if its own index.htm exists. WriteUnitIndex skips units
 				// with no entries, so those never appear here. This is why WriteUnitsIndex must
 				// run after all the unit indexes.
-				if (File.Exists(@"d:\delphi2cs\htmldoc\rules\"+unit+Path.DirectorySeparatorChar+"index.htm") )
+				if (File.Exists(DocEntry.RulesRootDirectory+unit+Path.DirectorySeparatorChar+"index.htm") )
 				{
 					f.WriteLine("<tr class=\"inc_con\"><td nowrap>");
 					f.Write("<A HREF="+unit+"/index.htm>"+unit+"</A>");
@@ -125,7 +127,7 @@ public  class RuleDocBuilder
 		{
 			return;
 		}
-		string path=@"d:\delphi2cs\htmldoc\rules\"+unit ;
+		string path=DocEntry.RulesRootDirectory+unit ;
 		if (!Directory.Exists(path))
 		{
 			Directory.CreateDirectory(path);
@@ -227,7 +229,7 @@ public  class RuleDocBuilder
 
 				output.Append("</TABLE></div>");
 				
-				FileInfo s=new FileInfo(@"d:\delphi2cs\htmldoc\datatype.htm");
+				FileInfo s=new FileInfo(HtmlRootDirectory+"datatype.htm");
 				if (s.Exists) s.Delete();
 				StreamWriter sw=s.CreateText();
 				sw.WriteLine("<html>"); 
@@ -502,7 +504,7 @@ public class DocEntry:IComparable
 	/// This is the HTML output root. It differs from RuleDocBuilder.RulesRootDirectory, which is
 	/// the XML input root.
 	/// </summary>
-	public const string RulesRootDirectory="d:\\delphi2cs\\htmldoc\\rules\\";
+	public static readonly string RulesRootDirectory=RuleDocBuilder.HtmlRootDirectory+"rules"+Path.DirectorySeparatorChar;
 
 	public string RelativePath;
 	public string DelphiDescription;

@@ -100,7 +100,7 @@ library_header
     ;
 
 package_file
-    : package_header requires_opt contains_opt END DOT
+    : package_header requires_opt puses_opt END DOT
     ;
 
 package_header
@@ -109,12 +109,12 @@ package_header
 
 requires_opt
     : %empty
-    | REQUIRES uses_list ';'
+    | REQUIRES req_list ';'
     ;
 
-contains_opt
-    : %empty
-    | CONTAINS puses_list ';'
+req_list
+    : IDENT
+    | req_list ',' IDENT
     ;
 
 unit_file
@@ -168,6 +168,7 @@ uses_item
 puses_opt
     : %empty
     | USES puses_list ';'                               /* P=52 */
+    | CONTAINS puses_list ';'                           /* P=52 */
     ;
 
 puses_list
@@ -395,7 +396,7 @@ type_def
     | PACKED array_type
     | PACKED set_type
     | PACKED file_type
-    | TYPE IDENT
+    | TYPE type_ref
     | '(' cexpr ')'                                     /* S=182 C=182 */
     ;
 
@@ -765,7 +766,7 @@ prop_head
 
 prop_name
     : PROPERTY IDENT                                    /* S=354 C=364 */
-    | CLASS PROPERTY IDENT                              /* C=365 */
+    | CLASS prop_name
     ;
 
 prop_params_opt
@@ -885,7 +886,7 @@ param_type_def
 
 param_type
     : ptype_name                                        /* S=522 */
-    | ARRAY OF ptype_name                               /* S=525 */
+    | ARRAY OF type_ref                                 /* S=525 */
     | ARRAY OF CONST                                    /* S=526 */
     ;
 
@@ -1196,8 +1197,13 @@ on_var
 
 raise_stmt
     : RAISE                                             /* C=631 */
-    | RAISE expr                                        /* C=632 */
-    | RAISE expr AT expr                                /* C=633 */
+    | raise_val
+    | raise_val AT expr
+    ;
+
+/* the throw is written before the address after AT is read (it is not used) */
+raise_val
+    : RAISE expr                                        /* C=632 */
     ;
 
 /* ------------------------------------------------------------------ statement expressions */
@@ -1357,7 +1363,6 @@ relop
     | NE                                                /* C=661 */
     | IN                                                /* C=662 */
     | IS                                                /* C=663 */
-    | AS                                                /* C=664 */
     | '='                                               /* C=665 */
     ;
 
@@ -1376,6 +1381,7 @@ mulop
     | AND                                               /* C=674 */
     | SHL                                               /* C=675 */
     | SHR                                               /* C=676 */
+    | AS                                                /* C=664 */
     ;
 
 %%

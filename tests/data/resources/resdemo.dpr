@@ -1,0 +1,8 @@
+program ResDemo;
+
+{$APPTYPE CONSOLE}
+{$R *.res}
+
+begin
+  writeln('resources');
+end.

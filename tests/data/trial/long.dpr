@@ -1,0 +1,10 @@
+program Long;
+
+{$APPTYPE CONSOLE}
+
+uses
+  Big in 'big.pas';
+
+begin
+  writeln(Twice(2));
+end.
