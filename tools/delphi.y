@@ -1253,8 +1253,8 @@ args_opt
     ;
 
 args
-    : expr                                              /* C=651 */
-    | args ',' expr                                     /* C=652 */
+    : set_elem                                          /* C=651 */
+    | args ',' set_elem                                 /* C=652 */
     ;
 
 set_elems_opt
@@ -1267,9 +1267,12 @@ set_elems
     | set_elems ',' set_elem                            /* C=692 */
     ;
 
+/* set elements, and (through args) the `x:width:decimals` arguments of write/writeln: MakeRange
+   folds the width into the value's node, so each argument stays one node (the width is dropped) */
 set_elem
     : expr
     | expr DOTDOT expr                                  /* C=694 */
+    | set_elem ':' expr                                 /* C=694 */
     ;
 
 /* ------------------------------------------------------------------ constant expressions */
