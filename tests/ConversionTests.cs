@@ -32,13 +32,34 @@ public class ConversionTests
 		Assert.Contains("public int Area()", unit);
 	}
 
-	[Fact]
-	public void ConvertedConsoleProgramPrintsWhatTheDelphiProgramPrints()
+	[Theory]
+	[InlineData("console", "shapes", "Sum of squares: 55\n11\ngreen\nhas blue\nArea: 12\ndone\nnot a number\nHELLO 5\n4\n")]
+	[InlineData("calc", "calc", "n=14\nn=20\nn=10\n9 3\ntotal=12\ni=-2\ni=127\nmedium medium small zero \nabcdef 6\ncleanup\ncaught boom\n")]
+	public void ConvertedConsoleProgramPrintsWhatTheDelphiProgramPrints(string folder, string name, string printed)
 	{
-		string output = Program.Convert("console", "shapes.dpr");
-		Run("mcs", "-out:shapes.exe shapes.cs geometry.cs", output);
-		Assert.Equal("Sum of squares: 55\n11\ngreen\nhas blue\nArea: 12\ndone\nnot a number\nHELLO 5\n4\n",
-			Run("mono", "shapes.exe", output));
+		string output = Program.Convert(folder, name + ".dpr");
+		Run("mcs", "-out:" + name + ".exe " + string.Join(" ", Directory.GetFiles(output, "*.cs")), output);
+		Assert.Equal(printed, Run("mono", name + ".exe", output));
+	}
+
+	/// <summary>
+	/// Every construct of the dialect is read by the three passes: no syntax error is reported and
+	/// every unit is written.
+	/// </summary>
+	[Theory]
+	[InlineData("constructs-statements", "stmts.dpr", "stmts")]
+	[InlineData("constructs-unit", "shapes2.dpr", "shapes2 animals")]
+	[InlineData("constructs-misc", "misc.dpr", "misc helpers")]
+	[InlineData("constructs-library", "mylib.dpr", "mylib")]
+	[InlineData("constructs-package", "mypkg.dpk", "mypkg pkgunit")]
+	[InlineData("constructs-classes", "classes6.dpr", "classes6")]
+	[InlineData("constructs-sections", "p.dpr", "p u12")]
+	public void EveryConstructIsReadWithoutSyntaxError(string folder, string project, string units)
+	{
+		string output = Program.Convert(folder, project);
+		Assert.DoesNotContain("Syntax Error", File.ReadAllText(Path.Combine(output, "_delphi2cs.htm")));
+		foreach (string unit in units.Split(' '))
+			Assert.Contains("public ", File.ReadAllText(Path.Combine(output, unit + ".cs")));
 	}
 
 	[Fact]

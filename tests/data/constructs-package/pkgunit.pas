@@ -1,0 +1,13 @@
+unit PkgUnit;
+
+interface
+
+procedure Foo;
+
+implementation
+
+procedure Foo;
+begin
+end;
+
+end.

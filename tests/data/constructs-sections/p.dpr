@@ -1,0 +1,5 @@
+program P;
+uses U12 in 'u12.pas';
+begin
+  TUtil.Hello;
+end.
