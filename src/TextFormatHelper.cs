@@ -1252,6 +1252,11 @@ public class TextFormatHelper
             return null;
         }
 
+        // A record is a struct: it has a value without an initializer, and null is not one.
+        if (o.returnType.Origin != null && o.returnType.Origin.modifiers != null && o.returnType.Origin.modifiers.Kind == 5) {
+            return null;
+        }
+
         if (o.hasExplicitMarshal == true) {
             return "null";
         }

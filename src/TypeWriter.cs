@@ -542,7 +542,8 @@ public class TypeWriter
 						Buffer.Append( " = new " ).Append( TextFormatHelper.GetCSharpTypeName( Member.returnType ) ).Append( Member.headerText );
 					}
 				}
-				else if( Member.signature != null )
+				// A struct (Kind 5) cannot initialize its instance fields.
+				else if( Member.signature != null && Kind != 5 )
 				{
 					Buffer.Append( " = " ).Append( Member.signature );
 				}

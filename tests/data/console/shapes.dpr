@@ -9,6 +9,9 @@ uses
 type
   TColor = (clRed, clGreen, clBlue);
   TColors = set of TColor;
+  TPoint = record
+    X, Y: Integer;
+  end;
 
 const
   Limit = 5;
@@ -17,6 +20,7 @@ var
   i, n: Integer;
   c: TColor;
   colors: TColors;
+  p: TPoint;
   r: TRect;
   s: string;
 
@@ -54,7 +58,9 @@ begin
     writeln('has blue')
   else
     writeln('no blue');
-  r := TRect.Create(3, 4);
+  p.X := 3;
+  p.Y := 4;
+  r := TRect.Create(p.X, p.Y);
   try
     writeln('Area: ', r.Area);
   finally
