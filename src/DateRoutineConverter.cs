@@ -272,42 +272,42 @@ public class DateRoutineConverter : TranslatorBase
 			case DateRoutine.IncDay:
 			{
 				strtemp2= list.GetText() +".AddDays(";
-				strtemp2 += ScriptTypeMapper.FormatValueByKind(list.GetNext(), TypeKind.Double);
+				strtemp2 += ScriptTypeMapper.FormatValueByKind(list.GetNext(), TypeKind.Double) + ")";
 				typeTemp = CommonTypes.DateTimeType;
 				break;
 			}
 			case DateRoutine.IncHour:
 			{
 				strtemp2= list.GetText() +".AddHours(";
-				strtemp2 += ScriptTypeMapper.FormatValueByKind(list.GetNext(), TypeKind.Double);
+				strtemp2 += ScriptTypeMapper.FormatValueByKind(list.GetNext(), TypeKind.Double) + ")";
 				typeTemp = CommonTypes.DateTimeType;
 				break;
 			}
 			case DateRoutine.IncMillisecond:
 			{
 				strtemp2= list.GetText() +".AddMilliseconds(";
-				strtemp2 += ScriptTypeMapper.FormatValueByKind(list.GetNext(), TypeKind.Double);
+				strtemp2 += ScriptTypeMapper.FormatValueByKind(list.GetNext(), TypeKind.Double) + ")";
 				typeTemp = CommonTypes.DateTimeType;
 				break;
 			}
 			case DateRoutine.IncMinute:
 			{
 				strtemp2= list.GetText() +".AddMinutes(";
-				strtemp2 += ScriptTypeMapper.FormatValueByKind(list.GetNext(), TypeKind.Double);
+				strtemp2 += ScriptTypeMapper.FormatValueByKind(list.GetNext(), TypeKind.Double) + ")";
 				typeTemp = CommonTypes.DateTimeType;
 				break;
 			}
 			case DateRoutine.IncSecond:
 			{
 				strtemp2= list.GetText() +".AddSeconds(";
-				strtemp2 += ScriptTypeMapper.FormatValueByKind(list.GetNext(), TypeKind.Double);
+				strtemp2 += ScriptTypeMapper.FormatValueByKind(list.GetNext(), TypeKind.Double) + ")";
 				typeTemp = CommonTypes.DateTimeType;
 				break;
 			}
 			case DateRoutine.IncYear:
 			{
 				strtemp2= list.GetText() +".AddYears(";
-				strtemp2 += ScriptTypeMapper.FormatValueByKind(list.GetNext(), TypeKind.Double);
+				strtemp2 += ScriptTypeMapper.FormatValueByKind(list.GetNext(), TypeKind.Double) + ")";
 				typeTemp = CommonTypes.DateTimeType;
 				break;
 			}

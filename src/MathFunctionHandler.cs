@@ -336,7 +336,7 @@ public class MathFunctionHandler : TranslatorBase
                 break;
             case MathFunction.LnXP1:
                 paramsStr = ScriptTypeMapper.FormatValueByKind(paramToken, TypeKind.Double);
-                memberName = "Math.Log(Math.E, " + paramsStr + ")";
+                memberName = "Math.Log(1 + " + paramsStr + ")";
                 rt = CommonTypes.DecimalType.Clone();
                 break;
             case MathFunction.Log10:
