@@ -1,0 +1,33 @@
+program Funcs;
+
+uses
+  Windows, SysUtils, Math, StrUtils, DateUtils, Dialogs, Classes, Variants, Forms, Types;
+
+var
+  d: TDateTime;
+  x: Double;
+  s: string;
+  v: Variant;
+  n: Integer;
+  b: Boolean;
+  r: TRect;
+
+begin
+  n := Pos('l', 'hello');
+  s := UpCase('a');
+  n := Trunc(2.7);
+  s := UpperCase(Trim(' a '));
+  n := StrToInt('12');
+  b := FileExists('a.txt');
+  x := Power(2, 10);
+  x := LnXP1(1.0);
+  n := Ceil(2.3);
+  s := RightStr('hello', 2);
+  d := IncDay(d, 3);
+  b := IsInLeapYear(d);
+  ShowMessage('hi');
+  s := VarToStr(v);
+  MessageBox(0, 'text', 'caption', 0);
+  Application.ProcessMessages;
+  r := Bounds(1, 2, 3, 4);
+end.
