@@ -388,7 +388,7 @@ public partial class ShiftReduceParser : ParserBase
   /// </summary>
   private void PerformAction(int rule, ParameterSpec[] values, int top)
   {
-    // Pass 1 (variable pass). Case numbers and production shapes: /work/main/tools/pass1-cases.md.
+    // Pass 1 (variable pass). Each case is annotated S=N on its production in tools/delphi.y.
     // Identifier lists: PushArgCount(0) starts a list (stores a count of 1), and
     // PushArgCount(PopArgCount()) counts one more item.
     switch (rule)
