@@ -445,6 +445,11 @@ public class FormConverter {
     /// <param name="name">属性名</param>
     /// <param name="obj">属性值</param>
     public virtual void addBinaryProperty(string name, Object obj) {
+        // As for a control: the data goes to the resource file and the property reads it back.
+        if (resxWriter != null) {
+            resxWriter.AddResource("$this." + name, obj.ToString().Replace("\n", "\r\n"));
+            SetProperty(name, "resources.GetObject(\"$this." + name + "\")");
+        }
     }
 
     /// <summary>
