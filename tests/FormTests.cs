@@ -42,6 +42,8 @@ public class FormTests
 		Assert.Contains("this.Button1.Size  = new System.Drawing.Size(75, 25);", cs);
 		Assert.Contains("this.Button1.Click += new System.EventHandler(this.Button1Click);", cs);
 		Assert.Contains("this.Load += new System.EventHandler(this.FormCreate);", cs);
+		// The form's icon data goes to the resource file.
+		Assert.Contains("<data name=\"$this.icon.data\"><value>000001000100", File.ReadAllText(Path.Combine(Path.GetTempPath(), "d2cs_formtests", "text_out", "unit1.resx")));
 
 		// The same form saved as binary, with the resource header and as a bare TPF0 stream.
 		byte[] binary = File.ReadAllBytes(Path.Combine(Data(), "forms-binary", "unit1.dfm"));

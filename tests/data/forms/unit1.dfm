@@ -4,6 +4,9 @@ object Form1: TForm1
   Width = 400
   Height = 300
   Caption = 'Sample Form'
+  Icon.Data = {
+    0000010001001010000001002000680400001600000028000000100000002000
+    00000100}
   Color = clBtnFace
   Font.Charset = DEFAULT_CHARSET
   Font.Color = clWindowText
