@@ -73,7 +73,7 @@ public class ProjectConverter
 			mainUnit.ParseTypes();//解析语句 并创建成块 但暂无具体相联语句
 
 			// ProgressTotal is read only after ParseTypes, since parsing is what raises it.
-			ProgressForm.procBar.Maximum = ProgressTotal;
+			ProgressForm.Apply(delegate{ ProgressForm.procBar.Maximum = ProgressTotal; });
 
 			if(null != units)
 			{
@@ -113,12 +113,14 @@ public class ProjectConverter
 			Console.WriteLine(e.ToString());
 		}
 
+		ProgressForm.Apply(delegate{
 		ProgressForm.Title.Text = "Done ";
 		ProgressForm.bnClose.Text = "Close";
 		ProgressForm.procBar.Value = ProgressForm.procBar.Maximum;
 		ProgressForm.Cursor = Cursors.Default;
 		ProgressForm.bnView.Enabled = true;
 		ProgressForm.Refresh();
+		});
 
 		EndLog();
 	}
@@ -311,8 +313,10 @@ public class ProjectConverter
 			fp.Write(stream.ToString());
 			fp.Close();
 			//
+			ProgressForm.Apply(delegate{
 			ProgressForm.Title.Text = "Creating: " + filename;
 			ProgressForm.outlist.Items.Add(ProgressForm.Title.Text);
+			});
 			stream = null;
 		}
 		catch(System.Exception)
@@ -387,7 +391,7 @@ public class ProjectConverter
 	/// <param name="title"></param>
     public void SetStatus(string title)
 	{
-		ProgressForm.Title.Text = title;
+		ProgressForm.Apply(delegate{ ProgressForm.Title.Text = title; });
 	}
 
 	/// <summary>

@@ -494,54 +494,70 @@ ProjectConverter.ErrorReporter=this;
 }
 private void ShowLoading()
 {
+	project.ProgressForm.Apply(delegate{
 	((Control)(project.ProgressForm.Title)).Text="Loading: "+SourcePath;
 	project.Log((project.ProgressForm.Title).Text);
 	project.ProgressForm.outlist.Items.Add(project.ProgressForm.Title.Text);
+	});
 	// Loading reserves three progress steps for this file; ShowParsing, ShowConverting and
 	// ShowCreating each use one of them.
 	project.ProgressTotal+=3;
 }
 public void SetStatusText(string text)
 {
+	project.ProgressForm.Apply(delegate{
 	((Control)(project.ProgressForm.Title)).Text=text;
+	});
 }
 public void LogStatus(string text)
 {
 	project.Log(text);
+	project.ProgressForm.Apply(delegate{
 	((Control)(project.ProgressForm.Title)).Text=text;
 	project.ProgressForm.outlist.Items.Add(text);
+	});
 }
 public void SetStatusStep(string text)
 {
 
+	project.ProgressForm.Apply(delegate{
 	((Control)(project.ProgressForm.Title)).Text=text;
+	});
 	project.ProgressTotal+=2;
 }
 public void AdvanceProgress(string text)
 {
+	project.ProgressForm.Apply(delegate{
 	((Control)(project.ProgressForm.Title)).Text=text;
 	project.ProgressForm.procBar.Value=project.ProgressForm.procBar.Value+1;
+	});
 }
 private void ShowParsing()
 {
+	project.ProgressForm.Apply(delegate{
 	((Control)(project.ProgressForm.Title)).Text="Parsing: "+SourcePath;
 	project.Log((project.ProgressForm.Title).Text);
 	project.ProgressForm.procBar.Value=project.ProgressForm.procBar.Value+1;
 	project.ProgressForm.outlist.Items.Add(project.ProgressForm.Title.Text);
+	});
 }
 private void ShowConverting()
 {
+	project.ProgressForm.Apply(delegate{
 	((Control)(project.ProgressForm.Title)).Text="Converting: "+SourcePath;
 	project.Log((project.ProgressForm.Title).Text);
 	project.ProgressForm.procBar.Value=project.ProgressForm.procBar.Value+1;
 	project.ProgressForm.outlist.Items.Add(project.ProgressForm.Title.Text);
+	});
 }
 private void ShowCreating()
 {
+	project.ProgressForm.Apply(delegate{
 	((Control)(project.ProgressForm.Title)).Text="Creating: "+OutputPath;//generated cs file
 	project.ProgressForm.procBar.Value=project.ProgressForm.procBar.Value+1;
 	project.Log((project.ProgressForm.Title).Text);
 	project.ProgressForm.outlist.Items.Add(project.ProgressForm.Title.Text);
+	});
 }
 public void ToCSharp()
 {

@@ -230,6 +230,18 @@ namespace delphi2cs.gui
 		}
 		#endregion
 
+		/// <summary>
+		/// Makes a change to this window on the window's own thread: the conversion runs on a worker
+		/// thread, and Mono's X11 backend crashes when two threads touch it at once.
+		/// </summary>
+		public void Apply(MethodInvoker change)
+		{
+			if (this.InvokeRequired)
+				this.Invoke(change);
+			else
+				change();
+		}
+
 		private void CloseClick(object sender, System.EventArgs e)
 		{
 			// The button text changes to "Done" once the conversion has finished, so only an
