@@ -28,7 +28,7 @@ public class PropertyCollector : IPropertyWriter
         if (property != null)
         {
             System.Type propertyType = property.PropertyType;
-            System.Reflection.PropertyInfo itemProperty = propertyType.GetProperty("Item");
+            System.Reflection.PropertyInfo itemProperty = propertyType.GetProperty("Item", new System.Type[] { typeof(int) });
             if (itemProperty != null)
             {
                 valueType = itemProperty.PropertyType.FullName;

@@ -38,4 +38,19 @@ public class FormTests
 		Assert.Equal(cs, Convert(binary));
 		Assert.Equal(cs, Convert(binary.Skip(16).ToArray()));
 	}
+
+	/// <summary>
+	/// A collection property whose item type has two indexers (by position and by name): the menu's
+	/// Items become MenuItems, whose entries are MenuItems.
+	/// </summary>
+	[Fact]
+	public void CollectionItemsTakeTheIndexersType()
+	{
+		Program.Start();
+		ExpiryChecker.StatusCode = 100;
+		string dfm = File.ReadAllText(Program.Sample("forms", "unit1.dfm")).Replace("object MainMenu1: TMainMenu\n", "object MainMenu1: TMainMenu\n    Items = <\n      item\n      end>\n");
+		string cs = Convert(System.Text.Encoding.UTF8.GetBytes(dfm));
+		Assert.Contains("= new System.Windows.Forms.MenuItem();", cs);
+		Assert.Contains("this.Exit1.Click += new System.EventHandler(this.Exit1Click);", cs);
+	}
 }
