@@ -241,8 +241,7 @@ public class NamespaceLoader {
         reference.TypeCode = TypeKind.Custom;
         reference.TypeName = reflected.GetName();
         reference.ClassRef = reflected;
-        if (reflected.IsUnsupported) {
-            // ErrorReporter is dereferenced without the null check used elsewhere.
+        if (reflected.IsUnsupported && ProjectConverter.ErrorReporter != null) {
             ProjectConverter.ErrorReporter.ReportWarning("Unsupported class '" + reflected.ClassName + "'.");
         }
         return reference;

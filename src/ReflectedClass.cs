@@ -103,8 +103,7 @@ public class ReflectedClass {
                         EventInfo info = (EventInfo)events.GetValue(i);
                         {
                             // Own events are matched exactly by case, while events of the extra
-                            // types are matched against a lowercased name, so a mixed-case mapped
-                            // name can only match here.
+                            // types are matched without regard to case.
                             if (info.Name.Equals(name)) {
                                 return info;
                             }
@@ -116,7 +115,7 @@ public class ReflectedClass {
                 for (int t = 0; t < Types.Length; t++) {
                     EventInfo[] typeEvents = Types[t].GetEvents();
                     for (int j = 0; j < typeEvents.Length; j++) {
-                        if (name.Equals(typeEvents[j].Name.ToLower())) {
+                        if (name.ToLower().Equals(typeEvents[j].Name.ToLower())) {
                             return typeEvents[j];
                         }
                     }
@@ -269,15 +268,15 @@ public class ReflectedClass {
         MemberInfo member = members[0];
         TypeReference result = null;
         if (member.MemberType == MemberTypes.Field) {
-            result = new TypeReference(ClrType.GetField(member.Name).FieldType.FullName);
+            result = new TypeReference(member.ReflectedType.GetField(member.Name).FieldType.FullName);
             return result;
         }
         if (member.MemberType == MemberTypes.Property) {
-            result = new TypeReference(ClrType.GetProperty(member.Name).PropertyType.FullName);
+            result = new TypeReference(member.ReflectedType.GetProperty(member.Name).PropertyType.FullName);
             return result;
         }
         if (member.MemberType == MemberTypes.Method) {
-            result = new TypeReference(ClrType.GetMethod(member.Name).ReturnType.FullName);
+            result = new TypeReference(member.ReflectedType.GetMethod(member.Name).ReturnType.FullName);
             return result;
         }
         return null;
