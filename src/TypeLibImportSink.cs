@@ -128,7 +128,7 @@ internal class TypeLibImportSink : ITypeLibImporterNotifySink
 			// the referenced library.
 			if ((Marshal.GetTypeLibGuidForAssembly(assembly) == guid) && (objects.Major == major) && (objects.Minor == minor))
 			{
-				TypeLibImportHelper.ResolvedGuids[Marshal.GetTypeLibGuid((UCOMITypeLib)typeLib)] = Marshal.GetTypeLibGuid((UCOMITypeLib)typeLib);
+				TypeLibImportHelper.ResolvedGuids[Marshal.GetTypeLibGuid((UCOMITypeLib)typeLib)] = assembly;
 				return assembly;
 			}
 		}
@@ -163,7 +163,7 @@ internal class TypeLibImportSink : ITypeLibImporterNotifySink
 		try
 		{
 			assembly = TypeLibImportHelper.ConvertToAssembly((UCOMITypeLib)typeLib, convention, null, null, TypeLibImportHelper.Options.PublicKeyBlob, TypeLibImportHelper.Options.StrongNameKey, TypeLibImportHelper.Options.ImporterFlags);
-			TypeLibImportHelper.ResolvedGuids[Marshal.GetTypeLibGuid((UCOMITypeLib)typeLib)] = Marshal.GetTypeLibGuid((UCOMITypeLib)typeLib);
+			TypeLibImportHelper.ResolvedGuids[Marshal.GetTypeLibGuid((UCOMITypeLib)typeLib)] = assembly;
 		}
 		catch (ReflectionTypeLoadException e)
 		{
