@@ -191,8 +191,8 @@ public class TypeLibImportHelper
     } // end of ConvertTypeLib 
 
     /// <summary>
-    /// Converts one library and saves the result. Exceptions from the converter reach the caller,
-    /// but delete and save failures are ignored. Success is only visible through GeneratedFiles.
+    /// Converts one library and saves the result. Exceptions from the converter and the save reach
+    /// the caller, but a delete failure is ignored.
     /// </summary>
     public static AssemblyBuilder ConvertToAssembly(UCOMITypeLib typelib, String asmFileName, String asmNamespace, Version asmVersion, byte[] publicKey, StrongNameKeyPair keyPair, TypeLibImporterFlags flags)
     {
@@ -234,9 +234,7 @@ public class TypeLibImportHelper
         // Delete output file if it exists.
         try
         {
-            // Only the file name is used, so the delete and the save act on the current directory
-            // rather than on asmFileName's folder.
-            File.Delete(fileName);
+            File.Delete(asmFileName);
         }
         catch { }
 
@@ -245,7 +243,7 @@ public class TypeLibImportHelper
         {
             asmBldr.Save(fileName);
         }
-        catch { }
+        catch { throw; }
 
         // Add the file to the list of generated files.
         if (File.Exists(asmFileName)) Options.GeneratedFiles.Add(asmFileName);
