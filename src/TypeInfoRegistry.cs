@@ -676,7 +676,9 @@ public class TypeInfoRegistry {
 						// ActiveX wrapper names carry a two-letter prefix that is dropped. For
 						// example, "AxMSFlexGrid" is keyed as "msflexgrid".
 						key = key.Substring(2);
-						typeNames.Add(key,type.FullName);
+						if(!typeNames.Contains(key)) {
+							typeNames.Add(key,type.FullName);
+						}
 						// The second map is keyed by the full name with every "Ax" removed and
 						// lower-cased, so the wrapper can be found from the COM type's name.
 						key = type.FullName.Replace("Ax","").ToLower();
