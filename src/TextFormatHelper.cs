@@ -560,12 +560,11 @@ public class TextFormatHelper
 
     /// <summary>
     /// Appends ".0" so an integer literal reads as a double, for example "3" becomes "3.0";
-    /// exponent and hex forms are left alone. Text that already has a decimal point gains a second
-    /// one, for example "1.5" becomes "1.5.0".
+    /// exponent, hex and decimal-point forms are left alone.
     /// </summary>
     private static string c_float(string val) {
 
-        if (val.ToLower().IndexOf("e") != -1)
+        if (val.ToLower().IndexOf("e") != -1 || val.IndexOf(".") != -1)
         {
 
             return val;
@@ -1580,7 +1579,7 @@ public class TextFormatHelper
             "Cursors.Cross",
             "Cursors.IBeam",
             "Cursors.SizeNESW",
-            "Cursors.SizeNE",
+            "Cursors.SizeNS",
             "Cursors.SizeNWSE",
             "Cursors.SizeWE",
             "Cursors.UpArrow",
@@ -1595,7 +1594,7 @@ public class TextFormatHelper
             "Cursors.AppStarting",
             "Cursors.Help",
             "Cursors.Hand",
-            "Cursors.Size",
+            "Cursors.SizeAll",
             "Cursors.SizeAll"
 
         };

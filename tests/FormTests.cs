@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Text;
 using Xunit;
 
 public class FormTests
@@ -52,5 +53,24 @@ public class FormTests
 		string cs = Convert(System.Text.Encoding.UTF8.GetBytes(dfm));
 		Assert.Contains("= new System.Windows.Forms.MenuItem();", cs);
 		Assert.Contains("this.Exit1.Click += new System.EventHandler(this.Exit1Click);", cs);
+	}
+
+	/// <summary>
+	/// Cursor names become existing Cursors members and a value with a decimal point stays a
+	/// valid double.
+	/// </summary>
+	[Fact]
+	public void CursorAndFloatValuesBecomeNetValues()
+	{
+		Program.Start();
+		ExpiryChecker.StatusCode = 100;
+		string dfm = File.ReadAllText(Program.Sample("forms", "unit1.dfm"))
+			.Replace("  OldCreateOrder", "  Opacity = 0.5\n  OldCreateOrder")
+			.Replace("    Caption = 'OK'", "    Caption = 'OK'\n    Cursor = crSizeNS")
+			.Replace("    Text = 'Edit1'", "    Text = 'Edit1'\n    Cursor = crSize");
+		string cs = Convert(Encoding.ASCII.GetBytes(dfm));
+		Assert.Contains("this.Opacity = 0.5;", cs);
+		Assert.Contains("this.Button1.Cursor = Cursors.SizeNS;", cs);
+		Assert.Contains("this.Edit1.Cursor = Cursors.SizeAll;", cs);
 	}
 }
