@@ -1279,8 +1279,8 @@ public class TextFormatHelper
                 return "0";
 
             case TypeKind.DateTime2:
-                // DateTime gets "null" although it is a value type.
-                return "null";
+                // DateTime is a value type; its zero is OLE Automation day zero, as in Delphi.
+                return "DateTime.FromOADate(0.0)";
 
             case TypeKind.Double:
                 return "0";

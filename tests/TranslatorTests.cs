@@ -29,7 +29,8 @@ public class TranslatorTests
 			"s = v.ToString();",
 			"MessageBox.Show(\"text\", \"caption\", (MessageBoxButtons)0);",
 			"Application.DoEvents();",
-			"r = new Rectangle(1, 2, 3, 4);" })
+			"r = new Rectangle(1, 2, 3, 4);",
+			"public static DateTime d = DateTime.FromOADate(0.0);" })
 			Assert.Contains(line, code);
 	}
 }
