@@ -115,12 +115,10 @@ public class TextFormatHelper
 
             enumName = assignment.GetText();
 
-            // strip off leading quote if present
+            // strip off the quotes if present
             if (enumName.StartsWith("\"") == true)
             {
-                // Only the leading quote is removed here; a trailing quote stays, so
-                // Convert.ToInt32 throws and the catch falls back to the cast form.
-                enumName = enumName.Substring(1, enumName.Length - 1);
+                enumName = enumName.Substring(1, enumName.Length - 2);
             }
             try
             {
@@ -150,11 +148,10 @@ public class TextFormatHelper
                     name = Enum.GetName(_underlyingType, intval);
                 }
 
-                // No member has this value, so the original text, with any quote and suffix, is
-                // cast to the enum type.
+                // No member has this value, so the parsed number is cast to the enum type.
                 if (name == null)
                 {
-                    return "((" + enumClass.GetFullName() + ")(" + assignment.GetText() + "))";
+                    return "((" + enumClass.GetFullName() + ")(" + intval + "))";
 
                 }
                 else
@@ -767,9 +764,8 @@ public class TextFormatHelper
                 return c_Boolean_SmallInt(val);
 
             case TypeKind.Int64:
-                // Int64 goes through the 32-bit helper, so an unparseable literal falls back to a
-                // Convert.ToInt32 call.
-                return c_Boolean_Int(val);
+                // A literal outside the int range falls back to a "(long)" cast of its text.
+                return c_Boolean_Int64(val);
 
             case TypeKind.Int32:
                 return c_Boolean_Integer(val);
@@ -842,8 +838,9 @@ public class TextFormatHelper
                         // cast of a Convert.ToInt32 call.
                         return "(byte)" + c_Boolean_Int(raw);
                     case TypeKind.Boolean:
-                        // true becomes -1 here, which is not a valid byte constant.
-                        return "(byte)" + c_Boolean(raw);
+                        // true becomes 1, as Byte(True) is in Delphi; -1 is not a valid byte
+                        // constant.
+                        return "(byte)" + c_Boolean(raw).TrimStart('-');
                     default:
                         return "Convert.ToByte(" + text + ")";
                 }
@@ -1017,9 +1014,9 @@ public class TextFormatHelper
                     case TypeKind.Boolean:
                         return c_Boolean(raw);
                     case TypeKind.String:
-                        // The parsed value is written back with the decimal suffix, for example
-                        // "1.5" becomes "1.5M".
-                        return c_Boolean_Double(raw) + "M";
+                        // The parsed value, or its runtime conversion, is cast to decimal, for
+                        // example "1.5" becomes "(decimal)1.5".
+                        return "(decimal)" + c_Boolean_Double(raw);
                     default:
                         return "Convert.ToDecimal(" + text + ")";
                 }
