@@ -25,7 +25,7 @@ public class TextFormatHelper
     public static extern int MapVirtualKey(uint k, uint m);
 
     [DllImport("user32.dll", CharSet = System.Runtime.InteropServices.CharSet.Auto, SetLastError = true)]
-    public static extern int GetKeyNameText(long k, ref string m, int n);
+    public static extern int GetKeyNameText(int k, System.Text.StringBuilder m, int n);
 
 	public TextFormatHelper() {
 
@@ -295,8 +295,7 @@ public class TextFormatHelper
             try
             {
                 // Int32.Parse throws for any non-numeric text, so a plain unmodified key name such
-                // as "F1" always returns through the catch as the uppercased text without the
-                // "Shortcut." prefix.
+                // as "F1" returns through the catch as its Shortcut member.
                 k = Int32.Parse(shortcut);
 
                 // se if key mapping exists?
@@ -320,8 +319,9 @@ public class TextFormatHelper
             catch
             {
 
-                // error, just use original text --what else can we do?
-                return shortcut;
+                // a key name is a Shortcut member; for a code whose name lookup failed, just use
+                // original text --what else can we do?
+                return (k == 0) ? csShortcut : shortcut;
 
             }
         }
@@ -1461,8 +1461,7 @@ public class TextFormatHelper
     private static string getShiftKeyName(int key) {
 
         int lParam;
-        char[] buffer = new char[256];
-        string val = new string(buffer);
+        System.Text.StringBuilder val = new System.Text.StringBuilder(256);
 
         // Maps the low byte to a scan code and moves it to bits 16 to 23, the layout
         // GetKeyNameText expects.
@@ -1470,9 +1469,9 @@ public class TextFormatHelper
 
         if (lParam != 0)
         {
-            // The name is written into a 256-character buffer and returned without trimming.
-            GetKeyNameText(lParam, ref val, 256);
-            return val;
+            // The name is written into a 256-character buffer.
+            GetKeyNameText(lParam, val, 256);
+            return val.ToString();
         }
         else
         {
