@@ -414,14 +414,12 @@ public class TextFormatHelper
 
         }
 
-        // Only a default value that is itself the string "System.Reflection.Missing" matches here.
-        if (defaultValue.Equals("System.Reflection.Missing") == true) {
+        // Missing (optional without a value) and DBNull (required) mean there is no default either.
+        if (defaultValue is System.Reflection.Missing || defaultValue is DBNull) {
 
-            defaultValue = null;
+            return null;
         }
 
-        // A null defaultValue at this point makes Enum.IsDefined throw ArgumentNullException for
-        // enum parameters, and makes ToString throw otherwise.
         if (enumType.IsEnum == true
             && Enum.IsDefined(enumType, defaultValue) == true
         ) {
@@ -1081,8 +1079,8 @@ public class TextFormatHelper
 
             if (p.ParameterType.IsEnum == true) {
 
-                // Enum defaults are cast through int; a missing default puts "Missing" text here.
-                v = "(" + p.ParameterType.FullName + ")((int)" + p.DefaultValue + ")";
+                // Enum defaults are cast through int; a parameter without a default gets 0.
+                v = "(" + p.ParameterType.FullName + ")((int)" + (p.HasDefaultValue ? Convert.ToInt32(p.DefaultValue) : 0) + ")";
             } else {
 
                 if (p.IsOptional == true) {
@@ -1116,6 +1114,8 @@ public class TextFormatHelper
                         case TypeKind.Char:
                             if (v == null) {
                                 v = "' '";
+                            } else {
+                                v = "'" + v + "'";
                             }
 
                             break;
