@@ -150,8 +150,9 @@ public class DateRoutineConverter : TranslatorBase
 			case DateRoutine.DayOfTheWeek:
 			{
 				strtemp1 = list.GetText();
-				strtemp2 = strtemp1 + ".DayOfWeek";
-				typeTemp = new TypeReference("System.DayOfWeek");
+				// Monday is 1 and Sunday 7, as in Delphi; DayOfWeek counts from Sunday = 0.
+				strtemp2 = "(((int)" + strtemp1 + ".DayOfWeek + 6) % 7 + 1)";
+				typeTemp = CommonTypes.Int32Type;
 				break;
 			}
 			case DateRoutine.DayOfTheYear:
@@ -208,7 +209,7 @@ public class DateRoutineConverter : TranslatorBase
 				strtemp2 = list.GetNext().GetText() + " = " + strtemp1 + ".WeekOfMonth";
 				xpc.EmitStatement(xpc.Indent + strtemp2 + "; // Unsupport ");
 				list = list.GetNext();
-				strtemp2 = list.GetNext().GetText() + " = " + strtemp1 + ".DayOfWeek";
+				strtemp2 = list.GetNext().GetText() + " = ((int)" + strtemp1 + ".DayOfWeek + 6) % 7 + 1";
 				break;
 			}
 			// For (d, y, m, dd, h, n, s, ms), this emits "y = d.Year;" through "s = d.Second;" and
@@ -239,7 +240,7 @@ public class DateRoutineConverter : TranslatorBase
 				strtemp2 = list.GetNext().GetText() + " = " + strtemp1 + ".WeekOfYear";
 				xpc.EmitStatement(xpc.Indent + strtemp2 + "; //Unsupport ");
 				list = list.GetNext();
-				strtemp2 = list.GetNext().GetText() + " = " + strtemp1 + ".DayOfWeek";
+				strtemp2 = list.GetNext().GetText() + " = ((int)" + strtemp1 + ".DayOfWeek + 6) % 7 + 1";
 				break;
 			}
 			// All arguments are forwarded in order; for (2020, 1, 2, 3, 4, 5, 6) the result is
@@ -268,7 +269,7 @@ public class DateRoutineConverter : TranslatorBase
 				break;
 			}
 			// The increment is formatted as a double because the DateTime Add methods used here
-			// take double.
+			// take double (AddYears takes an int).
 			case DateRoutine.IncDay:
 			{
 				strtemp2= list.GetText() +".AddDays(";
@@ -307,7 +308,7 @@ public class DateRoutineConverter : TranslatorBase
 			case DateRoutine.IncYear:
 			{
 				strtemp2= list.GetText() +".AddYears(";
-				strtemp2 += ScriptTypeMapper.FormatValueByKind(list.GetNext(), TypeKind.Double) + ")";
+				strtemp2 += ScriptTypeMapper.FormatValueByKind(list.GetNext(), TypeKind.Int32) + ")";
 				typeTemp = CommonTypes.DateTimeType;
 				break;
 			}
@@ -354,10 +355,10 @@ public class DateRoutineConverter : TranslatorBase
 				typeTemp = CommonTypes.Int32Type;
 				break;
 			}
-			// TimeOfDay.Minutes is the minutes component of the time, in the range 0–59.
+			// The whole minutes since midnight, 0–1439.
 			case DateRoutine.MinuteOfTheDay:
-			{	//arg.TimeOfDay.Minutes
-				strtemp2 = list.GetText() + ".TimeOfDay.Minutes";
+			{	//(int)arg.TimeOfDay.TotalMinutes
+				strtemp2 = "((int)" + list.GetText() + ".TimeOfDay.TotalMinutes)";
 				typeTemp = CommonTypes.Int32Type;
 				break;
 			}
@@ -399,18 +400,19 @@ public class DateRoutineConverter : TranslatorBase
 				typeTemp = CommonTypes.Int32Type;
 				break;
 			}
-			// TimeOfDay.Seconds is the seconds component of the time, in the range 0–59.
+			// The whole seconds since midnight, 0–86399.
 			case DateRoutine.SecondOfTheDay:
 			{
-				// arg.TimeOfDay.Seconds
-				strtemp2 = list.GetText() + ".TimeOfDay.Seconds";
+				// (int)arg.TimeOfDay.TotalSeconds
+				strtemp2 = "((int)" + list.GetText() + ".TimeOfDay.TotalSeconds)";
 				typeTemp = CommonTypes.Int32Type;
 				break;
 			}
 			case DateRoutine.TimeOf:
 			{
 				strtemp1 = list.GetText();
-				strtemp2 = "new DateTime(0,0,0," + strtemp1 + ".Hour, " + strtemp1 + ".Minute, " + strtemp1 + ".Second)";
+				// The time on Delphi's day 0, 30 December 1899.
+				strtemp2 = "new DateTime(1899,12,30," + strtemp1 + ".Hour, " + strtemp1 + ".Minute, " + strtemp1 + ".Second, " + strtemp1 + ".Millisecond)";
 				typeTemp = CommonTypes.DateTimeType;
 				break;
 			}
@@ -422,7 +424,7 @@ public class DateRoutineConverter : TranslatorBase
 			}
 			case DateRoutine.Tomorrow:
 			{
-				strtemp2= "(DateTime.Today + 1)";
+				strtemp2= "DateTime.Today.AddDays(1)";
 				typeTemp = CommonTypes.DateTimeType;
 				break;
 			}
@@ -434,7 +436,7 @@ public class DateRoutineConverter : TranslatorBase
 			}
 			case DateRoutine.Yesterday:
 			{
-				strtemp2= "(DateTime.Today - 1)";
+				strtemp2= "DateTime.Today.AddDays(-1)";
 				typeTemp = CommonTypes.DateTimeType;
 				break;
 			}
