@@ -122,15 +122,16 @@ public class DialogFunctionHandler : TranslatorBase
                     String mText = null;
                     sd.AddUsing("System.Windows.Forms", null);
                     memberName = "MessageBox.Show(";
-                    // Only argument counts of 4, 6, 7 and 9 append arguments. Each count has its
-                    // own fixed layout of which positions are read.
+                    // Only argument counts of 4, 5, 6, 7 and 9 append arguments. Each count has
+                    // its own fixed layout of which positions are read.
                     switch (pir_countIn)
                     {
                         // Layout: position 1 is the message, formatted as a string, and position 3
-                        // is passed through as written. Positions 2 and 4 are stepped over. A call
-                        // with message m and third argument b emits
-                        // "MessageBox.Show(Application.ProductName, m, b)".
+                        // is passed through as written. Positions 2 and 4 are stepped over, and a
+                        // fifth (the default button) is not read. A call with message m and third
+                        // argument b emits "MessageBox.Show(m, Application.ProductName, b)".
                         case 4:
+                        case 5:
                             {
                                 mineText = ScriptTypeMapper.FormatValueByKind(paramToken, TypeKind.String);
                                 paramToken = paramToken.GetNext();
@@ -144,7 +145,7 @@ public class DialogFunctionHandler : TranslatorBase
                                 // No title comes from the source in this layout, so the
                                 // application's product name is used instead.
                                 dTitleText = "Application.ProductName";
-                                memberName = String.Concat(memberName, dTitleText, ", ", mineText, ", ", snText, ")");
+                                memberName = String.Concat(memberName, mineText, ", ", dTitleText, ", ", snText, ")");
                                 break;
                             }
                         // Same as the 4-argument layout, but it also passes position 5 through as
@@ -163,7 +164,7 @@ public class DialogFunctionHandler : TranslatorBase
                                 mText = paramToken.GetText();
                                 paramToken = paramToken.GetNext();
                                 paramToken.GetText();
-                                memberName = String.Concat(memberName, dTitleText, ", ", mineText, ", ", snText, ", ", mText, ")");
+                                memberName = String.Concat(memberName, mineText, ", ", dTitleText, ", ", snText, ", ", mText, ")");
                                 break;
                             }
                         // Here position 1 supplies the title and position 2 the message, both
@@ -183,12 +184,12 @@ public class DialogFunctionHandler : TranslatorBase
                                 mText = paramToken.GetText();
                                 paramToken = paramToken.GetNext();
                                 paramToken.GetText();
-                                memberName = String.Concat(memberName, dTitleText, ", ", mineText, ", ", snText, ", ", mText, ")");
+                                memberName = String.Concat(memberName, mineText, ", ", dTitleText, ", ", snText, ", ", mText, ")");
                                 break;
                             }
                         // Positions 4, 5 and 6 are joined with "|". For example, a, b and c become
-                        // "a|b|c", which C# reads as a bitwise OR of enum flags. Position 10 is
-                        // the fourth MessageBox argument. Positions 3, 7, 8, 9 and 11 are skipped.
+                        // "a|b|c", which C# reads as a bitwise OR of enum flags. Position 8 is
+                        // the fourth MessageBox argument. Positions 3, 7 and 9 are skipped.
                         case 9:
                             {
                                 dTitleText = ScriptTypeMapper.FormatValueByKind(paramToken, TypeKind.String);
@@ -207,14 +208,10 @@ public class DialogFunctionHandler : TranslatorBase
                                 paramToken = paramToken.GetNext();
                                 paramToken.GetText();
                                 paramToken = paramToken.GetNext();
-                                paramToken.GetText();
-                                paramToken = paramToken.GetNext();
-                                paramToken.GetText();
-                                paramToken = paramToken.GetNext();
                                 mText = paramToken.GetText();
                                 paramToken = paramToken.GetNext();
                                 paramToken.GetText();
-                                memberName = String.Concat(memberName, dTitleText, ", ", mineText, ", ", snText, ", ", mText, ")");
+                                memberName = String.Concat(memberName, mineText, ", ", dTitleText, ", ", snText, ", ", mText, ")");
                                 break;
                             }
                     }
@@ -229,11 +226,13 @@ public class DialogFunctionHandler : TranslatorBase
                     String InstructionString = null;
                     sd.AddUsing("System.Windows.Forms", null);
                     memberName = "MessageBox.Show(";
-                    // Only 6 and 8 arguments are handled. The layouts mirror MessageDlg: the
-                    // message comes first and the passed-through value comes third.
+                    // Only 6, 7 and 8 arguments are handled. The layouts mirror MessageDlg: the
+                    // message comes first and the passed-through value comes third. With 7, the
+                    // default button, like the position, is not read.
                     switch (pir_countIn)
                     {
                         case 6:
+                        case 7:
                             {
                                 DCaption = ScriptTypeMapper.FormatValueByKind(paramToken, TypeKind.String);
                                 paramToken = paramToken.GetNext();
@@ -245,7 +244,7 @@ public class DialogFunctionHandler : TranslatorBase
                                 // The product name stands in for a title the source does not
                                 // supply.
                                 holderTitle = "Application.ProductName";
-                                memberName = String.Concat(memberName, holderTitle, ", ", DCaption, ", ", DefaultButton, ")");
+                                memberName = String.Concat(memberName, DCaption, ", ", holderTitle, ", ", DefaultButton, ")");
                                 break;
                             }
                         case 8:
@@ -266,7 +265,7 @@ public class DialogFunctionHandler : TranslatorBase
                                 // With 8 arguments, position 7 is passed through as the fourth
                                 // MessageBox argument. Positions 5 and 6 are only stepped over.
                                 InstructionString = paramToken.GetText();
-                                memberName = String.Concat(memberName, holderTitle, ", ", DCaption, ", ", DefaultButton, ", ", InstructionString, ")");
+                                memberName = String.Concat(memberName, DCaption, ", ", holderTitle, ", ", DefaultButton, ", ", InstructionString, ")");
                                 break;
                             }
                     }
@@ -290,7 +289,7 @@ public class DialogFunctionHandler : TranslatorBase
                     paramToken = paramToken.GetNext();
                     paramToken.GetText();
                     forHolderTitle = "Application.ProductName";
-                    memberName = String.Concat(memberName, forHolderTitle, ", ", forDCaption, ", ", forDefaultText, ")");
+                    memberName = String.Concat(memberName, forDCaption, ", ", forHolderTitle, ", ", forDefaultText, ")");
                     break;
                 }
             // Unhandled names are kept as written, with their arguments joined by ", ". A comment
