@@ -178,10 +178,12 @@ public class ApiCallConverter : TranslatorBase
 				retVal += ", ";
 				retVal += ScriptTypeMapper.FormatValueByKind(argList, TypeKind.String);
 				argList = argList.GetNext();
-				// The style number is cast straight to MessageBoxButtons, whose button values line
-				// up with the native ones. For example, a style of 4 (MB_YESNO) becomes
-				// MessageBoxButtons.YesNo.
-				retVal += ", (MessageBoxButtons)" + ScriptTypeMapper.FormatValueByKind(argList, TypeKind.Int32);
+				// The style's low four bits are cast to MessageBoxButtons and the next four to
+				// MessageBoxIcon, whose values line up with the native ones. For example, a style
+				// of 4 | 32 (MB_YESNO or MB_ICONQUESTION) becomes MessageBoxButtons.YesNo and
+				// MessageBoxIcon.Question.
+				string style = ScriptTypeMapper.FormatValueByKind(argList, TypeKind.Int32);
+				retVal += ", (MessageBoxButtons)((" + style + ") & 0xF), (MessageBoxIcon)((" + style + ") & 0xF0)";
 				retVal += ")";
 				// The native return codes match DialogResult numbers (IDOK 1 is DialogResult.OK),
 				// so the call's result is typed as DialogResult.
@@ -190,7 +192,7 @@ public class ApiCallConverter : TranslatorBase
 				// and arg3 needs to be reinterpreted to be a message box buttons enum
 				break;
 			case ApiFunction.SetBkColor :
-				retVal = argList.GetText() + ".BackColor = " + argList.GetText();
+				retVal = argList.GetText() + ".BackColor = " + argList.GetNext().GetText();
 				break;
 			default:
 				retVal = unitName;
@@ -244,7 +246,8 @@ public class ApiCallConverter : TranslatorBase
 		msg += ", ";
 		msg += ScriptTypeMapper.FormatValueByKind(argList, TypeKind.String);
 		argList = argList.GetNext();
-		msg += ", (MessageBoxButtons)" + ScriptTypeMapper.FormatValueByKind(argList, TypeKind.Int32);
+		string style = ScriptTypeMapper.FormatValueByKind(argList, TypeKind.Int32);
+		msg += ", (MessageBoxButtons)((" + style + ") & 0xF), (MessageBoxIcon)((" + style + ") & 0xF0)";
 		msg += ")";
 		conv.Options.PushTyped(msg,
 			new TypeReference("System.Windows.Forms.DialogResult"));
