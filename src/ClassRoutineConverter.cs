@@ -99,11 +99,11 @@ public class ClassRoutineConverter : TranslatorBase
 				typeTemp = new TypeReference("System.Drawing.Point");
 				break;
 
-			// Every argument is copied in order with ", " between them; for (1, 2, 3, 4) the
-			// result is "new Rectangle(1, 2, 3, 4)".
+			// Every argument (left, top, right, bottom) is copied in order with ", " between them;
+			// for (1, 2, 3, 4) the result is "Rectangle.FromLTRB(1, 2, 3, 4)".
 			case ClassRoutine.Rect:
-				// "new Rectangle("
-				strtemp=  "new Rectangle(";
+				// "Rectangle.FromLTRB("
+				strtemp=  "Rectangle.FromLTRB(";
 				while (list != null)
 				{										
 					strtemp += list.GetText();

@@ -73,8 +73,8 @@ public class GraphicsTranslator : TranslatorBase
                 break;
             case GeometryFunctionCode.CenterPoint:
                 resultType = new TypeReference("System.Drawing.Point");
-                // Location is the top-left corner of the rectangle.
-                code = arg.GetText() + ".Location";
+                // As Delphi's (Right - Left) div 2 + Left, and the same from Top down.
+                code = "new Point(" + arg.GetText() + ".Left + " + arg.GetText() + ".Width / 2, " + arg.GetText() + ".Top + " + arg.GetText() + ".Height / 2)";
                 break;
 
             case GeometryFunctionCode.Point:
@@ -90,9 +90,10 @@ public class GraphicsTranslator : TranslatorBase
                 }
                 code += ")";
                 break;
+            // Left, top, right and bottom, as FromLTRB takes them.
             case GeometryFunctionCode.Rect:
                 resultType = new TypeReference("System.Drawing.Rectangle");
-                code = "new Rectangle(";
+                code = "Rectangle.FromLTRB(";
                 while (arg != null)
                 {
                     code += arg.GetText();
