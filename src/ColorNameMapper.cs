@@ -45,7 +45,7 @@ public class ColorNameMapper
     /// than fixed Color values.
     /// </summary>
     private static String[] netColors = { 
-      "System.Drawing.Color.None",
+      "System.Drawing.Color.Empty",
       "System.Drawing.Color.Aqua",
       "System.Drawing.Color.Black",
       "System.Drawing.Color.Blue",
@@ -57,7 +57,7 @@ public class ColorNameMapper
       "System.Drawing.Color.Lime",
       "System.Drawing.Color.LightGray",
       "System.Drawing.Color.Maroon",
-      "System.Drawing.Color.MedGray",
+      "System.Drawing.Color.FromArgb(160, 160, 164)",
       "System.Drawing.Color.MediumSeaGreen",
       "System.Drawing.Color.Navy",
       "System.Drawing.Color.Olive",
