@@ -38,6 +38,10 @@ public class FormTests
 		byte[] binary = File.ReadAllBytes(Program.Sample("forms-binary", "unit1.dfm"));
 		Assert.Equal(cs, Convert(binary));
 		Assert.Equal(cs, Convert(binary.Skip(16).ToArray()));
+
+		// clNone is no colour.
+		string text = File.ReadAllText(Program.Sample("forms", "unit1.dfm")).Replace("Color = clBtnFace", "Color = clNone");
+		Assert.Contains("this.BackColor = System.Drawing.Color.Empty;", Convert(System.Text.Encoding.ASCII.GetBytes(text)));
 	}
 
 	/// <summary>

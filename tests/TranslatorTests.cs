@@ -27,10 +27,24 @@ public class TranslatorTests
 			"b = DateTime.IsLeapYear(d.Year);",
 			"MessageBox.Show(\"hi\");",
 			"s = v.ToString();",
-			"MessageBox.Show(\"text\", \"caption\", (MessageBoxButtons)0);",
+			"MessageBox.Show(\"text\", \"caption\", (MessageBoxButtons)((0) & 0xF), (MessageBoxIcon)((0) & 0xF0));",
 			"Application.DoEvents();",
 			"r = new Rectangle(1, 2, 3, 4);",
-			"public static DateTime d = DateTime.FromOADate(0.0);" })
+			"public static DateTime d = DateTime.FromOADate(0.0);",
+			"n = MessageBox.Show(\"Save?\", Application.ProductName, ",
+			"n = MessageBox.Show(\"Here?\", Application.ProductName, ",
+			"n = MessageBox.Show(\"message\", \"title\", 1|2|4, 5);",
+			"n.BackColor = 255;",
+			"n = new Point(r.Left + r.Width / 2, r.Top + r.Height / 2).X;",
+			"r = Rectangle.FromLTRB(1, 2, 3, 4);",
+			"r = Rectangle.FromLTRB(5, 6, 7, 8);",
+			"d = new DateTime(1899,12,30,d.Hour, d.Minute, d.Second, d.Millisecond);",
+			"n = ((int)d.TimeOfDay.TotalMinutes);",
+			"n = ((int)d.TimeOfDay.TotalSeconds);",
+			"n = (((int)d.DayOfWeek + 6) % 7 + 1);",
+			"d = d.AddYears(2);",
+			"d = DateTime.Today.AddDays(1);",
+			"d = DateTime.Today.AddDays(-1);" })
 			Assert.Contains(line, code);
 	}
 }

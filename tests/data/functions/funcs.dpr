@@ -30,4 +30,18 @@ begin
   MessageBox(0, 'text', 'caption', 0);
   Application.ProcessMessages;
   r := Bounds(1, 2, 3, 4);
+  n := MessageDlg('Save?', mtConfirmation, [mbYes, mbNo], 0, mbYes);
+  n := MessageDlgPos('Here?', mtConfirmation, [mbYes, mbNo], 0, 10, 20, mbYes);
+  n := MessageDlg('title', 'message', 0, 1, 2, 4, 0, 5, 0);
+  SetBkColor(n, 255);
+  n := CenterPoint(r).X;
+  r := Rect(1, 2, 3, 4);
+  r := Types.Rect(5, 6, 7, 8);
+  d := TimeOf(d);
+  n := MinuteOfTheDay(d);
+  n := SecondOfTheDay(d);
+  n := DayOfTheWeek(d);
+  d := IncYear(d, 2);
+  d := Tomorrow;
+  d := Yesterday;
 end.
