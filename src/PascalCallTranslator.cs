@@ -194,13 +194,14 @@ public class PascalCallTranslator : TranslatorBase {
 				case BuiltinFunction.copy:
 					returnType = operand.GetTypeInfo();
 					// Pascal Copy counts from 1 and C# Substring from 0, so one is subtracted from
-					// the start index: Copy(s, 3, 2) becomes s.Substring(3 - 1 ,2).
+					// the start index, and the count is cut at the end of the string as Copy does:
+					// Copy(s, 3, 2) becomes s.Substring(3 - 1 ,Math.Min(2, s.Length - (3 - 1))).
 					if (returnType.TypeCode == TypeKind.String && !returnType.IsArray) {
 						cs_stmt = operand.GetText();
 						cs_stmt += ".Substring(";
 						cs_stmt += operand.GetNext().GetText() + " - 1 ,";
 						operand = operand.GetNext();
-						cs_stmt += operand.GetNext().GetText() + ")";
+						cs_stmt += "Math.Min(" + operand.GetNext().GetText() + ", " + operands.GetText() + ".Length - (" + operand.GetText() + " - 1)))";
 					} else {
 						cs_stmt = "Copy(" + operand.GetText() + ", " + operand.GetNext().GetText();
 						operand = operand.GetNext();
@@ -222,12 +223,14 @@ public class PascalCallTranslator : TranslatorBase {
 						cs_stmt = operand.GetText() + " -= " + operand.GetNext().GetText();
 					break;
 				case BuiltinFunction.delete:
-					cs_stmt = operand.GetText() + ".Remove(";
+					// Delete(s, 3, 2) becomes s = s.Remove(3 - 1, Math.Min(2, s.Length - (3 - 1))):
+					// 1-based index, and the count cut at the end of the string as Delete does.
+					cs_stmt = operand.GetText() + " = " + operand.GetText() + ".Remove(";
 					operand = operand.GetNext();
-					cs_stmt += operand.GetText();
+					cs_stmt += operand.GetText() + " - 1";
 					operand = operand.GetNext();
 					cs_stmt += ", ";
-					cs_stmt += operand.GetText();
+					cs_stmt += "Math.Min(" + operand.GetText() + ", " + operands.GetText() + ".Length - (" + operands.GetNext().GetText() + " - 1))";
 					cs_stmt += ")";
 					break;
 				case BuiltinFunction.eof:
@@ -243,10 +246,9 @@ public class PascalCallTranslator : TranslatorBase {
 						receiver = delphi_IO + ".BaseStream";
 					}
 					returnType = CommonTypes.BoolType;
-					// End of file is tested as Position >= Length on the underlying stream, so a
-					// reader that has buffered ahead may not be at the same place as its
-					// BaseStream.
-					cs_stmt = "(" + receiver + ".Position >= " + receiver + ".Length)";
+					// A reader buffers ahead of its BaseStream, so its own EndOfStream is asked;
+					// otherwise end of file is tested as Position >= Length on the stream.
+					cs_stmt = PasIoMap[delphi_IO] != null ? PasIoMap[delphi_IO] + ".EndOfStream" : "(" + receiver + ".Position >= " + receiver + ".Length)";
 					break;
 				case BuiltinFunction.erase:
 					cs_stmt = operand.GetText() + ".Delete()";
@@ -442,8 +444,9 @@ public class PascalCallTranslator : TranslatorBase {
 					cs_stmt += cs_IO + ", " + delphi_IO + ")";
 					break;
 				case BuiltinFunction.@int:
-					cs_stmt = "Convert.ToInt32(" + operand.GetText() + ")";
-					returnType = CommonTypes.Int32Type;
+					// Int gives the integer part as a real, cut toward zero.
+					cs_stmt = "Math.Truncate(" + ScriptTypeMapper.FormatValueByKind(operand, TypeKind.Double) + ")";
+					returnType = CommonTypes.DecimalType;
 					break;
 				case BuiltinFunction.length:
 					returnType = CommonTypes.Int32Type;
@@ -493,8 +496,9 @@ public class PascalCallTranslator : TranslatorBase {
 					returnType = CommonTypes.DecimalType;
 					break;
 				case BuiltinFunction.pos:
-					// The argument order is swapped: Pos(sub, s) becomes s.IndexOf(sub).
-					cs_stmt = operand.GetNext().GetText() + ".IndexOf(" + operand.GetText() + ")";
+					// The argument order is swapped and the result made 1-based, 0 when absent:
+					// Pos(sub, s) becomes (s.IndexOf(sub) + 1).
+					cs_stmt = "(" + operand.GetNext().GetText() + ".IndexOf(" + operand.GetText() + ") + 1)";
 					returnType = CommonTypes.Int32Type;
 					break;
 				case BuiltinFunction.read:
@@ -503,21 +507,23 @@ public class PascalCallTranslator : TranslatorBase {
 					// be a target variable, so the call reads from the console; otherwise the
 					// first operand is the file and is skipped before the loop.
 					if (typeInfo.TypeName != null && !typeInfo.TypeName.StartsWith("System.IO")) {
-						receiver = "Console.In.Read()";
+						receiver = "Console.In.Read";
 					} else {
 						delphi_IO = operand.GetText();
 						if (PasIoMap[delphi_IO] != null) {
 							cs_IO = PasIoMap[delphi_IO].ToString();
-							receiver = cs_IO + ".Read()";
+							receiver = cs_IO + ".Read";
 						} else {
-							receiver = delphi_IO + ".Read()";
+							receiver = delphi_IO + ".Read";
 						}
 						operand = operand.GetNext();
 					}
 					while (operand != null) {
 						// Each target gets its own assignment; all but the last are emitted right
-						// away, and the last is returned as the expression.
-						cs_stmt = operand.GetText() + " = " + receiver;
+						// away, and the last is returned as the expression. A Char target takes one
+						// character, any other the rest of the line converted to the target's type.
+						typeInfo = operand.GetTypeInfo();
+						cs_stmt = operand.GetText() + " = " + ScriptTypeMapper.FormatValueByKind(new ExprNode(receiver + (typeInfo.TypeCode == TypeKind.Char ? "()" : "Line()"), CommonTypes.SystemObjectType), typeInfo.TypeCode);
 						operand = operand.GetNext();
 						if (operand != null) {
 							session.EmitStatement(session.Indent + cs_stmt + ";");
@@ -652,7 +658,8 @@ public class PascalCallTranslator : TranslatorBase {
 					returnType = CommonTypes.StringType;
 					break;
 				case BuiltinFunction.trunc:
-					cs_stmt = "Convert.ToInt64(";
+					// A cast cuts toward zero as Trunc does; Convert.ToInt64 would round.
+					cs_stmt = "(long)(";
 					cs_stmt = cs_stmt + operand.GetText() + ")";
 					returnType = CommonTypes.Int64Type;
 					break;
@@ -706,7 +713,8 @@ public class PascalCallTranslator : TranslatorBase {
 						}
 						operand = operand.GetNext();
 					}
-					cs_stmt = "";
+					// Writeln(f) with no values only ends the file's line.
+					cs_stmt = operand == null ? receiver + "()" : "";
 					// Writeln(f, a, b) becomes f.Write(a); f.WriteLine(b): only the last argument ends the line.
 					while (operand != null) {
 						cs_stmt = cs_stmt + (operand.GetNext() != null ? receiver.Substring(0, receiver.Length - 4) : receiver) + "(" + operand.GetText() + ")";
