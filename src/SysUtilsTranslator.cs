@@ -115,11 +115,12 @@ public class SysUtilsTranslator : TranslatorBase
                 code = text + ".ToLower()";
                 resultType = CommonTypes.StringType;
                 break;
+            // AnsiPos(sub, s) becomes (s.IndexOf(sub) + 1): 1-based, 0 when absent.
             case SysUtilsFunctionCode.AnsiPos:
-                text = arg.GetText();
-                code = text + ".IndexOf(";
                 text = arg.GetNext().GetText();
-                code += text + ")";
+                code = "(" + text + ".IndexOf(";
+                text = arg.GetText();
+                code += text + ") + 1)";
                 resultType = CommonTypes.Int32Type;
                 break;
             case SysUtilsFunctionCode.AnsiSameStr:
@@ -210,11 +211,11 @@ public class SysUtilsTranslator : TranslatorBase
                 text = arg.GetNext().GetText();
                 code += text;
                 break;
+            // A C# string holds one char per single-byte character, so the byte index is the char
+            // index.
             case SysUtilsFunctionCode.ByteToCharIndex:
-                text = arg.GetText();
-                code = "(int)(" + text + "[";
                 text = arg.GetNext().GetText();
-                code += text + "])";
+                code = "(" + text + ")";
                 resultType = CommonTypes.Int32Type;
                 break;
             case SysUtilsFunctionCode.CompareStr:
@@ -237,7 +238,7 @@ public class SysUtilsTranslator : TranslatorBase
             case SysUtilsFunctionCode.CreateDir:
                 resultType = CommonTypes.BoolType;
                 unit.AddUsing("System.IO", null);
-                code = "Directory.CreateDirectory(" + arg.GetText() + ")";
+                code = "Directory.CreateDirectory(" + arg.GetText() + ").Exists";
                 break;
             case SysUtilsFunctionCode.CurrentYear:
                 resultType = CommonTypes.Int32Type;
@@ -359,12 +360,12 @@ public class SysUtilsTranslator : TranslatorBase
                 code += text + ")";
                 break;
 
-            // Hour, minute, second and millisecond are placed after three leading zeros in the
-            // constructor call.
+            // Hour, minute, second and millisecond are placed after the date of day zero,
+            // 30 December 1899, as the time part of a TDateTime has it.
             case SysUtilsFunctionCode.EncodeTime:
                 resultType = CommonTypes.DateTimeType;
                 text = arg.GetText();
-                code = "new DateTime(0,0,0," + text + ", ";
+                code = "new DateTime(1899, 12, 30, " + text + ", ";
                 arg = arg.GetNext();
                 text = arg.GetText();
                 code += text + " ,";
@@ -377,12 +378,11 @@ public class SysUtilsTranslator : TranslatorBase
 
                 break;
 
-            // Both routines map to the parent directory of the path, the same output as
-            // ExtractFileDir.
+            // Both routines drop a trailing directory separator and keep the path otherwise.
             case SysUtilsFunctionCode.ExcludeTrailingBackslash:
             case SysUtilsFunctionCode.ExcludeTrailingPathDelimiter:
                 unit.AddUsing("System.IO", null);
-                code = "Path.GetDirectoryName(" + arg.GetText() + ")";
+                code = arg.GetText() + ".TrimEnd(Path.DirectorySeparatorChar)";
                 resultType = CommonTypes.StringType;
                 break;
             case SysUtilsFunctionCode.ExpandFileName:
@@ -444,9 +444,8 @@ public class SysUtilsTranslator : TranslatorBase
             case SysUtilsFunctionCode.FileIsReadOnly:
                 resultType = CommonTypes.BoolType;
                 unit.AddUsing("System.IO", null);
-                // Compares the whole attribute set with an equality test, so a file that has any
-                // other attribute flag as well yields false.
-                code = "(File.GetAttributes(" + arg.GetText() + ") ==  FileAttributes.ReadOnly)";
+                // Tests the ReadOnly flag alone, whatever other attribute flags the file has.
+                code = "((File.GetAttributes(" + arg.GetText() + ") & FileAttributes.ReadOnly) != 0)";
                 break;
             case SysUtilsFunctionCode.FileOpen:
                 unit.AddUsing("System.IO", null);
@@ -476,8 +475,9 @@ public class SysUtilsTranslator : TranslatorBase
                 code = "Convert.ToString(" + arg.GetText() + ")";
                 break;
             case SysUtilsFunctionCode.ForceDirectories:
-                resultType = CommonTypes.StringType;
-                code = "Directory.CreateDirectory(" + arg.GetText() + ")";
+                resultType = CommonTypes.BoolType;
+                unit.AddUsing("System.IO", null);
+                code = "Directory.CreateDirectory(" + arg.GetText() + ").Exists";
                 break;
             case SysUtilsFunctionCode.FreeAndNil:
                 code = arg.GetText() + " = null";
@@ -505,12 +505,13 @@ public class SysUtilsTranslator : TranslatorBase
                 // is wrapped so that an expression such as a + b is formatted as one value.
                 if (MemberFilter.IsFilteredOut(arg))
                 {
-                    // Format "x" gives lower-case hexadecimal, for example 255 becomes "ff".
-                    code = arg.GetText() + ".ToString(\"x\")";
+                    // Format "X" gives upper-case hexadecimal, padded with zeros to the digit count,
+                    // for example 255 and 4 become "00FF".
+                    code = arg.GetText() + ".ToString(\"X\").PadLeft(" + arg.GetNext().GetText() + ", '0')";
                 }
                 else
                 {
-                    code = "(" + arg.GetText() + ").ToString(\"x\")";
+                    code = "(" + arg.GetText() + ").ToString(\"X\").PadLeft(" + arg.GetNext().GetText() + ", '0')";
                 }
                 break;
             case SysUtilsFunctionCode.IntToStr:
@@ -534,9 +535,9 @@ public class SysUtilsTranslator : TranslatorBase
                 break;
             case SysUtilsFunctionCode.IsPathDelimiter:
                 resultType = CommonTypes.BoolType;
-                // Indexes the string with the given value directly, so the C# code reads a
-                // zero-based position.
-                code = "(" + arg.GetText() + "[" + arg.GetNext().GetText() + "] == Path.PathSeparator)";
+                unit.AddUsing("System.IO", null);
+                // The 1-based index is shifted to the zero-based C# position.
+                code = "(" + arg.GetText() + "[" + arg.GetNext().GetText() + " - 1] == Path.DirectorySeparatorChar)";
                 break;
             case SysUtilsFunctionCode.LowerCase:
                 resultType = CommonTypes.StringType;
