@@ -90,7 +90,7 @@ public class FunctionTranslator: TranslatorBase
       text = argText + ".Substring(";
       arg = arg.GetNext();
       argText = arg.GetText();
-      text = text + argText + ", ";
+      text = text + argText + " - 1, ";
       arg = arg.GetNext();
       argText = arg.GetText();
       text = text + argText + ")";
@@ -137,11 +137,12 @@ public class FunctionTranslator: TranslatorBase
       break;
     case FunctionKind.DupeString:
       argText = arg.GetText();
-      // new String(char[], int) reads the second value as a start index, not a repeat count.
-      text = "new String((" + argText + ").ToCharArray(), ";
+      // StringBuilder.Insert(0, text, count) puts count copies of the text in.
+      unit.AddUsing("System.Text", null);
+      text = "new StringBuilder().Insert(0, " + argText + ", ";
       arg = arg.GetNext();
       argText = arg.GetText();
-      text = text + argText + ")";
+      text = text + argText + ").ToString()";
       resultType = CommonTypes.StringType;
       break;
     case FunctionKind.LeftBStr:
@@ -177,20 +178,25 @@ public class FunctionTranslator: TranslatorBase
       text = argText + ".Substring(";
       arg = arg.GetNext();
       argText = arg.GetText();
-      text = text + argText + ", ";
+      text = text + argText + " - 1, ";
       arg = arg.GetNext();
       argText = arg.GetText();
       text = text + argText + ")";
       resultType = CommonTypes.StringType;
       break;
     case FunctionKind.PosEx:
-      // The legacy argument order is (sub, source, offset); the output is source.IndexOf(sub,
-      // offset), so the second argument is read before the first.
-      text = arg.GetNext().GetText() + ".IndexOf(";
-      text = text + arg.GetText() + ", ";
+      // The legacy argument order is (sub, source, offset), with an optional 1-based offset and a
+      // 1-based result (0 when absent); the output is (source.IndexOf(sub, offset - 1) + 1), so
+      // the second argument is read before the first.
+      text = "(" + arg.GetNext().GetText() + ".IndexOf(";
+      text = text + arg.GetText();
       arg = arg.GetNext();
       arg = arg.GetNext();
-      text = text + arg.GetText() + ")";
+      if (arg != null)
+      {
+        text = text + ", " + arg.GetText() + " - 1";
+      }
+      text = text + ") + 1)";
       resultType = CommonTypes.Int32Type;
       break;
     case FunctionKind.RightBStr:

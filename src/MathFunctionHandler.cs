@@ -395,7 +395,8 @@ public class MathFunctionHandler : TranslatorBase
             case MathFunction.MinDouble:
             case MathFunction.MinExtended:
                 rt = CommonTypes.DecimalType.Clone();
-                memberName = "Double.MinValue";
+                // MinDouble and MinExtended are the smallest positive values; MinComp is negative.
+                memberName = mathFuncs == MathFunction.MinComp ? "Double.MinValue" : "Double.Epsilon";
                 break;
             case MathFunction.MinIntValue:
                 rt = CommonTypes.Int32Type.Clone();
@@ -403,7 +404,7 @@ public class MathFunctionHandler : TranslatorBase
                 break;
             case MathFunction.MinSingle:
                 rt = CommonTypes.SingleType.Clone();
-                memberName = "Single.MinValue";
+                memberName = "Single.Epsilon";
                 break;
             case MathFunction.Power:
                 paramsStr = ScriptTypeMapper.FormatValueByKind(paramToken, TypeKind.Double);
