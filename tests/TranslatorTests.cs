@@ -13,9 +13,9 @@ public class TranslatorTests
 	{
 		string code = File.ReadAllText(Path.Combine(Program.Convert("functions", "funcs.dpr"), "funcs.cs"));
 		foreach (string line in new string[] {
-			"n = \"hello\".IndexOf('l');",
+			"n = (\"hello\".IndexOf('l') + 1);",
 			"s = Char.ToUpper('a');",
-			"n = Convert.ToInt64(2.7);",
+			"n = (long)(2.7);",
 			"s = \" a \".Trim().ToUpper();",
 			"n = Convert.ToInt32(\"12\");",
 			"b = File.Exists(\"a.txt\");",
@@ -44,7 +44,13 @@ public class TranslatorTests
 			"n = (((int)d.DayOfWeek + 6) % 7 + 1);",
 			"d = d.AddYears(2);",
 			"d = DateTime.Today.AddDays(1);",
-			"d = DateTime.Today.AddDays(-1);" })
+			"d = DateTime.Today.AddDays(-1);",
+			"d = new DateTime(1899, 12, 30, 1, 2 ,3 ,4);",
+			"x = Double.Epsilon;",
+			"x = Single.Epsilon;",
+			"b = (s[2 - 1] == Path.DirectorySeparatorChar);",
+			"b = ((File.GetAttributes(\"a.txt\") & FileAttributes.ReadOnly) != 0);",
+			"b = Directory.CreateDirectory(\"sub\").Exists;" })
 			Assert.Contains(line, code);
 	}
 }

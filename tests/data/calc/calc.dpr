@@ -3,7 +3,7 @@ program Calc;
 {$APPTYPE CONSOLE}
 
 uses
-  SysUtils;
+  SysUtils, StrUtils;
 
 const
   Limit = 6;
@@ -11,6 +11,7 @@ const
 var
   i, j, n, total: Integer;
   s: string;
+  f: TextFile;
 
 function Fib(k: Integer): Integer;
 begin
@@ -87,4 +88,25 @@ begin
     on E: Exception do
       writeln('caught ', E.Message);
   end;
+  writeln(Pos('c', 'abc'), ' ', Pos('z', 'abc'), ' ', AnsiPos('c', 'abc'), ' ', PosEx('c', 'abcabc', 4), ' ', PosEx('b', 'abc'));
+  s := 'abcdef';
+  Delete(s, 5, 9);
+  writeln(s, ' ', Copy('abcdef', 4, 10), ' ', MidStr('abcdef', 2, 3), ' ', DupeString('ab', 3), ' ', ByteToCharIndex('abc', 2));
+  writeln(Trunc(2.7), ' ', FloatToStr(Int(-2.7)), ' ', IntToHex(255, 4), ' ', ExcludeTrailingBackslash('abc'));
+  AssignFile(f, 'lines.txt');
+  Rewrite(f);
+  Writeln(f, 'one');
+  Writeln(f, 2);
+  Writeln(f);
+  CloseFile(f);
+  Reset(f);
+  while not Eof(f) do
+  begin
+    Readln(f, s);
+    writeln(s);
+  end;
+  Reset(f);
+  Read(f, s, n);
+  writeln(s, ' ', n + 1);
+  CloseFile(f);
 end.

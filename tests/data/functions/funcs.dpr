@@ -44,4 +44,10 @@ begin
   d := IncYear(d, 2);
   d := Tomorrow;
   d := Yesterday;
+  d := EncodeTime(1, 2, 3, 4);
+  x := MinDouble;
+  x := MinSingle;
+  b := IsPathDelimiter(s, 2);
+  b := FileIsReadOnly('a.txt');
+  b := CreateDir('sub');
 end.
