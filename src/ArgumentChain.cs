@@ -44,7 +44,7 @@ public class ArgumentChain
 	{
 		if (this.lastNode == null)
 		{
-			this.lastNode = new ChainNode(decl);
+			this.rootNode = this.lastNode = new ChainNode(decl);
 		}
 		else
 		{
@@ -57,7 +57,7 @@ public class ArgumentChain
 	{
 		if (this.lastNode == null)
 		{
-			this.lastNode = new ChainNode(vari);
+			this.rootNode = this.lastNode = new ChainNode(vari);
 		}
 		else
 		{

@@ -231,7 +231,7 @@ public class ExpressionStack
 	{
 		if (this.lastNode == null)
 		{
-			this.lastNode = new ExprNode(ename,new TypeReference());
+			this.rootNode = this.lastNode = new ExprNode(ename,new TypeReference());
 		}
 		else
 		{
@@ -251,7 +251,7 @@ public class ExpressionStack
 	{
 		if (this.lastNode == null)
 		{
-			this.lastNode = node;
+			this.rootNode = this.lastNode = node;
 		}
 		else
 		{
@@ -265,7 +265,7 @@ public class ExpressionStack
 	{
 		if (this.lastNode == null)
 		{
-			this.lastNode = new ExprNode(ename, grp);
+			this.rootNode = this.lastNode = new ExprNode(ename, grp);
 		}
 		else
 		{
@@ -293,7 +293,7 @@ public class ExpressionStack
 	{
 		if (this.lastNode == null)
 		{
-			this.lastNode = new ExprNode("",CommonTypes.ObjectType.Clone());
+			this.rootNode = this.lastNode = new ExprNode("",CommonTypes.ObjectType.Clone());
 		}
 		else
 		{
@@ -308,7 +308,7 @@ public class ExpressionStack
 	{
 		if (this.lastNode == null)
 		{
-			this.lastNode = new ExprNode(ename, grp);
+			this.rootNode = this.lastNode = new ExprNode(ename, grp);
 		}
 		else
 		{
@@ -430,8 +430,8 @@ public class ExpressionStack
 	{
 		this.methodParaStack.Clear();
 		this.paraChildStack.Clear();
-		// rootNode is never assigned in this class, so Reset only clears the stacks and lastNode
-		// stays linked.
+		// rootNode is the node that started the current chain; dropping it and lastNode empties
+		// the chain.
 		if (rootNode != null)
 		{
 			rootNode.Detach();
