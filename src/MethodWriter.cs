@@ -65,7 +65,7 @@ public class MethodWriter
 	{
 		StringBuilder SB = new StringBuilder();
 		string margin = "        ";
-		SB.Append(margin).Append("[ DllImport(").Append(dllName).Append(")]\r\n");
+		SB.Append(margin).Append("[ DllImport(").Append(dllName).Append(entryPointOverride == null ? "" : ", EntryPoint = " + entryPointOverride).Append(")]\r\n");
 		SB.Append(margin).Append("public static extern ");
 
 		if( member.typeKind == SymbolTable.KindValue )
@@ -81,6 +81,8 @@ public class MethodWriter
 			for( int i = 0; i < member.parameters.Count; i ++ )
 			{
 				param = (MemberDefinition) member.parameters[i];
+				if( param.IsRefArgument() )
+					SB.Append("ref ");
 				SB.Append(TextFormatHelper.GetCSharpTypeName(param.returnType));
 				if( param.IsArray() )
 					SB.Append(TextFormatHelper.FormatArrayBracketsSpaced(param.GetSize()));
@@ -257,12 +259,6 @@ public class MethodWriter
 			code += returnLine;
 		}
 		code = code + margin + "}\r\n\r\n"; 
-
-		if( member.attributeText!=null)
-		{
-			string attributes = member.attributeText.Replace("P_A_N_X_I_N ", margin );
-			code = attributes + code;
-		}
 
 		return code;
 	}
