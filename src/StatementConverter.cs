@@ -679,6 +679,8 @@ public class StatementConverter
 			return;
 		}
 
+		exceptionName = "";
+		exceptionNames.Push(exceptionName);
 		unit.EmitStatement(unit.Indent + "catch {");
 		unit.IncreaseIndent();
 	}
@@ -761,7 +763,7 @@ public class StatementConverter
 		unit.ScopeStack.Push(ck);
 
 		string s = unit.Indent + "catch {";
-		exceptionName = null;
+		exceptionName = "";
 		exceptionNames.Push(exceptionName);
 		unit.EmitStatement(s);
 		unit.IncreaseIndent();
@@ -776,6 +778,8 @@ public class StatementConverter
 
 		if (ck.StartOffset == TryFinallyBlock)
 		{
+			exceptionNames.Pop();
+			exceptionName = exceptionNames.Count > 0 ? (string)exceptionNames.Peek() : null;
 			unit.ScopeStack.Pop();
 			unit.DecreaseIndent();
 			unit.EmitStatement(unit.Indent + "}");
@@ -797,8 +801,8 @@ public class StatementConverter
 	}
 
 	/// <summary>
-	/// A raise without a value rethrows the current handler variable, or throws a new Exception
-	/// outside any handler.
+	/// A raise without a value rethrows the current handler variable, or the caught exception in a
+	/// handler without one, or throws a new Exception outside any handler.
 	/// </summary>
 	public void WriteThrow(bool hasValue)
 	{
@@ -817,7 +821,7 @@ public class StatementConverter
 		s = unit.Indent + "throw ";
 		if (exceptionName != null)
 		{
-			s += exceptionName;
+			s = (s + exceptionName).TrimEnd();
 			s += ";";
 		}
 		else
@@ -837,7 +841,7 @@ public class StatementConverter
 
 	public void WriteSimpleAssignment(ParameterSpec target, ParameterSpec value)
 	{
-		string command = target.ArgName + " = " + value.ArgName;
+		string command = target.ArgName + " = " + value.ArgName + ";";
 		unit.EmitStatement(unit.Indent + command);
 	}
 
