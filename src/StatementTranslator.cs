@@ -1306,8 +1306,10 @@ public class StatementTranslator
 
         // Only a target whose text contains a call or a member access is stored in a local, so it
         // is evaluated once. For example, "Form1.Edit1" emits "TEdit _wvar1 = Form1.Edit1;". A
-        // plain name is reused as written.
-        if (text.IndexOf("(") != -1 || text.IndexOf(".") != -1)
+        // plain name, or a record (a struct, which a local would copy) without a call, is reused
+        // as written.
+        TypeReference info = current.GetTypeInfo();
+        if (text.IndexOf("(") != -1 || (text.IndexOf(".") != -1 && !(info.Origin != null && info.Origin.modifiers != null && info.Origin.modifiers.Kind == 5)))
         {
             this.tempCounter++;
             string tempName = "_wvar" + this.tempCounter;
@@ -1338,7 +1340,8 @@ public class StatementTranslator
 
         string text = current.GetText();
 
-        if (text.IndexOf("(") != -1 || text.IndexOf(".") != -1)
+        TypeReference info = current.GetTypeInfo();
+        if (text.IndexOf("(") != -1 || (text.IndexOf(".") != -1 && !(info.Origin != null && info.Origin.modifiers != null && info.Origin.modifiers.Kind == 5)))
         {
             this.tempCounter++;
             string tempName = "_wvar" + this.tempCounter;
