@@ -1,5 +1,6 @@
 using System.Diagnostics;
 using System.IO;
+using System.Text.RegularExpressions;
 using Xunit;
 
 public class ConversionTests
@@ -27,14 +28,18 @@ public class ConversionTests
 		Assert.Contains("for (i = 1; i <= Limit; i ++ )", main);
 		Assert.Contains("Bump(ref i, 3);", main);
 		Assert.Contains("catch(Exception E) {", main);
+		Assert.Contains("b.Corner.X = b.Size;", main);
+		Assert.Contains("[ DllImport(\"libc.so.6\", EntryPoint = \"frexp\")]", main);
+		Assert.Contains("public static extern double Frexp(double x, ref int exponent);", main);
 		string unit = File.ReadAllText(Path.Combine(output, "geometry.cs"));
 		Assert.Contains("public class TRect", unit);
 		Assert.Contains("public int Area()", unit);
+		Assert.Single(Regex.Matches(unit, "Obsolete"));
 	}
 
 	[Theory]
-	[InlineData("console", "shapes", "Sum of squares: 55\n11\ngreen\nhas blue\nArea: 12\ndone\nnot a number\nHELLO 5\n4\n")]
-	[InlineData("calc", "calc", "n=14\nn=20\nn=10\n9 3\ntotal=12\ni=-2\ni=127\nmedium medium small zero \nabcdef 6\ncleanup\ncaught boom\n3 0 3 6 2\nabcd def bcd ababab 2\n2 -2 00FF abc\none\n2\n\none 3\n")]
+	[InlineData("console", "shapes", "Sum of squares: 55\n11\ngreen\nhas blue\nArea: 12\ndone\nnot a number\nHELLO 5\n4\n2 5\n0.5 4\n")]
+	[InlineData("calc", "calc", "n=14\nn=20\nn=10\n9 3\ntotal=12\ni=-2\ni=127\nmedium medium small zero \nabcdef 6\ncleanup\ncaught boom\n3 0 3 6 2\nabcd def bcd ababab 2\n2 -2 00FF abc\none\n2\n\none 3\nlog\ncaught again\n")]
 	public void ConvertedConsoleProgramPrintsWhatTheDelphiProgramPrints(string folder, string name, string printed)
 	{
 		string output = Program.Convert(folder, name + ".dpr");
@@ -60,6 +65,13 @@ public class ConversionTests
 		Assert.DoesNotContain("Syntax Error", File.ReadAllText(Path.Combine(output, "_delphi2cs.htm")));
 		foreach (string unit in units.Split(' '))
 			Assert.Contains("public ", File.ReadAllText(Path.Combine(output, unit + ".cs")));
+	}
+
+	[Fact]
+	public void MethodResolutionClauseIsWrittenAsAStatement()
+	{
+		string output = Program.Convert("constructs-classes", "classes6.dpr");
+		Assert.Contains("IShape.Area = GetArea;", File.ReadAllText(Path.Combine(output, "classes6.cs")));
 	}
 
 	[Fact]

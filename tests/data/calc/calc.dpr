@@ -109,4 +109,15 @@ begin
   Read(f, s, n);
   writeln(s, ' ', n + 1);
   CloseFile(f);
+  try
+    try
+      raise Exception.Create('again');
+    except
+      writeln('log');
+      raise;
+    end;
+  except
+    on E: Exception do
+      writeln('caught ', E.Message);
+  end;
 end.

@@ -9,6 +9,8 @@ type
   public
     constructor Create(AWidth, AHeight: Integer);
     function Area: Integer;
+    [Obsolete('use Area')]
+    function Perimeter: Integer; virtual; abstract;
     property Width: Integer read FWidth write FWidth;
   end;
 

@@ -12,6 +12,10 @@ type
   TPoint = record
     X, Y: Integer;
   end;
+  TBox = record
+    Corner: TPoint;
+    Size: Integer;
+  end;
 
 const
   Limit = 5;
@@ -21,6 +25,7 @@ var
   c: TColor;
   colors: TColors;
   p: TPoint;
+  b: TBox;
   r: TRect;
   s: string;
 
@@ -33,6 +38,8 @@ procedure Bump(var count: Integer; step: Integer);
 begin
   count := count + step;
 end;
+
+function Frexp(x: Double; var exponent: Integer): Double; external 'libc.so.6' name 'frexp';
 
 begin
   n := 0;
@@ -75,4 +82,14 @@ begin
   s := UpperCase('hello');
   writeln(s, ' ', Length(s));
   writeln(FloatToStr(Sqrt(16.0)));
+  with b do
+  begin
+    Size := 2;
+    with Corner do
+      X := Size;
+  end;
+  with b.Corner do
+    Y := 5;
+  writeln(b.Corner.X, ' ', b.Corner.Y);
+  writeln(FloatToStr(Frexp(8.0, n)), ' ', n);
 end.

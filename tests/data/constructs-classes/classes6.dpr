@@ -36,6 +36,7 @@ type
     function GetValue: Integer; override;
     procedure Show; override;
     procedure Calc(const A: array of Integer; var Total: Integer);
+    function IShape.Area = GetArea;
     property Tag: string read FTag write FTag;
   end;
 
