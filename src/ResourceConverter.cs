@@ -1067,6 +1067,7 @@ internal class ResourceConverter
 		private int   ImageOffset;
 	}
 
+	[StructLayout(LayoutKind.Sequential, Pack=2)]
 	private struct IconGroupEntry
 	{
 		public byte  Width;          // Width, in pixels, of the image
@@ -1079,6 +1080,7 @@ internal class ResourceConverter
 		public short Id;             // the ID
 	}
 
+	[StructLayout(LayoutKind.Sequential, Pack=2)]
 	private struct GroupIconEntry
 	{
 		public short Width;

@@ -35,6 +35,13 @@ public class ResourceTests
 		Bitmap bitmap = Assert.IsType<Bitmap>(entries["bmpLOGO"]);
 		Assert.Equal(new Size(8, 4), bitmap.Size);
 		Assert.Equal(Color.FromArgb(0, 255, 0), bitmap.GetPixel(0, 3));
+		// An icon and a cursor of two images each (16 and 32 pixels) keep both.
+		Icon pair = Assert.IsType<Icon>(entries["icoPAIR"]);
+		Assert.Equal(Color.FromArgb(0, 0, 255), new Icon(pair, 16, 16).ToBitmap().GetPixel(8, 8));
+		Assert.Equal(Color.FromArgb(255, 0, 0), new Icon(pair, 32, 32).ToBitmap().GetPixel(16, 16));
+		Icon cursor = Assert.IsType<Icon>(entries["curPAIR"]);
+		Assert.Equal(Color.FromArgb(0, 255, 0), new Icon(cursor, 16, 16).ToBitmap().GetPixel(8, 8));
+		Assert.Equal(Color.FromArgb(255, 0, 255), new Icon(cursor, 32, 32).ToBitmap().GetPixel(16, 16));
 		Assert.Contains("resdemo.resx", File.ReadAllText(Path.Combine(output, "resdemo.csproj")));
 	}
 }
