@@ -548,11 +548,11 @@ internal class ResourceConverter
 		BinaryWriter s = new BinaryWriter(new MemoryStream());
 
 		s.Write((short)19778);
-		s.Write(size+4);
+		s.Write(size+14);
 		s.Write(0);
 		// The pixel data offset is placed after the header and its color table (see
 		// SIZEOF_TABLE_ENTRY). This keeps palette and bitfield bitmaps aligned.
-		s.Write(4+SIZEOF_TABLE_ENTRY(src)+ICONRESDIR_biSize(src));
+		s.Write(14+SIZEOF_TABLE_ENTRY(src)+ICONRESDIR_biSize(src));
 		byte [] data = new byte[size];
 		Marshal.Copy(src,data,0,size);
 		s.Write(data);
