@@ -242,11 +242,11 @@ internal class ResourceConverter
 
 	/// <summary>
 	/// An integer id (IS_INTRESOURCE: below 0x10000, or zero) gives null, as .NET Framework's
-	/// PtrToStringAuto does; Mono's would read at that address.
+	/// PtrToStringAnsi does; Mono's would read at that address.
 	/// </summary>
 	private static string ResName(IntPtr p)
 	{
-		return (p.ToInt64() >> 16) == 0 ? null : Marshal.PtrToStringAuto(p);
+		return (p.ToInt64() >> 16) == 0 ? null : Marshal.PtrToStringAnsi(p);
 	}
 
 	/// <summary>
@@ -302,7 +302,7 @@ internal class ResourceConverter
 				str1 = Marshal.StringToHGlobalAnsi(ock.TypeName);
 
 			if (ock.NameText != null)
-				str2 = Marshal.StringToHGlobalAuto(ock.NameText);
+				str2 = Marshal.StringToHGlobalAnsi(ock.NameText);
 			IntPtr handle = ResourceConverter.FindResourceEx(ModuleHandle,str1,str2,LanguageId);
 			IntPtr data = ResourceConverter.LoadResource(ModuleHandle,handle);
 			size = ResourceConverter.SizeofResource(ModuleHandle,handle);
