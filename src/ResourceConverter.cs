@@ -22,7 +22,7 @@ internal class ResourceConverter
 	private ResourceFlags m_LanguageFilter;
 
 	[DllImport("kernel32.dll")] public static extern int EnumResourceTypes(IntPtr hMod,EnumResourceTypesProc cb,IntPtr lparam);
-	[DllImport("kernel32.dll")] public static extern int EnumResourceNames([MarshalAs(UnmanagedType.FunctionPtr)]IntPtr handle,IntPtr arg1 ,EnumResourceNamesProc arg2, IntPtr arg3);
+	[DllImport("kernel32.dll")] public static extern int EnumResourceNames(IntPtr handle,IntPtr arg1 ,EnumResourceNamesProc arg2, IntPtr arg3);
 	[DllImport("kernel32.dll")] public static extern int EnumResourceLanguages(IntPtr hMod,IntPtr lpszType,IntPtr lpszName,EnumResourceLanguagesProc cb,IntPtr lparam);
 	[DllImport("kernel32.dll")] public static extern IntPtr FindResourceEx(IntPtr hMod, IntPtr lpszType, IntPtr lpszName, short wLanguage);
 	[DllImport("kernel32.dll")] public static extern IntPtr FindResource(IntPtr hMod,IntPtr lpszType, IntPtr lpszName);
