@@ -172,7 +172,7 @@ public class FormConverter {
                 } else {
                     // 异常格式： 没有使用 BEGIN  NAME TYPE
                     // 无名称对象的索引。
-                    text = temp;
+                    text = thisString;
                     thisString = "Unnamed_" + unnamedIndex;
                     unnamedIndex++;
                 }

@@ -39,6 +39,10 @@ public class FormTests
 		Assert.Equal(cs, Convert(binary));
 		Assert.Equal(cs, Convert(binary.Skip(16).ToArray()));
 
+		// An object line that gives only its type gets a generated name.
+		string unnamed = Convert(Encoding.Default.GetBytes(File.ReadAllText(Program.Sample("forms", "unit1.dfm")).Replace("  object Button1: TButton", "  object TButton\n    Caption = 'Go'\n  end\n  object Button1: TButton")));
+		Assert.Contains("this.Unnamed_0.Text = \"Go\";", unnamed);
+
 		// clNone is no colour.
 		string text = File.ReadAllText(Program.Sample("forms", "unit1.dfm")).Replace("Color = clBtnFace", "Color = clNone");
 		Assert.Contains("this.BackColor = System.Drawing.Color.Empty;", Convert(System.Text.Encoding.ASCII.GetBytes(text)));
