@@ -40,10 +40,10 @@ public class FormConverter {
     public FormConverter currentForm = null;  // currently container object
     public IPropertyWriter currentContainer = null;  // currently complex object
     /// <summary>
-    /// The stack is static, so it is shared by every FormConverter; parseFile relies on it being
-    /// empty at the start, and a parse that throws midway leaves entries behind for the next file.
+    /// Each FormConverter has its own stack, so parseFile starts with it empty even when an
+    /// earlier file's parse threw midway and left entries behind.
     /// </summary>
-    private static Stack containerStack = new Stack();  // container stack for "BEGIN" , "END"
+    private Stack containerStack = new Stack();  // container stack for "BEGIN" , "END"
 
     /// <summary>
     /// constructor
