@@ -158,7 +158,7 @@ public partial class DfmToTextConverter
         if (kind == ValueKind.Currency)
         {
             this.NextByte();
-            return reader.ReadDouble();
+            return reader.ReadInt64() / 10000.0;
         }
         return this.ReadInt64();
     }

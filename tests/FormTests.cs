@@ -81,4 +81,28 @@ public class FormTests
 		Assert.Contains("this.Button1.Cursor = Cursors.SizeNS;", cs);
 		Assert.Contains("this.Edit1.Cursor = Cursors.SizeAll;", cs);
 	}
+
+	[Fact]
+	public void BinaryCurrencyValueKeepsItsTextForm()
+	{
+		Program.Start();
+		// A bare TPF0 stream: object Form1: TForm1 with Price = 12.34 as a currency value (kind 16,
+		// eight bytes counting ten-thousandths); BinaryWriter prefixes these short strings with
+		// their length byte.
+		MemoryStream dfm = new MemoryStream();
+		BinaryWriter writer = new BinaryWriter(dfm);
+		writer.Write(Encoding.ASCII.GetBytes("TPF0"));
+		writer.Write("TForm1");
+		writer.Write("Form1");
+		writer.Write("Price");
+		writer.Write((byte)16);
+		writer.Write(123400L);
+		writer.Write((short)0);
+		string path = Path.Combine(Path.GetTempPath(), "d2cs-tests", "price.dfm");
+		Directory.CreateDirectory(Path.GetDirectoryName(path));
+		File.WriteAllBytes(path, dfm.ToArray());
+		DfmToTextConverter converter = new DfmToTextConverter(path);
+		converter.ConvertFile();
+		Assert.Contains("Price = 123400c", File.ReadAllText(converter.outputPath));
+	}
 }
