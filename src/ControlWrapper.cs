@@ -487,14 +487,13 @@ public class ControlWrapper {
                     }
                 }
             }
+        }
 
-            // Child properties are written only when this control has at least one entry in its
-            // property table. Because the constructors always add "name", that is normally the
-            // case.
-            if (children != null) {
-                foreach (ControlWrapper v_child in children) {
-                    v_propText.Append(v_child.getProperties());
-                }
+        // Child properties are written whether or not this control has entries in its property
+        // table; a control made by the two-argument constructor has none.
+        if (children != null) {
+            foreach (ControlWrapper v_child in children) {
+                v_propText.Append(v_child.getProperties());
             }
         }
         if (toolTipText2 != null) {
