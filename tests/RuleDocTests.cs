@@ -53,6 +53,13 @@ public class RuleDocTests
 		Assert.Equal(new object[] { null, "unit1.pas" }, parser.unitAliases.ToArray());
 		Assert.StartsWith("begin", parser.mainBody.Trim());
 		Assert.Contains("Application.CreateForm(TForm1, Form1);", parser.mainBody);
+
+		// A uses clause whose last unit has no file ends at its semicolon.
+		string plain = Path.Combine(Path.GetTempPath(), "d2cs-tests", "plain.dpr");
+		File.WriteAllText(plain, "program plain;\nuses Forms, unit1;\nbegin\n  Application.Run;\nend.\n");
+		parser = new DelphiProjectParser(plain);
+		Assert.Equal(new object[] { "Forms", "unit1" }, parser.unitNames.ToArray());
+		Assert.StartsWith("begin", parser.mainBody.Trim());
 	}
 
 	[Fact]
