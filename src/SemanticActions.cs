@@ -1037,9 +1037,13 @@ public class SemanticActions
 			} 
 			else 
 			{
-				// An unknown class pushes no MethodWriter, so a later pop of methodStack will not
-				// match this routine.
+				// An unknown class gets a scope of its own and a null MethodWriter, so the closing
+				// action leaves that scope and pops the entry but emits nothing.
 				source.ReportWarning("Undeclared identifier: '" + spec.ArgName + "'");
+				newType = new MemberDefinition(name);
+				newType.parentScope = source.Symbols.currentScope;
+				methodStack.Push(null);
+				source.Symbols.EnterScope(newType);
 			}
 		}
 		
@@ -1085,6 +1089,8 @@ public class SemanticActions
 			typeStack.Clear();
 		}
 		
+		if (stackEntry == null)
+			return;
 		// Only routines marked for emission, or every routine in mode 2, are turned into output
 		// members. The rest are only parsed.
 		if (stackEntry.useEventHandler || parseMode == 2) 
@@ -1199,7 +1205,8 @@ public class SemanticActions
 		}
 		
 		MethodWriter stackEntry = (MethodWriter) methodStack.Pop();
-		EmitMethod( stackEntry );
+		if (stackEntry != null)
+			EmitMethod( stackEntry );
 	}
 
 	public void DeclareMemberList(int token)
@@ -1631,6 +1638,8 @@ public class SemanticActions
 			}
 		}
 		
+		if (consName == null)
+			return;
 		// Members inside a type go to its writer. Anything else is emitted directly as a
 		// statement.
 		if (consName.parentScope.modifiers != null) 
@@ -1683,6 +1692,8 @@ public class SemanticActions
 			}
 		}
 		
+		if (consName == null)
+			return;
 		if (consName.parentScope.modifiers != null) 
 		{
 			source.TakeBody();
@@ -1803,8 +1814,13 @@ public class SemanticActions
 		
 		currentMethod = null;
 		
-		MethodWriter method = (MethodWriter) methodStack.Pop();
-		source.Symbols.LeaveScope();
+		// BeginConvert pushed and entered nothing for a routine that pass 0 did not register.
+		MethodWriter method = null;
+		if (methodStack.Count > 0)
+		{
+			method = (MethodWriter) methodStack.Pop();
+			source.Symbols.LeaveScope();
+		}
 
 		// After a nested routine closes, the output is pointed back at the enclosing method's
 		// scope and indent.

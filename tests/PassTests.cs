@@ -41,6 +41,16 @@ public class PassTests
 	}
 
 	[Fact]
+	public void MethodOfAnUnknownClassIsOnlyWarnedAbout()
+	{
+		SourceUnit unit = Parse(true);
+		unit.ToCSharp();
+		ErrorEntry entry = (ErrorEntry)Assert.Single(unit.Messages.Entries);
+		Assert.Equal("Undeclared identifier: 'TMissing.Go'", entry.Text);
+		Assert.False(entry.IsError);
+	}
+
+	[Fact]
 	public void SyntaxErrorIsReportedWithItsLineAndStopsTheLaterPasses()
 	{
 		ProjectConverter project = Program.Project("broken", "broken.dpr");

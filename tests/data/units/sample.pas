@@ -28,6 +28,13 @@ function Twice(Value: Integer): Integer;
 
 implementation
 
+procedure TMissing.Go;
+const
+  Small = 1;
+  Big: Integer = 2;
+begin
+end;
+
 procedure TCounter.Add(var Total: Integer; const Step: Integer; out Done: Boolean);
 begin
   Total := Total + Step;
