@@ -1092,10 +1092,15 @@ public class SemanticActions
 		if (stackEntry == null)
 			return;
 		// Only routines marked for emission, or every routine in mode 2, are turned into output
-		// members. The rest are only parsed.
+		// members. The rest are only parsed, and leave here the class scope that BeginLoad entered
+		// for a "Class.Method" name.
 		if (stackEntry.useEventHandler || parseMode == 2) 
 		{
 			EmitMethod(stackEntry);
+		}
+		else if (stackEntry.isStaticFlag)
+		{
+			source.Symbols.LeaveScope();
 		}
 	}
 	

@@ -41,6 +41,8 @@ begin
   Done := Total > MaxCount;
 end;
 
+procedure TCounter.Reset; forward;
+
 function Twice(Value: Integer): Integer;
 begin
   Result := Value * 2;
