@@ -103,7 +103,8 @@ public class SemanticActions
 		// Read-only marks a lookup that must not be redefined. The pushed entry stays on typeStack
 		// for the caller.
 		TypeReference item = PushSymbolByName(name);
-		item.IsReadOnly = true;
+		if (item != null)
+			item.IsReadOnly = true;
 		return item;
 	}
 	
@@ -150,8 +151,11 @@ public class SemanticActions
 		
 		typeStack.Pop();
 
-		item.IsArray = true;
-		item.ArrayRank = rank;
+		if (item != null)
+		{
+			item.IsArray = true;
+			item.ArrayRank = rank;
+		}
 		
 		if (typeStack == null)
 			typeStack = new Stack();
@@ -275,7 +279,8 @@ public class SemanticActions
 		// Resolves the target of a pointer or class-reference declaration.
 		TypeReference labelType = (TypeReference) typeStack.Pop();
 			
-		labelType = labelType.Clone();
+		if (labelType != null)
+			labelType = labelType.Clone();
 		
 		// If the referenced class is not yet defined, a forward symbol is created in the current
 		// scope so later uses resolve to the same definition.
@@ -540,7 +545,12 @@ public class SemanticActions
 		{
 			MemberDefinition newType = source.Symbols.currentScope; // this is the typedef
 			newType.returnType = type;
-			newType.name = type.TypeName;
+			if (type.TypeName != null)
+				newType.name = type.TypeName;
+			else if (type.ClassRef != null)
+				newType.name = type.ClassRef.GetFullName();
+			else
+				newType.name = source.GetQualifiedName( type.Origin );
 			newType.hasExplicitMarshal = type.IsArray;
 			newType.explicitSize = type.ArrayRank;
 		}

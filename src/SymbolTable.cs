@@ -96,6 +96,8 @@ public class SymbolTable
 	public void RegisterKind( MemberDefinition member, int kind )
 	{
 		member.accessLevel = kind;
+		if( sharedMembers == null )
+			sharedMembers = new Hashtable();
 		if( kind == KindShared )
 			sharedMembers.Add( member.name, member );
 	}
@@ -228,6 +230,9 @@ public class SymbolTable
 		try
 		{
 			MemberDefinition scope = currentScope;
+			// With no current scope, the file's top-level names are searched.
+			if( scope == null )
+				found = FindInRoot(text);
 			while( scope!=null )
 			{
 				found = FindInSubtree(scope, text );
