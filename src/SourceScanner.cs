@@ -318,8 +318,8 @@ public class SourceScanner
 	}
 
 	/// <summary>
-	/// Assumes a closing brace follows. Without one, Next keeps returning NUL and the loop never
-	/// ends.
+	/// Returns the text up to the closing brace, which is consumed but not included. Without one,
+	/// the rest of the text is returned.
 	/// </summary>
 	public System.String ReadUntilCloseBrace()
 	{
@@ -327,16 +327,16 @@ public class SourceScanner
 		char ch = '\0';
 		start = Position;
 		ch = Next();
-		while (ch != '}')
+		while (ch != '}' && ch != 0)
 		{
 			ch = Next();
 		}
-		return bufLine.Substring(start, Position - start - 1).Trim();
+		return bufLine.Substring(start, Position - start - (ch == '}' ? 1 : 0)).Trim();
 	}
 
 	/// <summary>
 	/// Returns the bracketed text including both brackets, or null if the next character is not
-	/// '['. An unclosed '[' loops forever.
+	/// '['. An unclosed '[' gives the rest of the text.
 	/// </summary>
 	public System.String ReadBracketed()
 	{
@@ -347,7 +347,7 @@ public class SourceScanner
 		ch = Next();
 		if (ch == '[')
 		{
-			while (ch != ']')
+			while (ch != ']' && ch != 0)
 			{
 				ch = Next();
 			}
@@ -411,7 +411,7 @@ public class SourceScanner
 		}
 		if (ch == '[')
 		{
-			while (ch != ']')
+			while (ch != ']' && ch != 0)
 			{
 				ch = Next();
 			}
@@ -422,7 +422,7 @@ public class SourceScanner
 		{
 			ch = Next();
 		}
-		if (!IsBlank(ch))
+		if (!IsBlank(ch) && ch != 0)
 			StepBack();
 		return bufLine.Substring(start, Position - start).Trim();
 	}

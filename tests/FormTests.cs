@@ -1,5 +1,7 @@
 using System.IO;
 using System.Linq;
+using System.Text;
+using System.Threading;
 using Xunit;
 
 public class FormTests
@@ -37,5 +39,26 @@ public class FormTests
 		byte[] binary = File.ReadAllBytes(Program.Sample("forms-binary", "unit1.dfm"));
 		Assert.Equal(cs, Convert(binary));
 		Assert.Equal(cs, Convert(binary.Skip(16).ToArray()));
+	}
+
+	/// <summary>
+	/// A form file cut off inside binary data, inside a set or after a property's "=" is read up
+	/// to its end without an error, and the conversion goes on to write the form's class.
+	/// </summary>
+	[Theory]
+	[InlineData("  Icon.Data = {\n    0000010001001010")]
+	[InlineData("  Font.Style = [fsBold")]
+	[InlineData("  Caption =")]
+	public void CutOffDfmIsReadToItsEnd(string last)
+	{
+		Program.Start();
+		ExpiryChecker.StatusCode = 100;
+		string cs = null;
+		Thread thread = new Thread(() => cs = Convert(Encoding.ASCII.GetBytes("object Form1: TForm1\n  Left = 192\n" + last + "\n")));
+		thread.IsBackground = true;
+		thread.Start();
+		Assert.True(thread.Join(60000));
+		Assert.Contains("public class TForm1 : Form", cs);
+		Assert.DoesNotContain("<td>Error</td>", File.ReadAllText(Path.Combine(Path.GetTempPath(), "d2cs-tests", "forms-out", "_delphi2cs.htm")));
 	}
 }
