@@ -141,7 +141,7 @@ public class SourceScanner
 	}
 
 	/// <summary>
-	/// The range is 0 to 8, not 0 to 9, so ReadDigits stops before any '9'.
+	/// The range is 0 to 8, not 0 to 9.
 	/// </summary>
 	public bool IsDigitUpToEight(char ch)
 	{
@@ -285,7 +285,7 @@ public class SourceScanner
 		SkipBlanks();
 		start = Position;
 		ch = Next();
-		while (IsDigitUpToEight(ch))
+		while (IsDigit(ch))
 		{
 			ch = Next();
 		}
