@@ -531,6 +531,7 @@ public class SourceScanner
 		if (text.StartsWith("\""))
 			text = text.Replace("\"", "");
 		int slash = text.IndexOf("\\");
+		text = text.Replace("\\u000", "");
 		text = text.Replace("\\0", "");
 		text = text.Replace("\\", "");
 		if (text.Length == 1)
@@ -817,17 +818,19 @@ public class SourceScanner
 		while (ch == '#')
 		{
 			value = ReadCharCode();
-			// Codes 10 and 13 become \n and \r, and codes 1 to 9 become \0 followed by the digit.
-			// Any other code is appended as the character itself.
+			// Codes 10 and 13 become \n and \r, and codes 1 to 9 become \u0001 to \u0009. A double
+			// quote or a backslash is escaped; any other code is appended as the character itself.
 			code = (char) value;
 			if (value == 10)
 				sb.Append('\\').Append('n');
 			else if (value == 13)
 				sb.Append('\\').Append('r');
 			else if (value < 10 && value > 0)
-				sb.Append('\\').Append('0').Append(value);
+				sb.Append('\\').Append("u000").Append(value);
 			else if (value == 0)
 				sb.Append('\\').Append(0);
+			else if (code == '"' || code == '\\')
+				sb.Append('\\').Append(code);
 			else
 				sb.Append(code);
 			ch = Next();

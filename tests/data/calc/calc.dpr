@@ -87,4 +87,5 @@ begin
     on E: Exception do
       writeln('caught ', E.Message);
   end;
+  writeln('a'#9'b'#34#92, Ord(#9));
 end.
