@@ -163,10 +163,12 @@ public class PascalLexer : SourceScanner, ILexer
 			catch (Exception)
 			{
 			}
-			if (yylval.ArgName.IndexOf(".") != -1)
+			if (yylval.ArgName.IndexOf(".") != -1 || yylval.ArgName.ToLower().IndexOf("e") != -1)
 				yylval.Kind = TypeKind.Double;
-			else if (!(value > double.MaxValue))
+			else if (!(value > int.MaxValue))
 				yylval.Kind = TypeKind.Int32;
+			else
+				yylval.Kind = TypeKind.Int64;
 			yylval.IsVariadic = true;
 			// A trailing dot is completed with 0. For example "3." becomes "3.0".
 			if (yylval.ArgName.EndsWith("."))

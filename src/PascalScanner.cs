@@ -196,15 +196,19 @@ public class PascalScanner : SourceScanner, ILexer
 
             }
             
-            // A literal with a '.' is typed Double. Any other literal is typed Int32 after
-            // parsing, whatever its size, because a parsed double is never above MaxValue.
-            if (this.tokenValue.ArgName.IndexOf(".") != -1)
+            // A literal with a '.' or an exponent is typed Double, any other literal Int32, or
+            // Int64 when it is above Int32's range.
+            if (this.tokenValue.ArgName.IndexOf(".") != -1 || this.tokenValue.ArgName.ToLower().IndexOf("e") != -1)
             {
                 this.tokenValue.Kind = TypeKind.Double;
             }
-            else if (!(number > double.MaxValue))
+            else if (!(number > int.MaxValue))
             {
                 this.tokenValue.Kind = TypeKind.Int32;
+            }
+            else
+            {
+                this.tokenValue.Kind = TypeKind.Int64;
             }
 
             this.tokenValue.IsVariadic = true;

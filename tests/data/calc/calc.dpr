@@ -7,6 +7,8 @@ uses
 
 const
   Limit = 6;
+  Big = 3000000000;
+  Kilo = 1E3;
 
 var
   i, j, n, total: Integer;
@@ -87,5 +89,6 @@ begin
     on E: Exception do
       writeln('caught ', E.Message);
   end;
+  writeln(Big div 1000, ' ', Trunc(Kilo) div 4);
   writeln('a'#9'b'#34#92, Ord(#9));
 end.
