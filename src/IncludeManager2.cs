@@ -68,15 +68,15 @@ public class IncludeManager2
     }
     public bool TryParseIncludeDirective(string directive)
     {
-        directive = directive.ToLower().Trim();
+        directive = directive.Trim();
         // Drops "{$" and the closing "}", e.g. "{$i units.inc}" leaves "i units.inc".
         directive = directive.Substring(2, directive.Length - 3);
         // "include " is tested before "i " so the long form is not mistaken for the short one.
-        if (directive.StartsWith("include "))
+        if (directive.ToLower().StartsWith("include "))
         {
             directive = directive.Substring("include ".Length);
         }
-        else if (directive.StartsWith("i "))
+        else if (directive.ToLower().StartsWith("i "))
         {
             directive = directive.Substring(2);
         }
@@ -96,9 +96,9 @@ public class IncludeManager2
         {
             return false;
         }
-        // Lowered full path is the lookup key, so differently written paths to the same file reuse
+        // The full path is looked up lowered, so differently written paths to the same file reuse
         // one registered resource.
-        string fullPath = Path.GetFullPath(includePath).ToLower();
+        string fullPath = Path.GetFullPath(includePath);
         FormResource resource = scanner.FindSink(fullPath);
         if (resource == null)
         {

@@ -329,9 +329,9 @@ public class ProjectConverter
 	{
 		if(FormResources == null)
 			FormResources = new Hashtable();
-		// Hashtable.Add throws on a duplicate name. Lookups lower-case the name but this key is
-		// not lower-cased, so a mixed-case name is stored but never found.
-		FormResources.Add(resource.Name, resource);
+		// Hashtable.Add throws on a duplicate name. The key is lower-cased, as lookups lower-case
+		// the name.
+		FormResources.Add(resource.Name.ToLower(), resource);
 	}
 
 	public FormResource FindFormResource(string name)

@@ -285,13 +285,13 @@ public class IncludeManager
     }
     public bool TryIncludeDirective(String directive)
     {
-        directive = directive.ToLower().Trim();
+        directive = directive.Trim();
         directive = directive.Substring(2, directive.Length - 3);
-        if (directive.StartsWith("include "))
+        if (directive.ToLower().StartsWith("include "))
         {
             directive = directive.Substring("include ".Length);
         }
-        else if (directive.StartsWith("i "))
+        else if (directive.ToLower().StartsWith("i "))
         {
             directive = directive.Substring(2);
         }
@@ -312,9 +312,9 @@ public class IncludeManager
         {
             return false;
         }
-        // The lowercased full path serves as the key, so repeated includes of one file, in any
-        // letter case, share one FormResource.
-        String fullPath = System.IO.Path.GetFullPath(path).ToLower();
+        // The full path is looked up lowercased, so repeated includes of one file, in any letter
+        // case, share one FormResource.
+        String fullPath = System.IO.Path.GetFullPath(path);
         FormResource resource = unit.FindSink(fullPath);
         if (resource == null)
         {

@@ -34,7 +34,7 @@ public class ConversionTests
 
 	[Theory]
 	[InlineData("console", "shapes", "Sum of squares: 55\n11\ngreen\nhas blue\nArea: 12\ndone\nnot a number\nHELLO 5\n4\n")]
-	[InlineData("calc", "calc", "n=14\nn=20\nn=10\n9 3\ntotal=12\ni=-2\ni=127\nmedium medium small zero \nabcdef 6\ncleanup\ncaught boom\n3000000 250\na\tb\"\\9\n")]
+	[InlineData("calc", "calc", "n=14\nn=20\nn=10\n9 3\ntotal=12\ni=-2\ni=127\nmedium medium small zero \nabcdef 6\ncleanup\ncaught boom\n3000000 250\na\tb\"\\9\nincluded\nincluded\n")]
 	public void ConvertedConsoleProgramPrintsWhatTheDelphiProgramPrints(string folder, string name, string printed)
 	{
 		string output = Program.Convert(folder, name + ".dpr");

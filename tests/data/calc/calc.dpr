@@ -91,4 +91,6 @@ begin
   end;
   writeln(Big div 1000, ' ', Trunc(Kilo) div 4);
   writeln('a'#9'b'#34#92, Ord(#9));
+{$I Banner.inc}
+{$I Banner.inc}
 end.
