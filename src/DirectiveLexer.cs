@@ -63,8 +63,9 @@ public class DirectiveLexer : IParserLexer
         return token;
     }
     /// <summary>
-    /// Symbols 03 and 124 never reach the parser: comment text goes to the scanner and reading
-    /// continues, so the result is always the next other token.
+    /// Symbol 124 never reaches the parser: comment text goes to the scanner and reading
+    /// continues. An asm block (03) also goes to the scanner and is still returned, as the grammar
+    /// reads it as one token.
     /// </summary>
     public int ReadNextToken()
     {
