@@ -141,7 +141,7 @@ public class SourceScanner
 	}
 
 	/// <summary>
-	/// The range is 0 to 8, not 0 to 9, so ReadDigits stops before any '9'.
+	/// The range is 0 to 8, not 0 to 9.
 	/// </summary>
 	public bool IsDigitUpToEight(char ch)
 	{
@@ -285,7 +285,7 @@ public class SourceScanner
 		SkipBlanks();
 		start = Position;
 		ch = Next();
-		while (IsDigitUpToEight(ch))
+		while (IsDigit(ch))
 		{
 			ch = Next();
 		}
@@ -318,8 +318,8 @@ public class SourceScanner
 	}
 
 	/// <summary>
-	/// Assumes a closing brace follows. Without one, Next keeps returning NUL and the loop never
-	/// ends.
+	/// Returns the text up to the closing brace, which is consumed but not included. Without one,
+	/// the rest of the text is returned.
 	/// </summary>
 	public System.String ReadUntilCloseBrace()
 	{
@@ -327,16 +327,16 @@ public class SourceScanner
 		char ch = '\0';
 		start = Position;
 		ch = Next();
-		while (ch != '}')
+		while (ch != '}' && ch != 0)
 		{
 			ch = Next();
 		}
-		return bufLine.Substring(start, Position - start - 1).Trim();
+		return bufLine.Substring(start, Position - start - (ch == '}' ? 1 : 0)).Trim();
 	}
 
 	/// <summary>
 	/// Returns the bracketed text including both brackets, or null if the next character is not
-	/// '['. An unclosed '[' loops forever.
+	/// '['. An unclosed '[' gives the rest of the text.
 	/// </summary>
 	public System.String ReadBracketed()
 	{
@@ -347,7 +347,7 @@ public class SourceScanner
 		ch = Next();
 		if (ch == '[')
 		{
-			while (ch != ']')
+			while (ch != ']' && ch != 0)
 			{
 				ch = Next();
 			}
@@ -411,7 +411,7 @@ public class SourceScanner
 		}
 		if (ch == '[')
 		{
-			while (ch != ']')
+			while (ch != ']' && ch != 0)
 			{
 				ch = Next();
 			}
@@ -422,7 +422,7 @@ public class SourceScanner
 		{
 			ch = Next();
 		}
-		if (!IsBlank(ch))
+		if (!IsBlank(ch) && ch != 0)
 			StepBack();
 		return bufLine.Substring(start, Position - start).Trim();
 	}
@@ -531,6 +531,7 @@ public class SourceScanner
 		if (text.StartsWith("\""))
 			text = text.Replace("\"", "");
 		int slash = text.IndexOf("\\");
+		text = text.Replace("\\u000", "");
 		text = text.Replace("\\0", "");
 		text = text.Replace("\\", "");
 		if (text.Length == 1)
@@ -817,17 +818,19 @@ public class SourceScanner
 		while (ch == '#')
 		{
 			value = ReadCharCode();
-			// Codes 10 and 13 become \n and \r, and codes 1 to 9 become \0 followed by the digit.
-			// Any other code is appended as the character itself.
+			// Codes 10 and 13 become \n and \r, and codes 1 to 9 become \u0001 to \u0009. A double
+			// quote or a backslash is escaped; any other code is appended as the character itself.
 			code = (char) value;
 			if (value == 10)
 				sb.Append('\\').Append('n');
 			else if (value == 13)
 				sb.Append('\\').Append('r');
 			else if (value < 10 && value > 0)
-				sb.Append('\\').Append('0').Append(value);
+				sb.Append('\\').Append("u000").Append(value);
 			else if (value == 0)
 				sb.Append('\\').Append(0);
+			else if (code == '"' || code == '\\')
+				sb.Append('\\').Append(code);
 			else
 				sb.Append(code);
 			ch = Next();
