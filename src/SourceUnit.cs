@@ -440,8 +440,7 @@ public void AddUsedUnit(string unitName)
 	{
 		AddUsing(unitName,null);
 	}
-	// The loader is added even when GetUnit returns null, so later loops over LibraryUnits may
-	// meet a null entry.
+	// GetUnit never returns null: an unknown unit gets a loader with no type names.
 	LibraryUnits.Add(loader);
 }
 /// <summary>
