@@ -9,7 +9,7 @@ using System.Text;
 public class SourceScanner
 {
 	public char[] Characters;
-	private System.String bufLine;
+	private System.String sourceText;
 	public int Position;
 	private int bufLen;
 	public int Marker;
@@ -28,7 +28,7 @@ public class SourceScanner
 		Position = 0;
 		LineNumber = 1;
 		Characters = exp.ToCharArray();
-		this.bufLine = exp;
+		this.sourceText = exp;
 		bufLen = Characters.Length;
 	}
 	
@@ -37,7 +37,7 @@ public class SourceScanner
 		Position = 0;
 		LineNumber = 0;
 		Characters = buf.ToCharArray();
-		this.bufLine = buf;
+		this.sourceText = buf;
 		bufLen = Characters.Length;
 	}
 
@@ -165,8 +165,8 @@ public class SourceScanner
 			currentChar = Next();
 		}
 		if (IsNewline(currentChar))
-			return EscapeString(bufLine.Substring(start, (Position - 1) - (start)));
-		return EscapeString(bufLine.Substring(start));
+			return EscapeString(sourceText.Substring(start, (Position - 1) - (start)));
+		return EscapeString(sourceText.Substring(start));
 	}
 
 	public System.String ReadRawLine()
@@ -180,8 +180,8 @@ public class SourceScanner
 			currentChar = Next();
 		}
 		if (IsNewline(currentChar))
-			return bufLine.Substring(start, (Position - 1) - (start));
-		return bufLine.Substring(start);
+			return sourceText.Substring(start, (Position - 1) - (start));
+		return sourceText.Substring(start);
 	}
 
 	/// <summary>
@@ -275,7 +275,7 @@ public class SourceScanner
 	/// </summary>
 	public System.String TextSince(int start)
 	{
-		return bufLine.Substring(start, Position - start);
+		return sourceText.Substring(start, Position - start);
 	}
 
 	public System.String ReadDigits()
@@ -293,7 +293,7 @@ public class SourceScanner
 			StepBack();
 		// Trim removes the blank that was consumed without a step back when the run ended on a
 		// blank.
-		return bufLine.Substring(start, Position - start).Trim();
+		return sourceText.Substring(start, Position - start).Trim();
 	}
 
 	public System.String ReadHexDigits()
@@ -309,12 +309,12 @@ public class SourceScanner
 		}
 		if (!IsBlank(ch) && ch != 0)
 			StepBack();
-		return bufLine.Substring(start, Position - start).Trim();
+		return sourceText.Substring(start, Position - start).Trim();
 	}
 
 	public System.String ReadRemainder()
 	{
-		return (bufLine.Substring(Position));
+		return (sourceText.Substring(Position));
 	}
 
 	/// <summary>
@@ -331,7 +331,7 @@ public class SourceScanner
 		{
 			ch = Next();
 		}
-		return bufLine.Substring(start, Position - start - (ch == '}' ? 1 : 0)).Trim();
+		return sourceText.Substring(start, Position - start - (ch == '}' ? 1 : 0)).Trim();
 	}
 
 	/// <summary>
@@ -351,7 +351,7 @@ public class SourceScanner
 			{
 				ch = Next();
 			}
-			return bufLine.Substring(start, Position - start).Trim();
+			return sourceText.Substring(start, Position - start).Trim();
 		}
 		return null;
 	}
@@ -415,7 +415,7 @@ public class SourceScanner
 			{
 				ch = Next();
 			}
-			return bufLine.Substring(start, Position - start).Trim();
+			return sourceText.Substring(start, Position - start).Trim();
 		}
 		// Fallback case: the text runs to the next blank, newline or end of text.
 		while (!IsNewline(ch) && !IsBlank(ch) && ch != 0)
@@ -424,7 +424,7 @@ public class SourceScanner
 		}
 		if (!IsBlank(ch) && ch != 0)
 			StepBack();
-		return bufLine.Substring(start, Position - start).Trim();
+		return sourceText.Substring(start, Position - start).Trim();
 	}
 
 	public System.String ReadNumber()
@@ -455,7 +455,7 @@ public class SourceScanner
 		}
 		if (!IsBlank(ch) && ch != 0)
 			StepBack();
-		return bufLine.Substring(start, Position - start).Trim();
+		return sourceText.Substring(start, Position - start).Trim();
 	}
 
 	public System.String ReadQualifiedName()
@@ -475,7 +475,7 @@ public class SourceScanner
 			}
 			if (!IsBlank(ch) && ch != 0)
 				StepBack();
-			return bufLine.Substring(start, Position - start).Trim();
+			return sourceText.Substring(start, Position - start).Trim();
 		}
 		if (ch == '\'')
 		{
@@ -624,7 +624,7 @@ public class SourceScanner
 			}
 			if (ch != '}' && ch != '\0')
 				StepBack();
-			return bufLine.Substring(start, Position - start).Trim();
+			return sourceText.Substring(start, Position - start).Trim();
 		}
 		if (ch == '(')
 		{
@@ -648,7 +648,7 @@ public class SourceScanner
 						next = '*';
 					}
 				}
-				return bufLine.Substring(start, Position - start).Trim();
+				return sourceText.Substring(start, Position - start).Trim();
 			}
 			StepBack();
 			return "(";
@@ -663,7 +663,7 @@ public class SourceScanner
 			}
 			if (!IsBlank(ch) && ch != 0)
 				StepBack();
-			return bufLine.Substring(start, Position - start).Trim();
+			return sourceText.Substring(start, Position - start).Trim();
 		}
 		if (ch == '\'')
 		{
@@ -702,7 +702,7 @@ public class SourceScanner
 			}
 			if (ch != '}' && ch != '\0')
 				StepBack();
-			return bufLine.Substring(start, Position - start).Trim();
+			return sourceText.Substring(start, Position - start).Trim();
 		}
 		if (ch == '(')
 		{
@@ -724,7 +724,7 @@ public class SourceScanner
 						StepBack();
 					}
 				}
-				return bufLine.Substring(start, Position - start).Trim();
+				return sourceText.Substring(start, Position - start).Trim();
 			}
 			StepBack();
 			return "(";
@@ -739,7 +739,7 @@ public class SourceScanner
 			}
 			if (!IsBlank(ch) && ch != 0)
 				StepBack();
-			return bufLine.Substring(start, Position - start).Trim();
+			return sourceText.Substring(start, Position - start).Trim();
 		}
 		if (ch == '\'')
 		{
@@ -852,7 +852,7 @@ public class SourceScanner
 		for (char ch = Next(); !IsNewline(ch) && !AtEnd(); ch = Next())
 		{
 		}
-		return bufLine.Substring(start, Position - start);
+		return sourceText.Substring(start, Position - start);
 	}
 
 	public System.String ReadNone()
@@ -878,15 +878,15 @@ public class SourceScanner
 			{
 				ch = Next();
 			}
-			return bufLine.Substring(start, Position - start).Trim();
+			return sourceText.Substring(start, Position - start).Trim();
 		}
 		while (IsIdentStart(ch) || IsDigit(ch) || ch == '.' || ch == '\\' || ch == '/')
 		{
 			ch = Next();
 		}
 		if (AtEnd())
-			return bufLine.Substring(start, Position - start);
-		return bufLine.Substring(start, Position - 1 - start);
+			return sourceText.Substring(start, Position - start);
+		return sourceText.Substring(start, Position - 1 - start);
 	}
 
 	public int GetNestingLevel()
