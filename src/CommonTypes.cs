@@ -17,7 +17,7 @@ public class CommonTypes {
                 return CharType;
             case TypeKind.Decimal:
                 return DoubleType;
-            case TypeKind.DateTime2:
+            case TypeKind.DateTime:
                 return DateTimeType;
             // Double maps to DecimalType and Decimal to DoubleType; both were built so that they
             // yield a double TypeName.
@@ -69,7 +69,7 @@ public class CommonTypes {
 
     public static TypeReference SingleType = new TypeReference(TypeKind.Single);
 
-    public static TypeReference DateTimeType = new TypeReference(TypeKind.DateTime2);
+    public static TypeReference DateTimeType = new TypeReference(TypeKind.DateTime);
 
     public static TypeReference SystemObjectType = new TypeReference(TypeKind.Custom);
 

@@ -87,7 +87,7 @@ public enum TypeKind
 	Single = 7,
 	Double = 8,
 	Decimal = 9,
-	DateTime2 = 10,
+	DateTime = 10,
 	String = 11,
 	Custom = 12,
 	Object = 13,

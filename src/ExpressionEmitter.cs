@@ -89,7 +89,7 @@ public class ExpressionEmitter
 			// Numeric and date operands get a bitwise "~" and the result is typed Int32, even for
 			// Double or Int64 input; any other kind gets "!" and becomes bool.
 			if (typeHolder ==TypeKind.Int32 || typeHolder==TypeKind.Int64 || 
-				typeHolder==TypeKind.Double || typeHolder==TypeKind.Single  || typeHolder==TypeKind.DateTime2)
+				typeHolder==TypeKind.Double || typeHolder==TypeKind.Single  || typeHolder==TypeKind.DateTime)
 			{
 				newText="~";
 				wt=CommonTypes.Int32Type.Clone();

@@ -988,7 +988,7 @@ public class TextFormatHelper
                         return text;
                 }
 
-            case TypeKind.DateTime2:
+            case TypeKind.DateTime:
                 if (from == TypeKind.Null)
                 {
                     // A null date becomes OLE Automation day zero rather than DateTime.MinValue.
@@ -1120,7 +1120,7 @@ public class TextFormatHelper
 
                             break;
                         case TypeKind.Decimal:
-                        case TypeKind.DateTime2:
+                        case TypeKind.DateTime:
                         case TypeKind.Double:
                         case TypeKind.Single:
                         case TypeKind.Int32:
@@ -1180,7 +1180,7 @@ public class TextFormatHelper
                             v = "' '";
                             break;
                         case TypeKind.Decimal:
-                        case TypeKind.DateTime2:
+                        case TypeKind.DateTime:
                         case TypeKind.Double:
                         case TypeKind.Single:
                         case TypeKind.Int32:
@@ -1275,7 +1275,7 @@ public class TextFormatHelper
             case TypeKind.Decimal:
                 return "0";
 
-            case TypeKind.DateTime2:
+            case TypeKind.DateTime:
                 // DateTime is a value type; its zero is OLE Automation day zero, as in Delphi.
                 return "DateTime.FromOADate(0.0)";
 
@@ -1351,7 +1351,7 @@ public class TextFormatHelper
             case TypeKind.Decimal:
                 return "decimal";
 
-            case TypeKind.DateTime2:
+            case TypeKind.DateTime:
                 return "DateTime";
 
             case TypeKind.Double:

@@ -107,7 +107,7 @@ public class TypeReference {
                     ClassRef = TypeInfoRegistry.ResolveTypeInfo("System.Double");
                 }
                 break;
-            case TypeKind.DateTime2:
+            case TypeKind.DateTime:
                 TypeName = "DateTime";
                 if (ProjectConverter.LoggingEnabled) {
                     ClassRef = TypeInfoRegistry.ResolveTypeInfo("System.DateTime");
@@ -253,7 +253,7 @@ public class TypeReference {
                 ClassRef = TypeInfoRegistry.ResolveTypeInfo("System.Single");
             }
         } else if (name.Equals("system.datetime") || name.Equals("date")) {
-            TypeCode = TypeKind.DateTime2;
+            TypeCode = TypeKind.DateTime;
             TypeName = "DateTime";
             if (ProjectConverter.LoggingEnabled) {
                 ClassRef = TypeInfoRegistry.ResolveTypeInfo("System.DateTime");
