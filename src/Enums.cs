@@ -4,7 +4,7 @@ internal enum ParseMode
 {
 	/// <summary>
 	/// None is 0, so a field left at its default value reads as None. The same holds for ScanState,
-	/// RegistrationKind, ResultKind, OperandKind and StatementKind.
+	/// ResultKind, OperandKind and StatementKind.
 	/// </summary>
 	None = 0, Mode1 = 1, Mode2 = 2, Mode3 = 3, Mode4 = 4, Mode5 = 5
 }
@@ -46,7 +46,7 @@ public enum ControlKind
 
 internal enum RegistrationKind
 {
-	None = 0, Kind1 = 1, Kind2 = 2
+	Default = 0, Register = 1, None = 2
 }
 
 public enum ResultKind

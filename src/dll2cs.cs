@@ -91,8 +91,8 @@ public class TypeLibImportHelper
         // Load the type library.
         try
         {
-            // Kind2 loads the library without registering it on the machine.
-            LoadTypeLibEx(Options.InputPath, RegistrationKind.Kind2, out typelib);
+            // None loads the library without registering it on the machine.
+            LoadTypeLibEx(Options.InputPath, RegistrationKind.None, out typelib);
         }
         catch (COMException)
         {
