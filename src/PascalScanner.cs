@@ -91,8 +91,8 @@ public class PascalScanner : SourceScanner, ILexer
         }
         char next = this.PeekNonBlank();
         // A word followed by ':' is taken as a name (a label or a field) unless it is one of the
-        // reserved codes in IsIdentifierKeyword.
-        if (next == ':' && code > 256 && !this.IsIdentifierKeyword(code))
+        // reserved codes in IsReservedTokenValue.
+        if (next == ':' && code > 256 && !this.IsReservedTokenValue(code))
         {
             return Parser4.ParseCode114;
         }
@@ -494,7 +494,7 @@ public class PascalScanner : SourceScanner, ILexer
     /// Keyword codes that stay keywords even when followed by ':'. Literal codes are included, so
     /// that numbers and strings are not turned into identifiers.
     /// </summary>
-    private bool IsIdentifierKeyword(int code)
+    private bool IsReservedTokenValue(int code)
     {
         int[] codes = new int[] {
 		    Parser4.ParseCode01, Parser4.ParseCode04, Parser4.ParseCode02, Parser4.ParseCode03, Parser4.ParseCode05, Parser4.ParseCode06, Parser4.ParseCode07, Parser4.ParseCode08, Parser4.ParseCode09, Parser4.ParseCode10, Parser4.ParseCode11, Parser4.ParseCode12, Parser4.ParseCode14, Parser4.ParseCode15, Parser4.ParseCode16, Parser4.ParseCode17, Parser4.ParseCode18, Parser4.ParseCode19, 
