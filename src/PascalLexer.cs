@@ -227,8 +227,7 @@ public class PascalLexer : SourceScanner, ILexer
 					return ShiftReduceParser.SymbolCode124;
 				}
 				StepBack();
-				// 47 is the code for '/'.
-				return 47;
+				return '/';
 			}
 			if (ch == '\'')
 			{
@@ -286,7 +285,7 @@ public class PascalLexer : SourceScanner, ILexer
 				if (ch == '@')
 					return ScanToken();
 				if (ch == '[')
-					return 91;
+					return '[';
 				if (ch == '<')
 				{
 					char first = ch;
@@ -331,8 +330,8 @@ public class PascalLexer : SourceScanner, ILexer
 				}
 				else if (ch == ';')
 				{
-					// A ';' directly after another ';' is dropped. 59 is the code for ';'.
-					if (savedToken == 59)
+					// A ';' directly after another ';' is dropped.
+					if (savedToken == ';')
 						return ScanToken();
 				}
 				else
