@@ -59,8 +59,7 @@ public class DirectiveLexer : IParserLexer
         // Cleared first so a token that yields no entry text leaves no stale text from the
         // previous token.
         this.parser.TokenValue.ArgName = null;
-        int token = this.ReadNextToken();
-        return token;
+        return this.ReadNextToken();
     }
     /// <summary>
     /// Symbol 124 never reaches the parser: comment text goes to the scanner and reading

@@ -154,11 +154,10 @@ public class PascalLexer : SourceScanner, ILexer
 				yylval.ArgName = fixedNumber;
 			}
 			yylval.ArgName = StripTypeSuffix(yylval.ArgName);
-			System.String text = yylval.ArgName;
 			double value = 0d;
 			try
 			{
-				value = double.Parse(text);
+				value = double.Parse(yylval.ArgName);
 			}
 			catch (Exception)
 			{
@@ -219,8 +218,7 @@ public class PascalLexer : SourceScanner, ILexer
 				char next = Next();
 				if (next == '/')
 				{
-					System.String comment = ReadToEndOfLine();
-					yylval.ArgName = comment;
+					yylval.ArgName = ReadToEndOfLine();
 					// ReadToEndOfLine has already consumed the newline, so the line is counted
 					// here.
 					LineNumber++;
@@ -232,8 +230,7 @@ public class PascalLexer : SourceScanner, ILexer
 			if (ch == '\'')
 			{
 				StepBack();
-				System.String st = ReadToken();
-				yylval.ArgName = st;
+				yylval.ArgName = ReadToken();
 				if (IsCharLiteral(yylval.ArgName))
 				{
 					yylval.ArgName = WrapInSingleQuotes(yylval.ArgName);
@@ -249,8 +246,7 @@ public class PascalLexer : SourceScanner, ILexer
 			if (ch == '{')
 			{
 				StepBack();
-				System.String st2 = ReadToken();
-				yylval.ArgName = st2;
+				yylval.ArgName = ReadToken();
 				return ShiftReduceParser.SymbolCode124;
 			}
 			if (ch == '(')
@@ -259,8 +255,7 @@ public class PascalLexer : SourceScanner, ILexer
 				if (next == '*')
 				{
 					StepBack();
-					System.String st3 = ReadToken();
-					yylval.ArgName = st3;
+					yylval.ArgName = ReadToken();
 					return ShiftReduceParser.SymbolCode124;
 				}
 			}

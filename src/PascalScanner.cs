@@ -184,12 +184,10 @@ public class PascalScanner : SourceScanner, ILexer
             }
             this.tokenValue.ArgName = this.StripTypeSuffix(this.tokenValue.ArgName);
 
-            string SToDouble = this.tokenValue.ArgName;
-
             double number = 0.00;
             try
             {
-                number = double.Parse(SToDouble);
+                number = double.Parse(this.tokenValue.ArgName);
             }
             catch (System.Exception)
             {
@@ -263,8 +261,7 @@ public class PascalScanner : SourceScanner, ILexer
                 char slash = this.Next();
                 if (slash == '/')
                 {
-                    string comment = this.ReadToEndOfLine();
-                    this.tokenValue.ArgName = comment;
+                    this.tokenValue.ArgName = this.ReadToEndOfLine();
                     // The newline is consumed by reading to end of line, so the line count is
                     // advanced here.
                     LineNumber++;
@@ -277,9 +274,7 @@ public class PascalScanner : SourceScanner, ILexer
             if (ch == '\'')
             {
                 this.StepBack();
-                String text = this.ReadToken();
-
-                this.tokenValue.ArgName = text;
+                this.tokenValue.ArgName = this.ReadToken();
                 if (this.IsCharLiteral(this.tokenValue.ArgName))
                 {
 
@@ -297,8 +292,7 @@ public class PascalScanner : SourceScanner, ILexer
             {
 
                 this.StepBack();
-                String comment = this.ReadToken();
-                this.tokenValue.ArgName = comment;
+                this.tokenValue.ArgName = this.ReadToken();
                 return Parser4.ParseCode124;
             }
             if (ch == '(')
@@ -309,8 +303,7 @@ public class PascalScanner : SourceScanner, ILexer
                 if (star == '*')
                 {
                     this.StepBack();
-                    String comment = this.ReadToken();
-                    this.tokenValue.ArgName = comment;
+                    this.tokenValue.ArgName = this.ReadToken();
                     return Parser4.ParseCode124;
                 }
             }
@@ -503,10 +496,9 @@ public class PascalScanner : SourceScanner, ILexer
 		    Parser4.ParseCode53, Parser4.ParseCode54, Parser4.ParseCode55, Parser4.ParseCode57, Parser4.ParseCode58, Parser4.ParseCode59, Parser4.ParseCode60, Parser4.ParseCode61, Parser4.ParseCode62, Parser4.ParseCode63, Parser4.ParseCode64, Parser4.ParseCode65, Parser4.ParseCode66, Parser4.ParseCode67, 
 		    Parser4.ParseCode68, Parser4.ParseCode120, Parser4.ParseCode119, Parser4.ParseCode121, Parser4.ParseCode122
 	    };
-        int[] candidates = codes;
-        for (int i = 0; i < candidates.Length; i++)
+        for (int i = 0; i < codes.Length; i++)
         {
-            int candidate = candidates[i];
+            int candidate = codes[i];
             if (candidate == code)
             {
                 return true;

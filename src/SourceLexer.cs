@@ -44,8 +44,7 @@ public class SourceLexer : IParserLexer
     public int NextTokenCode()
     {
         parser.TokenValue.ArgName = null;
-        int code = ScanToken();
-        return code;
+        return ScanToken();
     }
     public int ScanToken()
     {
