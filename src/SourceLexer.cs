@@ -275,7 +275,7 @@ public class IncludeManager
         if (lexerStack.Count > 0)
         {
             unit.CurrentLexer = (SourceLexer)lexerStack.Pop();
-            lexer = (SourceLexer)(IParserLexer)unit.CurrentLexer;
+            lexer = (SourceLexer)unit.CurrentLexer;
         }
         else
         {
