@@ -91,12 +91,12 @@ public class SourceLexer : IParserLexer
                     unit.ParseCompilerDirective(yytext);
                     return this.ScanToken();
                 }
-                string yytext2 = yytext;
+                string directive = yytext;
                 // Removes the surrounding braces, so "{$ifdef X}" is checked as "$ifdef X".
-                yytext2 = yytext.Substring(1, yytext.Length - 2);
-                if (IsDirective(yytext2))
+                directive = yytext.Substring(1, yytext.Length - 2);
+                if (IsDirective(directive))
                 {
-                    this.EmitDirective(yytext2);
+                    this.EmitDirective(directive);
                     return this.ScanToken();
                 }
             }
