@@ -8,7 +8,7 @@ public class DirectiveLexer : IParserLexer
 {
     private SourceUnit scanner;
     private string fileName = null;
-    private IncludeManager2 includeManager;
+    private DirectiveIncludeManager includeManager;
     private static string[,] directiveMap;
     public DirectiveLexer()
     {
@@ -20,7 +20,7 @@ public class DirectiveLexer : IParserLexer
     /// <summary>
     /// Resets the entry list so reading always starts from its first entry.
     /// </summary>
-    public DirectiveLexer(EntryList entries, IncludeManager2 includeManager)
+    public DirectiveLexer(EntryList entries, DirectiveIncludeManager includeManager)
     {
         this.includeManager = includeManager;
         this.entries = entries;

@@ -161,14 +161,14 @@ public partial class Parser5 : ParserBase {
         lookahead = -1;
         Scanner = unit;
         Initialize(unit);
-        IncludeManager2 lexer = new IncludeManager2(this);
+        DirectiveIncludeManager lexer = new DirectiveIncludeManager(this);
         this.Parse(lexer);
     }
     /// <summary>
     /// Keeps one token of lookahead. A negative result from the lexer is turned into 0, the
     /// end-of-input token, so the tables never get indexed with a negative value.
     /// </summary>
-    private void ReadLookahead(IncludeManager2 lexer) {
+    private void ReadLookahead(DirectiveIncludeManager lexer) {
         if (lookahead < 0) {
             lookahead = lexer.NextToken();
             // Without this mapping, rule + lookahead could point before the table's base and match
@@ -203,7 +203,7 @@ public partial class Parser5 : ParserBase {
     /// (accept) and 1 on stack overflow or unrecoverable syntax error; exceptions thrown while
     /// reducing are reported and the loop keeps going.
     /// </summary>
-    private int Parse(IncludeManager2 lexer) {
+    private int Parse(DirectiveIncludeManager lexer) {
         int state = 0;
         int top = -1;
         int valueTop = -1;
@@ -902,7 +902,7 @@ public partial class Parser5 : ParserBase {
     /// <summary>
     /// Writes to the console only; the detail text is appended to the message with no separator.
     /// </summary>
-    public void ReportError(string message, string detail, IncludeManager2 lexer) {
+    public void ReportError(string message, string detail, DirectiveIncludeManager lexer) {
         System.Console.WriteLine(message + detail);
     }
 }

@@ -5,13 +5,13 @@ using System.IO;
 /// Keeps a stack of lexers so tokens come from the innermost included file and resume in the
 /// including file when it runs out.
 /// </summary>
-public class IncludeManager2
+public class DirectiveIncludeManager
 {
     private SourceUnit scanner;
     private DirectiveLexer lexer = null;
     private ParserBase parser = null;
     private System.Collections.Stack lexerStack;
-    public IncludeManager2(ParserBase parser)
+    public DirectiveIncludeManager(ParserBase parser)
     {
         this.lexer = null;
         this.parser = null;
