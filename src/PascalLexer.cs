@@ -10,7 +10,7 @@ public class PascalLexer : SourceScanner, ILexer
 	private int savedToken;
 
 	private ParameterSpec yylval = null;
-	private Entry yyval = null;
+	private Entry currentEntry = null;
 
 	/// <summary>
 	/// FindKeywordIndex does a binary search, so this list must stay sorted in ordinal lowercase
@@ -46,8 +46,8 @@ public class PascalLexer : SourceScanner, ILexer
 		ntoken = ScanToken();
 		ntoken = this.AdjustTokenCode(ntoken);
 		savedToken = ntoken;
-		this.yyval = new Entry(savedToken, this.yylval, LineNumber);
-		return this.yyval;
+		this.currentEntry = new Entry(savedToken, this.yylval, LineNumber);
+		return this.currentEntry;
 	}
 
 	/// <summary>
