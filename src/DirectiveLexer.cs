@@ -107,11 +107,9 @@ public class DirectiveLexer : IParserLexer
                     return this.ReadNextToken();
                 }
                 string directive = text;
-                {
-                    // Strips the opening and closing brace, e.g. "{$ifdef DEBUG}" becomes "$ifdef
-                    // DEBUG".
-                    directive = text.Substring(1, text.Length - 2);
-                }
+                // Strips the opening and closing brace, e.g. "{$ifdef DEBUG}" becomes "$ifdef
+                // DEBUG".
+                directive = text.Substring(1, text.Length - 2);
                 if (IsDirective(directive))
                 {
                     this.ConvertDirective(directive);
@@ -203,9 +201,7 @@ public class DirectiveLexer : IParserLexer
         while (entry.Index == ShiftReduceParser.SymbolCode124)
         {
             index++;
-            {
-                entry = this.entries.At(index);
-            }
+            entry = this.entries.At(index);
         }
         return entry.Index;
     }
