@@ -23,12 +23,12 @@ public class SourceScanner
 	/// Reloads the text and resets the cursor. LineNumber starts at 1 here but at 0 in the string
 	/// constructor, so the two ways of loading count lines from different bases.
 	/// </summary>
-	public void Load(System.String exp)
+	public void Load(System.String buf)
 	{
 		Position = 0;
 		LineNumber = 1;
-		Characters = exp.ToCharArray();
-		this.sourceText = exp;
+		Characters = buf.ToCharArray();
+		this.sourceText = buf;
 		bufLen = Characters.Length;
 	}
 	
