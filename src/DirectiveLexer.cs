@@ -51,7 +51,7 @@ public class DirectiveLexer : IParserLexer
     public string getLineAndFile()
     {
         // Location tag in the form "file.pas__42": file name without folder, then the current
-        // entry's offset.
+        // entry's line.
         return System.IO.Path.GetFileName(this.FileName) + "__" + getCurrentLine();
     }
     public int NextTokenCode()
@@ -188,7 +188,7 @@ public class DirectiveLexer : IParserLexer
     {
         if (currentEntry == null)
             return 0;
-        return currentEntry.Offset;
+        return currentEntry.Line;
     }
     /// <summary>
     /// Skips comment entries without moving the list position; it assumes a non-comment entry

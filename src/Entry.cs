@@ -4,14 +4,14 @@ public class Entry {
     ParameterSpec spec;
 
     int index = 0;
-    int offset = 0;
+    int line = 0;
     /// <summary>
     /// The spec is cloned, so later changes to the caller's spec do not reach this entry.
     /// </summary>
-    public Entry(int entryIndex, ParameterSpec entrySpec, int entryOffset) {
+    public Entry(int entryIndex, ParameterSpec entrySpec, int entryLine) {
         index = entryIndex;
         spec = (ParameterSpec)entrySpec.Clone();
-        offset = entryOffset;
+        line = entryLine;
     }
 
 
@@ -31,9 +31,9 @@ public class Entry {
         }
     }
 
-    public int Offset {
+    public int Line {
         get {
-            return offset;
+            return line;
         }
     }
 }

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 
 /// <summary>
-/// Sequential cursor over entries; CurrentOffset follows the offset of the entry last returned by
+/// Sequential cursor over entries; CurrentLine follows the line of the entry last returned by
 /// Next.
 /// </summary>
 public class EntryList {
@@ -10,7 +10,7 @@ public class EntryList {
     ArrayList entries = null;
     int position = 0;
     public int MaxDepth = 0;
-    public int CurrentOffset = 0;
+    public int CurrentLine = 0;
     public EntryList() {
         entries = new ArrayList();
         position = 0;
@@ -32,13 +32,13 @@ public class EntryList {
     public Entry Next() {
         Entry entry = (Entry)entries[position];
         position++;
-        CurrentOffset = entry.Offset;
+        CurrentLine = entry.Line;
         return entry;
     }
 
     public void Reset() {
         position = 0;
-        CurrentOffset = 0;
+        CurrentLine = 0;
     }
 
     public Entry At(int index) {

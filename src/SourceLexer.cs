@@ -169,7 +169,7 @@ public class SourceLexer : IParserLexer
         {
             return 0;
         }
-        return this.currentEntry.Offset;
+        return this.currentEntry.Line;
     }
     /// <summary>
     /// Looks ahead past comment entries without consuming any of them, and returns the code of the
