@@ -112,7 +112,7 @@ public class HtmlReportWriter
 		ArrayList issueList =node.Messages.Entries;
 
 		String longFile = getGlobalPath(node.SourcePath);
-		String shorName = getDiplayString(node.OutputPath);
+		String shortName = getDisplayString(node.OutputPath);
 
 		this.lineTotal+=node.Messages.LineCount;
 		StringBuilder strHold = new StringBuilder();
@@ -177,14 +177,14 @@ public class HtmlReportWriter
 			// Index makes the id "fileN" unique, linking this toggle icon to the detail row
 			// written below.
 			this.writer.WriteLine("<td><IMG class=\"expandable\" height=11 onclick=turn() src=\"delphi2cs/plus.gif\" width=9 child=\"file"+this.Index+"\">&nbsp;"+longFile+"</td>");
-			this.writer.WriteLine("<td>"+shorName+"</td>");
+			this.writer.WriteLine("<td>"+shortName+"</td>");
 			// The count shown excludes skipped duplicates.
 			this.writer.WriteLine("<td>"+MsgCount+"</td>");
 			this.writer.WriteLine("<td>"+node.Messages.LineCount+"</td>");
 			this.writer.WriteLine("</tr>");
 			this.writer.WriteLine("<tr class=collapsed id=file"+this.Index+"  bgcolor=\"#ffffff\"><td colspan=4>");
 		
-			this.creatsubhead();
+			this.createSubHead();
 			this.writer.Write(strHold.ToString());
 			this.writer.WriteLine( "</table>");
 			this.writer.WriteLine( "</td>");
@@ -196,7 +196,7 @@ public class HtmlReportWriter
 
 			this.writer.WriteLine(" <tr>");
 			this.writer.WriteLine( "<td><IMG src=\"delphi2cs/minus.gif\" width=9>&nbsp;"+longFile+"</td>");
-			this.writer.WriteLine(" <td>"+shorName+"</td>");
+			this.writer.WriteLine(" <td>"+shortName+"</td>");
 			this.writer.WriteLine(" <td>0</td>");
 			this.writer.WriteLine(" <td>"+node.Messages.LineCount+" </td>");
 			this.writer.WriteLine("</tr>");
@@ -282,7 +282,7 @@ public class HtmlReportWriter
 			this.writer.WriteLine("<td>"+node.Size+"</td>");			
 			this.writer.WriteLine("</tr>");
 			this.writer.WriteLine("<tr class=collapsed id=file"+this.Index+"  bgcolor=\"#ffffff\"><td colspan=4>");
-			this.creatsubhead();
+			this.createSubHead();
 			this.writer.Write(strHold.ToString());
 			this.writer.WriteLine( "</table>");
 			this.writer.WriteLine( "</td>");
@@ -303,7 +303,7 @@ public class HtmlReportWriter
 		issuehash =null;
 	}
 
-	private void creatsubhead()
+	private void createSubHead()
 	{
 		this.writer.WriteLine("<table width=97% border=1 bordercolor=\"#dcdcdc\" class=tablestyle>");
 		this.writer.WriteLine("<tr nowrap class=attrhdr>");			
@@ -330,7 +330,7 @@ public class HtmlReportWriter
 			this.writer.WriteLine("</tr>");
 			// The fixed id global_0 means only one global group per report toggles properly.
 			this.writer.WriteLine("<tr class=collapsed id=global_0  bgcolor=\"#ffffff\"><td colspan=4>");			
-			this.creatsubhead();
+			this.createSubHead();
 			int i=0;
 			foreach (string a in checkList)
 			{
@@ -402,7 +402,7 @@ public class HtmlReportWriter
 		this.writer.WriteLine("</tr>");
 	}
 
-	private string getDiplayString(string Path)
+	private string getDisplayString(string Path)
 	{
 		return System.IO.Path.GetFileName(Path);
 	}
