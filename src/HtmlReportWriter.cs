@@ -402,36 +402,36 @@ public class HtmlReportWriter
 		this.writer.WriteLine("</tr>");
 	}
 
-	private string getDisplayString(string Path)
+	private string getDisplayString(string path)
 	{
-		return System.IO.Path.GetFileName(Path);
+		return System.IO.Path.GetFileName(path);
 	}
 
-	private string getGlobalPath(string Path)
+	private string getGlobalPath(string path)
 	{
-		if (Path==null)
+		if (path==null)
 		{
 			return "";
 		}
 
 		// A path equal to the root is returned unchanged rather than as an empty string.
-		if (Path.ToLower().Equals(rootDir.ToLower()))
+		if (path.ToLower().Equals(rootDir.ToLower()))
 		{
-			return Path;
+			return path;
 		}
 		
-		if (Path.ToLower().StartsWith(rootDir.ToLower()))
+		if (path.ToLower().StartsWith(rootDir.ToLower()))
 		{
-			Path= Path.Substring(rootDir.Length);
+			path= path.Substring(rootDir.Length);
 		}
 		
 		// Strips the separator left after removing the root, e.g. "C:\proj\src\a.pas" with root
 		// "C:\proj" gives "src\a.pas".
-		if (Path.StartsWith("\\")||Path.StartsWith("/"))
+		if (path.StartsWith("\\")||path.StartsWith("/"))
 		{
-			return Path.Substring(1);
+			return path.Substring(1);
 		}
 		
-		return Path;
+		return path;
 	}
 }
