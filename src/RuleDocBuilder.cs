@@ -542,24 +542,24 @@ public class DocEntry:IComparable
 	
 	public void ResolveAncestors(ArrayList  list)
 	{
-		string needDefineClass=null;
-		string needDefinePackage=null;
+		string ancestorClass=null;
+		string ancestorUnit=null;
 		if (Ancestors.Count>0)
 		{
-			needDefineClass=Ancestors[0].ToString();
-			needDefinePackage=null;
+			ancestorClass=Ancestors[0].ToString();
+			ancestorUnit=null;
 			// Only ancestors named "D2CS.<...>.<Package>.<Class>" are followed. The class is the
 			// last segment and the unit is the segment before it. For example,
 			// "D2CS.X.Forms.TForm" gives unit "Forms" and class "TForm". Any other name ends the
 			// chain.
-			if (needDefineClass.StartsWith("D2CS."))
+			if (ancestorClass.StartsWith("D2CS."))
 			{
-				int pos=needDefineClass.LastIndexOf(".");
-				string packageName=needDefineClass.Substring(0,pos);
-				needDefineClass=needDefineClass.Substring(pos+1);
+				int pos=ancestorClass.LastIndexOf(".");
+				string packageName=ancestorClass.Substring(0,pos);
+				ancestorClass=ancestorClass.Substring(pos+1);
 				pos=packageName.LastIndexOf(".");
-				needDefinePackage=packageName.Substring(pos+1);
-				if (needDefinePackage==null) 
+				ancestorUnit=packageName.Substring(pos+1);
+				if (ancestorUnit==null) 
 				{
 					MessageBox.Show("Error "+Ancestors[0].ToString());
 					return ; 
@@ -567,15 +567,15 @@ public class DocEntry:IComparable
 				
 				// FindEntry lower-cases both arguments and matches unit keys by lower-case name.
 				// The lookup is therefore case-insensitive.
-				DocEntry klass=RuleDocBuilder.FindEntry(needDefinePackage,needDefineClass.ToLower());
+				DocEntry ancestor=RuleDocBuilder.FindEntry(ancestorUnit,ancestorClass.ToLower());
 				// Comparing with this stops an entry that names itself as ancestor from recursing
 				// forever. A longer cycle such as A→B→A is not caught here.
-				if (klass!=null && klass!=this)
+				if (ancestor!=null && ancestor!=this)
 				{
 					// Each ancestor found is inserted at the front, so the finished list runs from
 					// the root ancestor down to the direct parent.
-					list.Insert(0,klass);
-					klass.ResolveAncestors(list);
+					list.Insert(0,ancestor);
+					ancestor.ResolveAncestors(list);
 					return;
 				}
 				return ;
@@ -630,12 +630,12 @@ public class DocEntry:IComparable
 			this.ResolveAncestors(list);
 			int i=0;
 			f.WriteLine("<P>");
-			foreach(DocEntry cle2 in list)
+			foreach(DocEntry ancestor in list)
 			{
 				// Each ancestor level is indented three more &nbsp; than the one before. The
 				// current class is indented one level past the last ancestor. For example, with
 				// two ancestors it gets 6 &nbsp;.
-				f.WriteLine(this.Indent(i)+"<A HREF=\"../"+cle2.RelativePath+"\">"+cle2.EntryName+"</A><BR>");
+				f.WriteLine(this.Indent(i)+"<A HREF=\"../"+ancestor.RelativePath+"\">"+ancestor.EntryName+"</A><BR>");
 				i++;
 			}
 			if (!this.EntryName.ToLower().Equals("unit"))
