@@ -260,7 +260,7 @@ public  class RuleDocBuilder
 		string url=RulesRootDirectory+unit+Path.DirectorySeparatorChar+className+".xml";
 		try
 		{
-			ReflectedClass re=null;
+			ReflectedClass typeInfo=null;
 			if (File.Exists(url)) 
 			{
 				XmlDocument doc=new XmlDocument();
@@ -271,7 +271,7 @@ public  class RuleDocBuilder
 				((ArrayList)unitEntries[unit.ToLower()]).Add(d2cs);
 				if (root.HasChildNodes)
 				{
-					XmlNode classs=root.SelectSingleNode("//OBJECT");
+					XmlNode classNode=root.SelectSingleNode("//OBJECT");
 					XmlNode d=root.SelectSingleNode("//DESC");
 					if (d!=null)
 					{
@@ -286,18 +286,18 @@ public  class RuleDocBuilder
 					{
 						d2cs.HtmlBody.Append("<TR class=\"inc_con\" > <TD nowrap>\r\n");
 						d2cs.HtmlBody.Append(className).Append("</TD><TD nowrap>\r\n");
-						if (classs!=null)
+						if (classNode!=null)
 						{
 							
 							// An empty "c" attribute counts the same as a missing one and marks
-							// the class unsupported. In that case no type info is resolved, so re
+							// the class unsupported. In that case no type info is resolved, so typeInfo
 							// stays null and members can only be supported through their own "c".
-							if (classs.Attributes["c"]!=null && classs.Attributes["c"].Value!="")
+							if (classNode.Attributes["c"]!=null && classNode.Attributes["c"].Value!="")
 							{
-								d2cs.CSharpName=classs.Attributes["c"].Value;
+								d2cs.CSharpName=classNode.Attributes["c"].Value;
 								if (d2cs.CSharpName!=null)
 								{
-									re=TypeInfoRegistry.ResolveTypeInfo(d2cs.CSharpName);
+									typeInfo=TypeInfoRegistry.ResolveTypeInfo(d2cs.CSharpName);
 								}
 								
 								d2cs.HtmlBody.Append(d2cs.CSharpName).Append("</TD> <TD> Yes </td> </TR>\r\n");
@@ -306,9 +306,9 @@ public  class RuleDocBuilder
 							{
 								d2cs.HtmlBody.Append("</TD> <TD> No </td> </TR>\r\n");
 							}
-							if (classs.Attributes["d"]!=null)
+							if (classNode.Attributes["d"]!=null)
 							{
-								d2cs.DelphiDescription=classs.Attributes["d"].Value;
+								d2cs.DelphiDescription=classNode.Attributes["d"].Value;
 							}
 						}
 					}
@@ -341,7 +341,7 @@ public  class RuleDocBuilder
 								// With no explicit C# name, a member is still marked supported if
 								// the resolved .NET type has a member of the same Delphi name. The
 								// Delphi name is then shown as the C# name.
-								if (re!=null && re.HasMember(p.Attributes["d"].Value))
+								if (typeInfo!=null && typeInfo.HasMember(p.Attributes["d"].Value))
 								{
 									d2cs.HtmlBody.Append(p.Attributes["d"].Value);
 									d2cs.HtmlBody.Append("</td><td>Yes</td> </tr>\r\n");
@@ -375,7 +375,7 @@ public  class RuleDocBuilder
 								d2cs.HtmlBody.Append("<tr class=\"inc_con\"><td nowrap>\r\n");
 								d2cs.HtmlBody.Append(p.Attributes["d"].Value);
 								d2cs.HtmlBody.Append("</td> <td>");
-								if (re!=null && re.HasMember(p.Attributes["d"].Value))
+								if (typeInfo!=null && typeInfo.HasMember(p.Attributes["d"].Value))
 								{
 									d2cs.HtmlBody.Append(p.Attributes["d"].Value);
 									d2cs.HtmlBody.Append("</td><td>Yes</td> </tr>\r\n");
@@ -408,7 +408,7 @@ public  class RuleDocBuilder
 								d2cs.HtmlBody.Append("<tr class=\"inc_con\"><td nowrap>\r\n");
 								d2cs.HtmlBody.Append(p.Attributes["d"].Value);
 								d2cs.HtmlBody.Append("</td> <td>");
-								if (re!=null && re.HasMember(p.Attributes["d"].Value))
+								if (typeInfo!=null && typeInfo.HasMember(p.Attributes["d"].Value))
 								{
 									d2cs.HtmlBody.Append(p.Attributes["d"].Value);
 									d2cs.HtmlBody.Append("</td><td>Yes</td> </tr>\r\n");
@@ -441,7 +441,7 @@ public  class RuleDocBuilder
 								d2cs.HtmlBody.Append("<tr class=\"inc_con\"><td nowrap>\r\n");
 								d2cs.HtmlBody.Append(p.Attributes["d"].Value);
 								d2cs.HtmlBody.Append("</td> <td>");
-								if (re!=null && re.HasMember(p.Attributes["d"].Value))
+								if (typeInfo!=null && typeInfo.HasMember(p.Attributes["d"].Value))
 								{
 									d2cs.HtmlBody.Append(p.Attributes["d"].Value);
 									d2cs.HtmlBody.Append("</td><td>Yes</td> </tr>\r\n");
