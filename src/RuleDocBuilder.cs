@@ -26,21 +26,21 @@ public  class RuleDocBuilder
 	public void GenerateAll()
 	{
 		string path=RulesRootDirectory;
-		string[] files=Directory.GetDirectories(path, "*");
-		string outFilesDir=null;
-		string[] dirfiles=null;
-		foreach (string dirpath in files)
+		string[] unitDirs=Directory.GetDirectories(path, "*");
+		string unitName=null;
+		string[] ruleFiles=null;
+		foreach (string unitDir in unitDirs)
 		{
-			dirfiles=Directory.GetFiles(dirpath,"*.xml");
-			outFilesDir=Path.GetFileName(dirpath);
-			unitNames.Add(outFilesDir);
+			ruleFiles=Directory.GetFiles(unitDir,"*.xml");
+			unitName=Path.GetFileName(unitDir);
+			unitNames.Add(unitName);
 			// Unit keys are stored lower-cased. unitNames keeps the original casing for display
 			// and for the on-disk folder names.
-			unitEntries[outFilesDir.ToLower()]=new  ArrayList();
-			foreach(string file in dirfiles)
+			unitEntries[unitName.ToLower()]=new  ArrayList();
+			foreach(string file in ruleFiles)
 			{
 			
-				LoadRuleFile(outFilesDir,Path.GetFileNameWithoutExtension(file));
+				LoadRuleFile(unitName,Path.GetFileNameWithoutExtension(file));
 			}
 		}
 		// Pages are written only after every unit directory has been loaded. ResolveAncestors in
@@ -50,10 +50,10 @@ public  class RuleDocBuilder
 		{
 			
 			this.WriteUnitIndex(unit);
-			ArrayList d2cslist=(ArrayList)unitEntries[unit];
-			foreach(DocEntry u in d2cslist)
+			ArrayList entries=(ArrayList)unitEntries[unit];
+			foreach(DocEntry entry in entries)
 			{
-				u.WritePage();
+				entry.WritePage();
 			}
 		}
 
