@@ -671,14 +671,14 @@ public class MemberFilter
 	public MemberFilter()
 	{
 	}
-	public static bool IsFilteredOut(ExprNode asc)
+	public static bool IsFilteredOut(ExprNode node)
 	{
 		// Literals and nodes that resolve to a declaration are filtered out before the text is
 		// checked. Only unresolved, non-literal expressions reach the parenthesis test.
-		if (asc.isLiteral)	return true;
-		if (asc.GetDeclaration()!=null) return true;
+		if (node.isLiteral)	return true;
+		if (node.GetDeclaration()!=null) return true;
 
-		string value=asc.GetText();
+		string value=node.GetText();
 		if (value.StartsWith("(") && value.EndsWith(")"))
 		{
 			// Finds the first ")" in the text. If it comes before the last character, the leading
