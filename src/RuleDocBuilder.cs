@@ -26,21 +26,21 @@ public  class RuleDocBuilder
 	public void GenerateAll()
 	{
 		string path=RulesRootDirectory;
-		string[] files=Directory.GetDirectories(path, "*");
-		string outFilesDir=null;
-		string[] dirfiles=null;
-		foreach (string dirpath in files)
+		string[] unitDirs=Directory.GetDirectories(path, "*");
+		string unitName=null;
+		string[] ruleFiles=null;
+		foreach (string unitDir in unitDirs)
 		{
-			dirfiles=Directory.GetFiles(dirpath,"*.xml");
-			outFilesDir=Path.GetFileName(dirpath);
-			unitNames.Add(outFilesDir);
+			ruleFiles=Directory.GetFiles(unitDir,"*.xml");
+			unitName=Path.GetFileName(unitDir);
+			unitNames.Add(unitName);
 			// Unit keys are stored lower-cased. unitNames keeps the original casing for display
 			// and for the on-disk folder names.
-			unitEntries[outFilesDir.ToLower()]=new  ArrayList();
-			foreach(string file in dirfiles)
+			unitEntries[unitName.ToLower()]=new  ArrayList();
+			foreach(string file in ruleFiles)
 			{
 			
-				LoadRuleFile(outFilesDir,Path.GetFileNameWithoutExtension(file));
+				LoadRuleFile(unitName,Path.GetFileNameWithoutExtension(file));
 			}
 		}
 		// Pages are written only after every unit directory has been loaded. ResolveAncestors in
@@ -50,10 +50,10 @@ public  class RuleDocBuilder
 		{
 			
 			this.WriteUnitIndex(unit);
-			ArrayList d2cslist=(ArrayList)unitEntries[unit];
-			foreach(DocEntry u in d2cslist)
+			ArrayList entries=(ArrayList)unitEntries[unit];
+			foreach(DocEntry entry in entries)
 			{
-				u.WritePage();
+				entry.WritePage();
 			}
 		}
 
@@ -260,7 +260,7 @@ public  class RuleDocBuilder
 		string url=RulesRootDirectory+unit+Path.DirectorySeparatorChar+className+".xml";
 		try
 		{
-			ReflectedClass re=null;
+			ReflectedClass typeInfo=null;
 			if (File.Exists(url)) 
 			{
 				XmlDocument doc=new XmlDocument();
@@ -271,7 +271,7 @@ public  class RuleDocBuilder
 				((ArrayList)unitEntries[unit.ToLower()]).Add(d2cs);
 				if (root.HasChildNodes)
 				{
-					XmlNode classs=root.SelectSingleNode("//OBJECT");
+					XmlNode classNode=root.SelectSingleNode("//OBJECT");
 					XmlNode d=root.SelectSingleNode("//DESC");
 					if (d!=null)
 					{
@@ -286,18 +286,18 @@ public  class RuleDocBuilder
 					{
 						d2cs.HtmlBody.Append("<TR class=\"inc_con\" > <TD nowrap>\r\n");
 						d2cs.HtmlBody.Append(className).Append("</TD><TD nowrap>\r\n");
-						if (classs!=null)
+						if (classNode!=null)
 						{
 							
 							// An empty "c" attribute counts the same as a missing one and marks
-							// the class unsupported. In that case no type info is resolved, so re
+							// the class unsupported. In that case no type info is resolved, so typeInfo
 							// stays null and members can only be supported through their own "c".
-							if (classs.Attributes["c"]!=null && classs.Attributes["c"].Value!="")
+							if (classNode.Attributes["c"]!=null && classNode.Attributes["c"].Value!="")
 							{
-								d2cs.CSharpName=classs.Attributes["c"].Value;
+								d2cs.CSharpName=classNode.Attributes["c"].Value;
 								if (d2cs.CSharpName!=null)
 								{
-									re=TypeInfoRegistry.ResolveTypeInfo(d2cs.CSharpName);
+									typeInfo=TypeInfoRegistry.ResolveTypeInfo(d2cs.CSharpName);
 								}
 								
 								d2cs.HtmlBody.Append(d2cs.CSharpName).Append("</TD> <TD> Yes </td> </TR>\r\n");
@@ -306,9 +306,9 @@ public  class RuleDocBuilder
 							{
 								d2cs.HtmlBody.Append("</TD> <TD> No </td> </TR>\r\n");
 							}
-							if (classs.Attributes["d"]!=null)
+							if (classNode.Attributes["d"]!=null)
 							{
-								d2cs.DelphiDescription=classs.Attributes["d"].Value;
+								d2cs.DelphiDescription=classNode.Attributes["d"].Value;
 							}
 						}
 					}
@@ -341,7 +341,7 @@ public  class RuleDocBuilder
 								// With no explicit C# name, a member is still marked supported if
 								// the resolved .NET type has a member of the same Delphi name. The
 								// Delphi name is then shown as the C# name.
-								if (re!=null && re.HasMember(p.Attributes["d"].Value))
+								if (typeInfo!=null && typeInfo.HasMember(p.Attributes["d"].Value))
 								{
 									d2cs.HtmlBody.Append(p.Attributes["d"].Value);
 									d2cs.HtmlBody.Append("</td><td>Yes</td> </tr>\r\n");
@@ -375,7 +375,7 @@ public  class RuleDocBuilder
 								d2cs.HtmlBody.Append("<tr class=\"inc_con\"><td nowrap>\r\n");
 								d2cs.HtmlBody.Append(p.Attributes["d"].Value);
 								d2cs.HtmlBody.Append("</td> <td>");
-								if (re!=null && re.HasMember(p.Attributes["d"].Value))
+								if (typeInfo!=null && typeInfo.HasMember(p.Attributes["d"].Value))
 								{
 									d2cs.HtmlBody.Append(p.Attributes["d"].Value);
 									d2cs.HtmlBody.Append("</td><td>Yes</td> </tr>\r\n");
@@ -408,7 +408,7 @@ public  class RuleDocBuilder
 								d2cs.HtmlBody.Append("<tr class=\"inc_con\"><td nowrap>\r\n");
 								d2cs.HtmlBody.Append(p.Attributes["d"].Value);
 								d2cs.HtmlBody.Append("</td> <td>");
-								if (re!=null && re.HasMember(p.Attributes["d"].Value))
+								if (typeInfo!=null && typeInfo.HasMember(p.Attributes["d"].Value))
 								{
 									d2cs.HtmlBody.Append(p.Attributes["d"].Value);
 									d2cs.HtmlBody.Append("</td><td>Yes</td> </tr>\r\n");
@@ -441,7 +441,7 @@ public  class RuleDocBuilder
 								d2cs.HtmlBody.Append("<tr class=\"inc_con\"><td nowrap>\r\n");
 								d2cs.HtmlBody.Append(p.Attributes["d"].Value);
 								d2cs.HtmlBody.Append("</td> <td>");
-								if (re!=null && re.HasMember(p.Attributes["d"].Value))
+								if (typeInfo!=null && typeInfo.HasMember(p.Attributes["d"].Value))
 								{
 									d2cs.HtmlBody.Append(p.Attributes["d"].Value);
 									d2cs.HtmlBody.Append("</td><td>Yes</td> </tr>\r\n");
@@ -542,24 +542,24 @@ public class DocEntry:IComparable
 	
 	public void ResolveAncestors(ArrayList  list)
 	{
-		string needDefineClass=null;
-		string needDefinePackage=null;
+		string ancestorClass=null;
+		string ancestorUnit=null;
 		if (Ancestors.Count>0)
 		{
-			needDefineClass=Ancestors[0].ToString();
-			needDefinePackage=null;
+			ancestorClass=Ancestors[0].ToString();
+			ancestorUnit=null;
 			// Only ancestors named "D2CS.<...>.<Package>.<Class>" are followed. The class is the
 			// last segment and the unit is the segment before it. For example,
 			// "D2CS.X.Forms.TForm" gives unit "Forms" and class "TForm". Any other name ends the
 			// chain.
-			if (needDefineClass.StartsWith("D2CS."))
+			if (ancestorClass.StartsWith("D2CS."))
 			{
-				int pos=needDefineClass.LastIndexOf(".");
-				string packageName=needDefineClass.Substring(0,pos);
-				needDefineClass=needDefineClass.Substring(pos+1);
+				int pos=ancestorClass.LastIndexOf(".");
+				string packageName=ancestorClass.Substring(0,pos);
+				ancestorClass=ancestorClass.Substring(pos+1);
 				pos=packageName.LastIndexOf(".");
-				needDefinePackage=packageName.Substring(pos+1);
-				if (needDefinePackage==null) 
+				ancestorUnit=packageName.Substring(pos+1);
+				if (ancestorUnit==null) 
 				{
 					MessageBox.Show("Error "+Ancestors[0].ToString());
 					return ; 
@@ -567,15 +567,15 @@ public class DocEntry:IComparable
 				
 				// FindEntry lower-cases both arguments and matches unit keys by lower-case name.
 				// The lookup is therefore case-insensitive.
-				DocEntry klass=RuleDocBuilder.FindEntry(needDefinePackage,needDefineClass.ToLower());
+				DocEntry ancestor=RuleDocBuilder.FindEntry(ancestorUnit,ancestorClass.ToLower());
 				// Comparing with this stops an entry that names itself as ancestor from recursing
 				// forever. A longer cycle such as A→B→A is not caught here.
-				if (klass!=null && klass!=this)
+				if (ancestor!=null && ancestor!=this)
 				{
 					// Each ancestor found is inserted at the front, so the finished list runs from
 					// the root ancestor down to the direct parent.
-					list.Insert(0,klass);
-					klass.ResolveAncestors(list);
+					list.Insert(0,ancestor);
+					ancestor.ResolveAncestors(list);
 					return;
 				}
 				return ;
@@ -630,12 +630,12 @@ public class DocEntry:IComparable
 			this.ResolveAncestors(list);
 			int i=0;
 			f.WriteLine("<P>");
-			foreach(DocEntry cle2 in list)
+			foreach(DocEntry ancestor in list)
 			{
 				// Each ancestor level is indented three more &nbsp; than the one before. The
 				// current class is indented one level past the last ancestor. For example, with
 				// two ancestors it gets 6 &nbsp;.
-				f.WriteLine(this.Indent(i)+"<A HREF=\"../"+cle2.RelativePath+"\">"+cle2.EntryName+"</A><BR>");
+				f.WriteLine(this.Indent(i)+"<A HREF=\"../"+ancestor.RelativePath+"\">"+ancestor.EntryName+"</A><BR>");
 				i++;
 			}
 			if (!this.EntryName.ToLower().Equals("unit"))
@@ -671,14 +671,14 @@ public class MemberFilter
 	public MemberFilter()
 	{
 	}
-	public static bool IsFilteredOut(ExprNode asc)
+	public static bool IsFilteredOut(ExprNode node)
 	{
 		// Literals and nodes that resolve to a declaration are filtered out before the text is
 		// checked. Only unresolved, non-literal expressions reach the parenthesis test.
-		if (asc.isLiteral)	return true;
-		if (asc.GetDeclaration()!=null) return true;
+		if (node.isLiteral)	return true;
+		if (node.GetDeclaration()!=null) return true;
 
-		string value=asc.GetText();
+		string value=node.GetText();
 		if (value.StartsWith("(") && value.EndsWith(")"))
 		{
 			// Finds the first ")" in the text. If it comes before the last character, the leading
