@@ -103,12 +103,12 @@ public class ApplicationFunctionHandler : TranslatorBase
         int memval = TextFormatHelper.FindSortedIndex(functionNames, member);
 
         String memberName = null;
-        int pir_countIn = 0;
+        int count = 0;
         ExprNode paramToken = null;
         if (paramsCounted)
         {
-            pir_countIn = sd.Options.PopArgCount();
-            paramToken = sd.Options.DetachFromEnd(pir_countIn);
+            count = sd.Options.PopArgCount();
+            paramToken = sd.Options.DetachFromEnd(count);
         }
 
         // The cast depends on functionNames and ApplicationMember sharing one order.

@@ -77,20 +77,20 @@ public class DialogFunctionHandler : TranslatorBase
     /// <summary>
     /// Builds the C# text for one call and pushes it onto sd.Options. When a result type is known
     /// it is pushed alongside the text. When paramsCounted is false, paramToken stays null and
-    /// pir_countIn stays 0.
+    /// count stays 0.
     /// </summary>
     public void getCode(String member, SourceUnit sd, Boolean paramsCounted)
     {
         int memval = TextFormatHelper.FindSortedIndex(functionNames, member);
         String memberName = null;
-        int pir_countIn = 0;
+        int count = 0;
         ExprNode paramToken = null;
         if (paramsCounted)
         {
             // Counting must happen before TakeArguments, because the count tells it how many to
             // take.
-            pir_countIn = sd.Options.PopArgCount();
-            paramToken = sd.Options.DetachFromEnd(pir_countIn);
+            count = sd.Options.PopArgCount();
+            paramToken = sd.Options.DetachFromEnd(count);
         }
 
         TypeReference rt = null;
@@ -124,7 +124,7 @@ public class DialogFunctionHandler : TranslatorBase
                     memberName = "MessageBox.Show(";
                     // Only argument counts of 4, 5, 6, 7 and 9 append arguments. Each count has
                     // its own fixed layout of which positions are read.
-                    switch (pir_countIn)
+                    switch (count)
                     {
                         // Layout: position 1 is the message, formatted as a string, and position 3
                         // is passed through as written. Positions 2 and 4 are stepped over, and a
@@ -229,7 +229,7 @@ public class DialogFunctionHandler : TranslatorBase
                     // Only 6, 7 and 8 arguments are handled. The layouts mirror MessageDlg: the
                     // message comes first and the passed-through value comes third. With 7, the
                     // default button, like the position, is not read.
-                    switch (pir_countIn)
+                    switch (count)
                     {
                         case 6:
                         case 7:

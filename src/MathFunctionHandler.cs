@@ -167,12 +167,12 @@ public class MathFunctionHandler : TranslatorBase
         sd.AddUsing("System", null);
 
         String memberName = member;
-        int pir_countIn = 0;
+        int count = 0;
         ExprNode paramToken = null;
         if (paramsCounted)
         {
-            pir_countIn = sd.Options.PopArgCount();
-            paramToken = sd.Options.DetachFromEnd(pir_countIn);
+            count = sd.Options.PopArgCount();
+            paramToken = sd.Options.DetachFromEnd(count);
         }
 
         String paramsStr = null;
