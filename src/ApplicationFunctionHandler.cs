@@ -71,7 +71,7 @@ public class ApplicationFunctionHandler : TranslatorBase
     public bool isMember(string member)
     {
         int value = TextFormatHelper.FindSortedIndex(functionNames, member);
-        return value != -1; ;
+        return value != -1;
     }
 
     /// <summary>

@@ -46,7 +46,7 @@ public class DialogFunctionHandler : TranslatorBase
     public bool isMember(String member)
     {
         int value = TextFormatHelper.FindSortedIndex(functionNames, member);
-        return value != -1; ;
+        return value != -1;
     }
 
     /// <summary>

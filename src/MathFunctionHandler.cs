@@ -131,7 +131,7 @@ public class MathFunctionHandler : TranslatorBase
     public bool isMember(string member)
     {
         int value = TextFormatHelper.FindSortedIndex(functionNames, member);
-        return value != -1; ;
+        return value != -1;
     }
 
     /// <summary>
