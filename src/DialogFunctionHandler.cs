@@ -116,10 +116,10 @@ public class DialogFunctionHandler : TranslatorBase
             case DialogKind.MessageDlg:
                 {
                     rt = new TypeReference("System.Windows.Forms.DialogResult");
-                    String snText = null;
-                    String dTitleText = null;
-                    String mineText = null;
-                    String mText = null;
+                    String buttonsText = null;
+                    String titleText = null;
+                    String messageText = null;
+                    String iconText = null;
                     sd.AddUsing("System.Windows.Forms", null);
                     memberName = "MessageBox.Show(";
                     // Only argument counts of 4, 5, 6, 7 and 9 append arguments. Each count has
@@ -133,58 +133,58 @@ public class DialogFunctionHandler : TranslatorBase
                         case 4:
                         case 5:
                             {
-                                mineText = ScriptTypeMapper.FormatValueByKind(paramToken, TypeKind.String);
+                                messageText = ScriptTypeMapper.FormatValueByKind(paramToken, TypeKind.String);
                                 paramToken = paramToken.GetNext();
                                 // The return value is discarded. The line only walks past a
                                 // position whose text is not used.
                                 paramToken.GetText();
                                 paramToken = paramToken.GetNext();
-                                snText = paramToken.GetText();
+                                buttonsText = paramToken.GetText();
                                 paramToken = paramToken.GetNext();
                                 paramToken.GetText();
                                 // No title comes from the source in this layout, so the
                                 // application's product name is used instead.
-                                dTitleText = "Application.ProductName";
-                                memberName = String.Concat(memberName, mineText, ", ", dTitleText, ", ", snText, ")");
+                                titleText = "Application.ProductName";
+                                memberName = String.Concat(memberName, messageText, ", ", titleText, ", ", buttonsText, ")");
                                 break;
                             }
                         // Same as the 4-argument layout, but it also passes position 5 through as
                         // a fourth argument. Position 6 is stepped over.
                         case 6:
                             {
-                                dTitleText = "Application.ProductName";
-                                mineText = ScriptTypeMapper.FormatValueByKind(paramToken, TypeKind.String);
+                                titleText = "Application.ProductName";
+                                messageText = ScriptTypeMapper.FormatValueByKind(paramToken, TypeKind.String);
                                 paramToken = paramToken.GetNext();
                                 paramToken.GetText();
                                 paramToken = paramToken.GetNext();
-                                snText = paramToken.GetText();
+                                buttonsText = paramToken.GetText();
                                 paramToken = paramToken.GetNext();
                                 paramToken.GetText();
                                 paramToken = paramToken.GetNext();
-                                mText = paramToken.GetText();
+                                iconText = paramToken.GetText();
                                 paramToken = paramToken.GetNext();
                                 paramToken.GetText();
-                                memberName = String.Concat(memberName, mineText, ", ", dTitleText, ", ", snText, ", ", mText, ")");
+                                memberName = String.Concat(memberName, messageText, ", ", titleText, ", ", buttonsText, ", ", iconText, ")");
                                 break;
                             }
                         // Here position 1 supplies the title and position 2 the message, both
                         // formatted as strings. Positions 4 and 6 are passed through as written.
                         case 7:
                             {
-                                dTitleText = ScriptTypeMapper.FormatValueByKind(paramToken, TypeKind.String);
+                                titleText = ScriptTypeMapper.FormatValueByKind(paramToken, TypeKind.String);
                                 paramToken = paramToken.GetNext();
-                                mineText = ScriptTypeMapper.FormatValueByKind(paramToken, TypeKind.String);
-                                paramToken = paramToken.GetNext();
-                                paramToken.GetText();
-                                paramToken = paramToken.GetNext();
-                                snText = paramToken.GetText();
+                                messageText = ScriptTypeMapper.FormatValueByKind(paramToken, TypeKind.String);
                                 paramToken = paramToken.GetNext();
                                 paramToken.GetText();
                                 paramToken = paramToken.GetNext();
-                                mText = paramToken.GetText();
+                                buttonsText = paramToken.GetText();
                                 paramToken = paramToken.GetNext();
                                 paramToken.GetText();
-                                memberName = String.Concat(memberName, mineText, ", ", dTitleText, ", ", snText, ", ", mText, ")");
+                                paramToken = paramToken.GetNext();
+                                iconText = paramToken.GetText();
+                                paramToken = paramToken.GetNext();
+                                paramToken.GetText();
+                                memberName = String.Concat(memberName, messageText, ", ", titleText, ", ", buttonsText, ", ", iconText, ")");
                                 break;
                             }
                         // Positions 4, 5 and 6 are joined with "|". For example, a, b and c become
@@ -192,26 +192,26 @@ public class DialogFunctionHandler : TranslatorBase
                         // the fourth MessageBox argument. Positions 3, 7 and 9 are skipped.
                         case 9:
                             {
-                                dTitleText = ScriptTypeMapper.FormatValueByKind(paramToken, TypeKind.String);
+                                titleText = ScriptTypeMapper.FormatValueByKind(paramToken, TypeKind.String);
                                 paramToken = paramToken.GetNext();
-                                mineText = ScriptTypeMapper.FormatValueByKind(paramToken, TypeKind.String);
+                                messageText = ScriptTypeMapper.FormatValueByKind(paramToken, TypeKind.String);
                                 paramToken = paramToken.GetNext();
                                 paramToken.GetText();
                                 paramToken = paramToken.GetNext();
-                                snText = paramToken.GetText();
+                                buttonsText = paramToken.GetText();
                                 paramToken = paramToken.GetNext();
                                 // The separator goes before each later token, so the joined text
                                 // never starts or ends with "|".
-                                snText += "|" + paramToken.GetText();
+                                buttonsText += "|" + paramToken.GetText();
                                 paramToken = paramToken.GetNext();
-                                snText += "|" + paramToken.GetText();
-                                paramToken = paramToken.GetNext();
-                                paramToken.GetText();
-                                paramToken = paramToken.GetNext();
-                                mText = paramToken.GetText();
+                                buttonsText += "|" + paramToken.GetText();
                                 paramToken = paramToken.GetNext();
                                 paramToken.GetText();
-                                memberName = String.Concat(memberName, mineText, ", ", dTitleText, ", ", snText, ", ", mText, ")");
+                                paramToken = paramToken.GetNext();
+                                iconText = paramToken.GetText();
+                                paramToken = paramToken.GetNext();
+                                paramToken.GetText();
+                                memberName = String.Concat(memberName, messageText, ", ", titleText, ", ", buttonsText, ", ", iconText, ")");
                                 break;
                             }
                     }
@@ -220,10 +220,10 @@ public class DialogFunctionHandler : TranslatorBase
             case DialogKind.MessageDlgPos:
                 {
                     rt = new TypeReference("System.Windows.Forms.DialogResult");
-                    String DefaultButton = null;
-                    String holderTitle = null;
-                    String DCaption = null;
-                    String InstructionString = null;
+                    String buttonsText = null;
+                    String titleText = null;
+                    String messageText = null;
+                    String iconText = null;
                     sd.AddUsing("System.Windows.Forms", null);
                     memberName = "MessageBox.Show(";
                     // Only 6, 7 and 8 arguments are handled. The layouts mirror MessageDlg: the
@@ -234,27 +234,27 @@ public class DialogFunctionHandler : TranslatorBase
                         case 6:
                         case 7:
                             {
-                                DCaption = ScriptTypeMapper.FormatValueByKind(paramToken, TypeKind.String);
+                                messageText = ScriptTypeMapper.FormatValueByKind(paramToken, TypeKind.String);
                                 paramToken = paramToken.GetNext();
                                 paramToken.GetText();
                                 paramToken = paramToken.GetNext();
-                                DefaultButton = paramToken.GetText();
+                                buttonsText = paramToken.GetText();
                                 paramToken = paramToken.GetNext();
                                 paramToken.GetText();
                                 // The product name stands in for a title the source does not
                                 // supply.
-                                holderTitle = "Application.ProductName";
-                                memberName = String.Concat(memberName, DCaption, ", ", holderTitle, ", ", DefaultButton, ")");
+                                titleText = "Application.ProductName";
+                                memberName = String.Concat(memberName, messageText, ", ", titleText, ", ", buttonsText, ")");
                                 break;
                             }
                         case 8:
                             {
-                                holderTitle = "Application.ProductName";
-                                DCaption = ScriptTypeMapper.FormatValueByKind(paramToken, TypeKind.String);
+                                titleText = "Application.ProductName";
+                                messageText = ScriptTypeMapper.FormatValueByKind(paramToken, TypeKind.String);
                                 paramToken = paramToken.GetNext();
                                 paramToken.GetText();
                                 paramToken = paramToken.GetNext();
-                                DefaultButton = paramToken.GetText();
+                                buttonsText = paramToken.GetText();
                                 paramToken = paramToken.GetNext();
                                 paramToken.GetText();
                                 paramToken = paramToken.GetNext();
@@ -264,8 +264,8 @@ public class DialogFunctionHandler : TranslatorBase
                                 paramToken = paramToken.GetNext();
                                 // With 8 arguments, position 7 is passed through as the fourth
                                 // MessageBox argument. Positions 5 and 6 are only stepped over.
-                                InstructionString = paramToken.GetText();
-                                memberName = String.Concat(memberName, DCaption, ", ", holderTitle, ", ", DefaultButton, ", ", InstructionString, ")");
+                                iconText = paramToken.GetText();
+                                memberName = String.Concat(memberName, messageText, ", ", titleText, ", ", buttonsText, ", ", iconText, ")");
                                 break;
                             }
                     }
@@ -274,22 +274,22 @@ public class DialogFunctionHandler : TranslatorBase
             case DialogKind.MessageDlgPosHelp:
                 {
                     rt = new TypeReference("System.Windows.Forms.DialogResult");
-                    String forDefaultText = null;
-                    String forHolderTitle = null;
-                    String forDCaption = null;
+                    String buttonsText = null;
+                    String titleText = null;
+                    String messageText = null;
                     sd.AddUsing("System.Windows.Forms", null);
                     memberName = "MessageBox.Show(";
                     // Unlike MessageDlg, this case reads positions 1 to 4 without checking the
                     // argument count. It assumes at least four arguments are present.
-                    forDCaption = ScriptTypeMapper.FormatValueByKind(paramToken, TypeKind.String);
+                    messageText = ScriptTypeMapper.FormatValueByKind(paramToken, TypeKind.String);
                     paramToken = paramToken.GetNext();
                     paramToken.GetText();
                     paramToken = paramToken.GetNext();
-                    forDefaultText = paramToken.GetText();
+                    buttonsText = paramToken.GetText();
                     paramToken = paramToken.GetNext();
                     paramToken.GetText();
-                    forHolderTitle = "Application.ProductName";
-                    memberName = String.Concat(memberName, forDCaption, ", ", forHolderTitle, ", ", forDefaultText, ")");
+                    titleText = "Application.ProductName";
+                    memberName = String.Concat(memberName, messageText, ", ", titleText, ", ", buttonsText, ")");
                     break;
                 }
             // Unhandled names are kept as written, with their arguments joined by ", ". A comment
