@@ -128,7 +128,7 @@ public class ApiCallConverter : TranslatorBase
 	public void getCode(string unitName, SourceUnit conv, ExprNode argumentList)
 	{
 		// The list is handed to conv.Options before delegating, because the bool overload finds it
-		// again through getPosition and getArgumentList. These steps must stay in this order.
+		// again through PopArgCount and DetachFromEnd. These steps must stay in this order.
 		ExprNode origArgList = argumentList;
 		if(argumentList != null) conv.Options.PushChain(argumentList);
 		if(origArgList != null)

@@ -62,7 +62,7 @@ public class DateRoutineConverter : TranslatorBase
 
 	public void getCode(string name, SourceUnit xpc, ExprNode argList )
 	{
-		// The original reference decides the branch below, independent of what setParameters
+		// The original reference decides the branch below, independent of what PushChain
 		// stores.
 		ExprNode internal_list = argList;
 		if ( argList != null )

@@ -56,7 +56,7 @@ public class DialogFunctionHandler : TranslatorBase
     public void getCode(String member, SourceUnit sd, ExprNode Params)
     {
         // Params is copied so that the choice of overload depends on whether arguments came in,
-        // not on anything AddArguments does to the reference.
+        // not on anything PushChain does to the reference.
         ExprNode oldParams = Params;
         if (Params != null)
         {
@@ -87,7 +87,7 @@ public class DialogFunctionHandler : TranslatorBase
         ExprNode paramToken = null;
         if (paramsCounted)
         {
-            // Counting must happen before TakeArguments, because the count tells it how many to
+            // Counting must happen before DetachFromEnd, because the count tells it how many to
             // take.
             count = sd.Options.PopArgCount();
             paramToken = sd.Options.DetachFromEnd(count);

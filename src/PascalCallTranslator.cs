@@ -20,7 +20,7 @@ public class PascalCallTranslator : TranslatorBase {
 	}
 	public void getCode(string token, SourceUnit session, ExprNode operands) {
 		// The operands are pushed onto the option stack first so that the bool overload can pop
-		// them again through getOperandCount and popOperands.
+		// them again through PopArgCount and DetachFromEnd.
 		if (operands != null)
 			session.Options.PushChain(operands);
 		if (operands != null) {
