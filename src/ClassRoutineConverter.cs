@@ -37,46 +37,46 @@ public class ClassRoutineConverter : TranslatorBase
 		return returnVal;
 	}
 
-	public void getCode(string name, SourceUnit xpc, ExprNode argList)
+	public void getCode(string name, SourceUnit unit, ExprNode argList)
 	{
 		// The original reference is kept so the branch below still tests what the caller passed,
 		// not the stored state.
-		ExprNode internal_list = argList;
+		ExprNode first = argList;
 		if ( argList != null )
-			xpc.Options.PushChain(argList); // list!=null if user passes params
+			unit.Options.PushChain(argList); // list!=null if user passes params
 
-		if (internal_list != null)
-			getCode(name, xpc, true);
+		if (first != null)
+			getCode(name, unit, true);
 		else
-			getCode(name, xpc, false);
+			getCode(name, unit, false);
 	} 
 
 	/// <summary>
 	/// Converts a call into C# text and stores it in Options, with a result type when one is known.
-	/// When found is false, list stays null.
+	/// When hasArgs is false, list stays null.
 	/// </summary>
-	public void getCode(string name, SourceUnit xpc, bool found)
+	public void getCode(string name, SourceUnit unit, bool hasArgs)
 	{
 		//return Codeword and Children expression
 		int index = TextFormatHelper.FindSortedIndex(funDelphi,name);
 
 		// The array index is cast straight to the enum, so ClassRoutine members must be declared
 		// in the same order as funDelphi.
-		ClassRoutine spc = (ClassRoutine)index;
+		ClassRoutine routine = (ClassRoutine)index;
 		string strtemp = name;
  
 		int count = 0;
 		ExprNode list = null;
-		if ( found )
+		if ( hasArgs )
 		{
 			// The last stored parameter list is the one set by the caller just before this.
-			count = xpc.Options.PopArgCount();
-			list = xpc.Options.DetachFromEnd(count);
+			count = unit.Options.PopArgCount();
+			list = unit.Options.DetachFromEnd(count);
  
 		}
 		TypeReference typeTemp = null;
 
-		switch(spc)
+		switch(routine)
 		{
 			// Needs at least two arguments; for (a, b) the result is "a == b".
 			case ClassRoutine.EqualRect:
@@ -131,15 +131,15 @@ public class ClassRoutineConverter : TranslatorBase
 					}
 					strtemp += ")";
 				}
-				xpc.EmitStatement(xpc.Indent+"// Unsupported function or procedure: '"+name+ "'");
-				xpc.ReportWarning("Unsupported function or procedure: '" + name + "'");
+				unit.EmitStatement(unit.Indent+"// Unsupported function or procedure: '"+name+ "'");
+				unit.ReportWarning("Unsupported function or procedure: '" + name + "'");
 			break;
 		}
 
 		// With no known type, the code is stored without one.
 		if ( typeTemp == null )
-			xpc.Options.PushName(strtemp);			
+			unit.Options.PushName(strtemp);			
 		else
-			xpc.Options.PushTyped(strtemp, typeTemp);			
+			unit.Options.PushTyped(strtemp, typeTemp);			
 	}
 }

@@ -60,18 +60,18 @@ public class DateRoutineConverter : TranslatorBase
 		return returnVal;
 	}
 
-	public void getCode(string name, SourceUnit xpc, ExprNode argList )
+	public void getCode(string name, SourceUnit unit, ExprNode argList )
 	{
 		// The original reference decides the branch below, independent of what PushChain
 		// stores.
-		ExprNode internal_list = argList;
+		ExprNode first = argList;
 		if ( argList != null )
-			xpc.Options.PushChain(argList); // list!=null if user passes params
+			unit.Options.PushChain(argList); // list!=null if user passes params
 
-		if (internal_list != null)
-			getCode(name, xpc, true);
+		if (first != null)
+			getCode(name, unit, true);
 		else
-			getCode(name, xpc, false);
+			getCode(name, unit, false);
 
 	} 
 
@@ -79,7 +79,7 @@ public class DateRoutineConverter : TranslatorBase
 	/// Builds the C# expression for a date routine and hands it to Options. Each mapped case reads
 	/// its arguments from list, so those cases expect the caller to have passed them.
 	/// </summary>
-	public void getCode(string name, SourceUnit xpc, bool found)
+	public void getCode(string name, SourceUnit unit, bool hasArgs)
 	{
 		//return Codeword and Children expression
 		int index = TextFormatHelper.FindSortedIndex(funDelphi,name);
@@ -87,20 +87,20 @@ public class DateRoutineConverter : TranslatorBase
 		string  strtemp2 = null;
 		int count = 0;
 		ExprNode list = null;
-		if ( found )
+		if ( hasArgs )
 		{
-			count = xpc.Options.PopArgCount();
+			count = unit.Options.PopArgCount();
 			// The parameter list just stored by the other overload is read back by its count.
-			list = xpc.Options.DetachFromEnd(count);
+			list = unit.Options.DetachFromEnd(count);
 		}
 
 		TypeReference typeTemp = null;
 
 		// The array index doubles as the enum value, so DateRoutine must list its members in
 		// exactly the order of funDelphi.
-		DateRoutine spc =(DateRoutine)index;
+		DateRoutine routine =(DateRoutine)index;
 
-		switch(spc)
+		switch(routine)
 		{
 			// The comparison uses only the date part, so times on the same day compare as 0.
 			case DateRoutine.CompareDate:
@@ -189,7 +189,7 @@ public class DateRoutineConverter : TranslatorBase
 				// year = date.Year; day = date.DayOfYear
 				strtemp1 = list.GetText();
 				strtemp2 = list.GetNext().GetText() + " = " + strtemp1 + ".Year";
-				xpc.EmitStatement(xpc.Indent + strtemp2 + ";");
+				unit.EmitStatement(unit.Indent + strtemp2 + ";");
 				// Advancing list makes GetNext point at the next output variable.
 				list = list.GetNext();
 				strtemp2 = list.GetNext().GetText() + " = " + strtemp1 + ".DayOfYear";
@@ -201,13 +201,13 @@ public class DateRoutineConverter : TranslatorBase
 			{
 				strtemp1 = list.GetText();
 				strtemp2 = list.GetNext().GetText() + " = " + strtemp1 + ".Year";
-				xpc.EmitStatement(xpc.Indent + strtemp2 + ";");
+				unit.EmitStatement(unit.Indent + strtemp2 + ";");
 				list = list.GetNext();
 				strtemp2 = list.GetNext().GetText() + " = " + strtemp1 + ".Month";
-				xpc.EmitStatement(xpc.Indent + strtemp2 + ";");
+				unit.EmitStatement(unit.Indent + strtemp2 + ";");
 				list = list.GetNext();
 				strtemp2 = list.GetNext().GetText() + " = " + strtemp1 + ".WeekOfMonth";
-				xpc.EmitStatement(xpc.Indent + strtemp2 + "; // Unsupport ");
+				unit.EmitStatement(unit.Indent + strtemp2 + "; // Unsupport ");
 				list = list.GetNext();
 				strtemp2 = list.GetNext().GetText() + " = ((int)" + strtemp1 + ".DayOfWeek + 6) % 7 + 1";
 				break;
@@ -222,7 +222,7 @@ public class DateRoutineConverter : TranslatorBase
 				foreach (string part in parts)
 				{
 					strtemp2 = list.GetNext().GetText() + " = " + strtemp1 + part;
-					xpc.EmitStatement(xpc.Indent + strtemp2 + ";");
+					unit.EmitStatement(unit.Indent + strtemp2 + ";");
 					// Steps to the output variable just assigned, so the next GetNext is the
 					// following one.
 					list = list.GetNext();
@@ -235,10 +235,10 @@ public class DateRoutineConverter : TranslatorBase
 			{
 				strtemp1 = list.GetText();
 				strtemp2 = list.GetNext().GetText() + " = " + strtemp1 + ".Year";
-				xpc.EmitStatement(xpc.Indent + strtemp2 + ";");
+				unit.EmitStatement(unit.Indent + strtemp2 + ";");
 				list = list.GetNext();
 				strtemp2 = list.GetNext().GetText() + " = " + strtemp1 + ".WeekOfYear";
-				xpc.EmitStatement(xpc.Indent + strtemp2 + "; //Unsupport ");
+				unit.EmitStatement(unit.Indent + strtemp2 + "; //Unsupport ");
 				list = list.GetNext();
 				strtemp2 = list.GetNext().GetText() + " = ((int)" + strtemp1 + ".DayOfWeek + 6) % 7 + 1";
 				break;
@@ -457,14 +457,14 @@ public class DateRoutineConverter : TranslatorBase
 					}
 					strtemp2 += ")";
 				}
-				xpc.EmitStatement(xpc.Indent+"// Unsupported function or procedure: '"+name+ "'");
-				xpc.ReportWarning("Unsupported function or procedure: '" + name + "'");
+				unit.EmitStatement(unit.Indent+"// Unsupported function or procedure: '"+name+ "'");
+				unit.ReportWarning("Unsupported function or procedure: '" + name + "'");
 				break;
 		}
 		// Without a known type, only the code text is stored.
 		if ( typeTemp == null )
-			xpc.Options.PushName(strtemp2);
+			unit.Options.PushName(strtemp2);
 		else
-			xpc.Options.PushTyped(strtemp2, typeTemp);
+			unit.Options.PushTyped(strtemp2, typeTemp);
 	}
 }
