@@ -7,13 +7,13 @@ public class PascalCallTranslator : TranslatorBase {
 	/// Maps a Pascal file variable's text to the StreamReader name that reset declared for it, such
 	/// as "_R_0".
 	/// </summary>
-	private Hashtable PasIoMap = new Hashtable();
+	private Hashtable readerNames = new Hashtable();
 	/// <summary>
 	/// Maps a Pascal file variable's text to the StreamWriter name that rewrite or append declared
 	/// for it, such as "_W_0"; rewrite and append share this table, so reopening the same variable
 	/// reuses its writer.
 	/// </summary>
-	private Hashtable CsIoMap = new Hashtable();
+	private Hashtable writerNames = new Hashtable();
 	public PascalCallTranslator() { }
 	public bool isMember(string token) {
 		return (TextFormatHelper.FindSortedIndex(RTLList, token) != -1);
@@ -92,19 +92,19 @@ public class PascalCallTranslator : TranslatorBase {
 					session.AddUsing("System.IO", null);
 					// The new writer name is numbered by the table size taken before insertion:
 					// the first file gets "_W_0", the second "_W_1".
-					cnt = CsIoMap.Count;
+					cnt = writerNames.Count;
 					delphi_IO = operand.GetText();
 					// If this variable already has a writer, only an assignment is emitted,
 					// because a second declaration of the same local would not compile.
-					if (CsIoMap[delphi_IO] != null) {
-						cs_IO = CsIoMap[delphi_IO].ToString();
+					if (writerNames[delphi_IO] != null) {
+						cs_IO = writerNames[delphi_IO].ToString();
 						cs_stmt = cs_IO + " = ";
 						cs_stmt = cs_stmt + delphi_IO + ".AppendText()";
 					} else {
 						cs_IO = "_W_" + cnt;
 						cs_stmt = "StreamWriter " + cs_IO + " = ";
 						cs_stmt = cs_stmt + delphi_IO + ".AppendText()";
-						CsIoMap[delphi_IO] = cs_IO;
+						writerNames[delphi_IO] = cs_IO;
 					}
 					break;
 				case BuiltinFunction.arctan:
@@ -154,11 +154,11 @@ public class PascalCallTranslator : TranslatorBase {
 					delphi_IO = operand.GetText();
 					// The writer table is checked before the reader table, so a variable opened
 					// both ways closes its writer.
-					if (CsIoMap[delphi_IO] != null || PasIoMap[delphi_IO] != null) {
-						if (CsIoMap[delphi_IO] != null) {
-							cs_IO = CsIoMap[delphi_IO].ToString();
+					if (writerNames[delphi_IO] != null || readerNames[delphi_IO] != null) {
+						if (writerNames[delphi_IO] != null) {
+							cs_IO = writerNames[delphi_IO].ToString();
 						} else {
-							cs_IO = PasIoMap[delphi_IO].ToString();
+							cs_IO = readerNames[delphi_IO].ToString();
 						}
 						cs_stmt = cs_IO + ".Close()";
 					} else {
@@ -235,11 +235,11 @@ public class PascalCallTranslator : TranslatorBase {
 					break;
 				case BuiltinFunction.eof:
 					delphi_IO = operand.GetText();
-					if ((CsIoMap[delphi_IO] != null) || (PasIoMap[delphi_IO] != null)) {
-						if (CsIoMap[delphi_IO] != null) {
-							cs_IO = CsIoMap[delphi_IO].ToString();
+					if ((writerNames[delphi_IO] != null) || (readerNames[delphi_IO] != null)) {
+						if (writerNames[delphi_IO] != null) {
+							cs_IO = writerNames[delphi_IO].ToString();
 						} else {
-							cs_IO = PasIoMap[delphi_IO].ToString();
+							cs_IO = readerNames[delphi_IO].ToString();
 						}
 						receiver = cs_IO + ".BaseStream";
 					} else {
@@ -248,7 +248,7 @@ public class PascalCallTranslator : TranslatorBase {
 					returnType = CommonTypes.BoolType;
 					// A reader buffers ahead of its BaseStream, so its own EndOfStream is asked;
 					// otherwise end of file is tested as Position >= Length on the stream.
-					cs_stmt = PasIoMap[delphi_IO] != null ? PasIoMap[delphi_IO] + ".EndOfStream" : "(" + receiver + ".Position >= " + receiver + ".Length)";
+					cs_stmt = readerNames[delphi_IO] != null ? readerNames[delphi_IO] + ".EndOfStream" : "(" + receiver + ".Position >= " + receiver + ".Length)";
 					break;
 				case BuiltinFunction.erase:
 					cs_stmt = operand.GetText() + ".Delete()";
@@ -328,11 +328,11 @@ public class PascalCallTranslator : TranslatorBase {
 					break;
 				case BuiltinFunction.filepos:
 					delphi_IO = operand.GetText();
-					if ((CsIoMap[delphi_IO] != null) || (PasIoMap[delphi_IO] != null)) {
-						if (CsIoMap[delphi_IO] != null) {
-							cs_IO = CsIoMap[delphi_IO].ToString();
+					if ((writerNames[delphi_IO] != null) || (readerNames[delphi_IO] != null)) {
+						if (writerNames[delphi_IO] != null) {
+							cs_IO = writerNames[delphi_IO].ToString();
 						} else {
-							cs_IO = PasIoMap[delphi_IO].ToString();
+							cs_IO = readerNames[delphi_IO].ToString();
 						}
 						cs_stmt = cs_IO + ".BaseStream.Position";
 					} else {
@@ -342,11 +342,11 @@ public class PascalCallTranslator : TranslatorBase {
 					break;
 				case BuiltinFunction.filesize:
 					delphi_IO = operand.GetText();
-					if ((CsIoMap[delphi_IO] != null) || (PasIoMap[delphi_IO] != null)) {
-						if (CsIoMap[delphi_IO] != null) {
-							cs_IO = CsIoMap[delphi_IO].ToString();
+					if ((writerNames[delphi_IO] != null) || (readerNames[delphi_IO] != null)) {
+						if (writerNames[delphi_IO] != null) {
+							cs_IO = writerNames[delphi_IO].ToString();
 						} else {
-							cs_IO = PasIoMap[delphi_IO].ToString();
+							cs_IO = readerNames[delphi_IO].ToString();
 						}
 						cs_stmt = cs_IO + ".BaseStream.Length";
 					} else {
@@ -356,8 +356,8 @@ public class PascalCallTranslator : TranslatorBase {
 					break;
 				case BuiltinFunction.flush:
 					delphi_IO = operand.GetText();
-					if (CsIoMap[delphi_IO] != null) {
-						cs_IO = CsIoMap[delphi_IO].ToString();
+					if (writerNames[delphi_IO] != null) {
+						cs_IO = writerNames[delphi_IO].ToString();
 						cs_stmt = cs_IO + ".Flush()";
 					} else {
 						cs_stmt = delphi_IO + ".Flush()";
@@ -510,8 +510,8 @@ public class PascalCallTranslator : TranslatorBase {
 						receiver = "Console.In.Read";
 					} else {
 						delphi_IO = operand.GetText();
-						if (PasIoMap[delphi_IO] != null) {
-							cs_IO = PasIoMap[delphi_IO].ToString();
+						if (readerNames[delphi_IO] != null) {
+							cs_IO = readerNames[delphi_IO].ToString();
 							receiver = cs_IO + ".Read";
 						} else {
 							receiver = delphi_IO + ".Read";
@@ -537,8 +537,8 @@ public class PascalCallTranslator : TranslatorBase {
 						receiver = "Console.In.ReadLine()";
 					} else {
 						delphi_IO = operand.GetText();
-						if (PasIoMap[delphi_IO] != null) {
-							cs_IO = PasIoMap[delphi_IO].ToString();
+						if (readerNames[delphi_IO] != null) {
+							cs_IO = readerNames[delphi_IO].ToString();
 							receiver = cs_IO + ".ReadLine()";
 						} else {
 							receiver = delphi_IO + ".ReadLine()";
@@ -561,32 +561,32 @@ public class PascalCallTranslator : TranslatorBase {
 					session.AddUsing("System.IO", null);
 					// Reader names are numbered by the reader table size, separately from writers,
 					// so "_R_0" and "_W_0" can both exist.
-					cnt = PasIoMap.Count;
+					cnt = readerNames.Count;
 					delphi_IO = operand.GetText();
-					if (PasIoMap[delphi_IO] != null) {
-						cs_IO = PasIoMap[delphi_IO].ToString();
+					if (readerNames[delphi_IO] != null) {
+						cs_IO = readerNames[delphi_IO].ToString();
 						cs_stmt = cs_IO + " = ";
 						cs_stmt = cs_stmt + delphi_IO + ".OpenText()";
 					} else {
 						cs_IO = "_R_" + cnt;
 						cs_stmt = "StreamReader " + cs_IO + " = ";
 						cs_stmt = cs_stmt + delphi_IO + ".OpenText()";
-						PasIoMap[delphi_IO] = cs_IO;
+						readerNames[delphi_IO] = cs_IO;
 					}
 					break;
 				case BuiltinFunction.rewrite:
 					session.AddUsing("System.IO", null);
-					cnt = CsIoMap.Count;
+					cnt = writerNames.Count;
 					delphi_IO = operand.GetText();
-					if (CsIoMap[delphi_IO] != null) {
-						cs_IO = CsIoMap[delphi_IO].ToString();
+					if (writerNames[delphi_IO] != null) {
+						cs_IO = writerNames[delphi_IO].ToString();
 						cs_stmt = cs_IO + " = ";
 						cs_stmt = cs_stmt + delphi_IO + ".CreateText()";
 					} else {
 						cs_IO = "_W_" + cnt;
 						cs_stmt = "StreamWriter " + cs_IO + " = ";
 						cs_stmt = cs_stmt + delphi_IO + ".CreateText()";
-						CsIoMap[delphi_IO] = cs_IO;
+						writerNames[delphi_IO] = cs_IO;
 					}
 					break;
 				case BuiltinFunction.rmdir:
@@ -602,8 +602,8 @@ public class PascalCallTranslator : TranslatorBase {
 					delphi_IO = operand.GetText();
 					// Only the reader table is consulted, so a file opened with rewrite seeks on
 					// the Pascal variable name itself.
-					if (PasIoMap[delphi_IO] != null) {
-						cs_IO = PasIoMap[delphi_IO].ToString();
+					if (readerNames[delphi_IO] != null) {
+						cs_IO = readerNames[delphi_IO].ToString();
 						cs_stmt = cs_IO + ".BaseStream.Seek";
 					} else {
 						cs_stmt = delphi_IO + ".BaseStream.Seek";
@@ -671,12 +671,12 @@ public class PascalCallTranslator : TranslatorBase {
 					typeInfo = operand.GetTypeInfo();
 					// Same target-or-file test as read; output goes to the console when the first
 					// operand is not a file.
-					if (CsIoMap[operand.GetText()] == null && (typeInfo.TypeName == null || !typeInfo.TypeName.StartsWith("System.IO"))) {
+					if (writerNames[operand.GetText()] == null && (typeInfo.TypeName == null || !typeInfo.TypeName.StartsWith("System.IO"))) {
 						receiver = "Console.Out.Write";
 					} else {
 						delphi_IO = operand.GetText();
-						if (CsIoMap[delphi_IO] != null) {
-							cs_IO = CsIoMap[delphi_IO].ToString();
+						if (writerNames[delphi_IO] != null) {
+							cs_IO = writerNames[delphi_IO].ToString();
 							receiver = cs_IO + ".Write";
 						} else {
 							receiver = delphi_IO + ".Write";
@@ -701,12 +701,12 @@ public class PascalCallTranslator : TranslatorBase {
 						break;
 					}
 					typeInfo = operand.GetTypeInfo();
-					if (CsIoMap[operand.GetText()] == null && (typeInfo.TypeName == null || !typeInfo.TypeName.StartsWith("System.IO"))) {
+					if (writerNames[operand.GetText()] == null && (typeInfo.TypeName == null || !typeInfo.TypeName.StartsWith("System.IO"))) {
 						receiver = "Console.Out.WriteLine";
 					} else {
 						delphi_IO = operand.GetText();
-						if (CsIoMap[delphi_IO] != null) {
-							cs_IO = CsIoMap[delphi_IO].ToString();
+						if (writerNames[delphi_IO] != null) {
+							cs_IO = writerNames[delphi_IO].ToString();
 							receiver = cs_IO + ".WriteLine";
 						} else {
 							receiver = delphi_IO + ".WriteLine";
