@@ -113,8 +113,8 @@ public class ApiCallConverter : TranslatorBase
 		// FindSortedIndex is a binary search, so UnitFunctionMembersList must stay sorted in the
 		// order that search compares by. A name inserted out of place can make other names
 		// impossible to find. A name that is not found gives -1.
-		int letterIndex = TextFormatHelper.FindSortedIndex(UnitFunctionMembersList, name);
-		if (letterIndex == -1)
+		int index = TextFormatHelper.FindSortedIndex(UnitFunctionMembersList, name);
+		if (index == -1)
 			return false;
 		else
 			return true;
@@ -122,47 +122,47 @@ public class ApiCallConverter : TranslatorBase
 	/// <summary>
 	/// This is the main code generator for functions, and for unknown or unidentified functions.
 	/// </summary>
-	/// <param name="unitName">The name of the function or procedure being converted.</param>
+	/// <param name="name">The name of the function or procedure being converted.</param>
 	/// <param name="conv">The source unit being converted.</param>
 	/// <param name="argumentList">The first node of the argument list, or a null value.</param>
-	public void getCode(string unitName, SourceUnit conv, ExprNode argumentList)
+	public void getCode(string name, SourceUnit conv, ExprNode argumentList)
 	{
 		// The list is handed to conv.Options before delegating, because the bool overload finds it
 		// again through PopArgCount and DetachFromEnd. These steps must stay in this order.
-		ExprNode origArgList = argumentList;
+		ExprNode first = argumentList;
 		if(argumentList != null) conv.Options.PushChain(argumentList);
-		if(origArgList != null)
+		if(first != null)
 		{
-			getCode(unitName, conv, true);
+			getCode(name, conv, true);
 		}
-		else getCode(unitName, conv, false);
+		else getCode(name, conv, false);
 	}
 	/// <summary>
 	/// Writes the C# code for a call to the named function or procedure.
 	/// </summary>
-	/// <param name="unitName">The name of the function or procedure being converted.</param>
+	/// <param name="name">The name of the function or procedure being converted.</param>
 	/// <param name="conv">The source unit being converted.</param>
-	/// <param name="isArgList">True if the call has an argument list.</param>
-	public void getCode(string unitName, SourceUnit conv, bool isArgList)
+	/// <param name="hasArgs">True if the call has an argument list.</param>
+	public void getCode(string name, SourceUnit conv, bool hasArgs)
 	{
 		// The index found here is cast to ApiFunction below, so each case value must equal that
 		// name's position in UnitFunctionMembersList. Inserting a name shifts the position of
 		// every name after it, and the matching ApiFunction values must move with them.
-		int letterIndex = TextFormatHelper.FindSortedIndex(UnitFunctionMembersList, unitName);
-		string retVal = unitName;
-		int arglistIndex = 0;
+		int index = TextFormatHelper.FindSortedIndex(UnitFunctionMembersList, name);
+		string retVal = name;
+		int count = 0;
 		ExprNode argList = null;
-		if(isArgList)
+		if(hasArgs)
 		{
 			// Without an argument list, argList stays null, and the default case writes the bare
 			// name with no parentheses.
-			arglistIndex = conv.Options.PopArgCount();
-			argList = conv.Options.DetachFromEnd(arglistIndex);
+			count = conv.Options.PopArgCount();
+			argList = conv.Options.DetachFromEnd(count);
 		}
 		TypeReference retType = null;
 		// An index of -1, or a listed name that has no case here, falls to default and is reported
 		// as unsupported.
-		switch((ApiFunction) letterIndex)
+		switch((ApiFunction) index)
 		{
 			case ApiFunction.MessageBox :
 				conv.AddUsing("System.Windows.Forms", null);
@@ -195,7 +195,7 @@ public class ApiCallConverter : TranslatorBase
 				retVal = argList.GetText() + ".BackColor = " + argList.GetNext().GetText();
 				break;
 			default:
-				retVal = unitName;
+				retVal = name;
 				// Unhandled calls are copied through unchanged. For example, foo with nodes a and
 				// b gives "foo(a, b)", and foo with no argument list gives just "foo".
 				if(argList != null)
@@ -215,8 +215,8 @@ public class ApiCallConverter : TranslatorBase
 				// The marker comment is emitted as a statement of its own, ahead of the appended
 				// call text, so the unsupported name is flagged both in the generated code and
 				// through ReportWarning.
-				conv.EmitStatement(conv.Indent + "// Unsupported function or procedure: '" + unitName + "'");
-				conv.ReportWarning("Unsupported function or procedure: '" + unitName + "'");
+				conv.EmitStatement(conv.Indent + "// Unsupported function or procedure: '" + name + "'");
+				conv.ReportWarning("Unsupported function or procedure: '" + name + "'");
 				break;
 		}
 		// Only the MessageBox case sets retType; every other case appends its text without a
@@ -236,8 +236,8 @@ public class ApiCallConverter : TranslatorBase
 
 		// Get argument list.  This should do a recursive parse of all expressions in the
 		// argument list.
-		int arglistIndex = conv.Options.PopArgCount();
-		ExprNode argList = conv.Options.DetachFromEnd(arglistIndex);
+		int count = conv.Options.PopArgCount();
+		ExprNode argList = conv.Options.DetachFromEnd(count);
 		string msg = "MessageBox.Show(";
 		// As in getCode, the first node is skipped and the text is taken from the node after it.
 		argList = argList.GetNext();
