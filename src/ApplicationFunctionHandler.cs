@@ -100,7 +100,7 @@ public class ApplicationFunctionHandler : TranslatorBase
     /// </summary>
     public void getCode(String member, SourceUnit sd, Boolean paramsCounted)
     {
-        int memval = TextFormatHelper.FindSortedIndex(functionNames, member);
+        int index = TextFormatHelper.FindSortedIndex(functionNames, member);
 
         String memberName = null;
         int count = 0;
@@ -112,9 +112,9 @@ public class ApplicationFunctionHandler : TranslatorBase
         }
 
         // The cast depends on functionNames and ApplicationMember sharing one order.
-        ApplicationMember caFunc = (ApplicationMember)memval;
+        ApplicationMember function = (ApplicationMember)index;
         TypeReference rt = null;
-        switch (caFunc)
+        switch (function)
         {
             // Emitted as the bare identifier Application, with any arguments ignored. It is typed
             // as D2CS.Vcl.Forms.TApplication so that later member lookups on it resolve against

@@ -81,7 +81,7 @@ public class DialogFunctionHandler : TranslatorBase
     /// </summary>
     public void getCode(String member, SourceUnit sd, Boolean paramsCounted)
     {
-        int memval = TextFormatHelper.FindSortedIndex(functionNames, member);
+        int index = TextFormatHelper.FindSortedIndex(functionNames, member);
         String memberName = null;
         int count = 0;
         ExprNode paramToken = null;
@@ -95,8 +95,8 @@ public class DialogFunctionHandler : TranslatorBase
 
         TypeReference rt = null;
         // This cast relies on functionNames and DialogKind sharing one order.
-        DialogKind funcMemval = (DialogKind)memval;
-        switch (funcMemval)
+        DialogKind function = (DialogKind)index;
+        switch (function)
         {
             // All three variants map to a single-argument MessageBox.Show. Only the first argument
             // is formatted as a string and used; any further arguments are not read.

@@ -161,8 +161,8 @@ public class MathFunctionHandler : TranslatorBase
     /// </summary>
     public void getCode(String member, SourceUnit sd, Boolean paramsCounted)
     {
-        int memval = TextFormatHelper.FindSortedIndex(functionNames, member);
-        MathFunction mathFuncs = (MathFunction)memval;
+        int index = TextFormatHelper.FindSortedIndex(functionNames, member);
+        MathFunction function = (MathFunction)index;
         // Added before the switch, so even unsupported calls import System.
         sd.AddUsing("System", null);
 
@@ -178,7 +178,7 @@ public class MathFunctionHandler : TranslatorBase
         String paramsStr = null;
 
         TypeReference rt = null;
-        switch (mathFuncs)
+        switch (function)
         {
             // Arguments are formatted as Double before use, so the emitted text matches the double
             // parameters of the Math methods.
@@ -396,7 +396,7 @@ public class MathFunctionHandler : TranslatorBase
             case MathFunction.MinExtended:
                 rt = CommonTypes.DecimalType.Clone();
                 // MinDouble and MinExtended are the smallest positive values; MinComp is negative.
-                memberName = mathFuncs == MathFunction.MinComp ? "Double.MinValue" : "Double.Epsilon";
+                memberName = function == MathFunction.MinComp ? "Double.MinValue" : "Double.Epsilon";
                 break;
             case MathFunction.MinIntValue:
                 rt = CommonTypes.Int32Type.Clone();
