@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using System.IO;
 using System.Collections;
 using System.Runtime.InteropServices;
-using System.Threading;
 using System.ComponentModel;
 using System.Reflection;
 
