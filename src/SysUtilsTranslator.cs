@@ -492,11 +492,11 @@ public class SysUtilsTranslator : TranslatorBase
                 break;
             case SysUtilsFunctionCode.GuidToString:
                 resultType = CommonTypes.StringType;
-                code = "" + arg.GetText() + ".ToString()";
+                code = arg.GetText() + ".ToString()";
                 break;
             case SysUtilsFunctionCode.IncMonth:
                 resultType = CommonTypes.DateTimeType;
-                code = "" + arg.GetText() + ".AddMonths(" + arg.GetNext().GetText() + ")";
+                code = arg.GetText() + ".AddMonths(" + arg.GetNext().GetText() + ")";
                 break;
             case SysUtilsFunctionCode.IntToHex:
                 resultType = CommonTypes.StringType;
