@@ -78,14 +78,14 @@ public class ApplicationFunctionHandler : TranslatorBase
     /// Hands any arguments to sd.Options and lets the counting overload take them back. This is the
     /// same protocol the dialog and maths handlers use.
     /// </summary>
-    public void getCode(String member, SourceUnit sd, ExprNode Params)
+    public void getCode(String member, SourceUnit sd, ExprNode args)
     {
-        ExprNode oldParams = Params;
-        if (Params != null)
+        ExprNode first = args;
+        if (args != null)
         {
-            sd.Options.PushChain(Params);
+            sd.Options.PushChain(args);
         }
-        if (oldParams != null)
+        if (first != null)
         {
             getCode(member, sd, true);
         }
@@ -98,14 +98,14 @@ public class ApplicationFunctionHandler : TranslatorBase
     /// <summary>
     /// Builds the text and pushes it onto sd.Options. It never returns a value.
     /// </summary>
-    public void getCode(String member, SourceUnit sd, Boolean paramsCounted)
+    public void getCode(String member, SourceUnit sd, Boolean hasArgs)
     {
         int index = TextFormatHelper.FindSortedIndex(functionNames, member);
 
         String memberName = null;
         int count = 0;
         ExprNode paramToken = null;
-        if (paramsCounted)
+        if (hasArgs)
         {
             count = sd.Options.PopArgCount();
             paramToken = sd.Options.DetachFromEnd(count);

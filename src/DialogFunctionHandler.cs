@@ -53,16 +53,16 @@ public class DialogFunctionHandler : TranslatorBase
     /// Entry point for a call that arrives with its argument list still attached. Any arguments are
     /// handed to sd.Options first, so the overload below can count them and take them back.
     /// </summary>
-    public void getCode(String member, SourceUnit sd, ExprNode Params)
+    public void getCode(String member, SourceUnit sd, ExprNode args)
     {
-        // Params is copied so that the choice of overload depends on whether arguments came in,
+        // args is copied so that the choice of overload depends on whether arguments came in,
         // not on anything PushChain does to the reference.
-        ExprNode oldParams = Params;
-        if (Params != null)
+        ExprNode first = args;
+        if (args != null)
         {
-            sd.Options.PushChain(Params);
+            sd.Options.PushChain(args);
         }
-        if (oldParams != null)
+        if (first != null)
         {
             // Passing true makes the overload below pull the arguments back off sd.Options. With
             // false, it emits the bare name and takes no arguments.
@@ -76,16 +76,16 @@ public class DialogFunctionHandler : TranslatorBase
 
     /// <summary>
     /// Builds the C# text for one call and pushes it onto sd.Options. When a result type is known
-    /// it is pushed alongside the text. When paramsCounted is false, paramToken stays null and
+    /// it is pushed alongside the text. When hasArgs is false, paramToken stays null and
     /// count stays 0.
     /// </summary>
-    public void getCode(String member, SourceUnit sd, Boolean paramsCounted)
+    public void getCode(String member, SourceUnit sd, Boolean hasArgs)
     {
         int index = TextFormatHelper.FindSortedIndex(functionNames, member);
         String memberName = null;
         int count = 0;
         ExprNode paramToken = null;
-        if (paramsCounted)
+        if (hasArgs)
         {
             // Counting must happen before DetachFromEnd, because the count tells it how many to
             // take.

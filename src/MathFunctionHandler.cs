@@ -138,14 +138,14 @@ public class MathFunctionHandler : TranslatorBase
     /// Hands any arguments to sd.Options, then uses the counting overload to build and push the
     /// expression.
     /// </summary>
-    public void getCode(String member, SourceUnit sd, ExprNode Params)
+    public void getCode(String member, SourceUnit sd, ExprNode args)
     {
-        ExprNode oldParams = Params;
-        if (Params != null)
+        ExprNode first = args;
+        if (args != null)
         {
-            sd.Options.PushChain(Params);
+            sd.Options.PushChain(args);
         }
-        if (oldParams != null)
+        if (first != null)
         {
             getCode(member, sd, true);
         }
@@ -159,7 +159,7 @@ public class MathFunctionHandler : TranslatorBase
     /// Each case either wraps one Math member or writes the formula out inline. Most results are
     /// typed as DecimalType, while IsInfinite and IsNan are typed as BoolType.
     /// </summary>
-    public void getCode(String member, SourceUnit sd, Boolean paramsCounted)
+    public void getCode(String member, SourceUnit sd, Boolean hasArgs)
     {
         int index = TextFormatHelper.FindSortedIndex(functionNames, member);
         MathFunction function = (MathFunction)index;
@@ -169,7 +169,7 @@ public class MathFunctionHandler : TranslatorBase
         String memberName = member;
         int count = 0;
         ExprNode paramToken = null;
-        if (paramsCounted)
+        if (hasArgs)
         {
             count = sd.Options.PopArgCount();
             paramToken = sd.Options.DetachFromEnd(count);
