@@ -31,10 +31,7 @@ public class ClassRoutineConverter : TranslatorBase
 		// FindSortedIndex returns -1 when the name is absent, so the table must stay sorted for
 		// the lookup to find anything.
 		int index = TextFormatHelper.FindSortedIndex(funDelphi,name);
-		bool returnVal = false;
-		if ( index != -1 )
-			returnVal = true;
-		return returnVal;
+		return index != -1;
 	}
 
 	public void getCode(string name, SourceUnit unit, ExprNode argList)

@@ -54,10 +54,7 @@ public class DateRoutineConverter : TranslatorBase
 	{
 		// FindSortedIndex returns -1 when the name is absent, so funDelphi must stay sorted.
 		int index = TextFormatHelper.FindSortedIndex(funDelphi,name);
-		bool returnVal = false;
-		if ( index != -1 )
-			returnVal = true;
-		return returnVal;
+		return index != -1;
 	}
 
 	public void getCode(string name, SourceUnit unit, ExprNode argList )
