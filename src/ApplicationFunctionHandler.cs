@@ -71,21 +71,21 @@ public class ApplicationFunctionHandler : TranslatorBase
     public bool isMember(string member)
     {
         int value = TextFormatHelper.FindSortedIndex(functionNames, member);
-        return value != -1; ;
+        return value != -1;
     }
 
     /// <summary>
     /// Hands any arguments to sd.Options and lets the counting overload take them back. This is the
     /// same protocol the dialog and maths handlers use.
     /// </summary>
-    public void getCode(String member, SourceUnit sd, ExprNode Params)
+    public void getCode(String member, SourceUnit sd, ExprNode args)
     {
-        ExprNode oldParams = Params;
-        if (Params != null)
+        ExprNode first = args;
+        if (args != null)
         {
-            sd.Options.PushChain(Params);
+            sd.Options.PushChain(args);
         }
-        if (oldParams != null)
+        if (first != null)
         {
             getCode(member, sd, true);
         }
@@ -98,23 +98,23 @@ public class ApplicationFunctionHandler : TranslatorBase
     /// <summary>
     /// Builds the text and pushes it onto sd.Options. It never returns a value.
     /// </summary>
-    public void getCode(String member, SourceUnit sd, Boolean paramsCounted)
+    public void getCode(String member, SourceUnit sd, Boolean hasArgs)
     {
-        int memval = TextFormatHelper.FindSortedIndex(functionNames, member);
+        int index = TextFormatHelper.FindSortedIndex(functionNames, member);
 
         String memberName = null;
-        int pir_countIn = 0;
+        int count = 0;
         ExprNode paramToken = null;
-        if (paramsCounted)
+        if (hasArgs)
         {
-            pir_countIn = sd.Options.PopArgCount();
-            paramToken = sd.Options.DetachFromEnd(pir_countIn);
+            count = sd.Options.PopArgCount();
+            paramToken = sd.Options.DetachFromEnd(count);
         }
 
         // The cast depends on functionNames and ApplicationMember sharing one order.
-        ApplicationMember caFunc = (ApplicationMember)memval;
+        ApplicationMember function = (ApplicationMember)index;
         TypeReference rt = null;
-        switch (caFunc)
+        switch (function)
         {
             // Emitted as the bare identifier Application, with any arguments ignored. It is typed
             // as D2CS.Vcl.Forms.TApplication so that later member lookups on it resolve against

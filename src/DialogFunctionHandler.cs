@@ -46,23 +46,23 @@ public class DialogFunctionHandler : TranslatorBase
     public bool isMember(String member)
     {
         int value = TextFormatHelper.FindSortedIndex(functionNames, member);
-        return value != -1; ;
+        return value != -1;
     }
 
     /// <summary>
     /// Entry point for a call that arrives with its argument list still attached. Any arguments are
     /// handed to sd.Options first, so the overload below can count them and take them back.
     /// </summary>
-    public void getCode(String member, SourceUnit sd, ExprNode Params)
+    public void getCode(String member, SourceUnit sd, ExprNode args)
     {
-        // Params is copied so that the choice of overload depends on whether arguments came in,
-        // not on anything AddArguments does to the reference.
-        ExprNode oldParams = Params;
-        if (Params != null)
+        // args is copied so that the choice of overload depends on whether arguments came in,
+        // not on anything PushChain does to the reference.
+        ExprNode first = args;
+        if (args != null)
         {
-            sd.Options.PushChain(Params);
+            sd.Options.PushChain(args);
         }
-        if (oldParams != null)
+        if (first != null)
         {
             // Passing true makes the overload below pull the arguments back off sd.Options. With
             // false, it emits the bare name and takes no arguments.
@@ -76,27 +76,27 @@ public class DialogFunctionHandler : TranslatorBase
 
     /// <summary>
     /// Builds the C# text for one call and pushes it onto sd.Options. When a result type is known
-    /// it is pushed alongside the text. When paramsCounted is false, paramToken stays null and
-    /// pir_countIn stays 0.
+    /// it is pushed alongside the text. When hasArgs is false, paramToken stays null and
+    /// count stays 0.
     /// </summary>
-    public void getCode(String member, SourceUnit sd, Boolean paramsCounted)
+    public void getCode(String member, SourceUnit sd, Boolean hasArgs)
     {
-        int memval = TextFormatHelper.FindSortedIndex(functionNames, member);
+        int index = TextFormatHelper.FindSortedIndex(functionNames, member);
         String memberName = null;
-        int pir_countIn = 0;
+        int count = 0;
         ExprNode paramToken = null;
-        if (paramsCounted)
+        if (hasArgs)
         {
-            // Counting must happen before TakeArguments, because the count tells it how many to
+            // Counting must happen before DetachFromEnd, because the count tells it how many to
             // take.
-            pir_countIn = sd.Options.PopArgCount();
-            paramToken = sd.Options.DetachFromEnd(pir_countIn);
+            count = sd.Options.PopArgCount();
+            paramToken = sd.Options.DetachFromEnd(count);
         }
 
         TypeReference rt = null;
         // This cast relies on functionNames and DialogKind sharing one order.
-        DialogKind funcMemval = (DialogKind)memval;
-        switch (funcMemval)
+        DialogKind function = (DialogKind)index;
+        switch (function)
         {
             // All three variants map to a single-argument MessageBox.Show. Only the first argument
             // is formatted as a string and used; any further arguments are not read.
@@ -116,15 +116,15 @@ public class DialogFunctionHandler : TranslatorBase
             case DialogKind.MessageDlg:
                 {
                     rt = new TypeReference("System.Windows.Forms.DialogResult");
-                    String snText = null;
-                    String dTitleText = null;
-                    String mineText = null;
-                    String mText = null;
+                    String buttonsText = null;
+                    String titleText = null;
+                    String messageText = null;
+                    String iconText = null;
                     sd.AddUsing("System.Windows.Forms", null);
                     memberName = "MessageBox.Show(";
                     // Only argument counts of 4, 5, 6, 7 and 9 append arguments. Each count has
                     // its own fixed layout of which positions are read.
-                    switch (pir_countIn)
+                    switch (count)
                     {
                         // Layout: position 1 is the message, formatted as a string, and position 3
                         // is passed through as written. Positions 2 and 4 are stepped over, and a
@@ -133,58 +133,58 @@ public class DialogFunctionHandler : TranslatorBase
                         case 4:
                         case 5:
                             {
-                                mineText = ScriptTypeMapper.FormatValueByKind(paramToken, TypeKind.String);
+                                messageText = ScriptTypeMapper.FormatValueByKind(paramToken, TypeKind.String);
                                 paramToken = paramToken.GetNext();
                                 // The return value is discarded. The line only walks past a
                                 // position whose text is not used.
                                 paramToken.GetText();
                                 paramToken = paramToken.GetNext();
-                                snText = paramToken.GetText();
+                                buttonsText = paramToken.GetText();
                                 paramToken = paramToken.GetNext();
                                 paramToken.GetText();
                                 // No title comes from the source in this layout, so the
                                 // application's product name is used instead.
-                                dTitleText = "Application.ProductName";
-                                memberName = String.Concat(memberName, mineText, ", ", dTitleText, ", ", snText, ")");
+                                titleText = "Application.ProductName";
+                                memberName = String.Concat(memberName, messageText, ", ", titleText, ", ", buttonsText, ")");
                                 break;
                             }
                         // Same as the 4-argument layout, but it also passes position 5 through as
                         // a fourth argument. Position 6 is stepped over.
                         case 6:
                             {
-                                dTitleText = "Application.ProductName";
-                                mineText = ScriptTypeMapper.FormatValueByKind(paramToken, TypeKind.String);
+                                titleText = "Application.ProductName";
+                                messageText = ScriptTypeMapper.FormatValueByKind(paramToken, TypeKind.String);
                                 paramToken = paramToken.GetNext();
                                 paramToken.GetText();
                                 paramToken = paramToken.GetNext();
-                                snText = paramToken.GetText();
+                                buttonsText = paramToken.GetText();
                                 paramToken = paramToken.GetNext();
                                 paramToken.GetText();
                                 paramToken = paramToken.GetNext();
-                                mText = paramToken.GetText();
+                                iconText = paramToken.GetText();
                                 paramToken = paramToken.GetNext();
                                 paramToken.GetText();
-                                memberName = String.Concat(memberName, mineText, ", ", dTitleText, ", ", snText, ", ", mText, ")");
+                                memberName = String.Concat(memberName, messageText, ", ", titleText, ", ", buttonsText, ", ", iconText, ")");
                                 break;
                             }
                         // Here position 1 supplies the title and position 2 the message, both
                         // formatted as strings. Positions 4 and 6 are passed through as written.
                         case 7:
                             {
-                                dTitleText = ScriptTypeMapper.FormatValueByKind(paramToken, TypeKind.String);
+                                titleText = ScriptTypeMapper.FormatValueByKind(paramToken, TypeKind.String);
                                 paramToken = paramToken.GetNext();
-                                mineText = ScriptTypeMapper.FormatValueByKind(paramToken, TypeKind.String);
-                                paramToken = paramToken.GetNext();
-                                paramToken.GetText();
-                                paramToken = paramToken.GetNext();
-                                snText = paramToken.GetText();
+                                messageText = ScriptTypeMapper.FormatValueByKind(paramToken, TypeKind.String);
                                 paramToken = paramToken.GetNext();
                                 paramToken.GetText();
                                 paramToken = paramToken.GetNext();
-                                mText = paramToken.GetText();
+                                buttonsText = paramToken.GetText();
                                 paramToken = paramToken.GetNext();
                                 paramToken.GetText();
-                                memberName = String.Concat(memberName, mineText, ", ", dTitleText, ", ", snText, ", ", mText, ")");
+                                paramToken = paramToken.GetNext();
+                                iconText = paramToken.GetText();
+                                paramToken = paramToken.GetNext();
+                                paramToken.GetText();
+                                memberName = String.Concat(memberName, messageText, ", ", titleText, ", ", buttonsText, ", ", iconText, ")");
                                 break;
                             }
                         // Positions 4, 5 and 6 are joined with "|". For example, a, b and c become
@@ -192,26 +192,26 @@ public class DialogFunctionHandler : TranslatorBase
                         // the fourth MessageBox argument. Positions 3, 7 and 9 are skipped.
                         case 9:
                             {
-                                dTitleText = ScriptTypeMapper.FormatValueByKind(paramToken, TypeKind.String);
+                                titleText = ScriptTypeMapper.FormatValueByKind(paramToken, TypeKind.String);
                                 paramToken = paramToken.GetNext();
-                                mineText = ScriptTypeMapper.FormatValueByKind(paramToken, TypeKind.String);
+                                messageText = ScriptTypeMapper.FormatValueByKind(paramToken, TypeKind.String);
                                 paramToken = paramToken.GetNext();
                                 paramToken.GetText();
                                 paramToken = paramToken.GetNext();
-                                snText = paramToken.GetText();
+                                buttonsText = paramToken.GetText();
                                 paramToken = paramToken.GetNext();
                                 // The separator goes before each later token, so the joined text
                                 // never starts or ends with "|".
-                                snText += "|" + paramToken.GetText();
+                                buttonsText += "|" + paramToken.GetText();
                                 paramToken = paramToken.GetNext();
-                                snText += "|" + paramToken.GetText();
-                                paramToken = paramToken.GetNext();
-                                paramToken.GetText();
-                                paramToken = paramToken.GetNext();
-                                mText = paramToken.GetText();
+                                buttonsText += "|" + paramToken.GetText();
                                 paramToken = paramToken.GetNext();
                                 paramToken.GetText();
-                                memberName = String.Concat(memberName, mineText, ", ", dTitleText, ", ", snText, ", ", mText, ")");
+                                paramToken = paramToken.GetNext();
+                                iconText = paramToken.GetText();
+                                paramToken = paramToken.GetNext();
+                                paramToken.GetText();
+                                memberName = String.Concat(memberName, messageText, ", ", titleText, ", ", buttonsText, ", ", iconText, ")");
                                 break;
                             }
                     }
@@ -220,41 +220,41 @@ public class DialogFunctionHandler : TranslatorBase
             case DialogKind.MessageDlgPos:
                 {
                     rt = new TypeReference("System.Windows.Forms.DialogResult");
-                    String DefaultButton = null;
-                    String holderTitle = null;
-                    String DCaption = null;
-                    String InstructionString = null;
+                    String buttonsText = null;
+                    String titleText = null;
+                    String messageText = null;
+                    String iconText = null;
                     sd.AddUsing("System.Windows.Forms", null);
                     memberName = "MessageBox.Show(";
                     // Only 6, 7 and 8 arguments are handled. The layouts mirror MessageDlg: the
                     // message comes first and the passed-through value comes third. With 7, the
                     // default button, like the position, is not read.
-                    switch (pir_countIn)
+                    switch (count)
                     {
                         case 6:
                         case 7:
                             {
-                                DCaption = ScriptTypeMapper.FormatValueByKind(paramToken, TypeKind.String);
+                                messageText = ScriptTypeMapper.FormatValueByKind(paramToken, TypeKind.String);
                                 paramToken = paramToken.GetNext();
                                 paramToken.GetText();
                                 paramToken = paramToken.GetNext();
-                                DefaultButton = paramToken.GetText();
+                                buttonsText = paramToken.GetText();
                                 paramToken = paramToken.GetNext();
                                 paramToken.GetText();
                                 // The product name stands in for a title the source does not
                                 // supply.
-                                holderTitle = "Application.ProductName";
-                                memberName = String.Concat(memberName, DCaption, ", ", holderTitle, ", ", DefaultButton, ")");
+                                titleText = "Application.ProductName";
+                                memberName = String.Concat(memberName, messageText, ", ", titleText, ", ", buttonsText, ")");
                                 break;
                             }
                         case 8:
                             {
-                                holderTitle = "Application.ProductName";
-                                DCaption = ScriptTypeMapper.FormatValueByKind(paramToken, TypeKind.String);
+                                titleText = "Application.ProductName";
+                                messageText = ScriptTypeMapper.FormatValueByKind(paramToken, TypeKind.String);
                                 paramToken = paramToken.GetNext();
                                 paramToken.GetText();
                                 paramToken = paramToken.GetNext();
-                                DefaultButton = paramToken.GetText();
+                                buttonsText = paramToken.GetText();
                                 paramToken = paramToken.GetNext();
                                 paramToken.GetText();
                                 paramToken = paramToken.GetNext();
@@ -264,8 +264,8 @@ public class DialogFunctionHandler : TranslatorBase
                                 paramToken = paramToken.GetNext();
                                 // With 8 arguments, position 7 is passed through as the fourth
                                 // MessageBox argument. Positions 5 and 6 are only stepped over.
-                                InstructionString = paramToken.GetText();
-                                memberName = String.Concat(memberName, DCaption, ", ", holderTitle, ", ", DefaultButton, ", ", InstructionString, ")");
+                                iconText = paramToken.GetText();
+                                memberName = String.Concat(memberName, messageText, ", ", titleText, ", ", buttonsText, ", ", iconText, ")");
                                 break;
                             }
                     }
@@ -274,22 +274,22 @@ public class DialogFunctionHandler : TranslatorBase
             case DialogKind.MessageDlgPosHelp:
                 {
                     rt = new TypeReference("System.Windows.Forms.DialogResult");
-                    String forDefaultText = null;
-                    String forHolderTitle = null;
-                    String forDCaption = null;
+                    String buttonsText = null;
+                    String titleText = null;
+                    String messageText = null;
                     sd.AddUsing("System.Windows.Forms", null);
                     memberName = "MessageBox.Show(";
                     // Unlike MessageDlg, this case reads positions 1 to 4 without checking the
                     // argument count. It assumes at least four arguments are present.
-                    forDCaption = ScriptTypeMapper.FormatValueByKind(paramToken, TypeKind.String);
+                    messageText = ScriptTypeMapper.FormatValueByKind(paramToken, TypeKind.String);
                     paramToken = paramToken.GetNext();
                     paramToken.GetText();
                     paramToken = paramToken.GetNext();
-                    forDefaultText = paramToken.GetText();
+                    buttonsText = paramToken.GetText();
                     paramToken = paramToken.GetNext();
                     paramToken.GetText();
-                    forHolderTitle = "Application.ProductName";
-                    memberName = String.Concat(memberName, forDCaption, ", ", forHolderTitle, ", ", forDefaultText, ")");
+                    titleText = "Application.ProductName";
+                    memberName = String.Concat(memberName, messageText, ", ", titleText, ", ", buttonsText, ")");
                     break;
                 }
             // Unhandled names are kept as written, with their arguments joined by ", ". A comment

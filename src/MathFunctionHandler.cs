@@ -131,21 +131,21 @@ public class MathFunctionHandler : TranslatorBase
     public bool isMember(string member)
     {
         int value = TextFormatHelper.FindSortedIndex(functionNames, member);
-        return value != -1; ;
+        return value != -1;
     }
 
     /// <summary>
     /// Hands any arguments to sd.Options, then uses the counting overload to build and push the
     /// expression.
     /// </summary>
-    public void getCode(String member, SourceUnit sd, ExprNode Params)
+    public void getCode(String member, SourceUnit sd, ExprNode args)
     {
-        ExprNode oldParams = Params;
-        if (Params != null)
+        ExprNode first = args;
+        if (args != null)
         {
-            sd.Options.PushChain(Params);
+            sd.Options.PushChain(args);
         }
-        if (oldParams != null)
+        if (first != null)
         {
             getCode(member, sd, true);
         }
@@ -159,26 +159,26 @@ public class MathFunctionHandler : TranslatorBase
     /// Each case either wraps one Math member or writes the formula out inline. Most results are
     /// typed as DecimalType, while IsInfinite and IsNan are typed as BoolType.
     /// </summary>
-    public void getCode(String member, SourceUnit sd, Boolean paramsCounted)
+    public void getCode(String member, SourceUnit sd, Boolean hasArgs)
     {
-        int memval = TextFormatHelper.FindSortedIndex(functionNames, member);
-        MathFunction mathFuncs = (MathFunction)memval;
+        int index = TextFormatHelper.FindSortedIndex(functionNames, member);
+        MathFunction function = (MathFunction)index;
         // Added before the switch, so even unsupported calls import System.
         sd.AddUsing("System", null);
 
         String memberName = member;
-        int pir_countIn = 0;
+        int count = 0;
         ExprNode paramToken = null;
-        if (paramsCounted)
+        if (hasArgs)
         {
-            pir_countIn = sd.Options.PopArgCount();
-            paramToken = sd.Options.DetachFromEnd(pir_countIn);
+            count = sd.Options.PopArgCount();
+            paramToken = sd.Options.DetachFromEnd(count);
         }
 
         String paramsStr = null;
 
         TypeReference rt = null;
-        switch (mathFuncs)
+        switch (function)
         {
             // Arguments are formatted as Double before use, so the emitted text matches the double
             // parameters of the Math methods.
@@ -396,7 +396,7 @@ public class MathFunctionHandler : TranslatorBase
             case MathFunction.MinExtended:
                 rt = CommonTypes.DecimalType.Clone();
                 // MinDouble and MinExtended are the smallest positive values; MinComp is negative.
-                memberName = mathFuncs == MathFunction.MinComp ? "Double.MinValue" : "Double.Epsilon";
+                memberName = function == MathFunction.MinComp ? "Double.MinValue" : "Double.Epsilon";
                 break;
             case MathFunction.MinIntValue:
                 rt = CommonTypes.Int32Type.Clone();
