@@ -42,7 +42,7 @@ internal class ResourceConverter
 
 	private static short ICONRESDIR_biBitCount(IntPtr p) 
 	{
-		if(IsPNG(p))
+		if(IsInfoHeader(p))
 		{
 			return ((BitmapInfoHeader)Marshal.PtrToStructure(p, typeof(BitmapInfoHeader))).BitCount;
 		}
@@ -96,7 +96,7 @@ internal class ResourceConverter
 	private static int ICONRESDIR_biClrUsed(IntPtr p) 
 	{
 		short bci;
-		if (IsPNG(p)) 
+		if (IsInfoHeader(p)) 
 		{
 			BitmapInfoHeader bih = (BitmapInfoHeader)Marshal.PtrToStructure(p,typeof(BitmapInfoHeader));
 			if (bih.ColorsUsed != 0) 
@@ -147,7 +147,7 @@ internal class ResourceConverter
 	/// True when the header's Size field equals the 40-byte BitmapInfoHeader layout (3 ints, 2
 	/// shorts, 6 ints). Any other size is read as a BitmapCoreHeader by the helpers below.
 	/// </summary>
-	private static bool IsPNG(IntPtr p) 
+	private static bool IsInfoHeader(IntPtr p) 
 	{
 		BitmapInfoHeader bih=(BitmapInfoHeader)Marshal.PtrToStructure(p,typeof(BitmapInfoHeader));
 		return (bih.Size == Marshal.SizeOf(bih));
@@ -183,7 +183,7 @@ internal class ResourceConverter
 			}
 		}
 
-		if (!IsPNG(p)) 
+		if (!IsInfoHeader(p)) 
 		{
 			result = 3;
 		} 
