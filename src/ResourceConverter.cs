@@ -22,7 +22,7 @@ internal class ResourceConverter
 	private ResourceFlags m_LanguageFilter;
 
 	[DllImport("kernel32.dll")] public static extern int EnumResourceTypes(IntPtr hMod,EnumResourceTypesProc cb,IntPtr lparam);
-	[DllImport("kernel32.dll")] public static extern int EnumResourceNames(IntPtr handle,IntPtr arg1 ,EnumResourceNamesProc arg2, IntPtr arg3);
+	[DllImport("kernel32.dll")] public static extern int EnumResourceNames(IntPtr hMod,IntPtr lpszType,EnumResourceNamesProc cb,IntPtr lparam);
 	[DllImport("kernel32.dll")] public static extern int EnumResourceLanguages(IntPtr hMod,IntPtr lpszType,IntPtr lpszName,EnumResourceLanguagesProc cb,IntPtr lparam);
 	[DllImport("kernel32.dll")] public static extern IntPtr FindResourceEx(IntPtr hMod, IntPtr lpszType, IntPtr lpszName, short wLanguage);
 	[DllImport("kernel32.dll")] public static extern IntPtr FindResource(IntPtr hMod,IntPtr lpszType, IntPtr lpszName);
@@ -31,9 +31,9 @@ internal class ResourceConverter
 	[DllImport("kernel32.dll")] public static extern int SizeofResource(IntPtr hMod,IntPtr hResInfo);
 
 	[DllImport("kernel32.dll")] public static extern int GetLastError();
-	[DllImport("kernel32.dll")] private static extern IntPtr LoadTypeLib(string bla);
+	[DllImport("kernel32.dll")] private static extern IntPtr LoadTypeLib(string fileName);
 
-	[DllImport("kernel32.dll")] public static extern IntPtr LoadLibrary(string bla);
+	[DllImport("kernel32.dll")] public static extern IntPtr LoadLibrary(string fileName);
 	[DllImport("kernel32.dll")] public static extern IntPtr FreeLibrary(IntPtr module);
 
 	[DllImport("kernel32.dll")] public static extern IntPtr BeginUpdateResource(string arg, [MarshalAs(UnmanagedType.Bool)]bool delete);
@@ -65,28 +65,28 @@ internal class ResourceConverter
 	/// <summary>
 	/// Palette size implied by a bit depth. 16 and 32 bpp, and any other value, give 0.
 	/// </summary>
-	private static int COLORS_FOR_BPP(int bci_) 
+	private static int COLORS_FOR_BPP(int bitCount) 
 	{
-		int wbci;
-		switch (bci_) 
+		int colors;
+		switch (bitCount) 
 		{
 			case 1:
-				wbci = 2;
+				colors = 2;
 				break;
 			case 4:
-				wbci = 16;
+				colors = 16;
 				break;
 			case 8:
-				wbci = 256;
+				colors = 256;
 				break;
 			case 24:
-				wbci = 16 * 1024 * 1024;
+				colors = 16 * 1024 * 1024;
 				break;
 			default:
-				wbci = 0;
+				colors = 0;
 				break;
 		}
-		return wbci;
+		return colors;
 	}
 	 
 	/// <summary>
@@ -169,10 +169,10 @@ internal class ResourceConverter
 		BitmapInfoHeader pbi= (BitmapInfoHeader)Marshal.PtrToStructure(p,typeof(BitmapInfoHeader));
 		// Only the low 16 bits are kept. A 24 bpp image with ColorsUsed 0 maps to 16M colors, and
 		// 0xffff masks that to 0, so no table is counted.
-		short h_ = (short)(ICONRESDIR_biClrUsed(p) & 0xffff);
-		if (h_ == 0) {
-			short bpp_ = ICONRESDIR_biBitCount(p);
-			if (bpp_ == 16 || bpp_ == 32) 
+		short colorCount = (short)(ICONRESDIR_biClrUsed(p) & 0xffff);
+		if (colorCount == 0) {
+			short bitCount = ICONRESDIR_biBitCount(p);
+			if (bitCount == 16 || bitCount == 32) 
 			{
 				// With BI_BITFIELDS, 16 and 32 bpp images carry three 4-byte color masks (12
 				// bytes) in place of a palette.
@@ -191,7 +191,7 @@ internal class ResourceConverter
 		{
 			result = 4;
 		}
-		return h_ * result;
+		return colorCount * result;
 	}
 
 	private int EnumResTypeProc(IntPtr hMod, IntPtr lpszType, IntPtr lParam)
@@ -255,19 +255,19 @@ internal class ResourceConverter
 	/// </summary>
 	private static void ResourceDump(string filename,SourceUnit file) 
 	{
-		ResourceConverter list = new ResourceConverter(file);
+		ResourceConverter converter = new ResourceConverter(file);
 		DictionaryEntry de;
-		LibraryHandle library = new LibraryHandle(filename, ref list.ModuleHandle);
+		LibraryHandle library = new LibraryHandle(filename, ref converter.ModuleHandle);
 
 		try 
 		{
-			ResourceConverter.EnumResourceTypes(library.handle,new EnumResourceTypesProc(list.EnumResTypeProc),IntPtr.Zero);
+			ResourceConverter.EnumResourceTypes(library.handle,new EnumResourceTypesProc(converter.EnumResTypeProc),IntPtr.Zero);
 
-			IDictionaryEnumerator myEnum = list.EntriesByType.GetEnumerator();
+			IDictionaryEnumerator myEnum = converter.EntriesByType.GetEnumerator();
 			while (myEnum.MoveNext())
 			{
 				de = (DictionaryEntry)myEnum.Current;
-				list.OutToFile((short)de.Key,(ArrayList)de.Value);
+				converter.OutToFile((short)de.Key,(ArrayList)de.Value);
 			}
 		} 
 		finally 
@@ -292,17 +292,17 @@ internal class ResourceConverter
 	/// Named types and names are passed as freshly allocated strings. Only those copies are freed
 	/// afterwards; integer ids pass through unchanged and are never freed.
 	/// </summary>
-	private IntPtr locateRes(ResourceEntry ock,ref int size)
+	private IntPtr locateRes(ResourceEntry entry,ref int size)
 	{
-		IntPtr str1 = ock.Type;
-		IntPtr str2 = ock.Name;
+		IntPtr str1 = entry.Type;
+		IntPtr str2 = entry.Name;
 		try
 		{
-			if (ock.TypeName != null)
-				str1 = Marshal.StringToHGlobalAnsi(ock.TypeName);
+			if (entry.TypeName != null)
+				str1 = Marshal.StringToHGlobalAnsi(entry.TypeName);
 
-			if (ock.NameText != null)
-				str2 = Marshal.StringToHGlobalAnsi(ock.NameText);
+			if (entry.NameText != null)
+				str2 = Marshal.StringToHGlobalAnsi(entry.NameText);
 			IntPtr handle = ResourceConverter.FindResourceEx(ModuleHandle,str1,str2,LanguageId);
 			IntPtr data = ResourceConverter.LoadResource(ModuleHandle,handle);
 			size = ResourceConverter.SizeofResource(ModuleHandle,handle);
@@ -311,8 +311,8 @@ internal class ResourceConverter
 		} 
 		finally 
 		{ 
-			if (str1 != ock.Type) Marshal.FreeHGlobal(str1);
-			if (str2 != ock.Name) Marshal.FreeHGlobal(str2);
+			if (str1 != entry.Type) Marshal.FreeHGlobal(str1);
+			if (str2 != entry.Name) Marshal.FreeHGlobal(str2);
 		}
 	}
 
@@ -412,7 +412,7 @@ internal class ResourceConverter
 		MemoryStream ms;
 		BinaryWriter s;
 		short nIDs;
-		long pos1, blongval, ixlongval;
+		long pos1, imageOffset, imageEnd;
 		GroupIconEntry entry;
 		IconDirectoryEntryLayout dirEntry = default(IconDirectoryEntryLayout);
 
@@ -439,7 +439,7 @@ internal class ResourceConverter
 			imageSize = 0;
 			entry = (GroupIconEntry)Marshal.PtrToStructure(src,typeof(GroupIconEntry));
 			src += Marshal.SizeOf(entry);
-			blongval = ms.Position;
+			imageOffset = ms.Position;
 			p = locateRes(new IntPtr(1),new IntPtr(entry.Id),ref imageSize);
 			// Each cursor image starts with a 4-byte hotspot, which is dropped so the data begins
 			// at the bitmap header.
@@ -448,7 +448,7 @@ internal class ResourceConverter
 			b = new byte[imageSize];
 			Marshal.Copy(p,b,0,imageSize);
 			s.Write(b);
-			ixlongval = ms.Position;
+			imageEnd = ms.Position;
 			s.Seek((int)(pos1+i*Marshal.SizeOf(dirEntry)),SeekOrigin.Begin);
 			s.Write((byte)ICONRESDIR_biWidth(p));
 			// The bitmap header height covers both the color and mask bitmaps, so it is halved for
@@ -459,10 +459,10 @@ internal class ResourceConverter
 			s.Write((short)0);
 			s.Write((short)0);
 			s.Write(imageSize);
-			s.Write((int)blongval);
+			s.Write((int)imageOffset);
 			// Seek back to the end of the image data so the next image is appended rather than
 			// overwriting the directory.
-			s.Seek((int)ixlongval,SeekOrigin.Begin);
+			s.Seek((int)imageEnd,SeekOrigin.Begin);
 		}
 		s.Seek(0,SeekOrigin.Begin);
 		image = new Icon(ms);
@@ -933,7 +933,7 @@ internal class ResourceConverter
 	public static void ConvertResFile(string sourceFilename, SourceUnit file) 
 	{
 		string targetFilename;
-		TempDllFile mytemp = default(TempDllFile);
+		TempDllFile tempDll = default(TempDllFile);
 
 		if (m_linkbinary == null) 
 		{
@@ -942,14 +942,14 @@ internal class ResourceConverter
 		}
 		
 		targetFilename = GetTempPath();
-		mytemp = CreateTempDllFile(sourceFilename,targetFilename);
+		tempDll = CreateTempDllFile(sourceFilename,targetFilename);
 		try 
 		{
 			ResourceDump(targetFilename,file);
 		} 
 		finally 
 		{
-			mytemp.Delete();
+			tempDll.Delete();
 		}
 	}
 
