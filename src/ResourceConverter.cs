@@ -647,18 +647,18 @@ internal class ResourceConverter
 		string result=null;
 		try 
 		{
-			result = New2002_2003(ref binpath);
+			result = FindLinkVs71(ref binpath);
 			if (result != null) 
 			{
 				return result;
 			}
 			
-			result = Version1999_2002(ref binpath);
+			result = FindLinkVs70(ref binpath);
 			if (result != null) 
 			{
 				return result;
 			}
-			result = Version1998_1999(ref binpath);
+			result = FindLinkVs60(ref binpath);
 			if (result != null) 
 			{
 				return result;
@@ -673,7 +673,7 @@ internal class ResourceConverter
 	/// Accepts the install only when both link.exe and cvtres.exe are present in the VC bin folder,
 	/// since the linker needs cvtres to take a .res input.
 	/// </summary>
-	private static string Version1999_2002(ref string binpath)
+	private static string FindLinkVs70(ref string binpath)
 	{
 		string ret  = null;
 		Microsoft.Win32.RegistryKey reg =  null;
@@ -736,7 +736,7 @@ internal class ResourceConverter
 		
 	}
 
-	private static string Version1998_1999(ref string binpath) 
+	private static string FindLinkVs60(ref string binpath) 
 	{		
 		string ret = null;
 		Microsoft.Win32.RegistryKey reg =  null;
@@ -784,7 +784,7 @@ internal class ResourceConverter
 	/// If the VC bin folder is missing, the Vc7\bin folder under the VS ProductDir is tried
 	/// instead. An empty result means no usable install.
 	/// </summary>
-	private static string New2002_2003(ref string binpath) 
+	private static string FindLinkVs71(ref string binpath) 
 	{
 		string ret=null;
 		Microsoft.Win32.RegistryKey reg = null;
