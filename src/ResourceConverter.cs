@@ -440,7 +440,7 @@ internal class ResourceConverter
 			entry = (GroupIconEntry)Marshal.PtrToStructure(src,typeof(GroupIconEntry));
 			src += Marshal.SizeOf(entry);
 			imageOffset = ms.Position;
-			p = locateRes(new IntPtr(1),new IntPtr(entry.Id),ref imageSize);
+			p = locateRes(new IntPtr((int)RT.CURSOR),new IntPtr(entry.Id),ref imageSize);
 			// Each cursor image starts with a 4-byte hotspot, which is dropped so the data begins
 			// at the bitmap header.
 			p += 4;
@@ -511,7 +511,7 @@ internal class ResourceConverter
 			grpEntry = (IconGroupEntry)Marshal.PtrToStructure(src,typeof(IconGroupEntry));
 			src += Marshal.SizeOf(grpEntry);
 			pos2 = bw.BaseStream.Position;
-			dst = locateRes(new IntPtr(3), new IntPtr(grpEntry.Id), ref imageSize);
+			dst = locateRes(new IntPtr((int)RT.ICON), new IntPtr(grpEntry.Id), ref imageSize);
 			if (dst != IntPtr.Zero) 
 			{
 				im=(IconDirectoryEntry)Marshal.PtrToStructure(dst,typeof(IconDirectoryEntry));
