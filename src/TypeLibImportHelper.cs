@@ -78,9 +78,9 @@ public class TypeLibImportHelper
     /// with no message written. The static fields are reset on each call so that GUIDs from an
     /// earlier run do not carry over.
     /// </summary>
-    public static int ConvertTypeLib(ConversionOptions _options)
+    public static int ConvertTypeLib(ConversionOptions options)
     {
-        Options = _options;
+        Options = options;
         ConvertingGuids = new Hashtable();
         ResolvedGuids = new Hashtable();
         Converter = new TypeLibConverter();
@@ -296,9 +296,9 @@ public class TypeLibImportHelper
     public static Boolean IsPrimaryInteropAssembly(Assembly asm)
     {
         // Passing false means only attributes declared directly on the assembly are counted.
-        Object[] temp_arr = asm.GetCustomAttributes(typeof(PrimaryInteropAssemblyAttribute), false);
-        if (temp_arr == null) return false;
-        if (temp_arr.Length > 0) return true;
+        Object[] attributes = asm.GetCustomAttributes(typeof(PrimaryInteropAssemblyAttribute), false);
+        if (attributes == null) return false;
+        if (attributes.Length > 0) return true;
         else return false;
     }
 

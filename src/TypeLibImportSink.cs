@@ -109,10 +109,10 @@ internal class TypeLibImportSink : ITypeLibImporterNotifySink
 			try
 			{   // Verify version & guid
 				((UCOMITypeLib)typeLib).GetLibAttr(out pAttr);
-				TYPELIBATTR PP = (TYPELIBATTR)Marshal.PtrToStructure(pAttr, typeof(TYPELIBATTR));
-				major = PP.wMajorVerNum;
-				minor = PP.wMinorVerNum;
-				guid = PP.guid;
+				TYPELIBATTR attributes = (TYPELIBATTR)Marshal.PtrToStructure(pAttr, typeof(TYPELIBATTR));
+				major = attributes.wMajorVerNum;
+				minor = attributes.wMinorVerNum;
+				guid = attributes.guid;
 			}
 			finally
 			{
@@ -122,11 +122,11 @@ internal class TypeLibImportSink : ITypeLibImporterNotifySink
 				}
 			}
 
-			Version objects = assembly.GetName().Version;
+			Version version = assembly.GetName().Version;
 
 			// The file is accepted only if its type library guid and major and minor version match
 			// the referenced library.
-			if ((Marshal.GetTypeLibGuidForAssembly(assembly) == guid) && (objects.Major == major) && (objects.Minor == minor))
+			if ((Marshal.GetTypeLibGuidForAssembly(assembly) == guid) && (version.Major == major) && (version.Minor == minor))
 			{
 				TypeLibImportHelper.ResolvedGuids[Marshal.GetTypeLibGuid((UCOMITypeLib)typeLib)] = assembly;
 				return assembly;
