@@ -65,9 +65,9 @@ public class FormConverter {
         // convert binary file to ASCII file
         if (judgeFile(sourcePath) == 1) {
             try {
-                DfmToTextConverter vb2ascii = new DfmToTextConverter(fileName);
-                vb2ascii.ConvertFile();
-                sourcePath = vb2ascii.outputPath;
+                DfmToTextConverter textConverter = new DfmToTextConverter(fileName);
+                textConverter.ConvertFile();
+                sourcePath = textConverter.outputPath;
                 isConvertedFile = true;
             } catch (Exception ioe) {
                 parser.ReportError("Unable to convert " + fileName + " : " + ioe.Message);
@@ -98,9 +98,9 @@ public class FormConverter {
     private int judgeFile(string fileName) {
         int fileType;
         FileInfo oldFile = new FileInfo(fileName);
-        BinaryReader err = new BinaryReader(oldFile.OpenRead(), Encoding.Default);
-        fileType = err.ReadInt32();
-        err.Close();
+        BinaryReader reader = new BinaryReader(oldFile.OpenRead(), Encoding.Default);
+        fileType = reader.ReadInt32();
+        reader.Close();
         // 二进制文件头第一个字节为 255，或者文件头为 TPF0
         if (((byte)fileType == 255) || (fileType == 0x30465054)) {
             return 1;
@@ -121,20 +121,20 @@ public class FormConverter {
     /// <returns></returns>
     private string readFile(StringBuilder fileStrBuild) {
         FileInfo fileInfo = new FileInfo(sourcePath);
-        StreamReader thisLine = new StreamReader(fileInfo.OpenRead(), Encoding.Default);
-        string oldFile = null;
+        StreamReader reader = new StreamReader(fileInfo.OpenRead(), Encoding.Default);
+        string line = null;
         lineNumber = 0;
         while (true) {
-            oldFile = thisLine.ReadLine();
+            line = reader.ReadLine();
             // lineNumber is incremented before the null check, so it ends one higher than the
             // number of lines read.
             lineNumber++;
-            if (oldFile == null) {
+            if (line == null) {
                 break;
             }
-            fileStrBuild.Append(oldFile).Append("\n");
+            fileStrBuild.Append(line).Append("\n");
         }
-        thisLine.Close();
+        reader.Close();
 
         // 如果当前文件是通过转换二进制文件获得的，
         // 则删掉转换得到的临时文件
@@ -262,7 +262,7 @@ public class FormConverter {
                     // a "+" line joins the following line onto the previous entry.
                     if (text.Trim().Equals("(")) {
                         // 括号括起来的文本
-                        StringList temp_var = new StringList();
+                        StringList stringList = new StringList();
                         string line = scanner.ReadConcatenatedString();
                         bool isTabStrings = false;
                         bool concatNext = false;
@@ -283,21 +283,21 @@ public class FormConverter {
                                 if (line.Equals("+")) {
                                     concatNext = true;
                                 } else if (concatNext) {
-                                    temp_var.JoinLastValue(line);
+                                    stringList.JoinLastValue(line);
                                     concatNext = false;
                                 } else {
-                                    temp_var.AddValue(line);
+                                    stringList.AddValue(line);
                                 }
                             }
                             line = scanner.ReadQualifiedName();
                         }
                         if (!isTabStrings) {
-                            AddPropertyToCurrent(thisString, temp_var);
+                            AddPropertyToCurrent(thisString, stringList);
                         }
                     } else if (text.Trim().Equals("<")) {
-                        PropertyCollector temp_var2 = new PropertyCollector(thisString, currentControl);
-                        AddPropertyToCurrent(thisString, temp_var2);
-                        BeginComplexProperty(temp_var2);
+                        PropertyCollector collector = new PropertyCollector(thisString, currentControl);
+                        AddPropertyToCurrent(thisString, collector);
+                        BeginComplexProperty(collector);
                     } else if (text.StartsWith("\"")) {
                         AddPropertyToCurrent(thisString, text);
                     } else if (text.Trim().Equals("{")) {
@@ -547,24 +547,24 @@ public class FormConverter {
             procedureInit.Append("new System.Drawing.Point(").Append(formLeft).Append(", ").Append(formTop).Append(")").Append(";\r\n");
             procedureInit.Append(prefix).Append("this.ClientSize  = ");
             procedureInit.Append("new System.Drawing.Size(").Append(formWidth).Append(", ").Append(formHeight).Append(")").Append(";\r\n");
-            ReflectedClass Csharp_objectSpec = TypeInfoRegistry.ResolveTypeInfo("System.Drawing.Size");
+            ReflectedClass sizeClass = TypeInfoRegistry.ResolveTypeInfo("System.Drawing.Size");
             // 添加所引用命名空间的程序集
-            sourceUnit.AddUsing("System.Drawing", Csharp_objectSpec.ClrType.Assembly);
+            sourceUnit.AddUsing("System.Drawing", sizeClass.ClrType.Assembly);
         }
         if (this.fontInfo != null) {
             procedureInit.Append(prefix).Append("this.Font  = ");
             procedureInit.Append(fontInfo.ToFontCode()).Append(";\r\n");
         }
         PropertyInfo property = null;
-        TypeKind javaClassName;
-        string oldFile = null;
-        string thisLine = null;
+        TypeKind valueKind;
+        string value = null;
+        string lowerValue = null;
         EventInfo eventInfo;
         if (properties != null && properties.Count > 0) {
             foreach (string key in properties.Keys) {
                 property = classRef.FindProperty(key);
                 if (property != null && property.CanWrite) {
-                    javaClassName = new TypeReference(property.PropertyType.FullName).TypeCode;
+                    valueKind = new TypeReference(property.PropertyType.FullName).TypeCode;
                     // Color, Cursor, FormBorderStyle and other enums have their own value mapping
                     // and skip the generic literal formatting below.
                     if (property.PropertyType.FullName.Equals("System.Drawing.Color")) {
@@ -597,16 +597,16 @@ public class FormConverter {
                         procedureInit.Append(";\r\n");
                         continue;
                     }
-                    oldFile = properties[key].ToString();
-                    thisLine = oldFile.ToLower();
+                    value = properties[key].ToString();
+                    lowerValue = value.ToLower();
                     procedureInit.Append(prefix).Append("this." + property.Name + " = ");
-                    if (javaClassName == TypeKind.String) {
+                    if (valueKind == TypeKind.String) {
                         // 如果是需要引号包围的字符串
-                        if (!thisLine.StartsWith("\"")) {
-                            oldFile = "\"" + oldFile + "\"";
+                        if (!lowerValue.StartsWith("\"")) {
+                            value = "\"" + value + "\"";
                         }
                     }
-                    procedureInit.Append(TextFormatHelper.FormatLiteralForKind(oldFile, javaClassName));
+                    procedureInit.Append(TextFormatHelper.FormatLiteralForKind(value, valueKind));
                     procedureInit.Append(";\r\n");
                     continue;
                 }
@@ -907,32 +907,32 @@ public class MenuItemConverter : ControlWrapper {
             tmpStr.Append(font.ToFontCode()).Append(";\r\n");
         }
         if (properties2 != null && properties2.Count > 0) {
-            TypeKind javaClassName;
-            EventInfo thisLine;
-            foreach (string oldFile in properties2.Keys) {
-                property = objSpec.FindProperty(oldFile);
+            TypeKind valueKind;
+            EventInfo eventInfo;
+            foreach (string key in properties2.Keys) {
+                property = objSpec.FindProperty(key);
                 if (property != null && property.CanWrite) {
                     tmpStr.Append(prefix).Append("this." + node.name + "." + property.Name + " = ");
-                    javaClassName = new TypeReference(property.PropertyType.FullName).TypeCode;
+                    valueKind = new TypeReference(property.PropertyType.FullName).TypeCode;
                     if (property.PropertyType.FullName.Equals("System.Drawing.Color")) {
-                        tmpStr.Append(ColorNameMapper.ToNetColorName(properties2[oldFile].ToString()));
+                        tmpStr.Append(ColorNameMapper.ToNetColorName(properties2[key].ToString()));
                     } else if (property.PropertyType.IsEnum) {
                         // Menu shortcuts get a dedicated mapping instead of enum name lookup.
                         if (property.PropertyType.FullName.Equals("System.Windows.Forms.Shortcut")) {
-                            tmpStr.Append(TextFormatHelper.ToShortcutKeyName(properties2[oldFile].ToString()));
+                            tmpStr.Append(TextFormatHelper.ToShortcutKeyName(properties2[key].ToString()));
                         } else {
-                            tmpStr.Append(TextFormatHelper.ResolveEnumValueName(properties2[oldFile].ToString(), property.PropertyType));
+                            tmpStr.Append(TextFormatHelper.ResolveEnumValueName(properties2[key].ToString(), property.PropertyType));
                         }
                     } else {
-                        tmpStr.Append(TextFormatHelper.FormatLiteralForKind(properties2[oldFile].ToString(), javaClassName));
+                        tmpStr.Append(TextFormatHelper.FormatLiteralForKind(properties2[key].ToString(), valueKind));
                     }
                     tmpStr.Append(";\r\n");
                     continue;
                 }
                 if (property == null) {
-                    thisLine = objSpec.FindEvent(oldFile);
-                    if (thisLine != null) {
-                        tmpStr.Append(this.BuildEventBinding(thisLine, properties2[oldFile].ToString()));
+                    eventInfo = objSpec.FindEvent(key);
+                    if (eventInfo != null) {
+                        tmpStr.Append(this.BuildEventBinding(eventInfo, properties2[key].ToString()));
                     }
                 }
             }
