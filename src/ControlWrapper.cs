@@ -44,7 +44,7 @@ public class ControlWrapper {
     /// <summary>
     ///// A field that represents the form that contains the object.
     ///// </summary>
-    public SourceUnit host2;
+    public SourceUnit sourceUnit;
     /// <summary>
     /// Scope the control was attached under; GetEventBinding looks up handler methods in this
     /// scope's overload chain, so Attach must run before getProperties.
@@ -116,7 +116,7 @@ public class ControlWrapper {
     ///// <param name="p_context">The Project Context.</param>
     public ControlWrapper(SourceUnit p_form, FormConverter p_context) {
         this.noSize = false;
-        this.host2 = p_form;
+        this.sourceUnit = p_form;
         this.context = p_context;
         properties2 = new Hashtable();
     }
@@ -130,7 +130,7 @@ public class ControlWrapper {
     ///// <param name="p_context">The Project Context.</param>
     public ControlWrapper(string p_type, string p_name, SourceUnit p_form, FormConverter p_context) {
         this.noSize = false;
-        this.host2 = p_form;
+        this.sourceUnit = p_form;
         this.context = p_context;
         properties2 = new Hashtable();
 

@@ -859,7 +859,7 @@ public class MenuItemConverter : ControlWrapper {
     /// string literal.
     /// </summary>
     public MenuItemConverter(string t1, string t2, SourceUnit FormParserInstance, FormConverter y) {
-        host2 = FormParserInstance;
+        sourceUnit = FormParserInstance;
         properties2 = new Hashtable();
         componentName = t2;
         typeName = t1;
