@@ -65,7 +65,7 @@ public class ControlWrapper {
     /// <summary>
     ///// A field that represents a hint value of the object.
     ///// </summary>
-    public string toolTipText2 = null;
+    public string toolTipText = null;
     /// <summary>
     ///// A field that represents if the object or parent can't 
     ///// manage their size or position (ex: the object parent is a toolbar)
@@ -302,7 +302,7 @@ public class ControlWrapper {
         if (p_propName.Equals("hint")) {
             // Kept raw and later written as a SetToolTip argument without added quotes, so the
             // value is expected to be a quoted literal already.
-            toolTipText2 = p_value.ToString();
+            toolTipText = p_value.ToString();
             return;
         }
         if (p_propName.StartsWith("font.")) {
@@ -496,10 +496,10 @@ public class ControlWrapper {
                 v_propText.Append(v_child.getProperties());
             }
         }
-        if (toolTipText2 != null) {
+        if (toolTipText != null) {
             // This assumes the generated form declares a field named toolTip1.
             v_propText.Append(v_ident).Append("this.toolTip1.SetToolTip(this.").Append(this.node.name).Append(", ");
-            v_propText.Append(toolTipText2).Append(")").Append(";\r\n");
+            v_propText.Append(toolTipText).Append(")").Append(";\r\n");
         }
         return v_propText.ToString();
     }

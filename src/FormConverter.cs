@@ -881,7 +881,7 @@ public class MenuItemConverter : ControlWrapper {
         // Hint is both kept for the ToolTip call and stored in the table, where it normally
         // matches no property or event.
         if (a.Equals("hint")) {
-            toolTipText2 = b.ToString();
+            toolTipText = b.ToString();
         } else {
             if (a.Equals("caption")) {
                 a = "text";
@@ -944,9 +944,9 @@ public class MenuItemConverter : ControlWrapper {
                 }
             }
         }
-        if (toolTipText2 != null) {
+        if (toolTipText != null) {
             tmpStr.Append(prefix).Append("this.toolTip1.SetToolTip(this." + node.name + ", ");
-            tmpStr.Append(toolTipText2).Append(");" ).Append( "\r\n");
+            tmpStr.Append(toolTipText).Append(");" ).Append( "\r\n");
         }
         return tmpStr.ToString();
     }
