@@ -61,7 +61,7 @@ public class ControlWrapper {
     /// <summary>
     ///// A field that represents a list of object properties
     ///// </summary>
-    public Hashtable properties2 = null;
+    public Hashtable properties = null;
     /// <summary>
     ///// A field that represents a hint value of the object.
     ///// </summary>
@@ -118,7 +118,7 @@ public class ControlWrapper {
         this.noSize = false;
         this.sourceUnit = p_form;
         this.context = p_context;
-        properties2 = new Hashtable();
+        properties = new Hashtable();
     }
 
     /// <summary>
@@ -132,7 +132,7 @@ public class ControlWrapper {
         this.noSize = false;
         this.sourceUnit = p_form;
         this.context = p_context;
-        properties2 = new Hashtable();
+        properties = new Hashtable();
 
         this.componentName = p_name;
         this.typeName = p_type;
@@ -193,16 +193,16 @@ public class ControlWrapper {
         if (typeName.Equals("TMemo")) {
             // Uses Hashtable.Add, which throws if the key already exists; call this only once per
             // control.
-            properties2.Add("Multiline", "true");
+            properties.Add("Multiline", "true");
             return;
         }
         if (typeName.Equals("TStatusBar")) {
-            properties2.Add("ShowPanels", "true");
+            properties.Add("ShowPanels", "true");
             return;
         }
         if (typeName.Equals("TScrollBar")) {
-            if (properties2.ContainsKey("kind")) {
-                string i = properties2["kind"].ToString();
+            if (properties.ContainsKey("kind")) {
+                string i = properties["kind"].ToString();
                 if (i.Equals("sbVertical")) {
                     // A scroll bar becomes a concrete horizontal or vertical type; any kind other
                     // than sbVertical, or no kind, gives the horizontal one.
@@ -290,7 +290,7 @@ public class ControlWrapper {
                 if (v_caption != null) {
                     // An explicit caption already stored wins over the kind's default caption; if
                     // the caption comes later it overwrites this one.
-                    if (properties2.Contains("text") == false) properties2.Add("text", v_caption);
+                    if (properties.Contains("text") == false) properties.Add("text", v_caption);
                     return;
                 }
             }
@@ -318,11 +318,11 @@ public class ControlWrapper {
             p_propName = "text";
         }
         // Re-adding a key overwrites it instead of throwing.
-        if (properties2.ContainsKey(p_propName)) {
-            properties2[p_propName] = p_value;
+        if (properties.ContainsKey(p_propName)) {
+            properties[p_propName] = p_value;
         }
         else {
-            properties2.Add(p_propName, p_value);
+            properties.Add(p_propName, p_value);
         }
     }
 
@@ -372,11 +372,11 @@ public class ControlWrapper {
             // same children check.
             v_propText.Append(v_ident).Append("this." + this.node.name + ".SuspendLayout()").Append(";\r\n");
         }
-        if (properties2 != null && properties2.Count > 0) {
+        if (properties != null && properties.Count > 0) {
             TypeKind v_proptype;
             string v_lowervalue = null;
             string v_value = null;
-            foreach (string v_key in properties2.Keys) {
+            foreach (string v_key in properties.Keys) {
                 v_demselfprop = v_type.FindProperty(v_key);
                 // Writable properties are assigned directly; read-only collections fall to the
                 // next branch, and keys with no matching property are tried as events and then as
@@ -385,12 +385,12 @@ public class ControlWrapper {
                     v_proptype = new TypeReference(v_demselfprop.PropertyType.FullName).TypeCode;
                     if (v_demselfprop.PropertyType.FullName.Equals("System.Drawing.Color")) {
                         v_propText.Append(v_ident).Append("this.").Append(this.node.name).Append(".").Append(v_demselfprop.Name).Append(" = ");
-                        v_propText.Append(ColorNameMapper.ToNetColorName(properties2[v_key].ToString()));
+                        v_propText.Append(ColorNameMapper.ToNetColorName(properties[v_key].ToString()));
                         v_propText.Append(";\r\n");
                     }
                     else if (v_demselfprop.PropertyType.FullName.Equals("System.Windows.Forms.Cursor")) {
                         v_propText.Append(v_ident).Append("this.").Append(this.node.name).Append(".").Append(v_demselfprop.Name).Append(" = ");
-                        v_propText.Append(TextFormatHelper.MapCursorName(properties2[v_key].ToString()));
+                        v_propText.Append(TextFormatHelper.MapCursorName(properties[v_key].ToString()));
                         v_propText.Append(";\r\n");
                     }
                     else if (v_demselfprop.PropertyType.FullName.Equals("System.Windows.Forms.ImageList")) {
@@ -398,11 +398,11 @@ public class ControlWrapper {
                     }
                     else if (v_demselfprop.PropertyType.IsEnum) {
                         v_propText.Append(v_ident).Append("this.").Append(this.node.name).Append(".").Append(v_demselfprop.Name).Append(" = ");
-                        v_propText.Append(TextFormatHelper.ResolveEnumValueName(properties2[v_key].ToString(), v_demselfprop.PropertyType));
+                        v_propText.Append(TextFormatHelper.ResolveEnumValueName(properties[v_key].ToString(), v_demselfprop.PropertyType));
                         v_propText.Append(";\r\n");
                     }
                     else {
-                        v_value = properties2[v_key].ToString();
+                        v_value = properties[v_key].ToString();
                         v_lowervalue = v_value.ToLower();
 
                         v_propText.Append(v_ident).Append("this.").Append(this.node.name).Append(".").Append(v_demselfprop.Name).Append(" = ");
@@ -420,8 +420,8 @@ public class ControlWrapper {
                     if (v_addProps == null || v_addProps.Length == 0) v_addProps = v_demselfprop.PropertyType.GetMember("Add");
                     // Items come from a PropertyCollector: its own setup code is emitted first,
                     // then AddRange or Add is called with an array of its item names.
-                    if (v_addProps != null && v_addProps.Length > 0 && (properties2[v_key] is PropertyCollector)) {
-                        PropertyCollector v_item = (PropertyCollector)properties2[v_key];
+                    if (v_addProps != null && v_addProps.Length > 0 && (properties[v_key] is PropertyCollector)) {
+                        PropertyCollector v_item = (PropertyCollector)properties[v_key];
                         v_propText.Append(v_item.GetProperties());
                         v_propText.Append(v_ident).Append("this." + this.node.name + "." + v_demselfprop.Name);
                         v_propText.Append(".").Append(v_addProps[0].Name).Append("(");
@@ -432,16 +432,16 @@ public class ControlWrapper {
                     }
                     else if (v_addProps != null) {
                         // Any other value for a collection property produces no output.
-                        v_value = properties2[v_key].ToString();
+                        v_value = properties[v_key].ToString();
                         v_lowervalue = v_value.ToLower();
                     }
                 }
                 else {
                     EventInfo v_demselfEvent = v_type.FindEvent(v_key);
                     if (v_demselfEvent != null) {
-                        v_propText.Append(this.GetEventBinding(v_demselfEvent, properties2[v_key].ToString()));
+                        v_propText.Append(this.GetEventBinding(v_demselfEvent, properties[v_key].ToString()));
                     }
-                    else if (properties2[v_key] is StringList) {
+                    else if (properties[v_key] is StringList) {
                         string v_propname = v_key;
                         int v_indexPt = v_key.IndexOf(".");
                         // A key like "items.strings" is looked up as the property "items".
@@ -454,7 +454,7 @@ public class ControlWrapper {
                             v_propText.Append(v_ident).Append("this.").Append(this.node.name).Append(".").Append(v_demselfprop.Name).Append(" = ");
 
                             v_propText.Append(" new string[] { ");
-                            StringList v_liststring = (StringList)properties2[v_key];
+                            StringList v_liststring = (StringList)properties[v_key];
                             foreach (string v_current in v_liststring.GetValues()) {
                                 v_propText.Append("\r\n" + v_ident + "    ");
                                 // List values are copied as they are, so they must already be
@@ -474,7 +474,7 @@ public class ControlWrapper {
                                 v_propText.Append(".").Append(v_demselfprop.Name).Append(".");
                                 v_propText.Append(v_addProps[0].Name).Append("(new object[] { ");
 
-                                StringList v_liststring = (StringList)properties2[v_key];
+                                StringList v_liststring = (StringList)properties[v_key];
                                 foreach (string v_current in v_liststring.GetValues()) {
                                     v_propText.Append("\r\n" + v_ident + "    ");
                                     v_propText.Append(v_current).Append(",");

@@ -860,7 +860,7 @@ public class MenuItemConverter : ControlWrapper {
     /// </summary>
     public MenuItemConverter(string t1, string t2, SourceUnit FormParserInstance, FormConverter y) {
         sourceUnit = FormParserInstance;
-        properties2 = new Hashtable();
+        properties = new Hashtable();
         componentName = t2;
         typeName = t1;
         AddProp("name", "\"" + t2 + "\"");
@@ -887,10 +887,10 @@ public class MenuItemConverter : ControlWrapper {
                 a = "text";
             }
         }
-        if (properties2.ContainsKey(a)) {
-            properties2[a] = b;
+        if (properties.ContainsKey(a)) {
+            properties[a] = b;
         } else {
-            properties2.Add(a, b);
+            properties.Add(a, b);
         }
     }
     /// <summary>
@@ -906,25 +906,25 @@ public class MenuItemConverter : ControlWrapper {
             tmpStr.Append(prefix).Append("this." + node.name + ".Font  = ");
             tmpStr.Append(font.ToFontCode()).Append(";\r\n");
         }
-        if (properties2 != null && properties2.Count > 0) {
+        if (properties != null && properties.Count > 0) {
             TypeKind valueKind;
             EventInfo eventInfo;
-            foreach (string key in properties2.Keys) {
+            foreach (string key in properties.Keys) {
                 property = objSpec.FindProperty(key);
                 if (property != null && property.CanWrite) {
                     tmpStr.Append(prefix).Append("this." + node.name + "." + property.Name + " = ");
                     valueKind = new TypeReference(property.PropertyType.FullName).TypeCode;
                     if (property.PropertyType.FullName.Equals("System.Drawing.Color")) {
-                        tmpStr.Append(ColorNameMapper.ToNetColorName(properties2[key].ToString()));
+                        tmpStr.Append(ColorNameMapper.ToNetColorName(properties[key].ToString()));
                     } else if (property.PropertyType.IsEnum) {
                         // Menu shortcuts get a dedicated mapping instead of enum name lookup.
                         if (property.PropertyType.FullName.Equals("System.Windows.Forms.Shortcut")) {
-                            tmpStr.Append(TextFormatHelper.ToShortcutKeyName(properties2[key].ToString()));
+                            tmpStr.Append(TextFormatHelper.ToShortcutKeyName(properties[key].ToString()));
                         } else {
-                            tmpStr.Append(TextFormatHelper.ResolveEnumValueName(properties2[key].ToString(), property.PropertyType));
+                            tmpStr.Append(TextFormatHelper.ResolveEnumValueName(properties[key].ToString(), property.PropertyType));
                         }
                     } else {
-                        tmpStr.Append(TextFormatHelper.FormatLiteralForKind(properties2[key].ToString(), valueKind));
+                        tmpStr.Append(TextFormatHelper.FormatLiteralForKind(properties[key].ToString(), valueKind));
                     }
                     tmpStr.Append(";\r\n");
                     continue;
@@ -932,7 +932,7 @@ public class MenuItemConverter : ControlWrapper {
                 if (property == null) {
                     eventInfo = objSpec.FindEvent(key);
                     if (eventInfo != null) {
-                        tmpStr.Append(this.BuildEventBinding(eventInfo, properties2[key].ToString()));
+                        tmpStr.Append(this.BuildEventBinding(eventInfo, properties[key].ToString()));
                     }
                 }
             }
