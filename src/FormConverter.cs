@@ -855,18 +855,18 @@ public class FormConverter {
 /// </summary>
 public class MenuItemConverter : ControlWrapper {
     /// <summary>
-    /// t1 is the Delphi type and t2 the component name; the name is quoted so it is emitted as a
-    /// string literal.
+    /// p_type is the Delphi type and p_name the component name; the name is quoted so it is
+    /// emitted as a string literal.
     /// </summary>
-    public MenuItemConverter(string t1, string t2, SourceUnit FormParserInstance, FormConverter y) {
-        sourceUnit = FormParserInstance;
+    public MenuItemConverter(string p_type, string p_name, SourceUnit p_form, FormConverter p_context) {
+        sourceUnit = p_form;
         properties = new Hashtable();
-        componentName = t2;
-        typeName = t1;
-        AddProp("name", "\"" + t2 + "\"");
+        componentName = p_name;
+        typeName = p_type;
+        AddProp("name", "\"" + p_name + "\"");
         // ShowShortcut is preset to true and is overwritten if the form text sets it.
         AddProp("ShowShortcut", true);
-        context = y;
+        context = p_context;
     }
 
     public void AddChild(MenuItemConverter item) {
@@ -876,21 +876,21 @@ public class MenuItemConverter : ControlWrapper {
         children.Add(item);
     }
 
-    public override void AddProp(string a, Object b) {
-        a = a.ToLower();
+    public override void AddProp(string p_propName, Object p_value) {
+        p_propName = p_propName.ToLower();
         // Hint is both kept for the ToolTip call and stored in the table, where it normally
         // matches no property or event.
-        if (a.Equals("hint")) {
-            toolTipText = b.ToString();
+        if (p_propName.Equals("hint")) {
+            toolTipText = p_value.ToString();
         } else {
-            if (a.Equals("caption")) {
-                a = "text";
+            if (p_propName.Equals("caption")) {
+                p_propName = "text";
             }
         }
-        if (properties.ContainsKey(a)) {
-            properties[a] = b;
+        if (properties.ContainsKey(p_propName)) {
+            properties[p_propName] = p_value;
         } else {
-            properties.Add(a, b);
+            properties.Add(p_propName, p_value);
         }
     }
     /// <summary>
