@@ -148,7 +148,7 @@ public class ProjectConverter
 			}
 			else if(line.StartsWith("Conditionals="))
 			 {
-			     ConVariables(line);
+			     SetConditionals(line);
 			 }
 		}
 		stream.Close();
@@ -160,7 +160,7 @@ public class ProjectConverter
 	/// */
 	/// </summary>
 	/// <param name="line"></param>
-	void ConVariables(string line)
+	void SetConditionals(string line)
 	{
 		line = line.Trim();
 
