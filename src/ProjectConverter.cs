@@ -59,7 +59,7 @@ public class ProjectConverter
 	/// </summary>
 	public void Convert()
 	{
-		Log();
+		OpenLog();
 
 		// Replaces the last three characters of the source path, so "app.dpr" maps to "app.dof";
 		// this assumes a three-letter extension.
@@ -397,7 +397,7 @@ public class ProjectConverter
 	/// 创建log
 	/// 仅作调试之用
 	/// </summary>
-	void Log()
+	void OpenLog()
 	{
 		System.IO.FileInfo logFile = new System.IO.FileInfo(ScriptTypeMapper.LogsDirectory+"debug.log");
 		try
