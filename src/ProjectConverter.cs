@@ -6,7 +6,7 @@ using System.Collections;
 using System.Windows.Forms;
 
 /// <summary>
-/// Summary description for ParseDelphi.
+/// Converts a Delphi project and the units it uses into a C# project.
 /// </summary>
 public class ProjectConverter
 {
