@@ -257,8 +257,8 @@ public partial class DfmToTextConverter
     private long ReadInt64()
     {
         byte kind = this.PeekByte();
-        // 19 is ValueKind.Int64; any other kind falls to ReadInteger.
-        if (kind == 19)
+        // Any other kind falls to ReadInteger.
+        if ((ValueKind) kind == ValueKind.Int64)
         {
             this.NextByte();
             return reader.ReadInt64();
