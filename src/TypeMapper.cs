@@ -19,14 +19,14 @@ public class TypeMapper
 	/// </summary>
 	private static void LoadDataTypes()
 	{
-		string c = ScriptTypeMapper.RulesDirectory + "DataType.xml";
+		string path = ScriptTypeMapper.RulesDirectory + "DataType.xml";
 		try
 		{
-			if (System.IO.File.Exists(c))
+			if (System.IO.File.Exists(path))
 			{
 				XmlDocument doc = new XmlDocument();
 				doc.XmlResolver = null;
-				doc.Load(c);
+				doc.Load(path);
 
 				XmlNode root = doc.DocumentElement;
 
@@ -114,12 +114,12 @@ public class TypeMapper
 	/// </summary>
 	public static TypeReference ResolveType(SourceUnit unit, string name)
 	{
-		MemberDefinition face = unit.Symbols.ResolveName(name);
+		MemberDefinition symbol = unit.Symbols.ResolveName(name);
 
 		TypeReference t = null;
-		if (face != null)
+		if (symbol != null)
 		{
-			t = new TypeReference(face);
+			t = new TypeReference(symbol);
 		}
 		else
 		{
