@@ -97,10 +97,9 @@ public class ReflectedClass {
         {
             if (Events != null) {
                 {
-                    Array events = Events;
-                    int count = events.Length;
+                    int count = Events.Length;
                     for (int i = 0; i < count; i++) {
-                        EventInfo info = (EventInfo)events.GetValue(i);
+                        EventInfo info = Events[i];
                         {
                             // Own events are matched exactly by case, while events of the extra
                             // types are matched without regard to case.
@@ -188,10 +187,9 @@ public class ReflectedClass {
         if (Types != null) {
             for (int t = 0; t < Types.Length; t++) {
                 MethodInfo[] typeMethods = Types[t].GetMethods();
-                Array methods = typeMethods;
-                int methodCount = methods.Length;
+                int methodCount = typeMethods.Length;
                 for (int j = 0; j < methodCount; j++) {
-                    method = (MethodInfo)methods.GetValue(j);
+                    method = typeMethods[j];
                     if (method.Name.ToLower().Equals(name)) {
                         return true;
                     }
@@ -231,10 +229,9 @@ public class ReflectedClass {
         if (Types != null) {
             for (int t = 0; t < Types.Length; t++) {
                 FieldInfo[] typeFields = Types[t].GetFields();
-                Array fields = typeFields;
-                int count = fields.Length;
+                int count = typeFields.Length;
                 for (int j = 0; j < count; j++) {
-                    FieldInfo field = (FieldInfo)fields.GetValue(j);
+                    FieldInfo field = typeFields[j];
                     if (name.Equals(field.Name.ToLower())) {
                         return field;
                     }
@@ -403,10 +400,9 @@ public class ReflectedClass {
         if (Types != null) {
             for (int t = 0; t < Types.Length; t++) {
                 PropertyInfo[] typeProperties = Types[t].GetProperties();
-                Array properties = typeProperties;
-                int count = properties.Length;
+                int count = typeProperties.Length;
                 for (int j = 0; j < count; j++) {
-                    PropertyInfo property = (PropertyInfo)properties.GetValue(j);
+                    PropertyInfo property = typeProperties[j];
                     if (name.Equals(property.Name.ToLower())) {
                         return property;
                     }
@@ -453,10 +449,9 @@ public class ReflectedClass {
         if (Types != null) {
             for (int t = 0; t < Types.Length; t++) {
                 MethodInfo[] typeMethods = Types[t].GetMethods();
-                Array methods = typeMethods;
-                int methodCount = methods.Length;
+                int methodCount = typeMethods.Length;
                 for (int j = 0; j < methodCount; j++) {
-                    MethodInfo method = (MethodInfo)methods.GetValue(j);
+                    MethodInfo method = typeMethods[j];
                     ParameterInfo[] parameters = method.GetParameters();
                     if (method.Name.ToLower().Equals(name) && parameters.Length >= minParameters) {
                         matches.Add(method);
