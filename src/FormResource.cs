@@ -7,23 +7,23 @@ public class FormResource
 {
 	public FormResource(string name)
 	{
-		this.aliasName = name;
-		exprMap = new Hashtable();
+		this.name = name;
+		entries = new Hashtable();
 		// Tokenises the name given here; the token list's MaxDepth becomes the initial Size.
-		SourceTokenizer tokenizer = new SourceTokenizer(aliasName);
-		defines = tokenizer.Tokenize();
-		exprLen = defines.MaxDepth;
+		SourceTokenizer tokenizer = new SourceTokenizer(name);
+		definition = tokenizer.Tokenize();
+		size = definition.MaxDepth;
 	}
 
 	public string Name
 	{
 		get
 		{
-			return this.aliasName;
+			return this.name;
 		}
 		set
 		{
-			this.aliasName = value;
+			this.name = value;
 		}
 	}
 
@@ -31,7 +31,7 @@ public class FormResource
 	{
 		get
 		{
-			return this.defines;
+			return this.definition;
 		}
 	}
 
@@ -39,12 +39,12 @@ public class FormResource
 	{
 		get
 		{
-			return this.exprLen;
+			return this.size;
 		}
 
 		set
 		{
-			this.exprLen = value;
+			this.size = value;
 		}
 	}
 
@@ -55,31 +55,31 @@ public class FormResource
 	public void ClearComponents()
 	{
 		//表达式清空
-		if(exprMap!=null)
-			exprMap.Clear();
+		if(entries!=null)
+			entries.Clear();
 	}
 	public void AddComponent(ErrorEntry entry)
 	{
 		// Entries are keyed by their line number as text; only the first entry per line is kept.
-		if(exprMap.ContainsKey(entry.Line.ToString()))
+		if(entries.ContainsKey(entry.Line.ToString()))
 			return;
-		exprMap[entry.Line.ToString()] = entry;
+		entries[entry.Line.ToString()] = entry;
 	}
 
 	/// <summary>
-	/// return exprMap
+	/// return entries
 	/// </summary>
 	/// <returns></returns>
 	public Hashtable GetComponents()
 	{
-		return exprMap;
+		return entries;
 	}
 
-	private string aliasName;
-	private EntryList defines;
-	private int exprLen;
+	private string name;
+	private EntryList definition;
+	private int size;
 
 	//表达式表
-	private Hashtable exprMap;
+	private Hashtable entries;
 
 }
