@@ -135,8 +135,7 @@ public class NamespaceLoader {
                 if (reflected.HasAlias(name)) {
                     MemberMatch found = new MemberMatch(name, reflected, unitName);
                     memberCache[name.ToLower()] = found;
-                    MemberMatch result = found;
-                    return result;
+                    return found;
                 }
             }
         }
@@ -194,8 +193,7 @@ public class NamespaceLoader {
                 reflected = TypeInfoRegistry.FindOrCreateTypeNode(className);
                 if (reflected.HasAlias(name)) {
                     MemberMatch found = new MemberMatch(name, reflected, unitName);
-                    MemberMatch result = found;
-                    return result;
+                    return found;
                 }
             }
         }
