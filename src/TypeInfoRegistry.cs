@@ -536,7 +536,7 @@ public class TypeInfoRegistry {
 
 				if(types != null) {
 					for(int j = 0 ; j < types.Length ; j++) {
-						Type type = (Type)types[j];
+						Type type = types[j];
 						if(type == null) {
 							continue;
 						}
@@ -596,7 +596,7 @@ public class TypeInfoRegistry {
 
 				if(types != null) {
 					for(int j = 0 ; j < types.Length ; j++) {
-						Type type = (Type)types[j];
+						Type type = types[j];
 						if(type == null) {
 							continue;
 						}
