@@ -6,7 +6,7 @@ using System.Collections;
 using System.Windows.Forms;
 
 /// <summary>
-/// Summary description for ParseDelphi.
+/// Converts a Delphi project and the units it uses into a C# project.
 /// </summary>
 public class ProjectConverter
 {
@@ -59,7 +59,7 @@ public class ProjectConverter
 	/// </summary>
 	public void Convert()
 	{
-		Log();
+		OpenLog();
 
 		// Replaces the last three characters of the source path, so "app.dpr" maps to "app.dof";
 		// this assumes a three-letter extension.
@@ -148,7 +148,7 @@ public class ProjectConverter
 			}
 			else if(line.StartsWith("Conditionals="))
 			 {
-			     ConVariables(line);
+			     SetConditionals(line);
 			 }
 		}
 		stream.Close();
@@ -160,7 +160,7 @@ public class ProjectConverter
 	/// */
 	/// </summary>
 	/// <param name="line"></param>
-	void ConVariables(string line)
+	void SetConditionals(string line)
 	{
 		line = line.Trim();
 
@@ -397,7 +397,7 @@ public class ProjectConverter
 	/// 创建log
 	/// 仅作调试之用
 	/// </summary>
-	void Log()
+	void OpenLog()
 	{
 		System.IO.FileInfo logFile = new System.IO.FileInfo(ScriptTypeMapper.LogsDirectory+"debug.log");
 		try
