@@ -47,8 +47,8 @@ public class Parser2 : ParserBase {
 	private int lookahead = -1;
 
 	/// <summary>
-	/// F and E must exist before parsing starts, because the first push clones F onto the value
-	/// stack and the first shift clones E into F.
+	/// Value and TokenValue must exist before parsing starts, because the first push clones Value
+	/// onto the value stack and the first shift clones TokenValue into Value.
 	/// </summary>
 	public Parser2(SourceUnit source) {
 		base.Value = new ParameterSpec();
@@ -88,7 +88,7 @@ public class Parser2 : ParserBase {
 				stateStack[stackTop] = state;
 				valueTop++;
 
-				// The value is cloned so that later rule actions that change F, such as setting
+				// The value is cloned so that later rule actions that change Value, such as setting
 				// IsOptional or ArgName, do not change values already on the stack.
 				if (base.Value == null) {
 					valueStack[valueTop] = base.Value;
@@ -120,8 +120,8 @@ public class Parser2 : ParserBase {
 						// state and the default action applies. For example, a base of 100 and a
 						// token of 7 probe slot 107.
 						if (index >= 0 && action < ActionTableLength && ActionCheck[(action = ActionTargets[action])] == lookahead) {
-							// The token is consumed, and its semantic value from E becomes the new
-							// F that is pushed on the next pass of the outer loop.
+							// The token is consumed, and its semantic value from TokenValue becomes the new
+							// Value that is pushed on the next pass of the outer loop.
 							lookahead = -1;
 							if (base.TokenValue == null) {
 								base.Value = base.TokenValue;
@@ -175,7 +175,7 @@ public class Parser2 : ParserBase {
 									action = StateBase[stateStack[stackTop]] + CurrentTokenCode;
 									if (action >= 0 && action < ActionTableLength && ActionCheck[(action = ActionTargets[action])] == CurrentTokenCode) {
 										// The recovered state is set, and the break out of the
-										// inner loop pushes it with the current F as its value.
+										// inner loop pushes it with the current Value as its value.
 										state = action;
 										recovered = true;
 										break;
@@ -334,7 +334,7 @@ public class Parser2 : ParserBase {
 							break;
 							case 134:
 							// These rules pass the last symbol's value up without cloning, so the
-							// same object sits in F and in the released stack slot.
+							// same object sits in Value and in the released stack slot.
 							base.Value = valueStack[reduceTop];
 							break;
 							case 135:
@@ -344,8 +344,8 @@ public class Parser2 : ParserBase {
 							base.Value = base.Translator.PrepareArgument(valueStack[reduceTop - 1], valueStack[reduceTop]);
 							break;
 							case 137:
-							// Setting IsOptional and IsOut here changes F, which is either the
-							// default copy or a value from an earlier case, before F is pushed.
+							// Setting IsOptional and IsOut here changes Value, which is either the
+							// default copy or a value from an earlier case, before Value is pushed.
 							base.Value.IsOptional = true;
 							base.Value.IsOut = true;
 							break;
@@ -426,7 +426,7 @@ public class Parser2 : ParserBase {
 							Scanner.Options.PushArgCount(Scanner.Options.PopArgCount());
 							break;
 							case 169:
-							// aob is set to -1 before aov is called, so the call sees the reset
+							// parseMode is set to -1 before FinishDocument is called, so the call sees the reset
 							// value.
 							this.Actions.parseMode = -1;
 							this.Actions.FinishDocument();
@@ -524,7 +524,7 @@ public class Parser2 : ParserBase {
 							case 319:
 							this.Actions.EndBlockCleanup();
 							break;
-							// H must run before apd, because both act on the generator state that
+							// RegisterScopeName must run before BindPropertyFromArgs, because both act on the generator state that
 							// the same rule builds.
 							case 351:
 							this.Actions.RegisterScopeName(valueStack[reduceTop]);
@@ -953,7 +953,7 @@ public class Parser2 : ParserBase {
 							base.Emitter.EmitStringLiteral(valueStack[reduceTop]);
 							break;
 						}
-						// After a reduce, the outer loop pushes the goto state together with F as
+						// After a reduce, the outer loop pushes the goto state together with Value as
 						// the rule's value.
 						break;
 					}

@@ -220,7 +220,7 @@ public partial class Parser5 : ParserBase {
                 stateStack[top] = state;
                 valueTop++;
                 // Each value slot gets its own copy of the current semantic value, so later
-                // changes to base.F by actions do not change values already on the stack.
+                // changes to base.Value by actions do not change values already on the stack.
                 valueStack[valueTop] = base.Value == null ? null : (ParameterSpec)base.Value.Clone();
                 int rule;
                 bool pushState = false;
@@ -238,7 +238,7 @@ public partial class Parser5 : ParserBase {
                             // Consumes the token; ReadLookahead fetches the next one only when
                             // lookahead is negative.
                             lookahead = -1;
-                            // The value shifted for a token is a copy of base.E, which the lexer
+                            // The value shifted for a token is a copy of base.TokenValue, which the lexer
                             // side is expected to have filled in for that token.
                             base.Value = base.TokenValue == null ? null : (ParameterSpec)base.TokenValue.Clone();
                             state = NextState[index];
@@ -319,7 +319,7 @@ public partial class Parser5 : ParserBase {
                     state = NextState[GotoBase[symbol]];
                 }
                 // The action runs after the goto state is chosen but before the next loop pushes
-                // base.F, so whatever the action puts in base.F becomes the value of the reduced
+                // base.Value, so whatever the action puts in base.Value becomes the value of the reduced
                 // nonterminal.
                 RunAction(rule, valueStack, last);
             } catch (System.Exception ex) {
@@ -539,7 +539,7 @@ public partial class Parser5 : ParserBase {
             break;
         case 168:
         case 169:
-            // Clears aob to -1 before aov runs; other rules set it to 1 or 2.
+            // Clears parseMode to -1 before FinishDocument runs; other rules set it to 1 or 2.
             base.Actions.parseMode = -1;
             base.Actions.FinishDocument();
             break;
