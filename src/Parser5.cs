@@ -859,7 +859,7 @@ public partial class Parser5 : ParserBase {
             base.Converter.WriteAttributeBlock(values[last - 3], values[last - 2], values[last - 1]);
             break;
         case 715:
-            base.Converter.WriteAttributeBlock(values[last - 2], values[last - 1], (ParameterSpec)null);
+            base.Converter.WriteAttributeBlock(values[last - 2], values[last - 1], null);
             break;
         case 716:
             base.Value = base.Converter.BuildLabelNode(values[last - 1]);
@@ -883,7 +883,7 @@ public partial class Parser5 : ParserBase {
             base.Value = base.Converter.BuildParenthesized(values[last - 1]);
             break;
         case 729:
-            base.Value = base.Converter.BuildArgumentList((ParameterSpec)null);
+            base.Value = base.Converter.BuildArgumentList(null);
             break;
         case 730:
             base.Value = base.Converter.BuildArgumentList(values[last - 2]);

@@ -59,7 +59,7 @@ public SourceUnit(ProjectConverter converter,string fileName)
 {
 	project=converter;
     SourcePath=Path.GetFullPath(fileName);
-    converter.RegisterUnit(fileName, (IFileConverter)this);
+    converter.RegisterUnit(fileName, this);
     Symbols=new SymbolTable(this);
     LibraryUnits=new ArrayList();
     ResxWriter=null;
@@ -494,7 +494,7 @@ ProjectConverter.ErrorReporter=this;
 private void ShowLoading()
 {
 	project.ProgressForm.Apply(delegate{
-	((Control)(project.ProgressForm.Title)).Text="Loading: "+SourcePath;
+	project.ProgressForm.Title.Text="Loading: "+SourcePath;
 	project.Log((project.ProgressForm.Title).Text);
 	project.ProgressForm.outlist.Items.Add(project.ProgressForm.Title.Text);
 	});
@@ -505,14 +505,14 @@ private void ShowLoading()
 public void SetStatusText(string text)
 {
 	project.ProgressForm.Apply(delegate{
-	((Control)(project.ProgressForm.Title)).Text=text;
+	project.ProgressForm.Title.Text=text;
 	});
 }
 public void LogStatus(string text)
 {
 	project.Log(text);
 	project.ProgressForm.Apply(delegate{
-	((Control)(project.ProgressForm.Title)).Text=text;
+	project.ProgressForm.Title.Text=text;
 	project.ProgressForm.outlist.Items.Add(text);
 	});
 }
@@ -520,21 +520,21 @@ public void SetStatusStep(string text)
 {
 
 	project.ProgressForm.Apply(delegate{
-	((Control)(project.ProgressForm.Title)).Text=text;
+	project.ProgressForm.Title.Text=text;
 	});
 	project.ProgressTotal+=2;
 }
 public void AdvanceProgress(string text)
 {
 	project.ProgressForm.Apply(delegate{
-	((Control)(project.ProgressForm.Title)).Text=text;
+	project.ProgressForm.Title.Text=text;
 	project.ProgressForm.procBar.Value=project.ProgressForm.procBar.Value+1;
 	});
 }
 private void ShowParsing()
 {
 	project.ProgressForm.Apply(delegate{
-	((Control)(project.ProgressForm.Title)).Text="Parsing: "+SourcePath;
+	project.ProgressForm.Title.Text="Parsing: "+SourcePath;
 	project.Log((project.ProgressForm.Title).Text);
 	project.ProgressForm.procBar.Value=project.ProgressForm.procBar.Value+1;
 	project.ProgressForm.outlist.Items.Add(project.ProgressForm.Title.Text);
@@ -543,7 +543,7 @@ private void ShowParsing()
 private void ShowConverting()
 {
 	project.ProgressForm.Apply(delegate{
-	((Control)(project.ProgressForm.Title)).Text="Converting: "+SourcePath;
+	project.ProgressForm.Title.Text="Converting: "+SourcePath;
 	project.Log((project.ProgressForm.Title).Text);
 	project.ProgressForm.procBar.Value=project.ProgressForm.procBar.Value+1;
 	project.ProgressForm.outlist.Items.Add(project.ProgressForm.Title.Text);
@@ -552,7 +552,7 @@ private void ShowConverting()
 private void ShowCreating()
 {
 	project.ProgressForm.Apply(delegate{
-	((Control)(project.ProgressForm.Title)).Text="Creating: "+OutputPath;//generated cs file
+	project.ProgressForm.Title.Text="Creating: "+OutputPath;//generated cs file
 	project.ProgressForm.procBar.Value=project.ProgressForm.procBar.Value+1;
 	project.Log((project.ProgressForm.Title).Text);
 	project.ProgressForm.outlist.Items.Add(project.ProgressForm.Title.Text);
