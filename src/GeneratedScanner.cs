@@ -171,7 +171,7 @@ public partial class Parser : ParserBase
     public static int OutCode;
     public static int InCode;
     public static int ParamsCode;
-    public static int EndOfInputCode;
+    public static int ErrorToken;
     public static int ErrorRecoveryCode;
     public static int TableLengthCode;
     public static int StackSizeCode;
@@ -340,12 +340,12 @@ public partial class Parser : ParserBase
                             {
                                 // List every token the failed state could have shifted. Each
                                 // candidate i - action is a token whose CheckTable entry confirms
-                                // a valid shift from this state. EndOfInputCode is skipped because
+                                // a valid shift from this state. ErrorToken is skipped because
                                 // recovery uses it as the error token, not something the user can
                                 // type.
                                 for (int i = ((action > 0) ? action : 0); i < TableLengthCode; i++)
                                 {
-                                    if (CheckTable[ActionTable[i]] == i - action && i - action != EndOfInputCode)
+                                    if (CheckTable[ActionTable[i]] == i - action && i - action != ErrorToken)
                                     {
                                         this.Scanner.LogLineMessage(i - action, " required");
                                     }
@@ -359,13 +359,13 @@ public partial class Parser : ParserBase
                             errorCount++;
                             errorFlag = 3;
                             // Pop states until one of them can shift the error token
-                            // (EndOfInputCode). That state becomes the new top, and the outer loop
+                            // (ErrorToken). That state becomes the new top, and the outer loop
                             // pushes it. The state and value stacks shrink together so that they
                             // stay aligned.
                             while (stateTop >= 0)
                             {
-                                action = ActionBase[stateStack[stateTop]] + EndOfInputCode;
-                                if (action >= 0 && action < TableLengthCode && CheckTable[ActionTable[action]] == EndOfInputCode)
+                                action = ActionBase[stateStack[stateTop]] + ErrorToken;
+                                if (action >= 0 && action < TableLengthCode && CheckTable[ActionTable[action]] == ErrorToken)
                                 {
                                     state = ActionTable[action];
                                     recovered = true;
@@ -390,8 +390,8 @@ public partial class Parser : ParserBase
                             errorFlag = 3;
                             while (stateTop >= 0)
                             {
-                                action = ActionBase[stateStack[stateTop]] + EndOfInputCode;
-                                if (action >= 0 && action < TableLengthCode && CheckTable[ActionTable[action]] == EndOfInputCode)
+                                action = ActionBase[stateStack[stateTop]] + ErrorToken;
+                                if (action >= 0 && action < TableLengthCode && CheckTable[ActionTable[action]] == ErrorToken)
                                 {
                                     state = ActionTable[action];
                                     recovered = true;

@@ -5,7 +5,7 @@ public partial class Parser
 {
     static Parser()
     {
-        EndOfInputCode = 256;
+        ErrorToken = 256;
         TableLengthCode = 1611;
         StackSizeCode = 10000;
         LastNonTerminalCode = -1000;
