@@ -176,7 +176,7 @@ public partial class Parser : ParserBase
     public static int TableLengthCode;
     public static int StackSizeCode;
     public static int MarkerCode;
-    public static int LastNonTerminalCode;
+    public static int ShiftThreshold;
     public static int PlaceholderCode;
     public static int QualifiedCode;
     public static int DottedCode;
@@ -244,7 +244,7 @@ public partial class Parser : ParserBase
                 while (true)
                 {
                     action = ActionBase[state];
-                    if (action > LastNonTerminalCode)
+                    if (action > ShiftThreshold)
                     {
                         // -1 means no token is buffered. The token is read lazily, so a state
                         // whose default action is a reduce never consumes input.
@@ -336,7 +336,7 @@ public partial class Parser : ParserBase
                     {
                         case 0:
                             action = ActionBase[state];
-                            if (action > LastNonTerminalCode && action < TableLengthCode)
+                            if (action > ShiftThreshold && action < TableLengthCode)
                             {
                                 // List every token the failed state could have shifted. Each
                                 // candidate i - action is a token whose CheckTable entry confirms

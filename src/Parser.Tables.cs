@@ -8,7 +8,7 @@ public partial class Parser
         ErrorToken = 256;
         TableLengthCode = 1611;
         StackSizeCode = 10000;
-        LastNonTerminalCode = -1000;
+        ShiftThreshold = -1000;
         ExceptionTable = new int[] {
             -1, 5, 0, -1, -2, 0, -1, 181, 58, 70, -2, 478, -1, 259, 41, 139, 44, 139, 59, 139,
             61, 139, 93, 139, 262, 139, 273, 139, 325, 139, 370, 139, -2, 512, -1, 390, 44, 148, -2, 512,
