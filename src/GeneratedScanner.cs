@@ -173,8 +173,8 @@ public partial class Parser : ParserBase
     public static int ParamsCode;
     public static int ErrorToken;
     public static int ErrorRecoveryCode;
-    public static int TableLengthCode;
-    public static int StackSizeCode;
+    public static int TableLength;
+    public static int StackSize;
     public static int MarkerCode;
     public static int ShiftThreshold;
     public static int PlaceholderCode;
@@ -217,13 +217,13 @@ public partial class Parser : ParserBase
         int oldValueTop = 0;
         int gotoIndex, rule, action;
         int state = 0;
-        int[] stateStack = new int[StackSizeCode];
-        ParameterSpec[] valueStack = new ParameterSpec[StackSizeCode];
+        int[] stateStack = new int[StackSize];
+        ParameterSpec[] valueStack = new ParameterSpec[StackSize];
         while (true)
         {
             try
             {
-                if ((stateTop = stateTop + 1) > StackSizeCode - 1)
+                if ((stateTop = stateTop + 1) > StackSize - 1)
                 {
                     this.ReportError("pcyacc internal stack overflow", "", lexer);
                     return 1;
@@ -263,7 +263,7 @@ public partial class Parser : ParserBase
                         // and the default action applies.
                         int next = action + lookahead;
                         action = next;
-                        if (next >= 0 && action < TableLengthCode && CheckTable[action = ActionTable[action]] == lookahead)
+                        if (next >= 0 && action < TableLength && CheckTable[action = ActionTable[action]] == lookahead)
                         {
                             // Mark the token as consumed, so the next state reads a fresh one.
                             lookahead = -1;
@@ -336,14 +336,14 @@ public partial class Parser : ParserBase
                     {
                         case 0:
                             action = ActionBase[state];
-                            if (action > ShiftThreshold && action < TableLengthCode)
+                            if (action > ShiftThreshold && action < TableLength)
                             {
                                 // List every token the failed state could have shifted. Each
                                 // candidate i - action is a token whose CheckTable entry confirms
                                 // a valid shift from this state. ErrorToken is skipped because
                                 // recovery uses it as the error token, not something the user can
                                 // type.
-                                for (int i = ((action > 0) ? action : 0); i < TableLengthCode; i++)
+                                for (int i = ((action > 0) ? action : 0); i < TableLength; i++)
                                 {
                                     if (CheckTable[ActionTable[i]] == i - action && i - action != ErrorToken)
                                     {
@@ -365,7 +365,7 @@ public partial class Parser : ParserBase
                             while (stateTop >= 0)
                             {
                                 action = ActionBase[stateStack[stateTop]] + ErrorToken;
-                                if (action >= 0 && action < TableLengthCode && CheckTable[ActionTable[action]] == ErrorToken)
+                                if (action >= 0 && action < TableLength && CheckTable[ActionTable[action]] == ErrorToken)
                                 {
                                     state = ActionTable[action];
                                     recovered = true;
@@ -391,7 +391,7 @@ public partial class Parser : ParserBase
                             while (stateTop >= 0)
                             {
                                 action = ActionBase[stateStack[stateTop]] + ErrorToken;
-                                if (action >= 0 && action < TableLengthCode && CheckTable[ActionTable[action]] == ErrorToken)
+                                if (action >= 0 && action < TableLength && CheckTable[ActionTable[action]] == ErrorToken)
                                 {
                                     state = ActionTable[action];
                                     recovered = true;
@@ -448,7 +448,7 @@ public partial class Parser : ParserBase
                 gotoIndex = GotoOffset[action] + stateStack[stateTop] + 1;
                 // If the goto slot is out of range or belongs to another row, fall back to the
                 // default goto stored at GotoOffset[action] itself.
-                if (gotoIndex >= TableLengthCode || CheckTable[state = ActionTable[gotoIndex]] != -action)
+                if (gotoIndex >= TableLength || CheckTable[state = ActionTable[gotoIndex]] != -action)
                 {
                     state = ActionTable[GotoOffset[action]];
                 }

@@ -6,8 +6,8 @@ public partial class Parser
     static Parser()
     {
         ErrorToken = 256;
-        TableLengthCode = 1611;
-        StackSizeCode = 10000;
+        TableLength = 1611;
+        StackSize = 10000;
         ShiftThreshold = -1000;
         ExceptionTable = new int[] {
             -1, 5, 0, -1, -2, 0, -1, 181, 58, 70, -2, 478, -1, 259, 41, 139, 44, 139, 59, 139,

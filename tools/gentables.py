@@ -21,7 +21,7 @@ YYFLAG, ERRCODE, MAXDEPTH = -1000, 256, 10000
 PASSES = [
     ('P', 'Parser', 'GeneratedScanner.cs',
      'ExceptionTable ActionTable ActionBase GotoOffset RuleLhs RuleLength CheckTable DefaultAction',
-     'ErrorToken TableLengthCode StackSizeCode ShiftThreshold'),
+     'ErrorToken TableLength StackSize ShiftThreshold'),
     ('S', 'ShiftReduceParser', 'ShiftReduceParser.cs',
      'ExceptionActions ParseTable ShiftIndex GotoIndex RuleLhs RuleLength CheckTable DefaultActions',
      'ErrorToken TableSize StackDepth ReduceThreshold'),
