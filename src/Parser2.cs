@@ -30,7 +30,7 @@ public class Parser2 : ParserBase {
 	public static int SymbolCode104, SymbolCode105, SymbolCode106, SymbolCode107, SymbolCode108, SymbolCode109, SymbolCode110, SymbolCode111;
 	public static int SymbolCode112, SymbolCode113, SymbolCode114, SymbolCode115, SymbolCode116, SymbolCode117, SymbolCode118, SymbolCode119;
 	public static int SymbolCode120, SymbolCode121, SymbolCode122, SymbolCode123, SymbolCode124;
-	public static int CurrentTokenCode;
+	public static int ErrorToken;
 	public static int SymbolCode126;
 	public static int ActionTableLength;
 	public static int StackCapacity;
@@ -169,11 +169,11 @@ public class Parser2 : ParserBase {
 								errorCount++;
 								errorFlag = 3;
 								// The stack is popped until a state is found that can shift
-								// CurrentTokenCode, which is the error token. If the stack
+								// ErrorToken, which is the error token. If the stack
 								// empties, recovery fails.
 								while (stackTop >= 0) {
-									action = StateBase[stateStack[stackTop]] + CurrentTokenCode;
-									if (action >= 0 && action < ActionTableLength && ActionCheck[(action = ActionTargets[action])] == CurrentTokenCode) {
+									action = StateBase[stateStack[stackTop]] + ErrorToken;
+									if (action >= 0 && action < ActionTableLength && ActionCheck[(action = ActionTargets[action])] == ErrorToken) {
 										// The recovered state is set, and the break out of the
 										// inner loop pushes it with the current Value as its value.
 										state = action;
@@ -193,8 +193,8 @@ public class Parser2 : ParserBase {
 							case 2:
 								errorFlag = 3;
 								while (stackTop >= 0) {
-									action = StateBase[stateStack[stackTop]] + CurrentTokenCode;
-									if (action >= 0 && action < ActionTableLength && ActionCheck[(action = ActionTargets[action])] == CurrentTokenCode) {
+									action = StateBase[stateStack[stackTop]] + ErrorToken;
+									if (action >= 0 && action < ActionTableLength && ActionCheck[(action = ActionTargets[action])] == ErrorToken) {
 										state = action;
 										recovered = true;
 										break;
