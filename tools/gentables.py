@@ -19,7 +19,7 @@ YYFLAG, ERRCODE, MAXDEPTH = -1000, 256, 10000
 # key, class, driver file, [yyexca, yyact, yypact, yypgo, yyr1, yyr2, yychk, yydef],
 #                          [YYERRCODE, YYLAST, YYMAXDEPTH, YYFLAG]
 PASSES = [
-    ('P', 'Parser', 'GeneratedScanner.cs',
+    ('P', 'Parser', 'ParserBase.cs',
      'ExceptionTable ActionTable ActionBase GotoOffset RuleLhs RuleLength CheckTable DefaultAction',
      'ErrorToken TableLength StackSize ShiftThreshold'),
     ('S', 'ShiftReduceParser', 'ShiftReduceParser.cs',
