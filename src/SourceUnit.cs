@@ -567,7 +567,7 @@ public void ToCSharp()
 	ShowConverting();
 	Thread.Sleep(1);
 	if(ProjectConverter.LoggingEnabled){
-	new Parser5(this);
+	new CodeParser(this);
 	} else {
 	new Parser2(this);
 	}

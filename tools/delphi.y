@@ -4,7 +4,7 @@
  * Plain bison syntax, no C actions.  It exists only to build the parse tables of
  *   class Parser            (pass 0, types;            annotation key P)
  *   class ShiftReduceParser (pass 1, variables;        annotation key S)
- *   class Parser5           (pass 2, code generation;  annotation key C)
+ *   class CodeParser        (pass 2, code generation;  annotation key C)
  * from one LALR(1) automaton.  An annotation comment such as  P=169 S=169 C=168  after the
  * symbols of an alternative says which `case N:` of that parser's `switch (rule)` the
  * production triggers when it is reduced (missing key = no action in that pass).  Mid-rule

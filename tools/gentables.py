@@ -2,12 +2,12 @@
 """Build the classic AT&T yacc tables of the three parser drivers from one bison grammar.
 
 Usage:  python3 tools/gentables.py tools/delphi.y [-o OUTDIR] [--src SRCDIR]
-Writes OUTDIR/Parser.Tables.cs, ShiftReduceParser.Tables.cs and Parser5.Tables.cs (OUTDIR and
+Writes OUTDIR/Parser.Tables.cs, ShiftReduceParser.Tables.cs and CodeParser.Tables.cs (OUTDIR and
 SRCDIR default to the src/ folder next to tools/).  See /work/shared/notes/parser.md.
 
 Grammar conventions: plain bison, no C actions, tokens with explicit codes (256 + NN), and an
 optional comment `/* P=34 S=35 C=34 */` anywhere inside an alternative (before its `|` or `;`)
-giving the `case` number of that production in class Parser (P), ShiftReduceParser (S), Parser5 (C).
+giving the `case` number of that production in class Parser (P), ShiftReduceParser (S), CodeParser (C).
 Unannotated productions get numbers no `case` of that driver uses.  Two productions may share a
 number only if they have the same lhs and length.  The k-th alternative of the file must be bison's
 rule k (checked against bison's XML).  Every table is checked by replaying the drivers' lookups.
@@ -25,7 +25,7 @@ PASSES = [
     ('S', 'ShiftReduceParser', 'ShiftReduceParser.cs',
      'ExceptionActions ParseTable ShiftIndex GotoIndex RuleLhs RuleLength CheckTable DefaultActions',
      'ErrorToken TableSize StackDepth ReduceThreshold'),
-    ('C', 'Parser5', 'Parser5.cs',
+    ('C', 'CodeParser', 'CodeParser.cs',
      'ReduceLookup NextState ActionBase GotoBase RuleSymbol RuleLength CheckTable DefaultAction',
      'ErrorSymbol TableLength StackSize ShiftThreshold'),
 ]

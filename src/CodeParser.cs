@@ -1,4 +1,4 @@
-public partial class Parser5 : ParserBase {
+public partial class CodeParser : ParserBase {
     public static int[] ReduceLookup;
     public static int[] NextState;
     public static int[] ActionBase;
@@ -153,7 +153,7 @@ public partial class Parser5 : ParserBase {
     /// Sets up empty semantic values and a clean error state, then parses the whole unit right
     /// away; the parse result is not kept.
     /// </summary>
-    public Parser5(SourceUnit unit) {
+    public CodeParser(SourceUnit unit) {
         base.Value = new ParameterSpec();
         base.TokenValue = new ParameterSpec();
         errorFlag = 0;
