@@ -469,7 +469,7 @@ private void RunTypeParser()
 	// The short sleep lets the progress form repaint between passes.
 	Thread.Sleep(1);
 	if(ProjectConverter.LoggingEnabled){
-	new Parser3(this);
+	new TypeParser(this);
 	} else {
 	new Parser(this);
 	}
