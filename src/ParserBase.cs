@@ -516,7 +516,7 @@ public partial class Parser : ParserBase
                         base.Actions.EndBlockEmit();
                         break;
                     case 169:
-                        // parseMode and pendingFlags are set before BeginArrayLiteral so that the
+                        // parseMode and pendingFlags are set before BeginClassType so that the
                         // call sees the mode for this construct.
                         base.Actions.parseMode = -1;
                         base.Actions.ResetStack();
@@ -530,7 +530,7 @@ public partial class Parser : ParserBase
                     case 249:
                         base.Actions.parseMode = 1;
                         base.Actions.pendingFlags = 2;
-                        base.Actions.BeginArrayLiteral();
+                        base.Actions.BeginClassType();
                         break;
                     case 265:
                         base.Actions.EndBlockEmit();
@@ -544,12 +544,12 @@ public partial class Parser : ParserBase
                     case 284:
                         base.Actions.parseMode = 1;
                         base.Actions.pendingFlags = 1;
-                        base.Actions.BeginArrayLiteral();
+                        base.Actions.BeginClassType();
                         break;
                     case 285:
                         base.Actions.parseMode = 1;
                         base.Actions.pendingFlags = 1;
-                        base.Actions.BeginArrayLiteral();
+                        base.Actions.BeginClassType();
                         break;
                     case 313:
                         base.Actions.EndBlockEmit();
@@ -578,12 +578,12 @@ public partial class Parser : ParserBase
                     case 403:
                         base.Actions.parseMode = 2;
                         base.Actions.pendingFlags = 3;
-                        base.Actions.BeginArrayLiteral();
+                        base.Actions.BeginClassType();
                         break;
                     case 408:
                         base.Actions.parseMode = 2;
                         base.Actions.pendingFlags = 3;
-                        base.Actions.BeginArrayLiteral();
+                        base.Actions.BeginClassType();
                         break;
                     case 415:
                         base.Actions.EndBlockEmit();

@@ -624,7 +624,7 @@ public class SemanticActions
 	}
 
 
-	public void BeginArrayLiteral()
+	public void BeginClassType()
 	{
 		MemberDefinition newType = source.Symbols.currentScope;
 
