@@ -516,7 +516,7 @@ public partial class Parser : ParserBase
                         base.Actions.EndBlockEmit();
                         break;
                     case 169:
-                        // parseMode and pendingFlags are set before BeginClassType so that the
+                        // parseMode and pendingKind are set before BeginClassType so that the
                         // call sees the mode for this construct.
                         base.Actions.parseMode = -1;
                         base.Actions.ResetStack();
@@ -529,7 +529,7 @@ public partial class Parser : ParserBase
                         break;
                     case 249:
                         base.Actions.parseMode = 1;
-                        base.Actions.pendingFlags = 2;
+                        base.Actions.pendingKind = 2;
                         base.Actions.BeginClassType();
                         break;
                     case 265:
@@ -543,12 +543,12 @@ public partial class Parser : ParserBase
                         break;
                     case 284:
                         base.Actions.parseMode = 1;
-                        base.Actions.pendingFlags = 1;
+                        base.Actions.pendingKind = 1;
                         base.Actions.BeginClassType();
                         break;
                     case 285:
                         base.Actions.parseMode = 1;
-                        base.Actions.pendingFlags = 1;
+                        base.Actions.pendingKind = 1;
                         base.Actions.BeginClassType();
                         break;
                     case 313:
@@ -577,12 +577,12 @@ public partial class Parser : ParserBase
                         break;
                     case 403:
                         base.Actions.parseMode = 2;
-                        base.Actions.pendingFlags = 3;
+                        base.Actions.pendingKind = 3;
                         base.Actions.BeginClassType();
                         break;
                     case 408:
                         base.Actions.parseMode = 2;
-                        base.Actions.pendingFlags = 3;
+                        base.Actions.pendingKind = 3;
                         base.Actions.BeginClassType();
                         break;
                     case 415:

@@ -29,7 +29,7 @@ public class SemanticActions
 
     int anonymousCounter = 0;
     MethodWriter currentMethod = null;
-    public int pendingFlags = 0;
+    public int pendingKind = 0;
     /// <summary>
     /// When this equals 2, EndBlockEmit emits every closed routine, not only those marked by
     /// MarkBlockForEmit.
@@ -633,11 +633,11 @@ public class SemanticActions
 			TypeWriter typeWriter = new TypeWriter( newType );
 			source.AddCodeFragment( typeWriter );
 			newType.typeKind = SymbolTable.KindAlias;	// Set the record to be a type
-			// pendingFlags supplies the writer kind once and is then reset, so it must be set
+			// pendingKind supplies the writer kind once and is then reset, so it must be set
 			// before this action runs.
-			typeWriter.Kind = pendingFlags;
+			typeWriter.Kind = pendingKind;
 		}
-		pendingFlags = 0;
+		pendingKind = 0;
 		if (typeStack == null)
 			typeStack = new Stack();
 		typeStack.Push( new TypeReference() );
@@ -651,7 +651,7 @@ public class SemanticActions
 		MemberDefinition newType = source.Symbols.currentScope;	// Record
 		TypeWriter typeWriter = newType.modifiers;
 
-		pendingFlags = 0;
+		pendingKind = 0;
 		TypeReference labelType = null;
 		while ( identList != null )
 		{
