@@ -718,7 +718,7 @@ public class SemanticActions
 			// The reused variable now holds the enclosing scope, and its writer receives the
 			// fields.
 			enumType = source.Symbols.currentScope;
-			TypeWriter prevAP = enumType.modifiers;
+			TypeWriter scopeWriter = enumType.modifiers;
 			while (identList != null)
 			{
 				prev = source.Symbols.FindOrCreate(identList.item.ArgName);
@@ -726,7 +726,7 @@ public class SemanticActions
 				prev.owner = source;
 				prev.returnType = topType;
 
-				if (prevAP != null)
+				if (scopeWriter != null)
 				{
 					// A pending comment is taken for each field, so only the first field gets it
 					// and the later ones get null.
@@ -735,7 +735,7 @@ public class SemanticActions
 					{
 						prev.attributeText = comment;
 					}
-					prevAP.AddMember( prev );
+					scopeWriter.AddMember( prev );
 				}
 				identList = identList.next;			
 			}			
@@ -746,8 +746,8 @@ public class SemanticActions
 			identCount = source.Resources.PopArgCount();
 			identList = source.Resources.TakeFromEnd(identCount);
 			
-			MemberDefinition prevApVarType = source.Symbols.currentScope;
-			TypeWriter prevApVar = prevApVarType.modifiers;
+			MemberDefinition scope = source.Symbols.currentScope;
+			TypeWriter scopeWriter = scope.modifiers;
 			while (identList != null)
 			{
 				prev = source.Symbols.FindOrCreate(identList.item.ArgName);
@@ -760,14 +760,14 @@ public class SemanticActions
 				else
 				prev.accessLevel = modifierValue;
 
-				if (prevApVar != null)
+				if (scopeWriter != null)
 				{
 					string comment = source.TakeBody();
 					if (comment != null) 
 					{
 						prev.attributeText = comment;
 					}
-					prevApVar.AddMember( prev );
+					scopeWriter.AddMember( prev );
 				}
 
 
@@ -789,9 +789,9 @@ public class SemanticActions
 		prev.accessLevel = 128 | modifierValue;
 		currentProperty = new PropertyWriter( prev );
 
-		MemberDefinition prevApVarType = source.Symbols.currentScope;
-		if (prevApVarType.modifiers != null)
-			prevApVarType.modifiers.AddMethod(currentProperty);
+		MemberDefinition scope = source.Symbols.currentScope;
+		if (scope.modifiers != null)
+			scope.modifiers.AddMethod(currentProperty);
 	}
 
 	public void BeginProperty()
@@ -802,9 +802,9 @@ public class SemanticActions
 		prev.accessLevel = modifierValue;
 		currentProperty = new PropertyWriter( prev );
 
-		MemberDefinition prevApVarType = source.Symbols.currentScope;
-		if (prevApVarType.modifiers != null)
-			prevApVarType.modifiers.AddMethod(currentProperty);
+		MemberDefinition scope = source.Symbols.currentScope;
+		if (scope.modifiers != null)
+			scope.modifiers.AddMethod(currentProperty);
 	}
 	
 	public void EndProperty()
