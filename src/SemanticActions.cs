@@ -1900,10 +1900,10 @@ public class SemanticActions
 
 		source.AdvanceProgress("Parsing: " + spec.ArgName);
 		
-		string prevName = source.CurrentLexer.getLineAndFile();
+		string location = source.CurrentLexer.getLineAndFile();
 		// A routine already seen at this source position is re-entered, not redefined, so a second
 		// pass reuses the same writer.
-		MethodWriter method = source.FindScope( prevName );
+		MethodWriter method = source.FindScope( location );
 		if (method != null)
 		{
 			// already been parsed
@@ -1912,24 +1912,24 @@ public class SemanticActions
 		}
 		else
 		{
-			MemberDefinition newFile = new MemberDefinition( spec.ArgName );
-			newFile.parentScope = source.Symbols.currentScope;
+			MemberDefinition routine = new MemberDefinition( spec.ArgName );
+			routine.parentScope = source.Symbols.currentScope;
 			
 			if (isValue)
 			{
-				newFile.typeKind = SymbolTable.KindValue;
+				routine.typeKind = SymbolTable.KindValue;
 			} 
 			else
 			{
-				newFile.typeKind = SymbolTable.KindVoid;
+				routine.typeKind = SymbolTable.KindVoid;
 			}
 
-			method = new MethodWriter( newFile );
+			method = new MethodWriter( routine );
 			methodStack.Push(method);
-			source.Symbols.EnterScope( newFile );
+			source.Symbols.EnterScope( routine );
 			
 			string comment = source.TakeBody();
-			newFile.attributeText = comment;
+			routine.attributeText = comment;
 		}
 	}
 
@@ -1955,25 +1955,25 @@ public class SemanticActions
 			method.indent = source.Indent;
 		}
 		
-		string prevName = source.CurrentLexer.getLineAndFile();
-		MethodWriter getItem = source.FindScope( prevName );
+		string location = source.CurrentLexer.getLineAndFile();
+		MethodWriter registered = source.FindScope( location );
 		MemberDefinition prev = null;
-		if (getItem != null) 
+		if (registered != null) 
 		{
 			if (source.IsVclMode) 
 			{ 
 				string comment = source.TakePrologue();
 				if (comment != null)
 				{
-					getItem.member.attributeText = comment;
+					registered.member.attributeText = comment;
 				}
 			}
 
-			methodStack.Push( getItem );
-			prev = FindWriterOwner( getItem.member );
+			methodStack.Push( registered );
+			prev = FindWriterOwner( registered.member );
 			if (prev != null && prev.modifiers != null)
 			{
-				prev.modifiers.SelectScopeByType( getItem.member );
+				prev.modifiers.SelectScopeByType( registered.member );
 			} 
 			else 
 			{
@@ -1983,8 +1983,8 @@ public class SemanticActions
 			source.SetIndent("        ");
 			source.IncreaseIndent();
 
-			source.Symbols.EnterScope( getItem.member );
-			currentMethod = getItem;
+			source.Symbols.EnterScope( registered.member );
+			currentMethod = registered;
 		} 
 		else 
 		{
