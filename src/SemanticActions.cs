@@ -2214,11 +2214,11 @@ public class SemanticActions
 
 	public void MarkPublicSymbol()
 	{
-		MemberDefinition property = source.Symbols.currentScope;
-		if (property.typeKind == SymbolTable.KindValue || property.typeKind == SymbolTable.KindVoid)
+		MemberDefinition routine = source.Symbols.currentScope;
+		if (routine.typeKind == SymbolTable.KindValue || routine.typeKind == SymbolTable.KindVoid)
 		{
 			// 128 alone is the public bit. Any other modifier bits on the routine are dropped.
-			property.accessLevel = 128;
+			routine.accessLevel = 128;
 		}
 	}
 }
