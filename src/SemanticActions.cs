@@ -643,7 +643,7 @@ public class SemanticActions
 		typeStack.Push( new TypeReference() );
 	}
 
-	public void BindArrayElements()
+	public void AddBaseTypes()
 	{
 		int identCount = source.Resources.PopArgCount();
 		

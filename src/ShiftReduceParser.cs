@@ -488,7 +488,7 @@ public partial class ShiftReduceParser : ParserBase
       case 249:
         base.Actions.parseMode = 1; break;
       case 259:
-        base.Actions.BindArrayElements(); break;
+        base.Actions.AddBaseTypes(); break;
       case 260:
         // A single identifier is registered and counted as a one-item list.
         base.Actions.RegisterScopeName(values[top]);
@@ -512,7 +512,7 @@ public partial class ShiftReduceParser : ParserBase
       case 285:
         base.Actions.parseMode = 1; break;
       case 288:
-        base.Actions.BindArrayElements(); break;
+        base.Actions.AddBaseTypes(); break;
       case 290:
         Scanner.Resources.PushArgCount(0); break;
       case 291:
@@ -560,7 +560,7 @@ public partial class ShiftReduceParser : ParserBase
       case 405:
         // The parent registered by 409 is counted as a one-item list, then bound.
         Scanner.Resources.PushArgCount(0);
-        base.Actions.BindArrayElements(); break;
+        base.Actions.AddBaseTypes(); break;
       case 408:
         base.Actions.parseMode = 2; break;
       case 409:
