@@ -171,7 +171,7 @@ public class SemanticActions
 		typeStack.Push(item);	
 	}
 	
-	public void FinishListBlock(bool withCount)
+	public void FinishArrayType(bool withCount)
 	{
 		TypeReference item	= (TypeReference) typeStack.Pop();
 		

@@ -453,10 +453,10 @@ public partial class ShiftReduceParser : ParserBase
       case 190:
         base.Actions.MarkPublicSymbol(); break;
       case 197:
-        base.Actions.FinishListBlock(true); break;
+        base.Actions.FinishArrayType(true); break;
       case 198:
-        base.Actions.FinishListBlock(false); break;
-      // Array index types are counted on argumentCounter, which FinishListBlock(true) pops.
+        base.Actions.FinishArrayType(false); break;
+      // Array index types are counted on argumentCounter, which FinishArrayType(true) pops.
       case 200:
         base.Actions.argumentCounter.PushArgCount(0); break;
       case 201:
@@ -632,7 +632,7 @@ public partial class ShiftReduceParser : ParserBase
       case 522:
         base.Actions.PushSymbolByName(values[top].ArgName); break;
       case 525:
-        base.Actions.FinishListBlock(false); break;
+        base.Actions.FinishArrayType(false); break;
       case 526:
         base.Actions.PushEmptyBlock(); break;
       case 587:
