@@ -164,7 +164,7 @@ public class SemanticActions
 		return item;	
 	}
 	
-	public void PushEmptyBlock()
+	public void PushArrayOfConst()
 	{
 		TypeReference item = new TypeReference();
 		item.IsArray  = true;

@@ -634,7 +634,7 @@ public partial class ShiftReduceParser : ParserBase
       case 525:
         base.Actions.FinishArrayType(false); break;
       case 526:
-        base.Actions.PushEmptyBlock(); break;
+        base.Actions.PushArrayOfConst(); break;
       case 587:
         base.Actions.PopValue(); break;
       case 588:
