@@ -911,9 +911,9 @@ public class SemanticActions
 		currentProperty = null;
 	}
 
-	public void PushOperatorDefault()
+	public void FinishProcedureType()
 	{
-		// Leaves the operator scope and seeds the stack with System.Object, so a following pop has
+		// Leaves the procedure type scope and seeds the stack with System.Object, so a following pop has
 		// a type even without an explicit one.
 		source.Symbols.LeaveScope();
 		

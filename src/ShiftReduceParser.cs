@@ -474,7 +474,7 @@ public partial class ShiftReduceParser : ParserBase
       case 215:
         base.Actions.RegisterScopeName(values[top]); break;
       case 229:
-        base.Actions.PushOperatorDefault(); break;
+        base.Actions.FinishProcedureType(); break;
       case 230:
         base.Actions.PushSymbolByName("file"); break;
       case 231:
