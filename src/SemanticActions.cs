@@ -756,7 +756,7 @@ public class SemanticActions
 				// into its neighbours.
 				prev.returnType = type.Clone();
 				if (defaultPublic)
-					prev.accessLevel = 128 | modifierValue;
+					prev.accessLevel = ModifierFormatter.ModStatic | modifierValue;
 				else
 				prev.accessLevel = modifierValue;
 
@@ -786,7 +786,7 @@ public class SemanticActions
 		ChainNode identList = source.Resources.TakeFromEnd(1);
 
 		MemberDefinition prev = source.Symbols.FindOrCreate(identList.item.ArgName);
-		prev.accessLevel = 128 | modifierValue;
+		prev.accessLevel = ModifierFormatter.ModStatic | modifierValue;
 		currentProperty = new PropertyWriter( prev );
 
 		MemberDefinition scope = source.Symbols.currentScope;
@@ -2217,8 +2217,8 @@ public class SemanticActions
 		MemberDefinition routine = source.Symbols.currentScope;
 		if (routine.typeKind == SymbolTable.KindValue || routine.typeKind == SymbolTable.KindVoid)
 		{
-			// 128 alone is the public bit. Any other modifier bits on the routine are dropped.
-			routine.accessLevel = 128;
+			// ModStatic alone makes it public static. Any other modifier bits on the routine are dropped.
+			routine.accessLevel = ModifierFormatter.ModStatic;
 		}
 	}
 }
