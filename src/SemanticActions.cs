@@ -21,8 +21,8 @@ public class SemanticActions
 	public ArgumentChain argumentCounter;
 	Stack methodStack;
 	/// <summary>
-	/// Access bits applied to declared members. Setting ModifierValue also clears defaultPublic, so
-	/// EnablePublicFlag must be called after it, not before.
+	/// Access bits applied to declared members. Setting ModifierValue also clears staticMembers, so
+	/// EnableStaticMembers must be called after it, not before.
 	/// </summary>
 	int modifierValue;
 	ParserBase	parser = null;
@@ -35,7 +35,7 @@ public class SemanticActions
     /// MarkBlockForEmit.
     /// </summary>
     public int parseMode = -1;
-    bool defaultPublic = false;
+    bool staticMembers = false;
 
 	public SemanticActions(ParserBase parser)
 	{
@@ -47,7 +47,7 @@ public class SemanticActions
 		parseMode = -1;
 		methodStack = new Stack();
 		currentMethod = null;
-		defaultPublic = false;
+		staticMembers = false;
 
 	}
 	
@@ -755,7 +755,7 @@ public class SemanticActions
 				// Each field gets its own clone so later changes to one field's type do not leak
 				// into its neighbours.
 				prev.returnType = type.Clone();
-				if (defaultPublic)
+				if (staticMembers)
 					prev.accessLevel = ModifierFormatter.ModStatic | modifierValue;
 				else
 				prev.accessLevel = modifierValue;
@@ -1422,7 +1422,7 @@ public class SemanticActions
 		set
 		{
 			modifierValue = value;
-			defaultPublic = false;
+			staticMembers = false;
 		}
 	}
 
@@ -1478,7 +1478,7 @@ public class SemanticActions
 	{
 		source.TakeBody();
 
-		// Setting the property also clears defaultPublic, so each declaration starts private.
+		// Setting the property also clears staticMembers, so each declaration starts private.
 		this.ModifierValue = 0;
 		if (typeStack != null && typeStack.Count > 0)
 		{
@@ -1896,7 +1896,7 @@ public class SemanticActions
 			typeStack.Clear();
 		}
 		
-		defaultPublic = false;
+		staticMembers = false;
 
 		source.AdvanceProgress("Parsing: " + spec.ArgName);
 		
@@ -2202,14 +2202,14 @@ public class SemanticActions
 		}
 	}
 
-	public void EnablePublicFlag()
+	public void EnableStaticMembers()
 	{
-		defaultPublic = true;
+		staticMembers = true;
 	}
 	
-	private void DisablePublicFlag()
+	private void DisableStaticMembers()
 	{
-		defaultPublic = false;
+		staticMembers = false;
 	}
 
 	public void MarkPublicSymbol()

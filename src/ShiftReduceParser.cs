@@ -518,7 +518,7 @@ public partial class ShiftReduceParser : ParserBase
       case 291:
         Scanner.Resources.PushArgCount(Scanner.Resources.PopArgCount()); break;
       case 307:
-        base.Actions.EnablePublicFlag(); break;
+        base.Actions.EnableStaticMembers(); break;
       case 308:
         base.Actions.DeclareMembers(); break;
       case 309:
