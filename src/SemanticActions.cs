@@ -779,7 +779,7 @@ public class SemanticActions
 		source.TakeBody();
 	}
 
-	public void BeginPublicProperty()
+	public void BeginStaticProperty()
 	{
 		// A property name is a single identifier with no count pushed, so exactly one entry is
 		// taken.
@@ -2212,7 +2212,7 @@ public class SemanticActions
 		staticMembers = false;
 	}
 
-	public void MarkPublicSymbol()
+	public void MarkRoutineStatic()
 	{
 		MemberDefinition routine = source.Symbols.currentScope;
 		if (routine.typeKind == SymbolTable.KindValue || routine.typeKind == SymbolTable.KindVoid)

@@ -451,7 +451,7 @@ public partial class ShiftReduceParser : ParserBase
       case 189:
         base.Actions.RegisterScopeName(values[top - 2]); break;
       case 190:
-        base.Actions.MarkPublicSymbol(); break;
+        base.Actions.MarkRoutineStatic(); break;
       case 197:
         base.Actions.FinishArrayType(true); break;
       case 198:
