@@ -52,7 +52,7 @@ public class SemanticActions
 	}
 	
 	/// <summary>
-	/// Pushes a placeholder marked IsEnum with the TypeName "enum". FinishStatement, FinishEnum,
+	/// Pushes a placeholder marked IsEnum with the TypeName "enum". FinishStatement, FinishSetType,
 	/// DeclareMembers and BindEnumOrVars recognise an enum still waiting for its identifiers by
 	/// this exact pair.
 	/// </summary>
@@ -73,7 +73,7 @@ public class SemanticActions
 		this.RegisterScopeName(spec);
 		
 		// Opens a new argument count so the enum's identifiers are counted apart from any
-		// enclosing list. FinishEnum and DeclareEnumType pop this count.
+		// enclosing list. FinishSetType and DeclareEnumType pop this count.
 		source.Resources.PushArgCount(0);
 		TypeReference item = new TypeReference();
 		item.IsEnum = true;
@@ -210,7 +210,7 @@ public class SemanticActions
 	/// Handles an inline enum used as an array index or a set type. The placeholder is replaced by
 	/// a generated enum type, and the result is pushed as a one-dimensional simple array.
 	/// </summary>
-	public void FinishEnum()
+	public void FinishSetType()
 	{
 		TypeReference item	= (TypeReference) typeStack.Pop();
 		item = item.Clone();

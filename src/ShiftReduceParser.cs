@@ -441,7 +441,7 @@ public partial class ShiftReduceParser : ParserBase
       case 182:
         base.Actions.BeginEnumAt(values[top - 1]); break;
       case 183:
-        base.Actions.FinishEnum(); break;
+        base.Actions.FinishSetType(); break;
       case 185:
         Scanner.Resources.PushArgCount(0); break;
       case 186:
