@@ -569,7 +569,7 @@ public class SemanticActions
 		}
 	}
 
-	public void EnterRecordIfNamed()
+	public void CloseAnonymousRecord()
 	{
 		MemberDefinition recordType = source.Symbols.currentScope;
 

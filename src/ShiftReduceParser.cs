@@ -464,7 +464,7 @@ public partial class ShiftReduceParser : ParserBase
       case 202:
         base.Actions.BeginRecordType(); break;
       case 203:
-        base.Actions.EnterRecordIfNamed(); break;
+        base.Actions.CloseAnonymousRecord(); break;
       case 212:
         base.Actions.DeclareMembers(); break;
       case 213:
