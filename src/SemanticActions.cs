@@ -1260,7 +1260,7 @@ public class SemanticActions
 		}
 	}
 
-	public void DeclareMemberTail(int token)
+	public void DeclareUntypedMemberList(int token)
 	{
 		int identCount = source.Resources.PopArgCount();
 		ChainNode identList = source.Resources.TakeFromEnd(identCount);

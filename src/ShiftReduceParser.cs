@@ -610,11 +610,11 @@ public partial class ShiftReduceParser : ParserBase
       case 507:
         base.Actions.DeclareMemberList(SymbolCode43); break;
       case 508:
-        base.Actions.DeclareMemberTail(SymbolCode65); break;
+        base.Actions.DeclareUntypedMemberList(SymbolCode65); break;
       case 509:
-        base.Actions.DeclareMemberTail(SymbolCode43); break;
+        base.Actions.DeclareUntypedMemberList(SymbolCode43); break;
       case 512:
-        base.Actions.DeclareMemberTail(SymbolCode08); break;
+        base.Actions.DeclareUntypedMemberList(SymbolCode08); break;
       case 513:
         base.Actions.DeclareMembersByKind(SymbolCode08); break;
       case 517:
