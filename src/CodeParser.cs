@@ -389,7 +389,7 @@ public partial class CodeParser : ParserBase {
             base.Actions.BeginInitialization();
             break;
         case 69:
-            base.Actions.EndFinalization();
+            base.Actions.BeginFinalization();
             break;
         case 94:
         case 114:

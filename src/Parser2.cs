@@ -288,7 +288,7 @@ public class Parser2 : ParserBase {
 							this.Actions.BeginInitialization();
 							break;
 							case 68:
-							this.Actions.EndFinalization();
+							this.Actions.BeginFinalization();
 							break;
 							case 95:
 							this.Actions.DeclareConstantSimple(valueStack[reduceTop - 2]);

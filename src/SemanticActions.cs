@@ -2120,7 +2120,7 @@ public class SemanticActions
 		source.IncreaseIndent();
 	}
 
-	public void EndFinalization()
+	public void BeginFinalization()
 	{
 		// The initialization section is closed before the finalization section is opened, so both
 		// become separate void members of the root type.
