@@ -629,7 +629,7 @@ public partial class CodeParser : ParserBase {
         case 458:
         case 465:
         case 466:
-            base.Actions.FinishClassBody();
+            base.Actions.FinishRoutineBody();
             break;
         case 477:
             base.Actions.BeginConvert(values[last], true);

@@ -597,16 +597,16 @@ public class Parser2 : ParserBase {
 							base.Converter.DiscardTopValue();
 							break;
 							case 439:
-							this.Actions.FinishClassBody();
+							this.Actions.FinishRoutineBody();
 							break;
 							case 440:
-							this.Actions.FinishClassBody();
+							this.Actions.FinishRoutineBody();
 							break;
 							case 447:
-							this.Actions.FinishClassBody();
+							this.Actions.FinishRoutineBody();
 							break;
 							case 448:
-							this.Actions.FinishClassBody();
+							this.Actions.FinishRoutineBody();
 							break;
 							case 453:
 							this.Actions.BeginConvert(valueStack[reduceTop], false);

@@ -1813,7 +1813,7 @@ public class SemanticActions
 		}	
 	}
 
-	public void FinishClassBody()
+	public void FinishRoutineBody()
 	{
 		String body = source.TakeBody();
 		if (body != null)
@@ -1950,7 +1950,7 @@ public class SemanticActions
 		{
 			method = (MethodWriter) methodStack.Peek();
 			
-			// The current indent is saved in the outer method so FinishClassBody can restore it
+			// The current indent is saved in the outer method so FinishRoutineBody can restore it
 			// when this routine ends.
 			method.indent = source.Indent;
 		}
