@@ -616,7 +616,7 @@ public partial class Parser : ParserBase
                         base.Actions.BeginLoad(valueStack[oldValueTop], 1);
                         break;
                     case 482:
-                        base.Actions.MarkBlockWhole();
+                        base.Actions.MarkForward();
                         break;
                 }
             }

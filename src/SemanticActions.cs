@@ -949,7 +949,7 @@ public class SemanticActions
 		}
 	}
 
-	public void MarkBlockWhole()
+	public void MarkForward()
 	{
 		// Peek throws on an empty stack. The Mark actions below guard for that case, and this one
 		// assumes a routine is open.
