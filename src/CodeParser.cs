@@ -564,7 +564,7 @@ public partial class CodeParser : ParserBase {
         case 213:
         case 262:
         case 323:
-            base.Actions.BuildArgumentList();
+            base.Actions.SetFieldDefaults();
             break;
         case 250:
         case 285:

@@ -450,7 +450,7 @@ public class Parser2 : ParserBase {
 							this.Actions.ExitRecord();
 							break;
 							case 212:
-							this.Actions.BuildArgumentList();
+							this.Actions.SetFieldDefaults();
 							break;
 							case 213:
 							Scanner.Resources.PushArgCount(0);
@@ -465,7 +465,7 @@ public class Parser2 : ParserBase {
 							this.Actions.parseMode = 1;
 							break;
 							case 261:
-							this.Actions.BuildArgumentList();
+							this.Actions.SetFieldDefaults();
 							break;
 							case 262:
 							Scanner.Resources.PushArgCount(0);
@@ -495,7 +495,7 @@ public class Parser2 : ParserBase {
 							this.Actions.ClearProperty();
 							break;
 							case 308:
-							this.Actions.BuildArgumentList();
+							this.Actions.SetFieldDefaults();
 							break;
 							case 309:
 							Scanner.Resources.PushArgCount(0);

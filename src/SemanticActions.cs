@@ -1554,7 +1554,7 @@ public class SemanticActions
 		}
 	}
 
-	public void BuildArgumentList()
+	public void SetFieldDefaults()
 	{
 		int identCount = source.Resources.PopArgCount();
 		ChainNode identList = source.Resources.TakeFromEnd(identCount);
