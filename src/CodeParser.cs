@@ -539,12 +539,12 @@ public partial class CodeParser : ParserBase {
             break;
         case 168:
         case 169:
-            // Clears parseMode to -1 before FinishDocument runs; other rules set it to 1 or 2.
+            // Clears parseMode to -1 before EndTypeDeclaration runs; other rules set it to 1 or 2.
             base.Actions.parseMode = -1;
-            base.Actions.FinishDocument();
+            base.Actions.EndTypeDeclaration();
             break;
         case 170:
-            base.Actions.DeclareReferenceWithDoc(values[last - 1]);
+            base.Actions.EnterTypeDeclaration(values[last - 1]);
             break;
         case 180:
             base.Converter.DiscardValues(2);

@@ -426,13 +426,13 @@ public class Parser2 : ParserBase {
 							Scanner.Options.PushArgCount(Scanner.Options.PopArgCount());
 							break;
 							case 169:
-							// parseMode is set to -1 before FinishDocument is called, so the call sees the reset
+							// parseMode is set to -1 before EndTypeDeclaration is called, so the call sees the reset
 							// value.
 							this.Actions.parseMode = -1;
-							this.Actions.FinishDocument();
+							this.Actions.EndTypeDeclaration();
 							break;
 							case 170:
-							this.Actions.DeclareReferenceWithDoc(valueStack[reduceTop - 1]);
+							this.Actions.EnterTypeDeclaration(valueStack[reduceTop - 1]);
 							break;
 							case 180:
 							base.Converter.DiscardValues(2);

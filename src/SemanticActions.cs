@@ -1515,7 +1515,7 @@ public class SemanticActions
 		}
 	}
 	
-	public void DeclareReferenceWithDoc( ParameterSpec spec )
+	public void EnterTypeDeclaration( ParameterSpec spec )
 	{
 		if (typeStack != null)
 		{
@@ -1537,7 +1537,7 @@ public class SemanticActions
 		}
 	}
 	
-	public void FinishDocument()
+	public void EndTypeDeclaration()
 	{
 		source.TakeBody();
 		
