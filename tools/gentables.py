@@ -3,7 +3,7 @@
 
 Usage:  python3 tools/gentables.py tools/delphi.y [-o OUTDIR] [--src SRCDIR]
 Writes OUTDIR/Parser.Tables.cs, ShiftReduceParser.Tables.cs and CodeParser.Tables.cs (OUTDIR and
-SRCDIR default to the src/ folder next to tools/).  See /work/shared/notes/parser.md.
+SRCDIR default to the src/ folder next to tools/).
 
 Grammar conventions: plain bison, no C actions, tokens with explicit codes (256 + NN), and an
 optional comment `/* P=34 S=35 C=34 */` anywhere inside an alternative (before its `|` or `;`)
