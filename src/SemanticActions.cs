@@ -249,7 +249,6 @@ public class SemanticActions
 			MemberDefinition newType = null;
 			while (identList != null)
 			{
-				newType = null;
 				newType = source.Symbols.FindOrCreate(identList.item.ArgName);
 				if (newType != null)
 				{
@@ -517,7 +516,6 @@ public class SemanticActions
 		MemberDefinition newName = null;
 		while (identList != null)
 		{
-			newName = null;
 			newName = source.Symbols.FindOrCreate(identList.item.ArgName);
 			if (newName != null)
 			{	
@@ -655,7 +653,6 @@ public class SemanticActions
 		TypeReference labelType = null;
 		while ( identList != null )
 		{
-			labelType = null;
 			labelType = this.PushSymbolByName( identList.item.ArgName );
 			// Only the resolved type is wanted, so the entry PushSymbolByName pushed is discarded.
 			typeStack.Pop();
@@ -700,7 +697,6 @@ public class SemanticActions
 			MemberDefinition newType = null;
 			while (enumIdentList != null)
 			{
-				newType = null;
 				newType = source.Symbols.FindOrCreate(enumIdentList.item.ArgName);
 				if (newType != null)
 				{
@@ -1361,7 +1357,6 @@ public class SemanticActions
 			MemberDefinition entry = null;
 			while (enumIdents != null)
 			{
-				entry = null;
 				entry = source.Symbols.FindOrCreate(enumIdents.item.ArgName);
 				if (entry != null)
 				{
@@ -1377,7 +1372,6 @@ public class SemanticActions
 
 			while (varIdents != null)
 			{
-				entry = null;
 				entry = source.Symbols.FindOrCreate(varIdents.item.ArgName);
 				if (entry != null)
 				{
