@@ -968,7 +968,6 @@ public class Parser2 : ParserBase {
 	/// Writes the message followed by the detail text to the console.
 	/// </summary>
 	public void ReportError(string message, string detail, IncludeManager lexer) {
-		string text = message + detail;
-		System.Console.WriteLine(text);
+		System.Console.WriteLine(message + detail);
 	}
 }

@@ -1988,7 +1988,6 @@ public class SemanticActions
 		// Hands control to the parser helper after the scope is set up, so body parsing sees the
 		// method scope.
 		parser.Translator.ResetTemps();
-		return;
 	}
 
 	public void AddInteropReference()

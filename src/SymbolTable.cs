@@ -253,8 +253,7 @@ public class SymbolTable
 
 	public MemberDefinition FindInRoot( string text )
 	{
-		MemberDefinition found = FindInSubtree( rootNode, text );
-		return found;
+		return FindInSubtree( rootNode, text );
 	}
 
 	public MemberDefinition ResolveName( string text )
