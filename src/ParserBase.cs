@@ -347,7 +347,7 @@ public partial class Parser : ParserBase
                                 {
                                     if (CheckTable[ActionTable[i]] == i - action && i - action != ErrorToken)
                                     {
-                                        this.Scanner.LogLineMessage(i - action, " required");
+                                        this.Scanner.LogTokenMessage(i - action, " required");
                                     }
                                 }
                                 this.Scanner.ReportSyntaxError();

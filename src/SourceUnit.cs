@@ -837,9 +837,9 @@ public void LogMessage(string message)
 {
 	project.Log(message);
 }
-public void LogLineMessage(int line,string message)
+public void LogTokenMessage(int token,string message)
 {
-	project.Log(line+": "+message);
+	project.Log(token+": "+message);
 }
 /// <summary>
 /// A syntax error inside a form goes to that form's resource. Otherwise it clears earlier messages,
