@@ -30,7 +30,7 @@ public class Parser2 : ParserBase {
 	public static int SymbolCode104, SymbolCode105, SymbolCode106, SymbolCode107, SymbolCode108, SymbolCode109, SymbolCode110, SymbolCode111;
 	public static int SymbolCode112, SymbolCode113, SymbolCode114, SymbolCode115, SymbolCode116, SymbolCode117, SymbolCode118, SymbolCode119;
 	public static int SymbolCode120, SymbolCode121, SymbolCode122, SymbolCode123, SymbolCode124;
-	public static int CurrentTokenCode;
+	public static int ErrorToken;
 	public static int SymbolCode126;
 	public static int ActionTableLength;
 	public static int StackCapacity;
@@ -47,8 +47,8 @@ public class Parser2 : ParserBase {
 	private int lookahead = -1;
 
 	/// <summary>
-	/// F and E must exist before parsing starts, because the first push clones F onto the value
-	/// stack and the first shift clones E into F.
+	/// Value and TokenValue must exist before parsing starts, because the first push clones Value
+	/// onto the value stack and the first shift clones TokenValue into Value.
 	/// </summary>
 	public Parser2(SourceUnit source) {
 		base.Value = new ParameterSpec();
@@ -88,7 +88,7 @@ public class Parser2 : ParserBase {
 				stateStack[stackTop] = state;
 				valueTop++;
 
-				// The value is cloned so that later rule actions that change F, such as setting
+				// The value is cloned so that later rule actions that change Value, such as setting
 				// IsOptional or ArgName, do not change values already on the stack.
 				if (base.Value == null) {
 					valueStack[valueTop] = base.Value;
@@ -120,8 +120,8 @@ public class Parser2 : ParserBase {
 						// state and the default action applies. For example, a base of 100 and a
 						// token of 7 probe slot 107.
 						if (index >= 0 && action < ActionTableLength && ActionCheck[(action = ActionTargets[action])] == lookahead) {
-							// The token is consumed, and its semantic value from E becomes the new
-							// F that is pushed on the next pass of the outer loop.
+							// The token is consumed, and its semantic value from TokenValue becomes the new
+							// Value that is pushed on the next pass of the outer loop.
 							lookahead = -1;
 							if (base.TokenValue == null) {
 								base.Value = base.TokenValue;
@@ -169,13 +169,13 @@ public class Parser2 : ParserBase {
 								errorCount++;
 								errorFlag = 3;
 								// The stack is popped until a state is found that can shift
-								// CurrentTokenCode, which is the error token. If the stack
+								// ErrorToken, which is the error token. If the stack
 								// empties, recovery fails.
 								while (stackTop >= 0) {
-									action = StateBase[stateStack[stackTop]] + CurrentTokenCode;
-									if (action >= 0 && action < ActionTableLength && ActionCheck[(action = ActionTargets[action])] == CurrentTokenCode) {
+									action = StateBase[stateStack[stackTop]] + ErrorToken;
+									if (action >= 0 && action < ActionTableLength && ActionCheck[(action = ActionTargets[action])] == ErrorToken) {
 										// The recovered state is set, and the break out of the
-										// inner loop pushes it with the current F as its value.
+										// inner loop pushes it with the current Value as its value.
 										state = action;
 										recovered = true;
 										break;
@@ -193,8 +193,8 @@ public class Parser2 : ParserBase {
 							case 2:
 								errorFlag = 3;
 								while (stackTop >= 0) {
-									action = StateBase[stateStack[stackTop]] + CurrentTokenCode;
-									if (action >= 0 && action < ActionTableLength && ActionCheck[(action = ActionTargets[action])] == CurrentTokenCode) {
+									action = StateBase[stateStack[stackTop]] + ErrorToken;
+									if (action >= 0 && action < ActionTableLength && ActionCheck[(action = ActionTargets[action])] == ErrorToken) {
 										state = action;
 										recovered = true;
 										break;
@@ -288,7 +288,7 @@ public class Parser2 : ParserBase {
 							this.Actions.BeginInitialization();
 							break;
 							case 68:
-							this.Actions.EndFinalization();
+							this.Actions.BeginFinalization();
 							break;
 							case 95:
 							this.Actions.DeclareConstantSimple(valueStack[reduceTop - 2]);
@@ -334,7 +334,7 @@ public class Parser2 : ParserBase {
 							break;
 							case 134:
 							// These rules pass the last symbol's value up without cloning, so the
-							// same object sits in F and in the released stack slot.
+							// same object sits in Value and in the released stack slot.
 							base.Value = valueStack[reduceTop];
 							break;
 							case 135:
@@ -344,8 +344,8 @@ public class Parser2 : ParserBase {
 							base.Value = base.Translator.PrepareArgument(valueStack[reduceTop - 1], valueStack[reduceTop]);
 							break;
 							case 137:
-							// Setting IsOptional and IsOut here changes F, which is either the
-							// default copy or a value from an earlier case, before F is pushed.
+							// Setting IsOptional and IsOut here changes Value, which is either the
+							// default copy or a value from an earlier case, before Value is pushed.
 							base.Value.IsOptional = true;
 							base.Value.IsOut = true;
 							break;
@@ -426,13 +426,13 @@ public class Parser2 : ParserBase {
 							Scanner.Options.PushArgCount(Scanner.Options.PopArgCount());
 							break;
 							case 169:
-							// aob is set to -1 before aov is called, so the call sees the reset
+							// parseMode is set to -1 before EndTypeDeclaration is called, so the call sees the reset
 							// value.
 							this.Actions.parseMode = -1;
-							this.Actions.FinishDocument();
+							this.Actions.EndTypeDeclaration();
 							break;
 							case 170:
-							this.Actions.DeclareReferenceWithDoc(valueStack[reduceTop - 1]);
+							this.Actions.EnterTypeDeclaration(valueStack[reduceTop - 1]);
 							break;
 							case 180:
 							base.Converter.DiscardValues(2);
@@ -450,7 +450,7 @@ public class Parser2 : ParserBase {
 							this.Actions.ExitRecord();
 							break;
 							case 212:
-							this.Actions.BuildArgumentList();
+							this.Actions.SetFieldDefaults();
 							break;
 							case 213:
 							Scanner.Resources.PushArgCount(0);
@@ -465,7 +465,7 @@ public class Parser2 : ParserBase {
 							this.Actions.parseMode = 1;
 							break;
 							case 261:
-							this.Actions.BuildArgumentList();
+							this.Actions.SetFieldDefaults();
 							break;
 							case 262:
 							Scanner.Resources.PushArgCount(0);
@@ -495,7 +495,7 @@ public class Parser2 : ParserBase {
 							this.Actions.ClearProperty();
 							break;
 							case 308:
-							this.Actions.BuildArgumentList();
+							this.Actions.SetFieldDefaults();
 							break;
 							case 309:
 							Scanner.Resources.PushArgCount(0);
@@ -524,7 +524,7 @@ public class Parser2 : ParserBase {
 							case 319:
 							this.Actions.EndBlockCleanup();
 							break;
-							// H must run before apd, because both act on the generator state that
+							// RegisterScopeName must run before BindPropertyFromArgs, because both act on the generator state that
 							// the same rule builds.
 							case 351:
 							this.Actions.RegisterScopeName(valueStack[reduceTop]);
@@ -597,16 +597,16 @@ public class Parser2 : ParserBase {
 							base.Converter.DiscardTopValue();
 							break;
 							case 439:
-							this.Actions.FinishClassBody();
+							this.Actions.FinishRoutineBody();
 							break;
 							case 440:
-							this.Actions.FinishClassBody();
+							this.Actions.FinishRoutineBody();
 							break;
 							case 447:
-							this.Actions.FinishClassBody();
+							this.Actions.FinishRoutineBody();
 							break;
 							case 448:
-							this.Actions.FinishClassBody();
+							this.Actions.FinishRoutineBody();
 							break;
 							case 453:
 							this.Actions.BeginConvert(valueStack[reduceTop], false);
@@ -953,7 +953,7 @@ public class Parser2 : ParserBase {
 							base.Emitter.EmitStringLiteral(valueStack[reduceTop]);
 							break;
 						}
-						// After a reduce, the outer loop pushes the goto state together with F as
+						// After a reduce, the outer loop pushes the goto state together with Value as
 						// the rule's value.
 						break;
 					}
@@ -968,7 +968,6 @@ public class Parser2 : ParserBase {
 	/// Writes the message followed by the detail text to the console.
 	/// </summary>
 	public void ReportError(string message, string detail, IncludeManager lexer) {
-		string text = message + detail;
-		System.Console.WriteLine(text);
+		System.Console.WriteLine(message + detail);
 	}
 }

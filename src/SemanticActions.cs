@@ -21,21 +21,21 @@ public class SemanticActions
 	public ArgumentChain argumentCounter;
 	Stack methodStack;
 	/// <summary>
-	/// Access bits applied to declared members. Setting ModifierValue also clears defaultPublic, so
-	/// EnablePublicFlag must be called after it, not before.
+	/// Access bits applied to declared members. Setting ModifierValue also clears staticMembers, so
+	/// EnableStaticMembers must be called after it, not before.
 	/// </summary>
 	int modifierValue;
 	ParserBase	parser = null;
 
     int anonymousCounter = 0;
     MethodWriter currentMethod = null;
-    public int pendingFlags = 0;
+    public int pendingKind = 0;
     /// <summary>
     /// When this equals 2, EndBlockEmit emits every closed routine, not only those marked by
     /// MarkBlockForEmit.
     /// </summary>
     public int parseMode = -1;
-    bool defaultPublic = false;
+    bool staticMembers = false;
 
 	public SemanticActions(ParserBase parser)
 	{
@@ -47,12 +47,12 @@ public class SemanticActions
 		parseMode = -1;
 		methodStack = new Stack();
 		currentMethod = null;
-		defaultPublic = false;
+		staticMembers = false;
 
 	}
 	
 	/// <summary>
-	/// Pushes a placeholder marked IsEnum with the TypeName "enum". FinishStatement, FinishEnum,
+	/// Pushes a placeholder marked IsEnum with the TypeName "enum". FinishStatement, FinishSetType,
 	/// DeclareMembers and BindEnumOrVars recognise an enum still waiting for its identifiers by
 	/// this exact pair.
 	/// </summary>
@@ -73,7 +73,7 @@ public class SemanticActions
 		this.RegisterScopeName(spec);
 		
 		// Opens a new argument count so the enum's identifiers are counted apart from any
-		// enclosing list. FinishEnum and DeclareEnumType pop this count.
+		// enclosing list. FinishSetType and DeclareEnumType pop this count.
 		source.Resources.PushArgCount(0);
 		TypeReference item = new TypeReference();
 		item.IsEnum = true;
@@ -164,14 +164,14 @@ public class SemanticActions
 		return item;	
 	}
 	
-	public void PushEmptyBlock()
+	public void PushArrayOfConst()
 	{
 		TypeReference item = new TypeReference();
 		item.IsArray  = true;
 		typeStack.Push(item);	
 	}
 	
-	public void FinishListBlock(bool withCount)
+	public void FinishArrayType(bool withCount)
 	{
 		TypeReference item	= (TypeReference) typeStack.Pop();
 		
@@ -210,7 +210,7 @@ public class SemanticActions
 	/// Handles an inline enum used as an array index or a set type. The placeholder is replaced by
 	/// a generated enum type, and the result is pushed as a one-dimensional simple array.
 	/// </summary>
-	public void FinishEnum()
+	public void FinishSetType()
 	{
 		TypeReference item	= (TypeReference) typeStack.Pop();
 		item = item.Clone();
@@ -249,7 +249,6 @@ public class SemanticActions
 			MemberDefinition newType = null;
 			while (identList != null)
 			{
-				newType = null;
 				newType = source.Symbols.FindOrCreate(identList.item.ArgName);
 				if (newType != null)
 				{
@@ -517,7 +516,6 @@ public class SemanticActions
 		MemberDefinition newName = null;
 		while (identList != null)
 		{
-			newName = null;
 			newName = source.Symbols.FindOrCreate(identList.item.ArgName);
 			if (newName != null)
 			{	
@@ -569,7 +567,7 @@ public class SemanticActions
 		}
 	}
 
-	public void EnterRecordIfNamed()
+	public void CloseAnonymousRecord()
 	{
 		MemberDefinition recordType = source.Symbols.currentScope;
 
@@ -624,7 +622,7 @@ public class SemanticActions
 	}
 
 
-	public void BeginArrayLiteral()
+	public void BeginClassType()
 	{
 		MemberDefinition newType = source.Symbols.currentScope;
 
@@ -633,17 +631,17 @@ public class SemanticActions
 			TypeWriter typeWriter = new TypeWriter( newType );
 			source.AddCodeFragment( typeWriter );
 			newType.typeKind = SymbolTable.KindAlias;	// Set the record to be a type
-			// pendingFlags supplies the writer kind once and is then reset, so it must be set
+			// pendingKind supplies the writer kind once and is then reset, so it must be set
 			// before this action runs.
-			typeWriter.Kind = pendingFlags;
+			typeWriter.Kind = pendingKind;
 		}
-		pendingFlags = 0;
+		pendingKind = 0;
 		if (typeStack == null)
 			typeStack = new Stack();
 		typeStack.Push( new TypeReference() );
 	}
 
-	public void BindArrayElements()
+	public void AddBaseTypes()
 	{
 		int identCount = source.Resources.PopArgCount();
 		
@@ -651,11 +649,10 @@ public class SemanticActions
 		MemberDefinition newType = source.Symbols.currentScope;	// Record
 		TypeWriter typeWriter = newType.modifiers;
 
-		pendingFlags = 0;
+		pendingKind = 0;
 		TypeReference labelType = null;
 		while ( identList != null )
 		{
-			labelType = null;
 			labelType = this.PushSymbolByName( identList.item.ArgName );
 			// Only the resolved type is wanted, so the entry PushSymbolByName pushed is discarded.
 			typeStack.Pop();
@@ -700,7 +697,6 @@ public class SemanticActions
 			MemberDefinition newType = null;
 			while (enumIdentList != null)
 			{
-				newType = null;
 				newType = source.Symbols.FindOrCreate(enumIdentList.item.ArgName);
 				if (newType != null)
 				{
@@ -718,7 +714,7 @@ public class SemanticActions
 			// The reused variable now holds the enclosing scope, and its writer receives the
 			// fields.
 			enumType = source.Symbols.currentScope;
-			TypeWriter prevAP = enumType.modifiers;
+			TypeWriter scopeWriter = enumType.modifiers;
 			while (identList != null)
 			{
 				prev = source.Symbols.FindOrCreate(identList.item.ArgName);
@@ -726,7 +722,7 @@ public class SemanticActions
 				prev.owner = source;
 				prev.returnType = topType;
 
-				if (prevAP != null)
+				if (scopeWriter != null)
 				{
 					// A pending comment is taken for each field, so only the first field gets it
 					// and the later ones get null.
@@ -735,7 +731,7 @@ public class SemanticActions
 					{
 						prev.attributeText = comment;
 					}
-					prevAP.AddMember( prev );
+					scopeWriter.AddMember( prev );
 				}
 				identList = identList.next;			
 			}			
@@ -746,8 +742,8 @@ public class SemanticActions
 			identCount = source.Resources.PopArgCount();
 			identList = source.Resources.TakeFromEnd(identCount);
 			
-			MemberDefinition prevApVarType = source.Symbols.currentScope;
-			TypeWriter prevApVar = prevApVarType.modifiers;
+			MemberDefinition scope = source.Symbols.currentScope;
+			TypeWriter scopeWriter = scope.modifiers;
 			while (identList != null)
 			{
 				prev = source.Symbols.FindOrCreate(identList.item.ArgName);
@@ -755,19 +751,19 @@ public class SemanticActions
 				// Each field gets its own clone so later changes to one field's type do not leak
 				// into its neighbours.
 				prev.returnType = type.Clone();
-				if (defaultPublic)
-					prev.accessLevel = 128 | modifierValue;
+				if (staticMembers)
+					prev.accessLevel = ModifierFormatter.ModStatic | modifierValue;
 				else
 				prev.accessLevel = modifierValue;
 
-				if (prevApVar != null)
+				if (scopeWriter != null)
 				{
 					string comment = source.TakeBody();
 					if (comment != null) 
 					{
 						prev.attributeText = comment;
 					}
-					prevApVar.AddMember( prev );
+					scopeWriter.AddMember( prev );
 				}
 
 
@@ -779,19 +775,19 @@ public class SemanticActions
 		source.TakeBody();
 	}
 
-	public void BeginPublicProperty()
+	public void BeginStaticProperty()
 	{
 		// A property name is a single identifier with no count pushed, so exactly one entry is
 		// taken.
 		ChainNode identList = source.Resources.TakeFromEnd(1);
 
 		MemberDefinition prev = source.Symbols.FindOrCreate(identList.item.ArgName);
-		prev.accessLevel = 128 | modifierValue;
+		prev.accessLevel = ModifierFormatter.ModStatic | modifierValue;
 		currentProperty = new PropertyWriter( prev );
 
-		MemberDefinition prevApVarType = source.Symbols.currentScope;
-		if (prevApVarType.modifiers != null)
-			prevApVarType.modifiers.AddMethod(currentProperty);
+		MemberDefinition scope = source.Symbols.currentScope;
+		if (scope.modifiers != null)
+			scope.modifiers.AddMethod(currentProperty);
 	}
 
 	public void BeginProperty()
@@ -802,9 +798,9 @@ public class SemanticActions
 		prev.accessLevel = modifierValue;
 		currentProperty = new PropertyWriter( prev );
 
-		MemberDefinition prevApVarType = source.Symbols.currentScope;
-		if (prevApVarType.modifiers != null)
-			prevApVarType.modifiers.AddMethod(currentProperty);
+		MemberDefinition scope = source.Symbols.currentScope;
+		if (scope.modifiers != null)
+			scope.modifiers.AddMethod(currentProperty);
 	}
 	
 	public void EndProperty()
@@ -911,9 +907,9 @@ public class SemanticActions
 		currentProperty = null;
 	}
 
-	public void PushOperatorDefault()
+	public void FinishProcedureType()
 	{
-		// Leaves the operator scope and seeds the stack with System.Object, so a following pop has
+		// Leaves the procedure type scope and seeds the stack with System.Object, so a following pop has
 		// a type even without an explicit one.
 		source.Symbols.LeaveScope();
 		
@@ -949,7 +945,7 @@ public class SemanticActions
 		}
 	}
 
-	public void MarkBlockWhole()
+	public void MarkForward()
 	{
 		// Peek throws on an empty stack. The Mark actions below guard for that case, and this one
 		// assumes a routine is open.
@@ -1260,7 +1256,7 @@ public class SemanticActions
 		}
 	}
 
-	public void DeclareMemberTail(int token)
+	public void DeclareUntypedMemberList(int token)
 	{
 		int identCount = source.Resources.PopArgCount();
 		ChainNode identList = source.Resources.TakeFromEnd(identCount);
@@ -1361,7 +1357,6 @@ public class SemanticActions
 			MemberDefinition entry = null;
 			while (enumIdents != null)
 			{
-				entry = null;
 				entry = source.Symbols.FindOrCreate(enumIdents.item.ArgName);
 				if (entry != null)
 				{
@@ -1377,7 +1372,6 @@ public class SemanticActions
 
 			while (varIdents != null)
 			{
-				entry = null;
 				entry = source.Symbols.FindOrCreate(varIdents.item.ArgName);
 				if (entry != null)
 				{
@@ -1422,7 +1416,7 @@ public class SemanticActions
 		set
 		{
 			modifierValue = value;
-			defaultPublic = false;
+			staticMembers = false;
 		}
 	}
 
@@ -1478,7 +1472,7 @@ public class SemanticActions
 	{
 		source.TakeBody();
 
-		// Setting the property also clears defaultPublic, so each declaration starts private.
+		// Setting the property also clears staticMembers, so each declaration starts private.
 		this.ModifierValue = 0;
 		if (typeStack != null && typeStack.Count > 0)
 		{
@@ -1515,7 +1509,7 @@ public class SemanticActions
 		}
 	}
 	
-	public void DeclareReferenceWithDoc( ParameterSpec spec )
+	public void EnterTypeDeclaration( ParameterSpec spec )
 	{
 		if (typeStack != null)
 		{
@@ -1537,7 +1531,7 @@ public class SemanticActions
 		}
 	}
 	
-	public void FinishDocument()
+	public void EndTypeDeclaration()
 	{
 		source.TakeBody();
 		
@@ -1554,7 +1548,7 @@ public class SemanticActions
 		}
 	}
 
-	public void BuildArgumentList()
+	public void SetFieldDefaults()
 	{
 		int identCount = source.Resources.PopArgCount();
 		ChainNode identList = source.Resources.TakeFromEnd(identCount);
@@ -1813,7 +1807,7 @@ public class SemanticActions
 		}	
 	}
 
-	public void FinishClassBody()
+	public void FinishRoutineBody()
 	{
 		String body = source.TakeBody();
 		if (body != null)
@@ -1896,14 +1890,14 @@ public class SemanticActions
 			typeStack.Clear();
 		}
 		
-		defaultPublic = false;
+		staticMembers = false;
 
 		source.AdvanceProgress("Parsing: " + spec.ArgName);
 		
-		string prevName = source.CurrentLexer.getLineAndFile();
+		string location = source.CurrentLexer.getLineAndFile();
 		// A routine already seen at this source position is re-entered, not redefined, so a second
 		// pass reuses the same writer.
-		MethodWriter method = source.FindScope( prevName );
+		MethodWriter method = source.FindScope( location );
 		if (method != null)
 		{
 			// already been parsed
@@ -1912,24 +1906,24 @@ public class SemanticActions
 		}
 		else
 		{
-			MemberDefinition newFile = new MemberDefinition( spec.ArgName );
-			newFile.parentScope = source.Symbols.currentScope;
+			MemberDefinition routine = new MemberDefinition( spec.ArgName );
+			routine.parentScope = source.Symbols.currentScope;
 			
 			if (isValue)
 			{
-				newFile.typeKind = SymbolTable.KindValue;
+				routine.typeKind = SymbolTable.KindValue;
 			} 
 			else
 			{
-				newFile.typeKind = SymbolTable.KindVoid;
+				routine.typeKind = SymbolTable.KindVoid;
 			}
 
-			method = new MethodWriter( newFile );
+			method = new MethodWriter( routine );
 			methodStack.Push(method);
-			source.Symbols.EnterScope( newFile );
+			source.Symbols.EnterScope( routine );
 			
 			string comment = source.TakeBody();
-			newFile.attributeText = comment;
+			routine.attributeText = comment;
 		}
 	}
 
@@ -1950,30 +1944,30 @@ public class SemanticActions
 		{
 			method = (MethodWriter) methodStack.Peek();
 			
-			// The current indent is saved in the outer method so FinishClassBody can restore it
+			// The current indent is saved in the outer method so FinishRoutineBody can restore it
 			// when this routine ends.
 			method.indent = source.Indent;
 		}
 		
-		string prevName = source.CurrentLexer.getLineAndFile();
-		MethodWriter getItem = source.FindScope( prevName );
+		string location = source.CurrentLexer.getLineAndFile();
+		MethodWriter registered = source.FindScope( location );
 		MemberDefinition prev = null;
-		if (getItem != null) 
+		if (registered != null) 
 		{
 			if (source.IsVclMode) 
 			{ 
 				string comment = source.TakePrologue();
 				if (comment != null)
 				{
-					getItem.member.attributeText = comment;
+					registered.member.attributeText = comment;
 				}
 			}
 
-			methodStack.Push( getItem );
-			prev = FindWriterOwner( getItem.member );
+			methodStack.Push( registered );
+			prev = FindWriterOwner( registered.member );
 			if (prev != null && prev.modifiers != null)
 			{
-				prev.modifiers.SelectScopeByType( getItem.member );
+				prev.modifiers.SelectScopeByType( registered.member );
 			} 
 			else 
 			{
@@ -1983,8 +1977,8 @@ public class SemanticActions
 			source.SetIndent("        ");
 			source.IncreaseIndent();
 
-			source.Symbols.EnterScope( getItem.member );
-			currentMethod = getItem;
+			source.Symbols.EnterScope( registered.member );
+			currentMethod = registered;
 		} 
 		else 
 		{
@@ -1994,7 +1988,6 @@ public class SemanticActions
 		// Hands control to the parser helper after the scope is set up, so body parsing sees the
 		// method scope.
 		parser.Translator.ResetTemps();
-		return;
 	}
 
 	public void AddInteropReference()
@@ -2120,7 +2113,7 @@ public class SemanticActions
 		source.IncreaseIndent();
 	}
 
-	public void EndFinalization()
+	public void BeginFinalization()
 	{
 		// The initialization section is closed before the finalization section is opened, so both
 		// become separate void members of the root type.
@@ -2202,23 +2195,23 @@ public class SemanticActions
 		}
 	}
 
-	public void EnablePublicFlag()
+	public void EnableStaticMembers()
 	{
-		defaultPublic = true;
+		staticMembers = true;
 	}
 	
-	private void DisablePublicFlag()
+	private void DisableStaticMembers()
 	{
-		defaultPublic = false;
+		staticMembers = false;
 	}
 
-	public void MarkPublicSymbol()
+	public void MarkRoutineStatic()
 	{
-		MemberDefinition property = source.Symbols.currentScope;
-		if (property.typeKind == SymbolTable.KindValue || property.typeKind == SymbolTable.KindVoid)
+		MemberDefinition routine = source.Symbols.currentScope;
+		if (routine.typeKind == SymbolTable.KindValue || routine.typeKind == SymbolTable.KindVoid)
 		{
-			// 128 alone is the public bit. Any other modifier bits on the routine are dropped.
-			property.accessLevel = 128;
+			// ModStatic alone makes it public static. Any other modifier bits on the routine are dropped.
+			routine.accessLevel = ModifierFormatter.ModStatic;
 		}
 	}
 }

@@ -441,7 +441,7 @@ public partial class ShiftReduceParser : ParserBase
       case 182:
         base.Actions.BeginEnumAt(values[top - 1]); break;
       case 183:
-        base.Actions.FinishEnum(); break;
+        base.Actions.FinishSetType(); break;
       case 185:
         Scanner.Resources.PushArgCount(0); break;
       case 186:
@@ -451,12 +451,12 @@ public partial class ShiftReduceParser : ParserBase
       case 189:
         base.Actions.RegisterScopeName(values[top - 2]); break;
       case 190:
-        base.Actions.MarkPublicSymbol(); break;
+        base.Actions.MarkRoutineStatic(); break;
       case 197:
-        base.Actions.FinishListBlock(true); break;
+        base.Actions.FinishArrayType(true); break;
       case 198:
-        base.Actions.FinishListBlock(false); break;
-      // Array index types are counted on argumentCounter, which FinishListBlock(true) pops.
+        base.Actions.FinishArrayType(false); break;
+      // Array index types are counted on argumentCounter, which FinishArrayType(true) pops.
       case 200:
         base.Actions.argumentCounter.PushArgCount(0); break;
       case 201:
@@ -464,7 +464,7 @@ public partial class ShiftReduceParser : ParserBase
       case 202:
         base.Actions.BeginRecordType(); break;
       case 203:
-        base.Actions.EnterRecordIfNamed(); break;
+        base.Actions.CloseAnonymousRecord(); break;
       case 212:
         base.Actions.DeclareMembers(); break;
       case 213:
@@ -474,7 +474,7 @@ public partial class ShiftReduceParser : ParserBase
       case 215:
         base.Actions.RegisterScopeName(values[top]); break;
       case 229:
-        base.Actions.PushOperatorDefault(); break;
+        base.Actions.FinishProcedureType(); break;
       case 230:
         base.Actions.PushSymbolByName("file"); break;
       case 231:
@@ -488,7 +488,7 @@ public partial class ShiftReduceParser : ParserBase
       case 249:
         base.Actions.parseMode = 1; break;
       case 259:
-        base.Actions.BindArrayElements(); break;
+        base.Actions.AddBaseTypes(); break;
       case 260:
         // A single identifier is registered and counted as a one-item list.
         base.Actions.RegisterScopeName(values[top]);
@@ -512,13 +512,13 @@ public partial class ShiftReduceParser : ParserBase
       case 285:
         base.Actions.parseMode = 1; break;
       case 288:
-        base.Actions.BindArrayElements(); break;
+        base.Actions.AddBaseTypes(); break;
       case 290:
         Scanner.Resources.PushArgCount(0); break;
       case 291:
         Scanner.Resources.PushArgCount(Scanner.Resources.PopArgCount()); break;
       case 307:
-        base.Actions.EnablePublicFlag(); break;
+        base.Actions.EnableStaticMembers(); break;
       case 308:
         base.Actions.DeclareMembers(); break;
       case 309:
@@ -560,7 +560,7 @@ public partial class ShiftReduceParser : ParserBase
       case 405:
         // The parent registered by 409 is counted as a one-item list, then bound.
         Scanner.Resources.PushArgCount(0);
-        base.Actions.BindArrayElements(); break;
+        base.Actions.AddBaseTypes(); break;
       case 408:
         base.Actions.parseMode = 2; break;
       case 409:
@@ -610,11 +610,11 @@ public partial class ShiftReduceParser : ParserBase
       case 507:
         base.Actions.DeclareMemberList(SymbolCode43); break;
       case 508:
-        base.Actions.DeclareMemberTail(SymbolCode65); break;
+        base.Actions.DeclareUntypedMemberList(SymbolCode65); break;
       case 509:
-        base.Actions.DeclareMemberTail(SymbolCode43); break;
+        base.Actions.DeclareUntypedMemberList(SymbolCode43); break;
       case 512:
-        base.Actions.DeclareMemberTail(SymbolCode08); break;
+        base.Actions.DeclareUntypedMemberList(SymbolCode08); break;
       case 513:
         base.Actions.DeclareMembersByKind(SymbolCode08); break;
       case 517:
@@ -632,9 +632,9 @@ public partial class ShiftReduceParser : ParserBase
       case 522:
         base.Actions.PushSymbolByName(values[top].ArgName); break;
       case 525:
-        base.Actions.FinishListBlock(false); break;
+        base.Actions.FinishArrayType(false); break;
       case 526:
-        base.Actions.PushEmptyBlock(); break;
+        base.Actions.PushArrayOfConst(); break;
       case 587:
         base.Actions.PopValue(); break;
       case 588:

@@ -1,4 +1,4 @@
-public partial class Parser5 : ParserBase {
+public partial class CodeParser : ParserBase {
     public static int[] ReduceLookup;
     public static int[] NextState;
     public static int[] ActionBase;
@@ -153,7 +153,7 @@ public partial class Parser5 : ParserBase {
     /// Sets up empty semantic values and a clean error state, then parses the whole unit right
     /// away; the parse result is not kept.
     /// </summary>
-    public Parser5(SourceUnit unit) {
+    public CodeParser(SourceUnit unit) {
         base.Value = new ParameterSpec();
         base.TokenValue = new ParameterSpec();
         errorFlag = 0;
@@ -220,7 +220,7 @@ public partial class Parser5 : ParserBase {
                 stateStack[top] = state;
                 valueTop++;
                 // Each value slot gets its own copy of the current semantic value, so later
-                // changes to base.F by actions do not change values already on the stack.
+                // changes to base.Value by actions do not change values already on the stack.
                 valueStack[valueTop] = base.Value == null ? null : (ParameterSpec)base.Value.Clone();
                 int rule;
                 bool pushState = false;
@@ -238,7 +238,7 @@ public partial class Parser5 : ParserBase {
                             // Consumes the token; ReadLookahead fetches the next one only when
                             // lookahead is negative.
                             lookahead = -1;
-                            // The value shifted for a token is a copy of base.E, which the lexer
+                            // The value shifted for a token is a copy of base.TokenValue, which the lexer
                             // side is expected to have filled in for that token.
                             base.Value = base.TokenValue == null ? null : (ParameterSpec)base.TokenValue.Clone();
                             state = NextState[index];
@@ -319,7 +319,7 @@ public partial class Parser5 : ParserBase {
                     state = NextState[GotoBase[symbol]];
                 }
                 // The action runs after the goto state is chosen but before the next loop pushes
-                // base.F, so whatever the action puts in base.F becomes the value of the reduced
+                // base.Value, so whatever the action puts in base.Value becomes the value of the reduced
                 // nonterminal.
                 RunAction(rule, valueStack, last);
             } catch (System.Exception ex) {
@@ -389,7 +389,7 @@ public partial class Parser5 : ParserBase {
             base.Actions.BeginInitialization();
             break;
         case 69:
-            base.Actions.EndFinalization();
+            base.Actions.BeginFinalization();
             break;
         case 94:
         case 114:
@@ -539,12 +539,12 @@ public partial class Parser5 : ParserBase {
             break;
         case 168:
         case 169:
-            // Clears aob to -1 before aov runs; other rules set it to 1 or 2.
+            // Clears parseMode to -1 before EndTypeDeclaration runs; other rules set it to 1 or 2.
             base.Actions.parseMode = -1;
-            base.Actions.FinishDocument();
+            base.Actions.EndTypeDeclaration();
             break;
         case 170:
-            base.Actions.DeclareReferenceWithDoc(values[last - 1]);
+            base.Actions.EnterTypeDeclaration(values[last - 1]);
             break;
         case 180:
             base.Converter.DiscardValues(2);
@@ -564,7 +564,7 @@ public partial class Parser5 : ParserBase {
         case 213:
         case 262:
         case 323:
-            base.Actions.BuildArgumentList();
+            base.Actions.SetFieldDefaults();
             break;
         case 250:
         case 285:
@@ -629,7 +629,7 @@ public partial class Parser5 : ParserBase {
         case 458:
         case 465:
         case 466:
-            base.Actions.FinishClassBody();
+            base.Actions.FinishRoutineBody();
             break;
         case 477:
             base.Actions.BeginConvert(values[last], true);
@@ -859,7 +859,7 @@ public partial class Parser5 : ParserBase {
             base.Converter.WriteAttributeBlock(values[last - 3], values[last - 2], values[last - 1]);
             break;
         case 715:
-            base.Converter.WriteAttributeBlock(values[last - 2], values[last - 1], (ParameterSpec)null);
+            base.Converter.WriteAttributeBlock(values[last - 2], values[last - 1], null);
             break;
         case 716:
             base.Value = base.Converter.BuildLabelNode(values[last - 1]);
@@ -883,7 +883,7 @@ public partial class Parser5 : ParserBase {
             base.Value = base.Converter.BuildParenthesized(values[last - 1]);
             break;
         case 729:
-            base.Value = base.Converter.BuildArgumentList((ParameterSpec)null);
+            base.Value = base.Converter.BuildArgumentList(null);
             break;
         case 730:
             base.Value = base.Converter.BuildArgumentList(values[last - 2]);

@@ -171,12 +171,12 @@ public partial class Parser : ParserBase
     public static int OutCode;
     public static int InCode;
     public static int ParamsCode;
-    public static int EndOfInputCode;
+    public static int ErrorToken;
     public static int ErrorRecoveryCode;
-    public static int TableLengthCode;
-    public static int StackSizeCode;
+    public static int TableLength;
+    public static int StackSize;
     public static int MarkerCode;
-    public static int LastNonTerminalCode;
+    public static int ShiftThreshold;
     public static int PlaceholderCode;
     public static int QualifiedCode;
     public static int DottedCode;
@@ -217,13 +217,13 @@ public partial class Parser : ParserBase
         int oldValueTop = 0;
         int gotoIndex, rule, action;
         int state = 0;
-        int[] stateStack = new int[StackSizeCode];
-        ParameterSpec[] valueStack = new ParameterSpec[StackSizeCode];
+        int[] stateStack = new int[StackSize];
+        ParameterSpec[] valueStack = new ParameterSpec[StackSize];
         while (true)
         {
             try
             {
-                if ((stateTop = stateTop + 1) > StackSizeCode - 1)
+                if ((stateTop = stateTop + 1) > StackSize - 1)
                 {
                     this.ReportError("pcyacc internal stack overflow", "", lexer);
                     return 1;
@@ -244,7 +244,7 @@ public partial class Parser : ParserBase
                 while (true)
                 {
                     action = ActionBase[state];
-                    if (action > LastNonTerminalCode)
+                    if (action > ShiftThreshold)
                     {
                         // -1 means no token is buffered. The token is read lazily, so a state
                         // whose default action is a reduce never consumes input.
@@ -263,7 +263,7 @@ public partial class Parser : ParserBase
                         // and the default action applies.
                         int next = action + lookahead;
                         action = next;
-                        if (next >= 0 && action < TableLengthCode && CheckTable[action = ActionTable[action]] == lookahead)
+                        if (next >= 0 && action < TableLength && CheckTable[action = ActionTable[action]] == lookahead)
                         {
                             // Mark the token as consumed, so the next state reads a fresh one.
                             lookahead = -1;
@@ -336,18 +336,18 @@ public partial class Parser : ParserBase
                     {
                         case 0:
                             action = ActionBase[state];
-                            if (action > LastNonTerminalCode && action < TableLengthCode)
+                            if (action > ShiftThreshold && action < TableLength)
                             {
                                 // List every token the failed state could have shifted. Each
                                 // candidate i - action is a token whose CheckTable entry confirms
-                                // a valid shift from this state. EndOfInputCode is skipped because
+                                // a valid shift from this state. ErrorToken is skipped because
                                 // recovery uses it as the error token, not something the user can
                                 // type.
-                                for (int i = ((action > 0) ? action : 0); i < TableLengthCode; i++)
+                                for (int i = ((action > 0) ? action : 0); i < TableLength; i++)
                                 {
-                                    if (CheckTable[ActionTable[i]] == i - action && i - action != EndOfInputCode)
+                                    if (CheckTable[ActionTable[i]] == i - action && i - action != ErrorToken)
                                     {
-                                        this.Scanner.LogLineMessage(i - action, " required");
+                                        this.Scanner.LogTokenMessage(i - action, " required");
                                     }
                                 }
                                 this.Scanner.ReportSyntaxError();
@@ -359,13 +359,13 @@ public partial class Parser : ParserBase
                             errorCount++;
                             errorFlag = 3;
                             // Pop states until one of them can shift the error token
-                            // (EndOfInputCode). That state becomes the new top, and the outer loop
+                            // (ErrorToken). That state becomes the new top, and the outer loop
                             // pushes it. The state and value stacks shrink together so that they
                             // stay aligned.
                             while (stateTop >= 0)
                             {
-                                action = ActionBase[stateStack[stateTop]] + EndOfInputCode;
-                                if (action >= 0 && action < TableLengthCode && CheckTable[ActionTable[action]] == EndOfInputCode)
+                                action = ActionBase[stateStack[stateTop]] + ErrorToken;
+                                if (action >= 0 && action < TableLength && CheckTable[ActionTable[action]] == ErrorToken)
                                 {
                                     state = ActionTable[action];
                                     recovered = true;
@@ -390,8 +390,8 @@ public partial class Parser : ParserBase
                             errorFlag = 3;
                             while (stateTop >= 0)
                             {
-                                action = ActionBase[stateStack[stateTop]] + EndOfInputCode;
-                                if (action >= 0 && action < TableLengthCode && CheckTable[ActionTable[action]] == EndOfInputCode)
+                                action = ActionBase[stateStack[stateTop]] + ErrorToken;
+                                if (action >= 0 && action < TableLength && CheckTable[ActionTable[action]] == ErrorToken)
                                 {
                                     state = ActionTable[action];
                                     recovered = true;
@@ -448,7 +448,7 @@ public partial class Parser : ParserBase
                 gotoIndex = GotoOffset[action] + stateStack[stateTop] + 1;
                 // If the goto slot is out of range or belongs to another row, fall back to the
                 // default goto stored at GotoOffset[action] itself.
-                if (gotoIndex >= TableLengthCode || CheckTable[state = ActionTable[gotoIndex]] != -action)
+                if (gotoIndex >= TableLength || CheckTable[state = ActionTable[gotoIndex]] != -action)
                 {
                     state = ActionTable[GotoOffset[action]];
                 }
@@ -516,7 +516,7 @@ public partial class Parser : ParserBase
                         base.Actions.EndBlockEmit();
                         break;
                     case 169:
-                        // parseMode and pendingFlags are set before BeginArrayLiteral so that the
+                        // parseMode and pendingKind are set before BeginClassType so that the
                         // call sees the mode for this construct.
                         base.Actions.parseMode = -1;
                         base.Actions.ResetStack();
@@ -529,8 +529,8 @@ public partial class Parser : ParserBase
                         break;
                     case 249:
                         base.Actions.parseMode = 1;
-                        base.Actions.pendingFlags = 2;
-                        base.Actions.BeginArrayLiteral();
+                        base.Actions.pendingKind = 2;
+                        base.Actions.BeginClassType();
                         break;
                     case 265:
                         base.Actions.EndBlockEmit();
@@ -543,13 +543,13 @@ public partial class Parser : ParserBase
                         break;
                     case 284:
                         base.Actions.parseMode = 1;
-                        base.Actions.pendingFlags = 1;
-                        base.Actions.BeginArrayLiteral();
+                        base.Actions.pendingKind = 1;
+                        base.Actions.BeginClassType();
                         break;
                     case 285:
                         base.Actions.parseMode = 1;
-                        base.Actions.pendingFlags = 1;
-                        base.Actions.BeginArrayLiteral();
+                        base.Actions.pendingKind = 1;
+                        base.Actions.BeginClassType();
                         break;
                     case 313:
                         base.Actions.EndBlockEmit();
@@ -577,13 +577,13 @@ public partial class Parser : ParserBase
                         break;
                     case 403:
                         base.Actions.parseMode = 2;
-                        base.Actions.pendingFlags = 3;
-                        base.Actions.BeginArrayLiteral();
+                        base.Actions.pendingKind = 3;
+                        base.Actions.BeginClassType();
                         break;
                     case 408:
                         base.Actions.parseMode = 2;
-                        base.Actions.pendingFlags = 3;
-                        base.Actions.BeginArrayLiteral();
+                        base.Actions.pendingKind = 3;
+                        base.Actions.BeginClassType();
                         break;
                     case 415:
                         base.Actions.EndBlockEmit();
@@ -616,7 +616,7 @@ public partial class Parser : ParserBase
                         base.Actions.BeginLoad(valueStack[oldValueTop], 1);
                         break;
                     case 482:
-                        base.Actions.MarkBlockWhole();
+                        base.Actions.MarkForward();
                         break;
                 }
             }
