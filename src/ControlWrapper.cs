@@ -159,7 +159,7 @@ public class ControlWrapper {
     public void Attach(MemberDefinition p_context) {
         // An existing member with this name is reused, so a field already declared in the unit is
         // not added a second time.
-        this.node = SymbolTable.FindInTree(p_context.nextOverload, this.componentName);
+        this.node = SymbolTable.FindInTree(p_context.memberTree, this.componentName);
         if (this.node == null) {
             this.node = new MemberDefinition(this.componentName);
             this.node.returnType = new TypeReference(typeName);
@@ -557,7 +557,7 @@ public class ControlWrapper {
         string v_ident = "            ";
         // The handler name is looked up in the parent scope; if no method has that name, no
         // binding is emitted.
-        MemberDefinition v_obj = SymbolTable.FindInTree(this.parentNode.nextOverload, p_objName);
+        MemberDefinition v_obj = SymbolTable.FindInTree(this.parentNode.memberTree, p_objName);
 
         if (v_obj == null) return "";
 

@@ -12,10 +12,10 @@ public class MemberDefinition
 	public bool isFlagged;
 	public int explicitSize;
 	public bool isRefParam;
-	public MemberDefinition nextOverload;
+	public MemberDefinition memberTree;
 	public IFileConverter owner;
 	public int argKind;
-	public MemberDefinition childLeft;
+	public MemberDefinition nextOverload;
 	public MemberDefinition treeLeft;
 	public MemberDefinition treeRight;
 	public MemberDefinition parentScope;
@@ -78,14 +78,14 @@ public class MemberDefinition
 		name = null;
 		returnType = null;
 
+		if( memberTree!=null )
+			memberTree.Clear();
+		memberTree = null;
+		owner = null;
+
 		if( nextOverload!=null )
 			nextOverload.Clear();
 		nextOverload = null;
-		owner = null;
-
-		if( childLeft!=null )
-			childLeft.Clear();
-		childLeft = null;
 
 		if( treeLeft!=null )
 			treeLeft.Clear();

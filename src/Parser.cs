@@ -692,7 +692,7 @@ public class FormConverter {
     /// <returns></returns>
     private string BuildEventBinding(EventInfo info, string eventName) {
         StringBuilder createEvent = new StringBuilder();
-        MemberDefinition constructSpec = SymbolTable.FindInTree(this.formClass.nextOverload, eventName);
+        MemberDefinition constructSpec = SymbolTable.FindInTree(this.formClass.memberTree, eventName);
         if (constructSpec == null) {
             return "";
         }
@@ -987,7 +987,7 @@ public class MenuItemConverter : ControlWrapper {
         StringBuilder createEvent = new StringBuilder();
         string prefix = "            ";
         // Handlers are looked up in the class of the parent node, not of this menu item.
-        MemberDefinition constructSpec = SymbolTable.FindInTree(this.parentNode.nextOverload, eventName);
+        MemberDefinition constructSpec = SymbolTable.FindInTree(this.parentNode.memberTree, eventName);
         if (constructSpec == null) {
             return "";
         }

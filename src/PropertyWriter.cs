@@ -42,7 +42,7 @@ public class PropertyWriter
 				// A resolved accessor with a writer is emitted as a method call, and one without a
 				// writer as a field or indexer access; an unresolved name is always emitted as a
 				// call.
-				accessor = SymbolTable.FindInTree(this.declaration.parentScope.nextOverload, this.getterName);
+				accessor = SymbolTable.FindInTree(this.declaration.parentScope.memberTree, this.getterName);
 				if (accessor != null)
 				{
 				    // Resolving the getter also overwrites the accessor's signature with the
@@ -100,7 +100,7 @@ public class PropertyWriter
 			}
 			if (this.setterName != null)
 			{
-				accessor = SymbolTable.FindInTree(this.declaration.parentScope.nextOverload, this.setterName);
+				accessor = SymbolTable.FindInTree(this.declaration.parentScope.memberTree, this.setterName);
 				if (accessor != null)
 				{
 					sb.Append(innerIndent).Append("set {\r\n");

@@ -1120,22 +1120,22 @@ public class SemanticActions
 		MemberDefinition prev = null;
 		MemberDefinition type = null;
 		
-		// Overloads of the same name are chained through childLeft. The loop walks to the last one
+		// Overloads of the same name are chained through nextOverload. The loop walks to the last one
 		// and links the new routine after it.
-		prev = SymbolTable.FindInTree( newType.parentScope.nextOverload, newType.name );
+		prev = SymbolTable.FindInTree( newType.parentScope.memberTree, newType.name );
 		if (prev != null) 
 		{
 			MemberDefinition last = prev;
 			while (prev != null)
 			{
 				last = prev;
-				prev = prev.childLeft;
+				prev = prev.nextOverload;
 			}
 			
 			if (prev == null)
 				prev = last;
 			
-			prev.childLeft = newType;
+			prev.nextOverload = newType;
 			type = prev;
 
 		} 
@@ -1145,7 +1145,7 @@ public class SemanticActions
 			// enclosing scope so callers there can resolve it.
 			prev = source.Symbols.FindOrCreate(newType.name);
 			prev.returnType = newType.returnType.Clone();
-			prev.nextOverload = newType.nextOverload;
+			prev.memberTree = newType.memberTree;
 			prev.owner = source;
 			prev.explicitSize = newType.explicitSize;
 			prev.scopeDepth = newType.scopeDepth;

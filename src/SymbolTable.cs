@@ -123,15 +123,15 @@ public class SymbolTable
 
 	public MemberDefinition GetOrAddChild( MemberDefinition parent, string text )
 	{
-		if( parent.nextOverload==null )
+		if( parent.memberTree==null )
 		{
-			parent.nextOverload = new MemberDefinition(text);
-			parent.nextOverload.parentScope = parent;
-			parent.nextOverload.scopeDepth = nestingLevel;
-			return parent.nextOverload;
+			parent.memberTree = new MemberDefinition(text);
+			parent.memberTree.parentScope = parent;
+			parent.memberTree.scopeDepth = nestingLevel;
+			return parent.memberTree;
 		}
 		else
-			return InsertNode(parent.nextOverload, text);
+			return InsertNode(parent.memberTree, text);
 	}
 
 	private MemberDefinition InsertNode( MemberDefinition node, string text )
@@ -188,7 +188,7 @@ public class SymbolTable
 		if( node == null )
 			return null;
 		
-		MemberDefinition found = FindInTree( node.nextOverload, text );
+		MemberDefinition found = FindInTree( node.memberTree, text );
 		if( found == null )
 			found = FindInTree(node, text);
 

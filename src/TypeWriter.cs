@@ -240,7 +240,7 @@ public class TypeWriter
 	{
 		// The type's own declarations are searched before any ancestor, so a local name hides an
 		// inherited one.
-		MemberDefinition Result = SymbolTable.FindInTree( _definition.nextOverload, Name );
+		MemberDefinition Result = SymbolTable.FindInTree( _definition.memberTree, Name );
 		if( Result != null )
 		{
 			return Result;
@@ -259,7 +259,7 @@ public class TypeWriter
 					}
 					else
 					{
-						Result = SymbolTable.FindInTree( Reference.Origin.nextOverload, Name );
+						Result = SymbolTable.FindInTree( Reference.Origin.memberTree, Name );
 					}
 					if( Result != null )
 					{
@@ -277,7 +277,7 @@ public class TypeWriter
 	// If true, this type or an ancestor declares the name.
 	public bool HasType( string Name )
 	{
-		MemberDefinition Result = SymbolTable.FindInTree( _definition.nextOverload, Name );
+		MemberDefinition Result = SymbolTable.FindInTree( _definition.memberTree, Name );
 		if( Result != null )
 		{
 			return true;
@@ -303,7 +303,7 @@ public class TypeWriter
 					}
 					else
 					{
-						Result = SymbolTable.FindInTree( Reference.Origin.nextOverload, Name );
+						Result = SymbolTable.FindInTree( Reference.Origin.memberTree, Name );
 						if( Result != null )
 						{
 							Found = true;
