@@ -36,7 +36,7 @@ public class MemberDefinition
 
 	public string headerText = null;
 
-	public bool isDeclared = false;
+	public bool isConstructor = false;
 
 	public MemberDefinition( string text )
 	{
@@ -49,7 +49,7 @@ public class MemberDefinition
 		scopeDepth = 0;
 
 		originalName = text;
-		isDeclared = false;
+		isConstructor = false;
 
         returnType = CommonTypes.ObjectType;		
 	}

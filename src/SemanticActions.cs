@@ -993,7 +993,7 @@ public class SemanticActions
 			if (kind == 3)
 			{
 				newType.returnType = new TypeReference( prev );
-				newType.isDeclared = true;
+				newType.isConstructor = true;
 			}
 
 			source.Symbols.EnterScope(newType);
@@ -1039,7 +1039,7 @@ public class SemanticActions
 				if (kind == 3)
 				{
 					newType.returnType = new TypeReference( prev );
-					newType.isDeclared = true;
+					newType.isConstructor = true;
 				}
 				
 				methodStack.Push(method);
@@ -1149,7 +1149,7 @@ public class SemanticActions
 			prev.owner = source;
 			prev.explicitSize = newType.explicitSize;
 			prev.scopeDepth = newType.scopeDepth;
-			prev.isDeclared = newType.isDeclared;
+			prev.isConstructor = newType.isConstructor;
 			
 			prev.parameters = new ArrayList();
 			

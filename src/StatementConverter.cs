@@ -861,14 +861,14 @@ public class StatementConverter
 	}
 
 	/// <summary>
-	/// In declared members the inherited call is implied, so any stored initializer is dropped;
+	/// In constructors the inherited call is implied, so any stored initializer is dropped;
 	/// otherwise an unsupported comment is emitted.
 	/// </summary>
 	public void WriteInheritedCall(bool hasCall)
 	{
 		awaitingInitializer = false;
 		MemberDefinition msg = unit.Symbols.currentScope;
-		if (msg != null && msg.isDeclared)
+		if (msg != null && msg.isConstructor)
 		{
 			msg.writer.hasBaseCall = true;
 			msg.writer.baseCallTarget = null;

@@ -583,14 +583,14 @@ public class StatementTranslator
                     MemberDefinition retVal = this.unit.Symbols.FindInScope("result");
                     if (retVal == null)
                     {
-                        if (content.isDeclared)
+                        if (content.isConstructor)
                         {
                             TypeWriter classInfo = content.parentScope.modifiers;
                             if (classInfo != null)
                             {
-                                // A method that implements an outer interface is called through
-                                // "this()". Otherwise the fully qualified name is used.
-                                if (classInfo.HasOuterInterface(content))
+                                // A constructor of a class with another constructor is called
+                                // through "this()". Otherwise the fully qualified name is used.
+                                if (classInfo.HasOtherConstructor(content))
                                 {
                                     this.unit.Options.PushTyped("this()", content.returnType);
                                 }
@@ -666,12 +666,12 @@ public class StatementTranslator
                     paramString = this.unit.Options.BuildParameterList(content, isIndexer);
                     if (content == this.unit.Symbols.currentScope)
                     {
-                        if (content.isDeclared)
+                        if (content.isConstructor)
                         {
                             TypeWriter classInfo = content.parentScope.modifiers;
                             if (classInfo != null)
                             {
-                                if (classInfo.HasOuterInterface(content))
+                                if (classInfo.HasOtherConstructor(content))
                                 {
                                     this.unit.Options.PushTyped("this" + paramString, content.returnType);
                                 }
@@ -1196,11 +1196,11 @@ public class StatementTranslator
             else if (found.typeKind == SymbolTable.KindValue || found.typeKind == SymbolTable.KindVoid)
             {
                 MemberDefinition nestedSelf = this.unit.Symbols.currentScope;
-                // A declared constructor becomes "create(...)" when the parser flag is set and the
-                // current scope is declared. Otherwise it becomes "new Type(...)".
-                if (nestedSelf.isDeclared && this.parser.Converter.IsAwaitingInitializer)
+                // A constructor becomes "create(...)" when the parser flag is set and the current
+                // scope is a constructor. Otherwise it becomes "new Type(...)".
+                if (nestedSelf.isConstructor && this.parser.Converter.IsAwaitingInitializer)
                 {
-                    if (found.isDeclared)
+                    if (found.isConstructor)
                     {
                         paramString = "create";
 
@@ -1230,7 +1230,7 @@ public class StatementTranslator
                 else
                 {
 
-                    if (found.isDeclared)
+                    if (found.isConstructor)
                     {
                         paramString = "new " + target.GetTypeInfo().TypeName;
 

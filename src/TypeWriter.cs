@@ -121,17 +121,17 @@ public class TypeWriter
 		}
 	}
 
-	public bool HasOuterInterface( MemberDefinition Member )
+	public bool HasOtherConstructor( MemberDefinition Member )
 	{
-		if( !Member.isDeclared )
+		if( !Member.isConstructor )
 		{
 			return false;
 		}
 		foreach( MethodWriter Writer in _methodWriters )
 		{
-			// True when some other writer of generator kind 3 is declared, but only if Member is
-			// declared itself.
-			if( Writer.member != Member && Writer.generatorKind == 3 && Writer.member.isDeclared )
+			// True when some other writer of generator kind 3 is a constructor, but only if Member
+			// is a constructor itself.
+			if( Writer.member != Member && Writer.generatorKind == 3 && Writer.member.isConstructor )
 			{
 				return true;
 			}
