@@ -8,9 +8,9 @@ public class MemberDefinition
 	public int typeKind;
 	public int accessLevel;
 	public int scopeDepth;
-	public bool hasExplicitMarshal;
+	public bool isArray;
 	public bool isFlagged;
-	public int explicitSize;
+	public int arrayRank;
 	public bool isRefParam;
 	public MemberDefinition memberTree;
 	public IFileConverter owner;
@@ -64,8 +64,8 @@ public class MemberDefinition
 
 	public int GetSize()
 	{
-		if( explicitSize > 0 )
-			return explicitSize;
+		if( arrayRank > 0 )
+			return arrayRank;
 		
 		if( returnType!=null && returnType.ArrayRank > 0 )
 			return returnType.ArrayRank;
@@ -135,7 +135,7 @@ public class MemberDefinition
 
 	public bool IsArray()
 	{
-		if (hasExplicitMarshal)
+		if (isArray)
 			return true;
 
 		if (returnType!=null && returnType.IsArray)

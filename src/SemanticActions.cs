@@ -481,9 +481,9 @@ public class SemanticActions
 		}
 
 		newType.returnType = type;
-		// Array shape is copied so marshalling sees the fixed size.
-		newType.hasExplicitMarshal = type.IsArray;
-		newType.explicitSize = type.ArrayRank;
+		// Array shape is copied so the declaration keeps its rank.
+		newType.isArray = type.IsArray;
+		newType.arrayRank = type.ArrayRank;
 
 		source.Symbols.LeaveScope();
 	}
@@ -551,8 +551,8 @@ public class SemanticActions
 				newType.name = type.ClassRef.GetFullName();
 			else
 				newType.name = source.GetQualifiedName( type.Origin );
-			newType.hasExplicitMarshal = type.IsArray;
-			newType.explicitSize = type.ArrayRank;
+			newType.isArray = type.IsArray;
+			newType.arrayRank = type.ArrayRank;
 		}
 		source.Symbols.LeaveScope();
 	}
@@ -1147,7 +1147,7 @@ public class SemanticActions
 			prev.returnType = newType.returnType.Clone();
 			prev.memberTree = newType.memberTree;
 			prev.owner = source;
-			prev.explicitSize = newType.explicitSize;
+			prev.arrayRank = newType.arrayRank;
 			prev.scopeDepth = newType.scopeDepth;
 			prev.isConstructor = newType.isConstructor;
 			

@@ -244,8 +244,8 @@ public void BeginMainEntry()
 	MemberDefinition args=new MemberDefinition("args");
 	entry.parameters=new ArrayList();
 	entry.parameters.Add(args); //store method's args
-	args.hasExplicitMarshal=true;
-	args.explicitSize=1;
+	args.isArray=true;
+	args.arrayRank=1;
 	args.returnType=CommonTypes.StringType;
 	MethodWriter writer=new MethodWriter(entry);
 	entry.writer=writer;

@@ -1253,7 +1253,7 @@ public class TextFormatHelper
             return null;
         }
 
-        if (o.hasExplicitMarshal == true) {
+        if (o.isArray == true) {
             return "null";
         }
 
