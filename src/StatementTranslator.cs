@@ -235,13 +235,13 @@ public class StatementTranslator
 
         // When the target's type has no reflected class, the member text is still emitted as
         // written. A warning and an inline comment mark it for manual attention.
-        ReflectedClass crayonClass = targetType.ClassRef;
+        ReflectedClass reflectedClass = targetType.ClassRef;
 
         StringBuilder inst = new StringBuilder();
 
         inst.Append(target.GetText());
 
-        if (crayonClass == null)
+        if (reflectedClass == null)
         {
             this.unit.EmitStatement(this.unit.Indent + "// Unsupported property or method: '" + member + "'");
 
@@ -255,8 +255,8 @@ public class StatementTranslator
         }
 
 
-        FieldInfo field = crayonClass.FindField(member);
-        PropertyInfo prop = crayonClass.FindProperty(member);
+        FieldInfo field = reflectedClass.FindField(member);
+        PropertyInfo prop = reflectedClass.FindProperty(member);
 
         if (field != null)
         {
@@ -296,7 +296,7 @@ public class StatementTranslator
         }
         // Only the first overload found is used for the return type. The arguments are not matched
         // against its parameters.
-        ArrayList methodList = crayonClass.FindMethods(member, 0);
+        ArrayList methodList = reflectedClass.FindMethods(member, 0);
 
         if (methodList != null && methodList.Count > 0)
         {
@@ -309,7 +309,7 @@ public class StatementTranslator
             return;
         }
 
-        if (crayonClass.HasAlias(member))
+        if (reflectedClass.HasAlias(member))
         {
             this.unit.EmitStatement(this.unit.Indent + "// Unsupported property or method: '" + member + "'");
 
@@ -423,9 +423,9 @@ public class StatementTranslator
             return;
         }
 
-        ReflectedClass crayonClass = targetType.ClassRef;
+        ReflectedClass reflectedClass = targetType.ClassRef;
 
-        if (crayonClass == null)
+        if (reflectedClass == null)
         {
             inst.Append(target.GetText());
 
@@ -440,8 +440,8 @@ public class StatementTranslator
 
         inst.Append(target.GetText());
 
-        field = crayonClass.FindField(member);
-        prop = crayonClass.FindProperty(member);
+        field = reflectedClass.FindField(member);
+        prop = reflectedClass.FindProperty(member);
 
 
         if (field != null)
@@ -457,7 +457,7 @@ public class StatementTranslator
             return;
         }
 
-        ArrayList methodList_ = crayonClass.FindMethods(member, 0);
+        ArrayList methodList_ = reflectedClass.FindMethods(member, 0);
 
         if (methodList_ != null && methodList_.Count > 0)
         {
@@ -472,9 +472,9 @@ public class StatementTranslator
 
         // An alias only renames the emitted member. The warning still follows, because nothing was
         // resolved.
-        if (crayonClass.HasAlias(member))
+        if (reflectedClass.HasAlias(member))
         {
-            member = crayonClass.ApplyAlias(member);
+            member = reflectedClass.ApplyAlias(member);
         }
 
         inst.Append(".").Append(member);
@@ -829,16 +829,16 @@ public class StatementTranslator
                     paramString = this.unit.Options.BuildAccessor(isIndexer);
                 }
 
-                ReflectedClass crayonClass = enumDefinition.Class;
+                ReflectedClass reflectedClass = enumDefinition.Class;
 
                 StringBuilder inst = new StringBuilder();
 
-                string reference = crayonClass.ClassName;
+                string reference = reflectedClass.ClassName;
 
                 inst.Append(reference);
 
-                FieldInfo field = crayonClass.FindField(name);
-                PropertyInfo prop = crayonClass.FindProperty(name);
+                FieldInfo field = reflectedClass.FindField(name);
+                PropertyInfo prop = reflectedClass.FindProperty(name);
 
 
                 if (field != null)
@@ -878,7 +878,7 @@ public class StatementTranslator
                     return;
                 }
 
-                ArrayList methodList = crayonClass.FindMethods(name, 0);
+                ArrayList methodList = reflectedClass.FindMethods(name, 0);
 
                 if (methodList != null && methodList.Count > 0)
                 {
@@ -901,9 +901,9 @@ public class StatementTranslator
 
                 // The alias is applied only to the emitted text. The result is still typed as
                 // object because nothing matched.
-                if (crayonClass.HasAlias(name))
+                if (reflectedClass.HasAlias(name))
                 {
-                    name = crayonClass.ApplyAlias(name);
+                    name = reflectedClass.ApplyAlias(name);
                 }
 
                 if (hasArguments)
@@ -1046,14 +1046,14 @@ public class StatementTranslator
                         parameters = this.FormatArguments(arguments, false);
                     }
 
-                    ReflectedClass crayonClassInfo = match.Class;
+                    ReflectedClass reflectedClass = match.Class;
 
-                    string reference = crayonClassInfo.ClassName;
+                    string reference = reflectedClass.ClassName;
 
                     inst.Append(reference);
 
-                    FieldInfo field = crayonClassInfo.FindField(member);
-                    PropertyInfo prop = crayonClassInfo.FindProperty(member);
+                    FieldInfo field = reflectedClass.FindField(member);
+                    PropertyInfo prop = reflectedClass.FindProperty(member);
 
                     if (field != null)
                     {
@@ -1101,7 +1101,7 @@ public class StatementTranslator
                     }
 
 
-                    ArrayList methodList = crayonClassInfo.FindMethods(member, 0);
+                    ArrayList methodList = reflectedClass.FindMethods(member, 0);
 
                     if (methodList != null && methodList.Count > 0)
                     {
