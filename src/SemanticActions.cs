@@ -791,7 +791,7 @@ public class SemanticActions
 
 		MemberDefinition prevApVarType = source.Symbols.currentScope;
 		if (prevApVarType.modifiers != null)
-			prevApVarType.modifiers.AddMethod(currentProperty);
+			prevApVarType.modifiers.AddPropertyWriter(currentProperty);
 	}
 
 	public void BeginProperty()
@@ -804,7 +804,7 @@ public class SemanticActions
 
 		MemberDefinition prevApVarType = source.Symbols.currentScope;
 		if (prevApVarType.modifiers != null)
-			prevApVarType.modifiers.AddMethod(currentProperty);
+			prevApVarType.modifiers.AddPropertyWriter(currentProperty);
 	}
 	
 	public void EndProperty()
@@ -2055,7 +2055,7 @@ public class SemanticActions
 
 		if (prev.modifiers != null)
 		{
-			currentProperty = prev.modifiers.FindMethodBody( newType );
+			currentProperty = prev.modifiers.FindPropertyWriter( newType );
 		}
 		else
 		{

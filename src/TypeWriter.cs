@@ -63,7 +63,7 @@ public class TypeWriter
 	}
 
 	// Add property writer to class
-	public void AddMethod( PropertyWriter Writer )
+	public void AddPropertyWriter( PropertyWriter Writer )
 	{
 		// Duplicates are ignored, so adding the same writer twice renders it once.
 		if( !_propertyWriters.Contains( Writer ) )
@@ -404,7 +404,7 @@ public class TypeWriter
 		}
 	}
 
-	public PropertyWriter FindMethodBody( MemberDefinition Member )
+	public PropertyWriter FindPropertyWriter( MemberDefinition Member )
 	{
 		if( _propertyWriters.Count > 0 )
 		{
