@@ -56,7 +56,7 @@ public class MethodWriter
 		indent = "            ";
 	}
 	
-	public void Append2( string text )
+	public void Append( string text )
 	{
 		bodyBuilder.Append( text );
 	}

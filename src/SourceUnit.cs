@@ -888,9 +888,9 @@ public void EmitStatement(string statement)
 		if(body!=null)
 		{
 		body=body.Replace(MarkerPrefix,Indent);
-		scope.writer.Append2(body);
+		scope.writer.Append(body);
 		}
-		scope.writer.Append2(statement+"\r\n");
+		scope.writer.Append(statement+"\r\n");
 	}
 	else if(scope.modifiers!=null){
 		string body=TakeBody();
@@ -907,7 +907,7 @@ public void EmitRaw(string text)
 	MemberDefinition scope=Symbols.currentScope;
 	if(scope.writer!=null)
 	{
-		scope.writer.Append2(text);
+		scope.writer.Append(text);
 	}
 	else if(scope.modifiers!=null){
 		scope.modifiers.AppendHeader(text);
