@@ -143,10 +143,10 @@ public class ExpressionEmitter
 		// codes such as 'M' for mod and 'N' for not-equal.
 		char ch=node.ArgName[0];
 
-		preOp(ch);
+		EmitBinaryOperator(ch);
 	}
 
-	private void preOp(char ch)
+	private void EmitBinaryOperator(char ch)
 	{
 
 		// Pops two nodes; stax2 is the left operand and GetNext() the right, so output keeps
@@ -448,7 +448,7 @@ public class ExpressionEmitter
 		string strNew=null;
 		// Parentheses are added only when the operand text is not a single token, e.g. "a + b"
 		// becomes "(a + b)" but "x" stays "x".
-		if (checkSimpleExpr(stax))
+		if (IsSimpleExpression(stax))
 		{
 			strNew=stax.GetText() ;
 		}
@@ -470,7 +470,7 @@ public class ExpressionEmitter
 
 
 	// to check Simple expression
-	private bool checkSimpleExpr(ExprNode stax)
+	private bool IsSimpleExpression(ExprNode stax)
 	{
 
 		// Literals and nodes with a declaration count as simple; otherwise any space, "(" or "."
