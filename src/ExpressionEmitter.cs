@@ -9,12 +9,12 @@ public class ExpressionEmitter
 {
 	private SourceUnit walk;
 
-	private ParserBase wProg=null;
+	private ParserBase parser=null;
 
-	public ExpressionEmitter(ParserBase wp)
+	public ExpressionEmitter(ParserBase parser)
 	{
-		walk=wp.Scanner;
-		wProg=wp;
+		walk=parser.Scanner;
+		this.parser=parser;
 	}
 
 	public void SetContext(SourceUnit wk)
