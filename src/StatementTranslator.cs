@@ -1588,7 +1588,7 @@ public class StatementTranslator
             return found;
         }
 
-        if (scope.returnType != null && scope.returnType.Origin != null && (object)scope.returnType.Origin != (object)scope)
+        if (scope.returnType != null && scope.returnType.Origin != null && scope.returnType.Origin != scope)
         {
             found = SymbolTable.FindInSubtree(scope.returnType.Origin, member);
         }
