@@ -347,7 +347,6 @@ public class TextFormatHelper
         }
 
         int intval = 0;
-        Type _underlyingType = constantType;
         string cstx = constantValue;
         string name;
 
@@ -376,7 +375,7 @@ public class TextFormatHelper
 
             if (name == null)
             {
-                name = Enum.GetName(_underlyingType, intval);
+                name = Enum.GetName(constantType, intval);
             }
 
             if (name == null)
@@ -733,10 +732,7 @@ public class TextFormatHelper
     // if the value is convertible in code, use that first
     public static string FormatLiteralForKind(string val, TypeKind convertTo) {
         
-        TypeKind type = convertTo;
-
-
-        switch (type) {
+        switch (convertTo) {
 
             case TypeKind.Null:
             case TypeKind.NullReference:
