@@ -164,10 +164,10 @@ public class ControlWrapper {
             this.node = new MemberDefinition(this.componentName);
             this.node.returnType = new TypeReference(typeName);
             node.parentScope = p_context;
-            if (p_context.modifiers != null) {
+            if (p_context.typeWriter != null) {
                 // Only new members are passed to SetCurrent; a reused member keeps its existing
                 // modifiers.
-                p_context.modifiers.AddMember(node);
+                p_context.typeWriter.AddMember(node);
             }
         }
         // Set on both paths, so event binding always searches the scope passed in here.

@@ -21,7 +21,7 @@ public class MemberDefinition
 	public MemberDefinition parentScope;
 
 	public ArrayList parameters;
-	public TypeWriter modifiers;
+	public TypeWriter typeWriter;
 
 	public MethodWriter writer;
 

@@ -187,8 +187,8 @@ public class FormConverter {
                         rootType.returnType = TypeMapper.ResolveType(sourceUnit, text);
                     }
                     formClass = rootType.returnType.Origin;
-                    formClass.modifiers.SetCustomSection(this);
-                    if (formClass.modifiers.IsWinFormsDerived) {
+                    formClass.typeWriter.SetCustomSection(this);
+                    if (formClass.typeWriter.IsWinFormsDerived) {
                         isWinForm = true;
                     }
                     //增加名称属性
@@ -536,7 +536,7 @@ public class FormConverter {
     public string BuildInitCode() {
         StringBuilder procedureInit = new StringBuilder();
         string prefix = "            ";
-        TypeWriter classRef = formClass.modifiers;
+        TypeWriter classRef = formClass.typeWriter;
         // new object
         procedureInit.Append(GenerateDeclarations());
         if (this.isWinForm) {

@@ -613,9 +613,9 @@ public class SemanticActions
 		anon.typeKind = SymbolTable.KindPointer;
 		anon.owner = source; // ptr back to file
 		
-		anon.modifiers = new TypeWriter( anon );
-		source.AddCodeFragment( anon.modifiers );
-		anon.modifiers.Kind = 5;
+		anon.typeWriter = new TypeWriter( anon );
+		source.AddCodeFragment( anon.typeWriter );
+		anon.typeWriter.Kind = 5;
 
 		source.Symbols.EnterScope( anon );
 		// Records the anonymous type against the source position so ApplyDocComment can find it
@@ -628,7 +628,7 @@ public class SemanticActions
 	{
 		MemberDefinition newType = source.Symbols.currentScope;
 
-		if (newType.modifiers == null)
+		if (newType.typeWriter == null)
 		{
 			TypeWriter typeWriter = new TypeWriter( newType );
 			source.AddCodeFragment( typeWriter );
@@ -649,7 +649,7 @@ public class SemanticActions
 		
 		ChainNode identList = source.Resources.TakeFromEnd(identCount);
 		MemberDefinition newType = source.Symbols.currentScope;	// Record
-		TypeWriter typeWriter = newType.modifiers;
+		TypeWriter typeWriter = newType.typeWriter;
 
 		pendingFlags = 0;
 		TypeReference labelType = null;
@@ -718,7 +718,7 @@ public class SemanticActions
 			// The reused variable now holds the enclosing scope, and its writer receives the
 			// fields.
 			enumType = source.Symbols.currentScope;
-			TypeWriter prevAP = enumType.modifiers;
+			TypeWriter prevAP = enumType.typeWriter;
 			while (identList != null)
 			{
 				prev = source.Symbols.FindOrCreate(identList.item.ArgName);
@@ -747,7 +747,7 @@ public class SemanticActions
 			identList = source.Resources.TakeFromEnd(identCount);
 			
 			MemberDefinition prevApVarType = source.Symbols.currentScope;
-			TypeWriter prevApVar = prevApVarType.modifiers;
+			TypeWriter prevApVar = prevApVarType.typeWriter;
 			while (identList != null)
 			{
 				prev = source.Symbols.FindOrCreate(identList.item.ArgName);
@@ -790,8 +790,8 @@ public class SemanticActions
 		currentProperty = new PropertyWriter( prev );
 
 		MemberDefinition prevApVarType = source.Symbols.currentScope;
-		if (prevApVarType.modifiers != null)
-			prevApVarType.modifiers.AddPropertyWriter(currentProperty);
+		if (prevApVarType.typeWriter != null)
+			prevApVarType.typeWriter.AddPropertyWriter(currentProperty);
 	}
 
 	public void BeginProperty()
@@ -803,8 +803,8 @@ public class SemanticActions
 		currentProperty = new PropertyWriter( prev );
 
 		MemberDefinition prevApVarType = source.Symbols.currentScope;
-		if (prevApVarType.modifiers != null)
-			prevApVarType.modifiers.AddPropertyWriter(currentProperty);
+		if (prevApVarType.typeWriter != null)
+			prevApVarType.typeWriter.AddPropertyWriter(currentProperty);
 	}
 	
 	public void EndProperty()
@@ -1176,9 +1176,9 @@ public class SemanticActions
 		// one, it is only added to the file.
 		MemberDefinition usedType = FindWriterOwner(type);
 
-		if (usedType != null && usedType.modifiers != null)
+		if (usedType != null && usedType.typeWriter != null)
 		{
-			usedType.modifiers.PushScope( method );
+			usedType.typeWriter.PushScope( method );
 		}
 		source.AddScope( method );
 	}
@@ -1502,7 +1502,7 @@ public class SemanticActions
 		else
 		{
 			MemberDefinition prev = source.Symbols.currentScope;
-			if (prev.modifiers != null)
+			if (prev.typeWriter != null)
 			{
 				prev.returnType = new TypeReference( prev );
 			}
@@ -1657,7 +1657,7 @@ public class SemanticActions
 			return;
 		// Members inside a type go to its writer. Anything else is emitted directly as a
 		// statement.
-		if (consName.parentScope.modifiers != null) 
+		if (consName.parentScope.typeWriter != null) 
 		{
 			string comment = source.TakeBody();
 			if (comment != null)
@@ -1665,7 +1665,7 @@ public class SemanticActions
 				consName.attributeText = comment;
 			}
 
-			consName.parentScope.modifiers.AddMember( consName );		
+			consName.parentScope.typeWriter.AddMember( consName );		
 		} 
 		else 
 		{
@@ -1709,10 +1709,10 @@ public class SemanticActions
 		
 		if (consName == null)
 			return;
-		if (consName.parentScope.modifiers != null) 
+		if (consName.parentScope.typeWriter != null) 
 		{
 			source.TakeBody();
-			consName.parentScope.modifiers.AddMember( consName );		
+			consName.parentScope.typeWriter.AddMember( consName );		
 		} 
 		else 
 		{
@@ -1845,10 +1845,10 @@ public class SemanticActions
 			if (method != null)
 			{
 				MemberDefinition prev = FindWriterOwner( method.member );
-				if (prev != null && prev.modifiers != null) 
+				if (prev != null && prev.typeWriter != null) 
 				{
-					prev.modifiers.SelectScopeByType( method.member );
-					currentMethod = prev.modifiers.CurrentScope;
+					prev.typeWriter.SelectScopeByType( method.member );
+					currentMethod = prev.typeWriter.CurrentScope;
 					
 					
 					source.SetIndent( currentMethod.indent );
@@ -1876,9 +1876,9 @@ public class SemanticActions
 			{
 				MemberDefinition prev = FindWriterOwner( method.member );
 				
-				if (prev != null && prev.modifiers != null) 
+				if (prev != null && prev.typeWriter != null) 
 				{
-					currentMethod = prev.modifiers.CurrentScope;
+					currentMethod = prev.typeWriter.CurrentScope;
 					source.Symbols.SetCurrent( method.member );
 				}
 			}
@@ -1971,9 +1971,9 @@ public class SemanticActions
 
 			methodStack.Push( getItem );
 			prev = FindWriterOwner( getItem.member );
-			if (prev != null && prev.modifiers != null)
+			if (prev != null && prev.typeWriter != null)
 			{
-				prev.modifiers.SelectScopeByType( getItem.member );
+				prev.typeWriter.SelectScopeByType( getItem.member );
 			} 
 			else 
 			{
@@ -2053,9 +2053,9 @@ public class SemanticActions
 			}
 		}
 
-		if (prev.modifiers != null)
+		if (prev.typeWriter != null)
 		{
-			currentProperty = prev.modifiers.FindPropertyWriter( newType );
+			currentProperty = prev.typeWriter.FindPropertyWriter( newType );
 		}
 		else
 		{
@@ -2114,7 +2114,7 @@ public class SemanticActions
 		section.typeKind = SymbolTable.KindVoid;
 		MethodWriter method = new MethodWriter( section );
 		// The root scope must have a type writer here, or PushScope throws.
-		section.parentScope.modifiers.PushScope( method );
+		section.parentScope.typeWriter.PushScope( method );
 		source.Symbols.EnterScope( section );
 		source.SetIndent("        ");
 		source.IncreaseIndent();
@@ -2130,7 +2130,7 @@ public class SemanticActions
 		section.parentScope = source.Symbols.rootNode;
 		section.typeKind = SymbolTable.KindVoid;
 		MethodWriter method = new MethodWriter( section );
-		section.parentScope.modifiers.PushScope( method );
+		section.parentScope.typeWriter.PushScope( method );
 		source.Symbols.EnterScope( section );
 		source.SetIndent("        ");
 		source.IncreaseIndent();
@@ -2147,7 +2147,7 @@ public class SemanticActions
 	{
 		// Walks up parentScope to the nearest scope with a type writer. Returns null when none
 		// exists.
-		while (member != null && member.modifiers == null)
+		while (member != null && member.typeWriter == null)
 		{
 			member = member.parentScope;
 		}

@@ -270,8 +270,8 @@ public void BeginMainEntry()
 	}
 	// Sets the indent to eight spaces and then adds one step, giving twelve spaces for statements
 	// inside the method.
-	root.modifiers.PushScope(writer);
-	root.modifiers.CurrentScope=writer;
+	root.typeWriter.PushScope(writer);
+	root.typeWriter.CurrentScope=writer;
 	this.SetIndent(DoubleIndent);
 	this.IncreaseIndent();
 }
@@ -760,9 +760,9 @@ public void GenerateCS()
 		      	sb.Append(fragment.Render());
 		      }
 		}
-		if(Symbols.rootNode.modifiers!=null)
+		if(Symbols.rootNode.typeWriter!=null)
 		{
-			sb.Append(Symbols.rootNode.modifiers.Render());
+			sb.Append(Symbols.rootNode.typeWriter.Render());
 		}
 		}
 		sb.Append("}\r\n");
@@ -892,14 +892,14 @@ public void EmitStatement(string statement)
 		}
 		scope.writer.Append(statement+"\r\n");
 	}
-	else if(scope.modifiers!=null){
+	else if(scope.typeWriter!=null){
 		string body=TakeBody();
 		if(body!=null)
 		{
 		body=body.Replace(MarkerPrefix,Indent);
-		scope.modifiers.AppendHeader(body);
+		scope.typeWriter.AppendHeader(body);
 		}
-		scope.modifiers.AppendHeader(statement+"\r\n");
+		scope.typeWriter.AppendHeader(statement+"\r\n");
 	}
 }
 public void EmitRaw(string text)
@@ -909,8 +909,8 @@ public void EmitRaw(string text)
 	{
 		scope.writer.Append(text);
 	}
-	else if(scope.modifiers!=null){
-		scope.modifiers.AppendHeader(text);
+	else if(scope.typeWriter!=null){
+		scope.typeWriter.AppendHeader(text);
 	}
 }
 public string getType()

@@ -360,9 +360,9 @@ public class StatementTranslator
                 this.EmitMethodCall(target, member, targetType.Origin, null);
                 return;
             }
-            else if (targetType.Origin.modifiers != null)
+            else if (targetType.Origin.typeWriter != null)
             {
-                TypeWriter writer = targetType.Origin.modifiers;
+                TypeWriter writer = targetType.Origin.typeWriter;
 
                 inst.Append(target.GetText());
 
@@ -541,9 +541,9 @@ public class StatementTranslator
 
                     return;
                 }
-                else if (tempType.Origin != null && tempType.Origin.modifiers != null)
+                else if (tempType.Origin != null && tempType.Origin.typeWriter != null)
                 {
-                    if (tempType.Origin.modifiers.HasType(name))
+                    if (tempType.Origin.typeWriter.HasType(name))
                     {
                         ExprNode arguments = null;
                         if (hasArguments)
@@ -585,7 +585,7 @@ public class StatementTranslator
                     {
                         if (content.isConstructor)
                         {
-                            TypeWriter classInfo = content.parentScope.modifiers;
+                            TypeWriter classInfo = content.parentScope.typeWriter;
                             if (classInfo != null)
                             {
                                 // A constructor of a class with another constructor is called
@@ -628,7 +628,7 @@ public class StatementTranslator
                     this.unit.Options.PushTyped(contentString, content.returnType);
                     return;
                 }
-                else if (content.modifiers != null)
+                else if (content.typeWriter != null)
                 {
                     this.unit.Options.PushTyped(name, new TypeReference(content));
                     return;
@@ -668,7 +668,7 @@ public class StatementTranslator
                     {
                         if (content.isConstructor)
                         {
-                            TypeWriter classInfo = content.parentScope.modifiers;
+                            TypeWriter classInfo = content.parentScope.typeWriter;
                             if (classInfo != null)
                             {
                                 if (classInfo.HasOtherConstructor(content))
@@ -708,7 +708,7 @@ public class StatementTranslator
             {
             }
 
-            if (owner != null && owner.modifiers != null && owner.modifiers.HasType(name))
+            if (owner != null && owner.typeWriter != null && owner.typeWriter.HasType(name))
             {
                 ExprNode arguments = null;
                 if (hasArguments)
@@ -1309,7 +1309,7 @@ public class StatementTranslator
         // plain name, or a record (a struct, which a local would copy) without a call, is reused
         // as written.
         TypeReference info = current.GetTypeInfo();
-        if (text.IndexOf("(") != -1 || (text.IndexOf(".") != -1 && !(info.Origin != null && info.Origin.modifiers != null && info.Origin.modifiers.Kind == 5)))
+        if (text.IndexOf("(") != -1 || (text.IndexOf(".") != -1 && !(info.Origin != null && info.Origin.typeWriter != null && info.Origin.typeWriter.Kind == 5)))
         {
             this.tempCounter++;
             string tempName = "_wvar" + this.tempCounter;
@@ -1341,7 +1341,7 @@ public class StatementTranslator
         string text = current.GetText();
 
         TypeReference info = current.GetTypeInfo();
-        if (text.IndexOf("(") != -1 || (text.IndexOf(".") != -1 && !(info.Origin != null && info.Origin.modifiers != null && info.Origin.modifiers.Kind == 5)))
+        if (text.IndexOf("(") != -1 || (text.IndexOf(".") != -1 && !(info.Origin != null && info.Origin.typeWriter != null && info.Origin.typeWriter.Kind == 5)))
         {
             this.tempCounter++;
             string tempName = "_wvar" + this.tempCounter;
@@ -1406,9 +1406,9 @@ public class StatementTranslator
             {
                 return node.Clone();
             }
-            else if (nodeType.Origin != null && nodeType.Origin.modifiers != null)
+            else if (nodeType.Origin != null && nodeType.Origin.typeWriter != null)
             {
-                if (nodeType.Origin.modifiers.HasType(member))
+                if (nodeType.Origin.typeWriter.HasType(member))
                 {
                     return node.Clone();
                 }
@@ -1578,9 +1578,9 @@ public class StatementTranslator
         }
 
 
-        if (scope.modifiers != null)
+        if (scope.typeWriter != null)
         {
-            found = scope.modifiers.FindType(member);
+            found = scope.typeWriter.FindType(member);
         }
 
         if (found != null)

@@ -1245,7 +1245,7 @@ public class TextFormatHelper
         }
 
         // A record is a struct: it has a value without an initializer, and null is not one.
-        if (o.returnType.Origin != null && o.returnType.Origin.modifiers != null && o.returnType.Origin.modifiers.Kind == 5) {
+        if (o.returnType.Origin != null && o.returnType.Origin.typeWriter != null && o.returnType.Origin.typeWriter.Kind == 5) {
             return null;
         }
 

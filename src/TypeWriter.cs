@@ -46,7 +46,7 @@ public class TypeWriter
 		_definition = Definition;
 		// Links the definition back to this writer, which lets FindType and HasType on other types
 		// recurse through it.
-		_definition.modifiers = this;
+		_definition.typeWriter = this;
 		References = new ArrayList();
 		_members = new ArrayList();
 		_propertyWriters = new ArrayList();
@@ -253,9 +253,9 @@ public class TypeWriter
 				{
 					// A referenced type that has its own writer is searched recursively through
 					// its ancestors; without one, only its own tree is searched.
-					if( Reference.Origin.modifiers != null )
+					if( Reference.Origin.typeWriter != null )
 					{
-						Result = Reference.Origin.modifiers.FindType( Name );
+						Result = Reference.Origin.typeWriter.FindType( Name );
 					}
 					else
 					{
@@ -297,9 +297,9 @@ public class TypeWriter
 				}
 				if( Reference.Origin != null )
 				{
-					if( Reference.Origin.modifiers != null )
+					if( Reference.Origin.typeWriter != null )
 					{
-						Found = Reference.Origin.modifiers.HasType( Name );
+						Found = Reference.Origin.typeWriter.HasType( Name );
 					}
 					else
 					{
