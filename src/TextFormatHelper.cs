@@ -31,31 +31,31 @@ public class TextFormatHelper
 
 	}
 
-    public static Boolean IsTypeSuffixed(String INPUT) {
+    public static Boolean IsTypeSuffixed(String text) {
 
-        // An empty INPUT throws IndexOutOfRangeException here; callers must pass at least one
+        // An empty text throws IndexOutOfRangeException here; callers must pass at least one
         // character.
-        char LASTCHAR = INPUT[INPUT.Length - 1];
-        return ScriptTypeMapper.IsTypeSuffixChar(LASTCHAR);
+        char lastChar = text[text.Length - 1];
+        return ScriptTypeMapper.IsTypeSuffixChar(lastChar);
     }
 
     /// <summary>
     /// Strips one trailing type-suffix character, then rewrites a leading "&amp;h" hex prefix as
     /// "0x", for example "&amp;HFF&amp;" becomes "0xFF". Other forms pass through unchanged.
     /// </summary>
-    public static String NormalizeNumericLiteral(String INPUT) {
+    public static String NormalizeNumericLiteral(String text) {
 
-        if (IsTypeSuffixed(INPUT) == true)
+        if (IsTypeSuffixed(text) == true)
         {
-            INPUT = INPUT.Substring(0, INPUT.Length - 1);
+            text = text.Substring(0, text.Length - 1);
         }
 
-        if (INPUT.ToLower().StartsWith("&h") == true)
+        if (text.ToLower().StartsWith("&h") == true)
         {
-            INPUT = "0x" + INPUT.Substring(2);
+            text = "0x" + text.Substring(2);
         }
 
-        return INPUT;
+        return text;
     }
 
     // a variable of type enum has been assigned, produce code to
@@ -1060,15 +1060,15 @@ public class TextFormatHelper
     }
 
     // get default parameter values for optional parameters that don't specify them
-    public static String BuildDefaultArgumentList(System.Reflection.ParameterInfo[] PARMSX, int pos) {
+    public static String BuildDefaultArgumentList(System.Reflection.ParameterInfo[] parameters, int pos) {
 
         string csCode = "";
         string v = null;
         int i;
         System.Reflection.ParameterInfo p = null;
-        for (i = pos; i < PARMSX.Length; i++) {
+        for (i = pos; i < parameters.Length; i++) {
 
-            p = PARMSX[i];
+            p = parameters[i];
             if (i != 0) {
                 csCode = csCode + ", ";
             }
