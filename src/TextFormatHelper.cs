@@ -14,10 +14,10 @@ public class TextFormatHelper
 
 	private static string[] Cursors;
 	private static string[] CursorFlags;
-	private static string[,] FormShowStates;
+	private static string[,] StartPositions;
 	private static string[,] HorzAlignments;
 	private static string[,] CharSets;
-    private static string[,] PositionValues;
+    private static string[,] SizeModes;
     private static string[,] BorderStyles;
     private static string[] SpecialKeys;
 
@@ -448,13 +448,13 @@ public class TextFormatHelper
         string lower = fpEnum.ToLower();
 
         // Length of a two-column table counts both columns, so halving it gives the row count.
-        for (int i = 0; i < (FormShowStates.Length / 2); i++)
+        for (int i = 0; i < (StartPositions.Length / 2); i++)
         {
             // Matching ignores case, so "POSCREENCENTER" also maps to
             // FormStartPosition.CenterScreen.
-            if (FormShowStates[i, 0].ToLower().Equals(lower) == true)
+            if (StartPositions[i, 0].ToLower().Equals(lower) == true)
             {
-                return FormShowStates[i, 1];
+                return StartPositions[i, 1];
             }
         }
 
@@ -484,7 +484,7 @@ public class TextFormatHelper
             // Shifted by one because the table starts at -1, for example -1 gives row 0
             // ("AutoSize") and 0 gives row 1 ("Normal").
             int offset = enumValue + 1;
-            return PositionValues[offset, 1];
+            return SizeModes[offset, 1];
         }
 
         return null;
@@ -1619,7 +1619,7 @@ public class TextFormatHelper
             "crsizeall"
         };
 
-        PositionValues = new string[2, 2] {
+        SizeModes = new string[2, 2] {
 
             { "-1", "AutoSize"   },
             { "0", "Normal" }
@@ -1658,7 +1658,7 @@ public class TextFormatHelper
             { "2", "MiddleCenter" }
         };
 
-       FormShowStates= new string[,] {
+       StartPositions= new string[,] {
 
             { "poDesigned", "FormStartPosition.Manual" },
             { "poDefault", "FormStartPosition.WindowsDefaultLocation" },
