@@ -733,8 +733,8 @@ public class StatementTranslator
             // Lookup order for names that are still unresolved: a mapped type or member, a known
             // data type (used as a cast when arguments are given), a library unit, and a named
             // library unit treated as variant. Anything else is reported as undeclared.
-            MemberMatch enumDefinition = this.unit.FindTypeReference(name);
-            if (enumDefinition == null)
+            MemberMatch match = this.unit.FindTypeReference(name);
+            if (match == null)
             {
 
                 if (TypeMapper.IsKnownDataType(name))
@@ -815,7 +815,7 @@ public class StatementTranslator
             }
             else
             {
-                TranslatorBase customExpression = enumDefinition.Loader;
+                TranslatorBase customExpression = match.Loader;
                 // A custom translator writes its own code onto the stack. Nothing more is pushed
                 // here.
                 if (customExpression != null)
@@ -829,7 +829,7 @@ public class StatementTranslator
                     paramString = this.unit.Options.BuildAccessor(isIndexer);
                 }
 
-                ReflectedClass reflectedClass = enumDefinition.Class;
+                ReflectedClass reflectedClass = match.Class;
 
                 StringBuilder inst = new StringBuilder();
 
