@@ -52,9 +52,9 @@ public class ExpressionStack
 	/// <summary>
 	/// 从表达式到方法参数列表一顺书写
 	/// </summary>
-	/// <param name="grp"></param>
+	/// <param name="method"></param>
 	/// <param name="indexed"></param>
-	public string BuildParameterList(MemberDefinition grp, bool indexed)
+	public string BuildParameterList(MemberDefinition method, bool indexed)
 	{
 
 		if (indexed)
@@ -74,7 +74,7 @@ public class ExpressionStack
 		string kstr = "";
 		try
 		{
-			foreach (MemberDefinition p in grp.parameters)
+			foreach (MemberDefinition p in method.parameters)
 			{
 				if (node == null)
 				{
