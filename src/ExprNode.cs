@@ -20,7 +20,7 @@ public class ExprNode
 	public ExprNode(string s,TypeReference g):this()
 	{
 		ename = s;
-		grp = g;
+		typeInfo = g;
 		isEmpty = false;
 	}
 
@@ -47,7 +47,7 @@ public class ExprNode
 	{
 		// Zero doubles as "not parsed yet", so a real zero value is reparsed on each call. Boolean
 		// nodes are never parsed.
-		if(0 == numericValue && grp.TypeCode != TypeKind.Boolean)
+		if(0 == numericValue && typeInfo.TypeCode != TypeKind.Boolean)
 		{
 			try
 			{
@@ -64,17 +64,17 @@ public class ExprNode
 
 	public TypeKind GetKind()
 	{
-		if (grp != null)
-			return grp.TypeCode;
+		if (typeInfo != null)
+			return typeInfo.TypeCode;
 		else
 			return TypeKind.Null;
 	}
 	public TypeReference GetTypeInfo()
 	{
-		if (grp == null)
+		if (typeInfo == null)
 			return CommonTypes.ObjectType;
 		else
-			return grp;
+			return typeInfo;
 	}
 
 	public void Detach()
@@ -104,7 +104,7 @@ public class ExprNode
 	public void AppendText(string e,TypeReference g)
 	{
 		this.ename += e;
-		this.grp = g;
+		this.typeInfo = g;
 		declaration = null;
 	}
 	/// <summary>
@@ -113,10 +113,10 @@ public class ExprNode
 	/// <param name="g"></param>
 	public void SetTypeInfo(TypeReference g)
 	{
-		// The text is reformatted for the new type before grp changes, because the formatter reads
-		// the node's current type.
+		// The text is reformatted for the new type before typeInfo changes, because the formatter
+		// reads the node's current type.
 		ename = ScriptTypeMapper.FormatValue(this, g);
-		grp = g;
+		typeInfo = g;
 		declaration = g.Origin;
 	}
 
@@ -127,7 +127,7 @@ public class ExprNode
 	public void SetKind(TypeKind retype)
 	{
 		ename = ScriptTypeMapper.FormatValueByKind(this, retype);
-		grp = new TypeReference(retype);
+		typeInfo = new TypeReference(retype);
 		declaration = null;
 	}
 
@@ -135,11 +135,11 @@ public class ExprNode
 	{
 		if(isLiteral)
 		{
-			if(this.grp.TypeCode == TypeKind.Char)
+			if(this.typeInfo.TypeCode == TypeKind.Char)
 			{
 				return true;
 			}
-			if(this.grp.TypeCode == TypeKind.String)
+			if(this.typeInfo.TypeCode == TypeKind.String)
 			{
 				// A one-character string literal also counts as a char literal.
 				if(this.GetUnquoted().Length == 1)
@@ -152,8 +152,8 @@ public class ExprNode
 	public ExprNode Clone()
 	{
 		ExprNode temp= new ExprNode();
-		// Throws when grp is null, e.g. for a node built with the one-argument constructor.
-		temp.grp = grp.Clone();
+		// Throws when typeInfo is null, e.g. for a node built with the one-argument constructor.
+		temp.typeInfo = typeInfo.Clone();
 		temp.declaration = declaration;
 		temp.isLiteral = isLiteral;
 		temp.numericValue = numericValue;
@@ -165,7 +165,7 @@ public class ExprNode
 		return temp;
 	}
 	public double numericValue = 0;
-	private TypeReference grp ;  //类型域
+	private TypeReference typeInfo ;  //类型域
 	public MemberDefinition declaration;
 	private string ename;
 	public ExprNode previous = null;
