@@ -187,8 +187,8 @@ public class FormConverter {
                         rootType.returnType = TypeMapper.ResolveType(sourceUnit, text);
                     }
                     formClass = rootType.returnType.Origin;
-                    formClass.modifiers.SetCustomSection(this);
-                    if (formClass.modifiers.IsWinFormsDerived) {
+                    formClass.typeWriter.SetCustomSection(this);
+                    if (formClass.typeWriter.IsWinFormsDerived) {
                         isWinForm = true;
                     }
                     //增加名称属性
@@ -536,7 +536,7 @@ public class FormConverter {
     public string BuildInitCode() {
         StringBuilder procedureInit = new StringBuilder();
         string prefix = "            ";
-        TypeWriter classRef = formClass.modifiers;
+        TypeWriter classRef = formClass.typeWriter;
         // new object
         procedureInit.Append(GenerateDeclarations());
         if (this.isWinForm) {
@@ -692,7 +692,7 @@ public class FormConverter {
     /// <returns></returns>
     private string BuildEventBinding(EventInfo info, string eventName) {
         StringBuilder createEvent = new StringBuilder();
-        MemberDefinition constructSpec = SymbolTable.FindInTree(this.formClass.nextOverload, eventName);
+        MemberDefinition constructSpec = SymbolTable.FindInTree(this.formClass.memberTree, eventName);
         if (constructSpec == null) {
             return "";
         }
@@ -987,7 +987,7 @@ public class MenuItemConverter : ControlWrapper {
         StringBuilder createEvent = new StringBuilder();
         string prefix = "            ";
         // Handlers are looked up in the class of the parent node, not of this menu item.
-        MemberDefinition constructSpec = SymbolTable.FindInTree(this.parentNode.nextOverload, eventName);
+        MemberDefinition constructSpec = SymbolTable.FindInTree(this.parentNode.memberTree, eventName);
         if (constructSpec == null) {
             return "";
         }

@@ -8,20 +8,20 @@ public class MemberDefinition
 	public int typeKind;
 	public int accessLevel;
 	public int scopeDepth;
-	public bool hasExplicitMarshal;
+	public bool isArray;
 	public bool isFlagged;
-	public int explicitSize;
+	public int arrayRank;
 	public bool isRefParam;
-	public MemberDefinition nextOverload;
+	public MemberDefinition memberTree;
 	public IFileConverter owner;
 	public int argKind;
-	public MemberDefinition childLeft;
+	public MemberDefinition nextOverload;
 	public MemberDefinition treeLeft;
 	public MemberDefinition treeRight;
 	public MemberDefinition parentScope;
 
 	public ArrayList parameters;
-	public TypeWriter modifiers;
+	public TypeWriter typeWriter;
 
 	public MethodWriter writer;
 
@@ -36,7 +36,7 @@ public class MemberDefinition
 
 	public string headerText = null;
 
-	public bool isDeclared = false;
+	public bool isConstructor = false;
 
 	public MemberDefinition( string text )
 	{
@@ -49,7 +49,7 @@ public class MemberDefinition
 		scopeDepth = 0;
 
 		originalName = text;
-		isDeclared = false;
+		isConstructor = false;
 
         returnType = CommonTypes.ObjectType;		
 	}
@@ -64,8 +64,8 @@ public class MemberDefinition
 
 	public int GetSize()
 	{
-		if( explicitSize > 0 )
-			return explicitSize;
+		if( arrayRank > 0 )
+			return arrayRank;
 		
 		if( returnType!=null && returnType.ArrayRank > 0 )
 			return returnType.ArrayRank;
@@ -78,14 +78,14 @@ public class MemberDefinition
 		name = null;
 		returnType = null;
 
+		if( memberTree!=null )
+			memberTree.Clear();
+		memberTree = null;
+		owner = null;
+
 		if( nextOverload!=null )
 			nextOverload.Clear();
 		nextOverload = null;
-		owner = null;
-
-		if( childLeft!=null )
-			childLeft.Clear();
-		childLeft = null;
 
 		if( treeLeft!=null )
 			treeLeft.Clear();
@@ -135,7 +135,7 @@ public class MemberDefinition
 
 	public bool IsArray()
 	{
-		if (hasExplicitMarshal)
+		if (isArray)
 			return true;
 
 		if (returnType!=null && returnType.IsArray)

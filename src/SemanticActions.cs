@@ -480,9 +480,9 @@ public class SemanticActions
 		}
 
 		newType.returnType = type;
-		// Array shape is copied so marshalling sees the fixed size.
-		newType.hasExplicitMarshal = type.IsArray;
-		newType.explicitSize = type.ArrayRank;
+		// Array shape is copied so the declaration keeps its rank.
+		newType.isArray = type.IsArray;
+		newType.arrayRank = type.ArrayRank;
 
 		source.Symbols.LeaveScope();
 	}
@@ -549,8 +549,8 @@ public class SemanticActions
 				newType.name = type.ClassRef.GetFullName();
 			else
 				newType.name = source.GetQualifiedName( type.Origin );
-			newType.hasExplicitMarshal = type.IsArray;
-			newType.explicitSize = type.ArrayRank;
+			newType.isArray = type.IsArray;
+			newType.arrayRank = type.ArrayRank;
 		}
 		source.Symbols.LeaveScope();
 	}
@@ -611,9 +611,9 @@ public class SemanticActions
 		anon.typeKind = SymbolTable.KindPointer;
 		anon.owner = source; // ptr back to file
 		
-		anon.modifiers = new TypeWriter( anon );
-		source.AddCodeFragment( anon.modifiers );
-		anon.modifiers.Kind = 5;
+		anon.typeWriter = new TypeWriter( anon );
+		source.AddCodeFragment( anon.typeWriter );
+		anon.typeWriter.Kind = 5;
 
 		source.Symbols.EnterScope( anon );
 		// Records the anonymous type against the source position so ApplyDocComment can find it
@@ -626,7 +626,7 @@ public class SemanticActions
 	{
 		MemberDefinition newType = source.Symbols.currentScope;
 
-		if (newType.modifiers == null)
+		if (newType.typeWriter == null)
 		{
 			TypeWriter typeWriter = new TypeWriter( newType );
 			source.AddCodeFragment( typeWriter );
@@ -647,7 +647,7 @@ public class SemanticActions
 		
 		ChainNode identList = source.Resources.TakeFromEnd(identCount);
 		MemberDefinition newType = source.Symbols.currentScope;	// Record
-		TypeWriter typeWriter = newType.modifiers;
+		TypeWriter typeWriter = newType.typeWriter;
 
 		pendingKind = 0;
 		TypeReference labelType = null;
@@ -714,7 +714,7 @@ public class SemanticActions
 			// The reused variable now holds the enclosing scope, and its writer receives the
 			// fields.
 			enumType = source.Symbols.currentScope;
-			TypeWriter scopeWriter = enumType.modifiers;
+			TypeWriter scopeWriter = enumType.typeWriter;
 			while (identList != null)
 			{
 				prev = source.Symbols.FindOrCreate(identList.item.ArgName);
@@ -743,7 +743,7 @@ public class SemanticActions
 			identList = source.Resources.TakeFromEnd(identCount);
 			
 			MemberDefinition scope = source.Symbols.currentScope;
-			TypeWriter scopeWriter = scope.modifiers;
+			TypeWriter scopeWriter = scope.typeWriter;
 			while (identList != null)
 			{
 				prev = source.Symbols.FindOrCreate(identList.item.ArgName);
@@ -786,8 +786,8 @@ public class SemanticActions
 		currentProperty = new PropertyWriter( prev );
 
 		MemberDefinition scope = source.Symbols.currentScope;
-		if (scope.modifiers != null)
-			scope.modifiers.AddMethod(currentProperty);
+		if (scope.typeWriter != null)
+			scope.typeWriter.AddPropertyWriter(currentProperty);
 	}
 
 	public void BeginProperty()
@@ -799,8 +799,8 @@ public class SemanticActions
 		currentProperty = new PropertyWriter( prev );
 
 		MemberDefinition scope = source.Symbols.currentScope;
-		if (scope.modifiers != null)
-			scope.modifiers.AddMethod(currentProperty);
+		if (scope.typeWriter != null)
+			scope.typeWriter.AddPropertyWriter(currentProperty);
 	}
 	
 	public void EndProperty()
@@ -989,7 +989,7 @@ public class SemanticActions
 			if (kind == 3)
 			{
 				newType.returnType = new TypeReference( prev );
-				newType.isDeclared = true;
+				newType.isConstructor = true;
 			}
 
 			source.Symbols.EnterScope(newType);
@@ -1035,7 +1035,7 @@ public class SemanticActions
 				if (kind == 3)
 				{
 					newType.returnType = new TypeReference( prev );
-					newType.isDeclared = true;
+					newType.isConstructor = true;
 				}
 				
 				methodStack.Push(method);
@@ -1116,22 +1116,22 @@ public class SemanticActions
 		MemberDefinition prev = null;
 		MemberDefinition type = null;
 		
-		// Overloads of the same name are chained through childLeft. The loop walks to the last one
+		// Overloads of the same name are chained through nextOverload. The loop walks to the last one
 		// and links the new routine after it.
-		prev = SymbolTable.FindInTree( newType.parentScope.nextOverload, newType.name );
+		prev = SymbolTable.FindInTree( newType.parentScope.memberTree, newType.name );
 		if (prev != null) 
 		{
 			MemberDefinition last = prev;
 			while (prev != null)
 			{
 				last = prev;
-				prev = prev.childLeft;
+				prev = prev.nextOverload;
 			}
 			
 			if (prev == null)
 				prev = last;
 			
-			prev.childLeft = newType;
+			prev.nextOverload = newType;
 			type = prev;
 
 		} 
@@ -1141,11 +1141,11 @@ public class SemanticActions
 			// enclosing scope so callers there can resolve it.
 			prev = source.Symbols.FindOrCreate(newType.name);
 			prev.returnType = newType.returnType.Clone();
-			prev.nextOverload = newType.nextOverload;
+			prev.memberTree = newType.memberTree;
 			prev.owner = source;
-			prev.explicitSize = newType.explicitSize;
+			prev.arrayRank = newType.arrayRank;
 			prev.scopeDepth = newType.scopeDepth;
-			prev.isDeclared = newType.isDeclared;
+			prev.isConstructor = newType.isConstructor;
 			
 			prev.parameters = new ArrayList();
 			
@@ -1172,9 +1172,9 @@ public class SemanticActions
 		// one, it is only added to the file.
 		MemberDefinition usedType = FindWriterOwner(type);
 
-		if (usedType != null && usedType.modifiers != null)
+		if (usedType != null && usedType.typeWriter != null)
 		{
-			usedType.modifiers.PushScope( method );
+			usedType.typeWriter.PushScope( method );
 		}
 		source.AddScope( method );
 	}
@@ -1496,7 +1496,7 @@ public class SemanticActions
 		else
 		{
 			MemberDefinition prev = source.Symbols.currentScope;
-			if (prev.modifiers != null)
+			if (prev.typeWriter != null)
 			{
 				prev.returnType = new TypeReference( prev );
 			}
@@ -1651,7 +1651,7 @@ public class SemanticActions
 			return;
 		// Members inside a type go to its writer. Anything else is emitted directly as a
 		// statement.
-		if (consName.parentScope.modifiers != null) 
+		if (consName.parentScope.typeWriter != null) 
 		{
 			string comment = source.TakeBody();
 			if (comment != null)
@@ -1659,7 +1659,7 @@ public class SemanticActions
 				consName.attributeText = comment;
 			}
 
-			consName.parentScope.modifiers.AddMember( consName );		
+			consName.parentScope.typeWriter.AddMember( consName );		
 		} 
 		else 
 		{
@@ -1703,10 +1703,10 @@ public class SemanticActions
 		
 		if (consName == null)
 			return;
-		if (consName.parentScope.modifiers != null) 
+		if (consName.parentScope.typeWriter != null) 
 		{
 			source.TakeBody();
-			consName.parentScope.modifiers.AddMember( consName );		
+			consName.parentScope.typeWriter.AddMember( consName );		
 		} 
 		else 
 		{
@@ -1839,10 +1839,10 @@ public class SemanticActions
 			if (method != null)
 			{
 				MemberDefinition prev = FindWriterOwner( method.member );
-				if (prev != null && prev.modifiers != null) 
+				if (prev != null && prev.typeWriter != null) 
 				{
-					prev.modifiers.SelectScopeByType( method.member );
-					currentMethod = prev.modifiers.CurrentScope;
+					prev.typeWriter.SelectScopeByType( method.member );
+					currentMethod = prev.typeWriter.CurrentScope;
 					
 					
 					source.SetIndent( currentMethod.indent );
@@ -1870,9 +1870,9 @@ public class SemanticActions
 			{
 				MemberDefinition prev = FindWriterOwner( method.member );
 				
-				if (prev != null && prev.modifiers != null) 
+				if (prev != null && prev.typeWriter != null) 
 				{
-					currentMethod = prev.modifiers.CurrentScope;
+					currentMethod = prev.typeWriter.CurrentScope;
 					source.Symbols.SetCurrent( method.member );
 				}
 			}
@@ -1965,9 +1965,9 @@ public class SemanticActions
 
 			methodStack.Push( registered );
 			prev = FindWriterOwner( registered.member );
-			if (prev != null && prev.modifiers != null)
+			if (prev != null && prev.typeWriter != null)
 			{
-				prev.modifiers.SelectScopeByType( registered.member );
+				prev.typeWriter.SelectScopeByType( registered.member );
 			} 
 			else 
 			{
@@ -2046,9 +2046,9 @@ public class SemanticActions
 			}
 		}
 
-		if (prev.modifiers != null)
+		if (prev.typeWriter != null)
 		{
-			currentProperty = prev.modifiers.FindMethodBody( newType );
+			currentProperty = prev.typeWriter.FindPropertyWriter( newType );
 		}
 		else
 		{
@@ -2107,7 +2107,7 @@ public class SemanticActions
 		section.typeKind = SymbolTable.KindVoid;
 		MethodWriter method = new MethodWriter( section );
 		// The root scope must have a type writer here, or PushScope throws.
-		section.parentScope.modifiers.PushScope( method );
+		section.parentScope.typeWriter.PushScope( method );
 		source.Symbols.EnterScope( section );
 		source.SetIndent("        ");
 		source.IncreaseIndent();
@@ -2123,7 +2123,7 @@ public class SemanticActions
 		section.parentScope = source.Symbols.rootNode;
 		section.typeKind = SymbolTable.KindVoid;
 		MethodWriter method = new MethodWriter( section );
-		section.parentScope.modifiers.PushScope( method );
+		section.parentScope.typeWriter.PushScope( method );
 		source.Symbols.EnterScope( section );
 		source.SetIndent("        ");
 		source.IncreaseIndent();
@@ -2140,7 +2140,7 @@ public class SemanticActions
 	{
 		// Walks up parentScope to the nearest scope with a type writer. Returns null when none
 		// exists.
-		while (member != null && member.modifiers == null)
+		while (member != null && member.typeWriter == null)
 		{
 			member = member.parentScope;
 		}

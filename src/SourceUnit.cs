@@ -244,8 +244,8 @@ public void BeginMainEntry()
 	MemberDefinition args=new MemberDefinition("args");
 	entry.parameters=new ArrayList();
 	entry.parameters.Add(args); //store method's args
-	args.hasExplicitMarshal=true;
-	args.explicitSize=1;
+	args.isArray=true;
+	args.arrayRank=1;
 	args.returnType=CommonTypes.StringType;
 	MethodWriter writer=new MethodWriter(entry);
 	entry.writer=writer;
@@ -270,8 +270,8 @@ public void BeginMainEntry()
 	}
 	// Sets the indent to eight spaces and then adds one step, giving twelve spaces for statements
 	// inside the method.
-	root.modifiers.PushScope(writer);
-	root.modifiers.CurrentScope=writer;
+	root.typeWriter.PushScope(writer);
+	root.typeWriter.CurrentScope=writer;
 	this.SetIndent(DoubleIndent);
 	this.IncreaseIndent();
 }
@@ -760,9 +760,9 @@ public void GenerateCS()
 		      	sb.Append(fragment.Render());
 		      }
 		}
-		if(Symbols.rootNode.modifiers!=null)
+		if(Symbols.rootNode.typeWriter!=null)
 		{
-			sb.Append(Symbols.rootNode.modifiers.Render());
+			sb.Append(Symbols.rootNode.typeWriter.Render());
 		}
 		}
 		sb.Append("}\r\n");
@@ -888,18 +888,18 @@ public void EmitStatement(string statement)
 		if(body!=null)
 		{
 		body=body.Replace(MarkerPrefix,Indent);
-		scope.writer.Append2(body);
+		scope.writer.Append(body);
 		}
-		scope.writer.Append2(statement+"\r\n");
+		scope.writer.Append(statement+"\r\n");
 	}
-	else if(scope.modifiers!=null){
+	else if(scope.typeWriter!=null){
 		string body=TakeBody();
 		if(body!=null)
 		{
 		body=body.Replace(MarkerPrefix,Indent);
-		scope.modifiers.AppendHeader(body);
+		scope.typeWriter.AppendHeader(body);
 		}
-		scope.modifiers.AppendHeader(statement+"\r\n");
+		scope.typeWriter.AppendHeader(statement+"\r\n");
 	}
 }
 public void EmitRaw(string text)
@@ -907,10 +907,10 @@ public void EmitRaw(string text)
 	MemberDefinition scope=Symbols.currentScope;
 	if(scope.writer!=null)
 	{
-		scope.writer.Append2(text);
+		scope.writer.Append(text);
 	}
-	else if(scope.modifiers!=null){
-		scope.modifiers.AppendHeader(text);
+	else if(scope.typeWriter!=null){
+		scope.typeWriter.AppendHeader(text);
 	}
 }
 public string getType()

@@ -235,13 +235,13 @@ public class StatementTranslator
 
         // When the target's type has no reflected class, the member text is still emitted as
         // written. A warning and an inline comment mark it for manual attention.
-        ReflectedClass crayonClass = targetType.ClassRef;
+        ReflectedClass reflectedClass = targetType.ClassRef;
 
         StringBuilder inst = new StringBuilder();
 
         inst.Append(target.GetText());
 
-        if (crayonClass == null)
+        if (reflectedClass == null)
         {
             this.unit.EmitStatement(this.unit.Indent + "// Unsupported property or method: '" + member + "'");
 
@@ -255,8 +255,8 @@ public class StatementTranslator
         }
 
 
-        FieldInfo field = crayonClass.FindField(member);
-        PropertyInfo prop = crayonClass.FindProperty(member);
+        FieldInfo field = reflectedClass.FindField(member);
+        PropertyInfo prop = reflectedClass.FindProperty(member);
 
         if (field != null)
         {
@@ -296,7 +296,7 @@ public class StatementTranslator
         }
         // Only the first overload found is used for the return type. The arguments are not matched
         // against its parameters.
-        ArrayList methodList = crayonClass.FindMethods(member, 0);
+        ArrayList methodList = reflectedClass.FindMethods(member, 0);
 
         if (methodList != null && methodList.Count > 0)
         {
@@ -309,7 +309,7 @@ public class StatementTranslator
             return;
         }
 
-        if (crayonClass.HasAlias(member))
+        if (reflectedClass.HasAlias(member))
         {
             this.unit.EmitStatement(this.unit.Indent + "// Unsupported property or method: '" + member + "'");
 
@@ -360,9 +360,9 @@ public class StatementTranslator
                 this.EmitMethodCall(target, member, targetType.Origin, null);
                 return;
             }
-            else if (targetType.Origin.modifiers != null)
+            else if (targetType.Origin.typeWriter != null)
             {
-                TypeWriter writer = targetType.Origin.modifiers;
+                TypeWriter writer = targetType.Origin.typeWriter;
 
                 inst.Append(target.GetText());
 
@@ -423,9 +423,9 @@ public class StatementTranslator
             return;
         }
 
-        ReflectedClass crayonClass = targetType.ClassRef;
+        ReflectedClass reflectedClass = targetType.ClassRef;
 
-        if (crayonClass == null)
+        if (reflectedClass == null)
         {
             inst.Append(target.GetText());
 
@@ -440,8 +440,8 @@ public class StatementTranslator
 
         inst.Append(target.GetText());
 
-        field = crayonClass.FindField(member);
-        prop = crayonClass.FindProperty(member);
+        field = reflectedClass.FindField(member);
+        prop = reflectedClass.FindProperty(member);
 
 
         if (field != null)
@@ -457,7 +457,7 @@ public class StatementTranslator
             return;
         }
 
-        ArrayList methodList_ = crayonClass.FindMethods(member, 0);
+        ArrayList methodList_ = reflectedClass.FindMethods(member, 0);
 
         if (methodList_ != null && methodList_.Count > 0)
         {
@@ -472,9 +472,9 @@ public class StatementTranslator
 
         // An alias only renames the emitted member. The warning still follows, because nothing was
         // resolved.
-        if (crayonClass.HasAlias(member))
+        if (reflectedClass.HasAlias(member))
         {
-            member = crayonClass.ApplyAlias(member);
+            member = reflectedClass.ApplyAlias(member);
         }
 
         inst.Append(".").Append(member);
@@ -541,9 +541,9 @@ public class StatementTranslator
 
                     return;
                 }
-                else if (tempType.Origin != null && tempType.Origin.modifiers != null)
+                else if (tempType.Origin != null && tempType.Origin.typeWriter != null)
                 {
-                    if (tempType.Origin.modifiers.HasType(name))
+                    if (tempType.Origin.typeWriter.HasType(name))
                     {
                         ExprNode arguments = null;
                         if (hasArguments)
@@ -583,14 +583,14 @@ public class StatementTranslator
                     MemberDefinition retVal = this.unit.Symbols.FindInScope("result");
                     if (retVal == null)
                     {
-                        if (content.isDeclared)
+                        if (content.isConstructor)
                         {
-                            TypeWriter classInfo = content.parentScope.modifiers;
+                            TypeWriter classInfo = content.parentScope.typeWriter;
                             if (classInfo != null)
                             {
-                                // A method that implements an outer interface is called through
-                                // "this()". Otherwise the fully qualified name is used.
-                                if (classInfo.HasOuterInterface(content))
+                                // A constructor of a class with another constructor is called
+                                // through "this()". Otherwise the fully qualified name is used.
+                                if (classInfo.HasOtherConstructor(content))
                                 {
                                     this.unit.Options.PushTyped("this()", content.returnType);
                                 }
@@ -628,7 +628,7 @@ public class StatementTranslator
                     this.unit.Options.PushTyped(contentString, content.returnType);
                     return;
                 }
-                else if (content.modifiers != null)
+                else if (content.typeWriter != null)
                 {
                     this.unit.Options.PushTyped(name, new TypeReference(content));
                     return;
@@ -666,12 +666,12 @@ public class StatementTranslator
                     paramString = this.unit.Options.BuildParameterList(content, isIndexer);
                     if (content == this.unit.Symbols.currentScope)
                     {
-                        if (content.isDeclared)
+                        if (content.isConstructor)
                         {
-                            TypeWriter classInfo = content.parentScope.modifiers;
+                            TypeWriter classInfo = content.parentScope.typeWriter;
                             if (classInfo != null)
                             {
-                                if (classInfo.HasOuterInterface(content))
+                                if (classInfo.HasOtherConstructor(content))
                                 {
                                     this.unit.Options.PushTyped("this" + paramString, content.returnType);
                                 }
@@ -708,7 +708,7 @@ public class StatementTranslator
             {
             }
 
-            if (owner != null && owner.modifiers != null && owner.modifiers.HasType(name))
+            if (owner != null && owner.typeWriter != null && owner.typeWriter.HasType(name))
             {
                 ExprNode arguments = null;
                 if (hasArguments)
@@ -733,8 +733,8 @@ public class StatementTranslator
             // Lookup order for names that are still unresolved: a mapped type or member, a known
             // data type (used as a cast when arguments are given), a library unit, and a named
             // library unit treated as variant. Anything else is reported as undeclared.
-            MemberMatch enumDefinition = this.unit.FindTypeReference(name);
-            if (enumDefinition == null)
+            MemberMatch match = this.unit.FindTypeReference(name);
+            if (match == null)
             {
 
                 if (TypeMapper.IsKnownDataType(name))
@@ -815,7 +815,7 @@ public class StatementTranslator
             }
             else
             {
-                TranslatorBase customExpression = enumDefinition.Loader;
+                TranslatorBase customExpression = match.Loader;
                 // A custom translator writes its own code onto the stack. Nothing more is pushed
                 // here.
                 if (customExpression != null)
@@ -829,16 +829,16 @@ public class StatementTranslator
                     paramString = this.unit.Options.BuildAccessor(isIndexer);
                 }
 
-                ReflectedClass crayonClass = enumDefinition.Class;
+                ReflectedClass reflectedClass = match.Class;
 
                 StringBuilder inst = new StringBuilder();
 
-                string reference = crayonClass.ClassName;
+                string reference = reflectedClass.ClassName;
 
                 inst.Append(reference);
 
-                FieldInfo field = crayonClass.FindField(name);
-                PropertyInfo prop = crayonClass.FindProperty(name);
+                FieldInfo field = reflectedClass.FindField(name);
+                PropertyInfo prop = reflectedClass.FindProperty(name);
 
 
                 if (field != null)
@@ -878,7 +878,7 @@ public class StatementTranslator
                     return;
                 }
 
-                ArrayList methodList = crayonClass.FindMethods(name, 0);
+                ArrayList methodList = reflectedClass.FindMethods(name, 0);
 
                 if (methodList != null && methodList.Count > 0)
                 {
@@ -901,9 +901,9 @@ public class StatementTranslator
 
                 // The alias is applied only to the emitted text. The result is still typed as
                 // object because nothing matched.
-                if (crayonClass.HasAlias(name))
+                if (reflectedClass.HasAlias(name))
                 {
-                    name = crayonClass.ApplyAlias(name);
+                    name = reflectedClass.ApplyAlias(name);
                 }
 
                 if (hasArguments)
@@ -1046,14 +1046,14 @@ public class StatementTranslator
                         parameters = this.FormatArguments(arguments, false);
                     }
 
-                    ReflectedClass crayonClassInfo = match.Class;
+                    ReflectedClass reflectedClass = match.Class;
 
-                    string reference = crayonClassInfo.ClassName;
+                    string reference = reflectedClass.ClassName;
 
                     inst.Append(reference);
 
-                    FieldInfo field = crayonClassInfo.FindField(member);
-                    PropertyInfo prop = crayonClassInfo.FindProperty(member);
+                    FieldInfo field = reflectedClass.FindField(member);
+                    PropertyInfo prop = reflectedClass.FindProperty(member);
 
                     if (field != null)
                     {
@@ -1101,7 +1101,7 @@ public class StatementTranslator
                     }
 
 
-                    ArrayList methodList = crayonClassInfo.FindMethods(member, 0);
+                    ArrayList methodList = reflectedClass.FindMethods(member, 0);
 
                     if (methodList != null && methodList.Count > 0)
                     {
@@ -1196,11 +1196,11 @@ public class StatementTranslator
             else if (found.typeKind == SymbolTable.KindValue || found.typeKind == SymbolTable.KindVoid)
             {
                 MemberDefinition nestedSelf = this.unit.Symbols.currentScope;
-                // A declared constructor becomes "create(...)" when the parser flag is set and the
-                // current scope is declared. Otherwise it becomes "new Type(...)".
-                if (nestedSelf.isDeclared && this.parser.Converter.IsAwaitingInitializer)
+                // A constructor becomes "create(...)" when the parser flag is set and the current
+                // scope is a constructor. Otherwise it becomes "new Type(...)".
+                if (nestedSelf.isConstructor && this.parser.Converter.IsAwaitingInitializer)
                 {
-                    if (found.isDeclared)
+                    if (found.isConstructor)
                     {
                         paramString = "create";
 
@@ -1230,7 +1230,7 @@ public class StatementTranslator
                 else
                 {
 
-                    if (found.isDeclared)
+                    if (found.isConstructor)
                     {
                         paramString = "new " + target.GetTypeInfo().TypeName;
 
@@ -1309,7 +1309,7 @@ public class StatementTranslator
         // plain name, or a record (a struct, which a local would copy) without a call, is reused
         // as written.
         TypeReference info = current.GetTypeInfo();
-        if (text.IndexOf("(") != -1 || (text.IndexOf(".") != -1 && !(info.Origin != null && info.Origin.modifiers != null && info.Origin.modifiers.Kind == 5)))
+        if (text.IndexOf("(") != -1 || (text.IndexOf(".") != -1 && !(info.Origin != null && info.Origin.typeWriter != null && info.Origin.typeWriter.Kind == 5)))
         {
             this.tempCounter++;
             string tempName = "_wvar" + this.tempCounter;
@@ -1341,7 +1341,7 @@ public class StatementTranslator
         string text = current.GetText();
 
         TypeReference info = current.GetTypeInfo();
-        if (text.IndexOf("(") != -1 || (text.IndexOf(".") != -1 && !(info.Origin != null && info.Origin.modifiers != null && info.Origin.modifiers.Kind == 5)))
+        if (text.IndexOf("(") != -1 || (text.IndexOf(".") != -1 && !(info.Origin != null && info.Origin.typeWriter != null && info.Origin.typeWriter.Kind == 5)))
         {
             this.tempCounter++;
             string tempName = "_wvar" + this.tempCounter;
@@ -1406,9 +1406,9 @@ public class StatementTranslator
             {
                 return node.Clone();
             }
-            else if (nodeType.Origin != null && nodeType.Origin.modifiers != null)
+            else if (nodeType.Origin != null && nodeType.Origin.typeWriter != null)
             {
-                if (nodeType.Origin.modifiers.HasType(member))
+                if (nodeType.Origin.typeWriter.HasType(member))
                 {
                     return node.Clone();
                 }
@@ -1578,9 +1578,9 @@ public class StatementTranslator
         }
 
 
-        if (scope.modifiers != null)
+        if (scope.typeWriter != null)
         {
-            found = scope.modifiers.FindType(member);
+            found = scope.typeWriter.FindType(member);
         }
 
         if (found != null)
@@ -1588,7 +1588,7 @@ public class StatementTranslator
             return found;
         }
 
-        if (scope.returnType != null && scope.returnType.Origin != null && (object)scope.returnType.Origin != (object)scope)
+        if (scope.returnType != null && scope.returnType.Origin != null && scope.returnType.Origin != scope)
         {
             found = SymbolTable.FindInSubtree(scope.returnType.Origin, member);
         }

@@ -14,10 +14,10 @@ public class TextFormatHelper
 
 	private static string[] Cursors;
 	private static string[] CursorFlags;
-	private static string[,] FormShowStates;
+	private static string[,] StartPositions;
 	private static string[,] HorzAlignments;
 	private static string[,] CharSets;
-    private static string[,] PositionValues;
+    private static string[,] SizeModes;
     private static string[,] BorderStyles;
     private static string[] SpecialKeys;
 
@@ -31,31 +31,31 @@ public class TextFormatHelper
 
 	}
 
-    public static Boolean IsTypeSuffixed(String INPUT) {
+    public static Boolean IsTypeSuffixed(String text) {
 
-        // An empty INPUT throws IndexOutOfRangeException here; callers must pass at least one
+        // An empty text throws IndexOutOfRangeException here; callers must pass at least one
         // character.
-        char LASTCHAR = INPUT[INPUT.Length - 1];
-        return ScriptTypeMapper.IsTypeSuffixChar(LASTCHAR);
+        char lastChar = text[text.Length - 1];
+        return ScriptTypeMapper.IsTypeSuffixChar(lastChar);
     }
 
     /// <summary>
     /// Strips one trailing type-suffix character, then rewrites a leading "&amp;h" hex prefix as
     /// "0x", for example "&amp;HFF&amp;" becomes "0xFF". Other forms pass through unchanged.
     /// </summary>
-    public static String NormalizeNumericLiteral(String INPUT) {
+    public static String NormalizeNumericLiteral(String text) {
 
-        if (IsTypeSuffixed(INPUT) == true)
+        if (IsTypeSuffixed(text) == true)
         {
-            INPUT = INPUT.Substring(0, INPUT.Length - 1);
+            text = text.Substring(0, text.Length - 1);
         }
 
-        if (INPUT.ToLower().StartsWith("&h") == true)
+        if (text.ToLower().StartsWith("&h") == true)
         {
-            INPUT = "0x" + INPUT.Substring(2);
+            text = "0x" + text.Substring(2);
         }
 
-        return INPUT;
+        return text;
     }
 
     // a variable of type enum has been assigned, produce code to
@@ -347,7 +347,6 @@ public class TextFormatHelper
         }
 
         int intval = 0;
-        Type _underlyingType = constantType;
         string cstx = constantValue;
         string name;
 
@@ -376,7 +375,7 @@ public class TextFormatHelper
 
             if (name == null)
             {
-                name = Enum.GetName(_underlyingType, intval);
+                name = Enum.GetName(constantType, intval);
             }
 
             if (name == null)
@@ -449,13 +448,13 @@ public class TextFormatHelper
         string lower = fpEnum.ToLower();
 
         // Length of a two-column table counts both columns, so halving it gives the row count.
-        for (int i = 0; i < (FormShowStates.Length / 2); i++)
+        for (int i = 0; i < (StartPositions.Length / 2); i++)
         {
             // Matching ignores case, so "POSCREENCENTER" also maps to
             // FormStartPosition.CenterScreen.
-            if (FormShowStates[i, 0].ToLower().Equals(lower) == true)
+            if (StartPositions[i, 0].ToLower().Equals(lower) == true)
             {
-                return FormShowStates[i, 1];
+                return StartPositions[i, 1];
             }
         }
 
@@ -485,7 +484,7 @@ public class TextFormatHelper
             // Shifted by one because the table starts at -1, for example -1 gives row 0
             // ("AutoSize") and 0 gives row 1 ("Normal").
             int offset = enumValue + 1;
-            return PositionValues[offset, 1];
+            return SizeModes[offset, 1];
         }
 
         return null;
@@ -733,10 +732,7 @@ public class TextFormatHelper
     // if the value is convertible in code, use that first
     public static string FormatLiteralForKind(string val, TypeKind convertTo) {
         
-        TypeKind type = convertTo;
-
-
-        switch (type) {
+        switch (convertTo) {
 
             case TypeKind.Null:
             case TypeKind.NullReference:
@@ -1064,15 +1060,15 @@ public class TextFormatHelper
     }
 
     // get default parameter values for optional parameters that don't specify them
-    public static String BuildDefaultArgumentList(System.Reflection.ParameterInfo[] PARMSX, int pos) {
+    public static String BuildDefaultArgumentList(System.Reflection.ParameterInfo[] parameters, int pos) {
 
         string csCode = "";
         string v = null;
         int i;
         System.Reflection.ParameterInfo p = null;
-        for (i = pos; i < PARMSX.Length; i++) {
+        for (i = pos; i < parameters.Length; i++) {
 
-            p = PARMSX[i];
+            p = parameters[i];
             if (i != 0) {
                 csCode = csCode + ", ";
             }
@@ -1249,11 +1245,11 @@ public class TextFormatHelper
         }
 
         // A record is a struct: it has a value without an initializer, and null is not one.
-        if (o.returnType.Origin != null && o.returnType.Origin.modifiers != null && o.returnType.Origin.modifiers.Kind == 5) {
+        if (o.returnType.Origin != null && o.returnType.Origin.typeWriter != null && o.returnType.Origin.typeWriter.Kind == 5) {
             return null;
         }
 
-        if (o.hasExplicitMarshal == true) {
+        if (o.isArray == true) {
             return "null";
         }
 
@@ -1623,7 +1619,7 @@ public class TextFormatHelper
             "crsizeall"
         };
 
-        PositionValues = new string[2, 2] {
+        SizeModes = new string[2, 2] {
 
             { "-1", "AutoSize"   },
             { "0", "Normal" }
@@ -1662,7 +1658,7 @@ public class TextFormatHelper
             { "2", "MiddleCenter" }
         };
 
-       FormShowStates= new string[,] {
+       StartPositions= new string[,] {
 
             { "poDesigned", "FormStartPosition.Manual" },
             { "poDefault", "FormStartPosition.WindowsDefaultLocation" },

@@ -46,7 +46,7 @@ public class TypeWriter
 		_definition = Definition;
 		// Links the definition back to this writer, which lets FindType and HasType on other types
 		// recurse through it.
-		_definition.modifiers = this;
+		_definition.typeWriter = this;
 		References = new ArrayList();
 		_members = new ArrayList();
 		_propertyWriters = new ArrayList();
@@ -63,7 +63,7 @@ public class TypeWriter
 	}
 
 	// Add property writer to class
-	public void AddMethod( PropertyWriter Writer )
+	public void AddPropertyWriter( PropertyWriter Writer )
 	{
 		// Duplicates are ignored, so adding the same writer twice renders it once.
 		if( !_propertyWriters.Contains( Writer ) )
@@ -121,17 +121,17 @@ public class TypeWriter
 		}
 	}
 
-	public bool HasOuterInterface( MemberDefinition Member )
+	public bool HasOtherConstructor( MemberDefinition Member )
 	{
-		if( !Member.isDeclared )
+		if( !Member.isConstructor )
 		{
 			return false;
 		}
 		foreach( MethodWriter Writer in _methodWriters )
 		{
-			// True when some other writer of generator kind 3 is declared, but only if Member is
-			// declared itself.
-			if( Writer.member != Member && Writer.generatorKind == 3 && Writer.member.isDeclared )
+			// True when some other writer of generator kind 3 is a constructor, but only if Member
+			// is a constructor itself.
+			if( Writer.member != Member && Writer.generatorKind == 3 && Writer.member.isConstructor )
 			{
 				return true;
 			}
@@ -240,7 +240,7 @@ public class TypeWriter
 	{
 		// The type's own declarations are searched before any ancestor, so a local name hides an
 		// inherited one.
-		MemberDefinition Result = SymbolTable.FindInTree( _definition.nextOverload, Name );
+		MemberDefinition Result = SymbolTable.FindInTree( _definition.memberTree, Name );
 		if( Result != null )
 		{
 			return Result;
@@ -253,13 +253,13 @@ public class TypeWriter
 				{
 					// A referenced type that has its own writer is searched recursively through
 					// its ancestors; without one, only its own tree is searched.
-					if( Reference.Origin.modifiers != null )
+					if( Reference.Origin.typeWriter != null )
 					{
-						Result = Reference.Origin.modifiers.FindType( Name );
+						Result = Reference.Origin.typeWriter.FindType( Name );
 					}
 					else
 					{
-						Result = SymbolTable.FindInTree( Reference.Origin.nextOverload, Name );
+						Result = SymbolTable.FindInTree( Reference.Origin.memberTree, Name );
 					}
 					if( Result != null )
 					{
@@ -277,7 +277,7 @@ public class TypeWriter
 	// If true, this type or an ancestor declares the name.
 	public bool HasType( string Name )
 	{
-		MemberDefinition Result = SymbolTable.FindInTree( _definition.nextOverload, Name );
+		MemberDefinition Result = SymbolTable.FindInTree( _definition.memberTree, Name );
 		if( Result != null )
 		{
 			return true;
@@ -297,13 +297,13 @@ public class TypeWriter
 				}
 				if( Reference.Origin != null )
 				{
-					if( Reference.Origin.modifiers != null )
+					if( Reference.Origin.typeWriter != null )
 					{
-						Found = Reference.Origin.modifiers.HasType( Name );
+						Found = Reference.Origin.typeWriter.HasType( Name );
 					}
 					else
 					{
-						Result = SymbolTable.FindInTree( Reference.Origin.nextOverload, Name );
+						Result = SymbolTable.FindInTree( Reference.Origin.memberTree, Name );
 						if( Result != null )
 						{
 							Found = true;
@@ -404,7 +404,7 @@ public class TypeWriter
 		}
 	}
 
-	public PropertyWriter FindMethodBody( MemberDefinition Member )
+	public PropertyWriter FindPropertyWriter( MemberDefinition Member )
 	{
 		if( _propertyWriters.Count > 0 )
 		{
