@@ -3,23 +3,23 @@ using System.Collections;
 
 /// <summary>
 /// Rewrites Pascal operands and operators as C# text on the current unit's operand stack
-/// (walk.Options), popping operands and pushing one result with its type.
+/// (unit.Options), popping operands and pushing one result with its type.
 /// </summary>
 public class ExpressionEmitter
 {
-	private SourceUnit walk;
+	private SourceUnit unit;
 
 	private ParserBase parser=null;
 
 	public ExpressionEmitter(ParserBase parser)
 	{
-		walk=parser.Scanner;
+		unit=parser.Scanner;
 		this.parser=parser;
 	}
 
-	public void SetContext(SourceUnit wk)
+	public void SetContext(SourceUnit unit)
 	{
-		walk=wk;
+		this.unit=unit;
 	}
 
 	public void EmitLiteral(ParameterSpec node)
@@ -28,17 +28,17 @@ public class ExpressionEmitter
 		{
 			// Numeric literals carry their parsed value; text Double.Parse rejects, such as hex
 			// forms, falls back to value 0 below while the text is kept as written.
-			walk.Options.PushNumber(node.ArgName,Double.Parse(node.ArgName),new TypeReference(node.Kind));
+			unit.Options.PushNumber(node.ArgName,Double.Parse(node.ArgName),new TypeReference(node.Kind));
 		}
 		catch
 		{
-			walk.Options.PushNumber(node.ArgName,0,new TypeReference(node.Kind));
+			unit.Options.PushNumber(node.ArgName,0,new TypeReference(node.Kind));
 		}
 	}
 
 	public void EmitStringLiteral(ParameterSpec node)
 	{
-		walk.Options.PushNumber(node.ArgName,0,new TypeReference(node.Kind));
+		unit.Options.PushNumber(node.ArgName,0,new TypeReference(node.Kind));
 	}
 
 	public void EmitBoolean(bool isTrue)
@@ -46,31 +46,31 @@ public class ExpressionEmitter
 		if (isTrue) 
 		{
 			// True is stored with value -1 and false with 0, so a bitwise not of true gives false.
-			walk.Options.PushNumber("true",-1,CommonTypes.BoolType);
+			unit.Options.PushNumber("true",-1,CommonTypes.BoolType);
 		} 
 		else 
 		{
-			walk.Options.PushNumber("false",0,CommonTypes.BoolType);
+			unit.Options.PushNumber("false",0,CommonTypes.BoolType);
 		}
 	}
 
 	public void EmitNullLiteral()
 	{
-		walk.Options.PushTyped("null",CommonTypes.NullType);
+		unit.Options.PushTyped("null",CommonTypes.NullType);
 	}
 
 
 	public void EmitNullReference()
 	{
 
-		walk.Options.PushTyped("null",CommonTypes.AnyType);
+		unit.Options.PushTyped("null",CommonTypes.AnyType);
 	}
 
 	public void EmitNegation()
 	{
 		// Every unary emitter pops one operand and pushes one result, so the stack depth is
 		// unchanged.
-		ExprNode stax=walk.Options.DetachFromEnd(1);
+		ExprNode stax=unit.Options.DetachFromEnd(1);
 		TypeKind typeHolder=stax.GetKind();
 
 		// An object operand is dropped and replaced by a null literal; its text is not kept.
@@ -80,7 +80,7 @@ public class ExpressionEmitter
 		}
 		else if(typeHolder ==TypeKind.Boolean)
 		{
-			walk.Options.PushTyped("!"+stax.GetText(),CommonTypes.BoolType);
+			unit.Options.PushTyped("!"+stax.GetText(),CommonTypes.BoolType);
 		}
 		else
 		{
@@ -102,7 +102,7 @@ public class ExpressionEmitter
 			}
 			newText+=stax.GetText();
 
-			walk.Options.PushTyped(newText,wt);			
+			unit.Options.PushTyped(newText,wt);			
 		}
 	}
 
@@ -121,20 +121,20 @@ public class ExpressionEmitter
 
 	public void EmitUnaryPlus()
 	{
-		ExprNode stax=walk.Options.DetachFromEnd(1);
+		ExprNode stax=unit.Options.DetachFromEnd(1);
 		// The leading space keeps a sign from merging with a preceding operator, e.g. "a - -b"
 		// rather than "a --b".
 		String newText=" +"+stax.GetText();
 
-		walk.Options.PushTyped(newText,stax.GetTypeInfo());
+		unit.Options.PushTyped(newText,stax.GetTypeInfo());
 	}
 
 	public void EmitUnaryMinus()
 	{
-		ExprNode stax=walk.Options.DetachFromEnd(1);
+		ExprNode stax=unit.Options.DetachFromEnd(1);
 		String newText=" -"+stax.GetText();
 
-		walk.Options.PushTyped(newText,stax.GetTypeInfo());
+		unit.Options.PushTyped(newText,stax.GetTypeInfo());
 	}
 
 	public void EmitCharOperator(ParameterSpec node)
@@ -151,7 +151,7 @@ public class ExpressionEmitter
 
 		// Pops two nodes; stax2 is the left operand and GetNext() the right, so output keeps
 		// source order.
-		ExprNode stax2=walk.Options.DetachFromEnd(2);
+		ExprNode stax2=unit.Options.DetachFromEnd(2);
 
 		String strNew=null;
 
@@ -189,13 +189,13 @@ public class ExpressionEmitter
 			case '+':
 				strNew =lt + " + "+ rt;
 				
-				walk.Options.PushTyped(strNew,CommonTypes.ForTypeKind(typeHolder));
+				unit.Options.PushTyped(strNew,CommonTypes.ForTypeKind(typeHolder));
 				break;
 			case '-':
 				strNew =lt;
 				strNew+=" - ";
 				strNew+=rt;
-				walk.Options.PushTyped(strNew,CommonTypes.ForTypeKind(typeHolder));
+				unit.Options.PushTyped(strNew,CommonTypes.ForTypeKind(typeHolder));
 				break;
 			case '*':
 				// Multiplication is always typed Double, whatever the operand kinds.
@@ -203,14 +203,14 @@ public class ExpressionEmitter
 				strNew =lt;
 				strNew+=" * ";
 				strNew+=rt;
-				walk.Options.PushTyped(strNew,CommonTypes.ForTypeKind(typeHolder));
+				unit.Options.PushTyped(strNew,CommonTypes.ForTypeKind(typeHolder));
 				break;
 			case 'M':
 				typeHolder =TypeKind.Int32;
 				strNew =lt;
 				strNew+=" % ";
 				strNew+=rt;
-				walk.Options.PushTyped(strNew,CommonTypes.Int32Type.Clone());
+				unit.Options.PushTyped(strNew,CommonTypes.Int32Type.Clone());
 				break;
 			case 'D':
 				strNew =lt;
@@ -218,7 +218,7 @@ public class ExpressionEmitter
 				strNew+=rt;
 				// Unlike '/', this builds a fresh TypeReference from the widened kind rather than
 				// going through ForTypeKind.
-				walk.Options.PushTyped(strNew,new TypeReference(typeHolder));
+				unit.Options.PushTyped(strNew,new TypeReference(typeHolder));
 				break;
 			case '/':
 				// Delphi's '/' is a real division also between integers.
@@ -230,43 +230,43 @@ public class ExpressionEmitter
 				strNew =lt;
 				strNew+=" / ";
 				strNew+=rt;
-				walk.Options.PushTyped(strNew,CommonTypes.ForTypeKind(typeHolder));
+				unit.Options.PushTyped(strNew,CommonTypes.ForTypeKind(typeHolder));
 				break;
 			case '>':
 				strNew =lt;
 				strNew+=" > ";
 				strNew+=rt;
-				walk.Options.PushTyped(strNew,CommonTypes.BoolType);
+				unit.Options.PushTyped(strNew,CommonTypes.BoolType);
 				break;
 			case '<':
 				strNew =lt;
 				strNew+=" < ";
 				strNew+=rt;
-				walk.Options.PushTyped(strNew,CommonTypes.BoolType);
+				unit.Options.PushTyped(strNew,CommonTypes.BoolType);
 				break;
 			case '=':
 				strNew =lt;
 				strNew+=" == ";
 				strNew+=rt;
-				walk.Options.PushTyped(strNew,CommonTypes.BoolType);
+				unit.Options.PushTyped(strNew,CommonTypes.BoolType);
 				break;
 			case 'N':
 				strNew =lt;
 				strNew+=" != ";
 				strNew+=rt;
-				walk.Options.PushTyped(strNew,CommonTypes.BoolType);
+				unit.Options.PushTyped(strNew,CommonTypes.BoolType);
 				break;
 			case 'L':
 				strNew =lt;
 				strNew+=" <= ";
 				strNew+=rt;
-				walk.Options.PushTyped(strNew,CommonTypes.BoolType);
+				unit.Options.PushTyped(strNew,CommonTypes.BoolType);
 				break;
 			case 'G':
 				strNew =lt;
 				strNew+=" >= ";
 				strNew+=rt;
-				walk.Options.PushTyped(strNew,CommonTypes.BoolType);
+				unit.Options.PushTyped(strNew,CommonTypes.BoolType);
 				break;
 			case 'A':
 				// strNew starts null here; appending to a null string in C# yields just the
@@ -276,21 +276,21 @@ public class ExpressionEmitter
 					strNew +=lt;
 					strNew+=" && ";
 					strNew+=rt;
-					walk.Options.PushTyped(strNew,CommonTypes.BoolType);						
+					unit.Options.PushTyped(strNew,CommonTypes.BoolType);						
 				}
 				else if (typeHolder ==TypeKind.Int32 || typeHolder==TypeKind.Int64 || typeHolder==TypeKind.Double)
 				{
 					strNew +=lt;
 					strNew+=" & ";
 					strNew+=rt;
-					walk.Options.PushTyped(strNew,CommonTypes.Int32Type.Clone());	
+					unit.Options.PushTyped(strNew,CommonTypes.Int32Type.Clone());	
 				}
 				else
 				{
 					strNew +=lt;
 					strNew+=" && ";
 					strNew+=rt;
-					walk.Options.PushTyped(strNew,CommonTypes.BoolType);					
+					unit.Options.PushTyped(strNew,CommonTypes.BoolType);					
 				}
 				break;
 			case 'O':  //逻辑或
@@ -299,21 +299,21 @@ public class ExpressionEmitter
 					strNew +=lt;
 					strNew+=" || ";
 					strNew+=rt;
-					walk.Options.PushTyped(strNew,CommonTypes.BoolType);						
+					unit.Options.PushTyped(strNew,CommonTypes.BoolType);						
 				}
 				else if (typeHolder ==TypeKind.Int32 || typeHolder==TypeKind.Int64 || typeHolder==TypeKind.Double)
 				{
 					strNew +=lt;
 					strNew+=" | ";
 					strNew+=rt;
-					walk.Options.PushTyped(strNew,CommonTypes.Int32Type.Clone());	
+					unit.Options.PushTyped(strNew,CommonTypes.Int32Type.Clone());	
 				}
 				else
 				{
 					strNew +=lt;
 					strNew+=" || ";
 					strNew+=rt;
-					walk.Options.PushTyped(strNew,CommonTypes.BoolType);					
+					unit.Options.PushTyped(strNew,CommonTypes.BoolType);					
 				}
 				break;
 			case 'X':
@@ -321,18 +321,18 @@ public class ExpressionEmitter
 				strNew =lt;
 				strNew+=" ^ ";
 				strNew+=rt;
-				walk.Options.PushTyped(strNew,CommonTypes.ForTypeKind(typeHolder));	
+				unit.Options.PushTyped(strNew,CommonTypes.ForTypeKind(typeHolder));	
 				break;
 			case 'S':
 				strNew =stax2.GetText();
 				strNew+=" is ";
 				strNew+=stax2.GetNext().GetText();
-				walk.Options.PushTyped(strNew,CommonTypes.BoolType);					
+				unit.Options.PushTyped(strNew,CommonTypes.BoolType);					
 				break;
 			case 'B':
 				strNew =stax2.GetText() +" as "+ stax2.GetNext().GetText();
 				// The result takes the type of the right operand, the target type of the cast.
-				walk.Options.PushTyped(strNew,stax2.GetNext().GetTypeInfo());					
+				unit.Options.PushTyped(strNew,stax2.GetNext().GetTypeInfo());					
 				break;
 			case 'I': //IN
 
@@ -345,17 +345,17 @@ public class ExpressionEmitter
 					strNew = varExpr+" >= "+ wt.leftText;
 					strNew+= " && ";
 					strNew+= varExpr+"<= "+wt.rightText;
-					walk.Options.PushTyped(strNew,CommonTypes.BoolType);
+					unit.Options.PushTyped(strNew,CommonTypes.BoolType);
 				}
 				else
 				{
 					strNew =stax2.GetNext().GetText();
 					//寻找using System.Collections;
-					walk.AddUsing("System.Collections",null);
+					unit.AddUsing("System.Collections",null);
 					strNew ="new ArrayList("+strNew+")";
 					strNew +=".Contains(";
 					strNew+=stax2.GetText() +")";
-					walk.Options.PushTyped(strNew,CommonTypes.BoolType);					
+					unit.Options.PushTyped(strNew,CommonTypes.BoolType);					
 				}
 
 				break;
@@ -363,13 +363,13 @@ public class ExpressionEmitter
 				strNew =lt;
 				strNew+=" << ";
 				strNew+=rt;
-				walk.Options.PushTyped(strNew,CommonTypes.Int32Type);	
+				unit.Options.PushTyped(strNew,CommonTypes.Int32Type);	
 				break;
 			case 'R':
 				strNew =lt;
 				strNew+=" >> ";
 				strNew+=rt;
-				walk.Options.PushTyped(strNew,CommonTypes.Int32Type);	
+				unit.Options.PushTyped(strNew,CommonTypes.Int32Type);	
 				break;
 			// These operator codes consume both operands and push nothing, so the stack shrinks by
 			// two.
@@ -444,7 +444,7 @@ public class ExpressionEmitter
 
 	public void EmitGroupedOperand()
 	{
-		ExprNode stax=walk.Options.DetachFromEnd(1);			
+		ExprNode stax=unit.Options.DetachFromEnd(1);			
 		string strNew=null;
 		// Parentheses are added only when the operand text is not a single token, e.g. "a + b"
 		// becomes "(a + b)" but "x" stays "x".
@@ -457,7 +457,7 @@ public class ExpressionEmitter
 			strNew="("+stax.GetText()+")";
 		}
 		
-		walk.Options.PushTyped(strNew,stax.GetTypeInfo());	
+		unit.Options.PushTyped(strNew,stax.GetTypeInfo());	
 		
 	}
 
@@ -519,7 +519,7 @@ public class ExpressionEmitter
 	{
 		// Pops two nodes, unlinks them and pushes the second with the first attached as its owner,
 		// so only one entry returns to the stack.
-		ExprNode stax=walk.Options.DetachFromEnd(2);			
+		ExprNode stax=unit.Options.DetachFromEnd(2);			
 
 
 		ExprNode stax2=stax.GetNext();
@@ -528,6 +528,6 @@ public class ExpressionEmitter
 		stax2.previous=null;
 		stax2.owner=stax;
 
-		walk.Options.AppendNode(stax2);
+		unit.Options.AppendNode(stax2);
 	}
 }
