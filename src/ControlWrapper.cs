@@ -561,8 +561,8 @@ public class ControlWrapper {
 
         if (v_obj == null) return "";
 
-        if (v_obj.typeKind == SymbolTable.KindValue ||
-            v_obj.typeKind == SymbolTable.KindVoid) {
+        if (v_obj.symbolKind == SymbolTable.KindValue ||
+            v_obj.symbolKind == SymbolTable.KindVoid) {
             // This records the handler's delegate type on the method so it can later be declared
             // with a matching signature.
             v_obj.sourceType = p_event.EventHandlerType;

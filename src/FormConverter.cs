@@ -698,7 +698,7 @@ public class FormConverter {
         }
         // A binding is written only when the handler found in the form class is of value or void
         // kind; the handler's parameter type is then set to the event's delegate type.
-        if (constructSpec.typeKind == SymbolTable.KindValue || constructSpec.typeKind == SymbolTable.KindVoid) {
+        if (constructSpec.symbolKind == SymbolTable.KindValue || constructSpec.symbolKind == SymbolTable.KindVoid) {
             constructSpec.sourceType = info.EventHandlerType;
             createEvent.Append("            ");
             createEvent.Append("this." + info.Name).Append(" += ");
@@ -991,7 +991,7 @@ public class MenuItemConverter : ControlWrapper {
         if (constructSpec == null) {
             return "";
         }
-        if (constructSpec.typeKind == SymbolTable.KindValue || constructSpec.typeKind == SymbolTable.KindVoid) {
+        if (constructSpec.symbolKind == SymbolTable.KindValue || constructSpec.symbolKind == SymbolTable.KindVoid) {
             constructSpec.sourceType = info.EventHandlerType;
             createEvent.Append(prefix);
             createEvent.Append("this." + node.name + "." + info.Name).Append(" += ");

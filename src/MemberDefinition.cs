@@ -5,7 +5,7 @@ public class MemberDefinition
 {
 	public string name;
 	public TypeReference returnType;
-	public int typeKind;
+	public int symbolKind;
 	public int accessLevel;
 	public int scopeDepth;
 	public bool isArray;
@@ -120,12 +120,12 @@ public class MemberDefinition
 
 	public string GetTypeName()
 	{
-		if (typeKind == SymbolTable.KindVoid)
+		if (symbolKind == SymbolTable.KindVoid)
 			return "void";
 
 		if (returnType == null)
 		{
-			if (typeKind == SymbolTable.KindVoid)
+			if (symbolKind == SymbolTable.KindVoid)
 				return "void";
 			return "";
 		}

@@ -68,7 +68,7 @@ public class MethodWriter
 		SB.Append(margin).Append("[ DllImport(").Append(dllName).Append(entryPointOverride == null ? "" : ", EntryPoint = " + entryPointOverride).Append(")]\r\n");
 		SB.Append(margin).Append("public static extern ");
 
-		if( member.typeKind == SymbolTable.KindValue )
+		if( member.symbolKind == SymbolTable.KindValue )
 			SB.Append(TextFormatHelper.GetCSharpTypeName(member.returnType));
 		else
 			SB.Append("void");
@@ -107,7 +107,7 @@ public class MethodWriter
 			code = attributes + margin;
 		}
 
-		if( member.typeKind == SymbolTable.KindValue ) 
+		if( member.symbolKind == SymbolTable.KindValue ) 
 			code += TextFormatHelper.GetCSharpTypeName(member.returnType);
 		else
 			code += "void";
@@ -221,7 +221,7 @@ public class MethodWriter
 		else
 			code += "public ";
 
-		if( member.typeKind == SymbolTable.KindValue ) 
+		if( member.symbolKind == SymbolTable.KindValue ) 
 			code += TextFormatHelper.GetCSharpTypeName(member.returnType);
 		else
 			code += "void";
@@ -250,7 +250,7 @@ public class MethodWriter
 		code = code + margin + "{\r\n"; 
 		string returnLine = null;
 		returnLine = "";
-		if( member.typeKind == SymbolTable.KindValue ) 
+		if( member.symbolKind == SymbolTable.KindValue ) 
 		{
 			returnLine = "            ";
 			String defaultValue = TextFormatHelper.GetDefaultValueLiteral(member);
@@ -291,7 +291,7 @@ public class MethodWriter
 		else
 			code+= ModifierFormatter.FormatModifier( member.accessLevel );
 
-		if( member.typeKind == SymbolTable.KindValue ) 
+		if( member.symbolKind == SymbolTable.KindValue ) 
 			code += TextFormatHelper.GetCSharpTypeName(member.returnType);
 		else
 			code += "void";
@@ -397,7 +397,7 @@ public class MethodWriter
 		code = code + margin + "{\r\n";
 
 		string line = null;
-		if( member.typeKind == SymbolTable.KindValue ) 
+		if( member.symbolKind == SymbolTable.KindValue ) 
 		{
 			line = "            ";
 			line += TextFormatHelper.GetCSharpTypeName(member.returnType);
@@ -412,7 +412,7 @@ public class MethodWriter
 		code += bodyBuilder.ToString();
 
 		line = "";
-		if( member.typeKind == SymbolTable.KindValue ) 
+		if( member.symbolKind == SymbolTable.KindValue ) 
 		{
 			line = "            ";
 			line += "return result;\r\n";

@@ -271,7 +271,7 @@ public class PascalCallTranslator : TranslatorBase {
 							// treated as a method and wrapped in a delegate named after the last
 							// dotted part of the first operand plus "Handler": Exclude(a.OnClick,
 							// M) gives a.OnClick -= new OnClickHandler(M).
-							if (baseType != null && (baseType.typeKind == SymbolTable.KindValue || baseType.typeKind == SymbolTable.KindVoid)) {
+							if (baseType != null && (baseType.symbolKind == SymbolTable.KindValue || baseType.symbolKind == SymbolTable.KindVoid)) {
 								string name = operand.GetText();
 								int nPos = name.LastIndexOf(".");
 								if (nPos != -1)
@@ -288,7 +288,7 @@ public class PascalCallTranslator : TranslatorBase {
 						}
 					} else {
 						MemberDefinition baseType = operand.GetNext().GetDeclaration();
-						if (baseType != null && (baseType.typeKind == SymbolTable.KindValue || baseType.typeKind == SymbolTable.KindVoid)) {
+						if (baseType != null && (baseType.symbolKind == SymbolTable.KindValue || baseType.symbolKind == SymbolTable.KindVoid)) {
 							string name = operand.GetText();
 							int nPos = name.LastIndexOf(".");
 							if (nPos != -1)
@@ -307,7 +307,7 @@ public class PascalCallTranslator : TranslatorBase {
 					if (session.Symbols.currentScope != null) {
 						// Inside a function (value kind) Exit returns the variable named result,
 						// so the translated body must declare result.
-						if (session.Symbols.currentScope.typeKind == SymbolTable.KindValue) {
+						if (session.Symbols.currentScope.symbolKind == SymbolTable.KindValue) {
 							// Exit(value) returns the value.
 							cs_stmt = operand != null ? "return " + operand.GetText() : "return result";
 						} else {
@@ -412,7 +412,7 @@ public class PascalCallTranslator : TranslatorBase {
 						}
 					} else {
 						MemberDefinition baseType = operand.GetNext().GetDeclaration();
-						if (baseType != null && (baseType.typeKind == SymbolTable.KindVoid || baseType.typeKind == SymbolTable.KindValue)) {
+						if (baseType != null && (baseType.symbolKind == SymbolTable.KindVoid || baseType.symbolKind == SymbolTable.KindValue)) {
 							string name = operand.GetText();
 							int nPos = name.LastIndexOf(".");
 							if (nPos != -1)

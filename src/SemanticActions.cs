@@ -241,7 +241,7 @@ public class SemanticActions
 			// Depth 2 places the generated enum at type level, whatever the nesting depth of its
 			// use.
 			enumType.scopeDepth = 2;
-			enumType.typeKind = SymbolTable.KindAlias;
+			enumType.symbolKind = SymbolTable.KindAlias;
 			typeWriter.Kind = 4;
 			
 			topType = new TypeReference(enumType);
@@ -253,7 +253,7 @@ public class SemanticActions
 				if (newType != null)
 				{
 					newType.owner = source;
-					newType.typeKind = SymbolTable.KindNamespace;
+					newType.symbolKind = SymbolTable.KindNamespace;
 					newType.parentScope = enumType;
 					newType.returnType = topType;
 				
@@ -425,7 +425,7 @@ public class SemanticActions
 		MemberDefinition type = source.Symbols.FindOrCreate(name);
 		TypeReference labelType = (TypeReference) typeStack.Pop();
 		type.returnType = labelType;
-		type.typeKind = SymbolTable.KindDefault;
+		type.symbolKind = SymbolTable.KindDefault;
 	}
 
 	/// <summary>
@@ -444,7 +444,7 @@ public class SemanticActions
 			type = source.Symbols.FindOrCreate(spec.ArgName);
 		// KindPointer marks a type declared but not yet given a body. BeginRecordType checks this
 		// to reuse the symbol.
-		type.typeKind = SymbolTable.KindPointer;
+		type.symbolKind = SymbolTable.KindPointer;
 		type.owner = source;
 		source.Symbols.EnterScope(type);
 
@@ -465,7 +465,7 @@ public class SemanticActions
 		
 		TypeReference type = (TypeReference) typeStack.Pop();
 		MemberDefinition newType = source.Symbols.currentScope; // this is the typedef
-		newType.typeKind = SymbolTable.KindAlias;	// set to "Type" type
+		newType.symbolKind = SymbolTable.KindAlias;	// set to "Type" type
 		if (type.TypeName != null)
 		{
 			newType.name = type.TypeName;
@@ -504,7 +504,7 @@ public class SemanticActions
 		TypeWriter typeWriter = new TypeWriter( newType );
 		source.AddCodeFragment( typeWriter );
 		
-		newType.typeKind = SymbolTable.KindAlias;	// set to "Type" type
+		newType.symbolKind = SymbolTable.KindAlias;	// set to "Type" type
 		newType.returnType = labelType;
 		typeWriter.Kind = 4;
 		
@@ -520,7 +520,7 @@ public class SemanticActions
 			if (newName != null)
 			{	
 				newName.returnType = labelTypeElement;
-				newName.typeKind = SymbolTable.KindNamespace;
+				newName.symbolKind = SymbolTable.KindNamespace;
 				newName.owner = source;
 				newName.parentScope = newType;
 
@@ -591,11 +591,11 @@ public class SemanticActions
 
 		// A type that was declared before and is still waiting for a body gets the record body
 		// directly, with no anonymous wrapper.
-		if (theRecord.typeKind == SymbolTable.KindPointer)	// use an already defined type
+		if (theRecord.symbolKind == SymbolTable.KindPointer)	// use an already defined type
 		{
 			typeWriter = new TypeWriter( theRecord );
 			source.AddCodeFragment( typeWriter );
-			theRecord.typeKind = SymbolTable.KindAlias;	// Set the record to be a type
+			theRecord.symbolKind = SymbolTable.KindAlias;	// Set the record to be a type
 			typeWriter.Kind = 5;
 			return;
 		}
@@ -608,7 +608,7 @@ public class SemanticActions
 		MemberDefinition anon = new MemberDefinition( recordName );
 		anon.parentScope = source.Symbols.currentScope; // set the parent to be the current type
 		anon.scopeDepth = anon.parentScope.scopeDepth + 1;
-		anon.typeKind = SymbolTable.KindPointer;
+		anon.symbolKind = SymbolTable.KindPointer;
 		anon.owner = source; // ptr back to file
 		
 		anon.typeWriter = new TypeWriter( anon );
@@ -630,7 +630,7 @@ public class SemanticActions
 		{
 			TypeWriter typeWriter = new TypeWriter( newType );
 			source.AddCodeFragment( typeWriter );
-			newType.typeKind = SymbolTable.KindAlias;	// Set the record to be a type
+			newType.symbolKind = SymbolTable.KindAlias;	// Set the record to be a type
 			// pendingKind supplies the writer kind once and is then reset, so it must be set
 			// before this action runs.
 			typeWriter.Kind = pendingKind;
@@ -689,7 +689,7 @@ public class SemanticActions
 			TypeWriter typeWriter = new TypeWriter(enumType);
 			source.AddCodeFragment(typeWriter);
 			enumType.scopeDepth = 2;
-			enumType.typeKind = SymbolTable.KindAlias;
+			enumType.symbolKind = SymbolTable.KindAlias;
 			typeWriter.Kind = 4;
 
 			TypeReference topType = new TypeReference(enumType);
@@ -701,7 +701,7 @@ public class SemanticActions
 				if (newType != null)
 				{
 					newType.owner = source;
-					newType.typeKind = SymbolTable.KindNamespace;
+					newType.symbolKind = SymbolTable.KindNamespace;
 					newType.parentScope = enumType;
 					newType.signature = null;
 					newType.returnType = topType;
@@ -718,7 +718,7 @@ public class SemanticActions
 			while (identList != null)
 			{
 				prev = source.Symbols.FindOrCreate(identList.item.ArgName);
-				prev.typeKind = SymbolTable.KindDefault;
+				prev.symbolKind = SymbolTable.KindDefault;
 				prev.owner = source;
 				prev.returnType = topType;
 
@@ -839,7 +839,7 @@ public class SemanticActions
 				param = new MemberDefinition(identList.item.ArgName);
 				param.isRefParam = true;
 				param.returnType = paramType.Clone();
-				param.typeKind = SymbolTable.KindDefault;
+				param.symbolKind = SymbolTable.KindDefault;
 				param.owner = source;
 				param.scopeDepth = currentProperty.declaration.scopeDepth + 1;
 				
@@ -937,11 +937,11 @@ public class SemanticActions
 		newType.parameters = new ArrayList();
 		if (isValue)
 		{
-			newType.typeKind = SymbolTable.KindValue;
+			newType.symbolKind = SymbolTable.KindValue;
 		}
 		else
 		{
-			newType.typeKind = SymbolTable.KindVoid;
+			newType.symbolKind = SymbolTable.KindVoid;
 		}
 	}
 
@@ -978,11 +978,11 @@ public class SemanticActions
 			
 			if ( (kind == 1 || kind == 3) ) 
 			{
-				newType.typeKind = SymbolTable.KindValue;
+				newType.symbolKind = SymbolTable.KindValue;
 			} 
 			else 
 			{
-				newType.typeKind = SymbolTable.KindVoid;
+				newType.symbolKind = SymbolTable.KindVoid;
 			}
 
 			// Kind 3 returns the enclosing type itself, which is the constructor shape.
@@ -1025,11 +1025,11 @@ public class SemanticActions
 				
 				if ( (kind == 1 || kind == 3) ) 
 				{
-					newType.typeKind = SymbolTable.KindValue;
+					newType.symbolKind = SymbolTable.KindValue;
 				} 
 				else 
 				{
-					newType.typeKind = SymbolTable.KindVoid;
+					newType.symbolKind = SymbolTable.KindVoid;
 				}
 				
 				if (kind == 3)
@@ -1156,7 +1156,7 @@ public class SemanticActions
 			
 			prev.attributeText = newType.attributeText;
 			prev.writer = newType.writer;
-			prev.typeKind = newType.typeKind;
+			prev.symbolKind = newType.symbolKind;
 
 			type = prev;
 			method.SetMember(prev);
@@ -1239,7 +1239,7 @@ public class SemanticActions
 			newType = source.Symbols.FindOrCreate(identList.item.ArgName);
 			newType.returnType = paramType.Clone();	// type
 			newType.isRefParam = true;	// it's a variable
-			newType.typeKind = SymbolTable.KindDefault;   // type is a variable
+			newType.symbolKind = SymbolTable.KindDefault;   // type is a variable
 			// var (SymbolCode65) and out (SymbolCode43) mark a by-reference parameter, and argKind
 			// records it as 1.
 			if (token == ShiftReduceParser.SymbolCode43 || token == ShiftReduceParser.SymbolCode65)
@@ -1276,7 +1276,7 @@ public class SemanticActions
 			newType = source.Symbols.FindOrCreate(identList.item.ArgName);
 			newType.returnType = paramType.Clone();	// type
 			newType.isRefParam = true;	// it's a variable
-			newType.typeKind = SymbolTable.KindDefault;   // type is a variable
+			newType.symbolKind = SymbolTable.KindDefault;   // type is a variable
 			if (token == ShiftReduceParser.SymbolCode43 || token == ShiftReduceParser.SymbolCode65)
 			{
 				newType.argKind = 1;	// it's a reference (&)
@@ -1307,7 +1307,7 @@ public class SemanticActions
 		// Object Pascal functions assign their value through an implicit "result" variable, which
 		// is declared here with the function's return type.
 		MemberDefinition resultVar = source.Symbols.FindOrCreate("result");
-		resultVar.typeKind = SymbolTable.KindDefault;
+		resultVar.symbolKind = SymbolTable.KindDefault;
 		resultVar.returnType = prev.returnType.Clone();
 		resultVar.owner = source;
 	}
@@ -1318,7 +1318,7 @@ public class SemanticActions
 		if (hasType)
 			valueType = (TypeReference) typeStack.Pop();
 		MemberDefinition symbol = source.Symbols.FindOrCreate(spec.ArgName);
-		symbol.typeKind = SymbolTable.KindNamespace;
+		symbol.symbolKind = SymbolTable.KindNamespace;
 		String comment = source.TakeBody();
 		symbol.attributeText = comment;
 		symbol.owner = source;
@@ -1349,7 +1349,7 @@ public class SemanticActions
 			TypeWriter typeWriter = new TypeWriter(enumType);
 			source.AddCodeFragment(typeWriter);
 			enumType.scopeDepth = 2;
-			enumType.typeKind = SymbolTable.KindAlias;
+			enumType.symbolKind = SymbolTable.KindAlias;
 			typeWriter.Kind = 4;
 
 			TypeReference topType = new TypeReference(enumType);
@@ -1361,7 +1361,7 @@ public class SemanticActions
 				if (entry != null)
 				{
 					entry.owner = source;
-					entry.typeKind = SymbolTable.KindNamespace;
+					entry.symbolKind = SymbolTable.KindNamespace;
 					entry.parentScope = enumType;
 					entry.returnType = topType;
 					
@@ -1375,7 +1375,7 @@ public class SemanticActions
 				entry = source.Symbols.FindOrCreate(varIdents.item.ArgName);
 				if (entry != null)
 				{
-					entry.typeKind = SymbolTable.KindDefault;
+					entry.symbolKind = SymbolTable.KindDefault;
 					entry.owner = source;
 					entry.returnType = topType;
 				}
@@ -1399,7 +1399,7 @@ public class SemanticActions
 				// Every variable shares the same TypeReference object, unlike fields, which are
 				// cloned.
 				variable.returnType = valueType;
-				variable.typeKind = SymbolTable.KindDefault;
+				variable.symbolKind = SymbolTable.KindDefault;
 				
 				identList = identList.next;			
 			}
@@ -1911,11 +1911,11 @@ public class SemanticActions
 			
 			if (isValue)
 			{
-				routine.typeKind = SymbolTable.KindValue;
+				routine.symbolKind = SymbolTable.KindValue;
 			} 
 			else
 			{
-				routine.typeKind = SymbolTable.KindVoid;
+				routine.symbolKind = SymbolTable.KindVoid;
 			}
 
 			method = new MethodWriter( routine );
@@ -2104,7 +2104,7 @@ public class SemanticActions
 	{
 		MemberDefinition section = new MemberDefinition( "initialization" );
 		section.parentScope = source.Symbols.rootNode;
-		section.typeKind = SymbolTable.KindVoid;
+		section.symbolKind = SymbolTable.KindVoid;
 		MethodWriter method = new MethodWriter( section );
 		// The root scope must have a type writer here, or PushScope throws.
 		section.parentScope.typeWriter.PushScope( method );
@@ -2121,7 +2121,7 @@ public class SemanticActions
 		source.DecreaseIndent();
 		MemberDefinition section = new MemberDefinition( "finalization" );
 		section.parentScope = source.Symbols.rootNode;
-		section.typeKind = SymbolTable.KindVoid;
+		section.symbolKind = SymbolTable.KindVoid;
 		MethodWriter method = new MethodWriter( section );
 		section.parentScope.typeWriter.PushScope( method );
 		source.Symbols.EnterScope( section );
@@ -2164,7 +2164,7 @@ public class SemanticActions
 		
 		// Anonymous records still waiting are skipped. A named record found at the current
 		// position becomes the current scope.
-		if (anonType.typeKind == SymbolTable.KindPointer)
+		if (anonType.symbolKind == SymbolTable.KindPointer)
 			return;
 
 		MemberDefinition newType = source.FindNamedSymbol( source.CurrentLexer.getLineAndFile() );
@@ -2208,7 +2208,7 @@ public class SemanticActions
 	public void MarkRoutineStatic()
 	{
 		MemberDefinition routine = source.Symbols.currentScope;
-		if (routine.typeKind == SymbolTable.KindValue || routine.typeKind == SymbolTable.KindVoid)
+		if (routine.symbolKind == SymbolTable.KindValue || routine.symbolKind == SymbolTable.KindVoid)
 		{
 			// ModStatic alone makes it public static. Any other modifier bits on the routine are dropped.
 			routine.accessLevel = ModifierFormatter.ModStatic;

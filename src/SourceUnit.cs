@@ -933,7 +933,7 @@ public string GetQualifiedName(MemberDefinition member)
 	}
 	if(!(member.owner == this)){
 		if(member.scopeDepth==1){ 
-			if(!member.typeKind.Equals(SymbolTable.KindAlias) && !member.typeKind.Equals(SymbolTable.KindPointer))
+			if(!member.symbolKind.Equals(SymbolTable.KindAlias) && !member.symbolKind.Equals(SymbolTable.KindPointer))
 				return member.owner.getName()+".Unit."+member.name;
 				else
 				return member.owner.getName()+"."+member.name;
@@ -944,7 +944,7 @@ public string GetQualifiedName(MemberDefinition member)
 		}
 	}
 	// Enum-like members are qualified by the enclosing type name.
-	if(member.returnType != null && member.typeKind.Equals(SymbolTable.KindNamespace) && member.returnType.IsEnumLike())
+	if(member.returnType != null && member.symbolKind.Equals(SymbolTable.KindNamespace) && member.returnType.IsEnumLike())
 	{	
 		return member.parentScope.name+"."+member.name;
 	}
@@ -953,7 +953,7 @@ public string GetQualifiedName(MemberDefinition member)
 		if(Symbols.currentScope != null && member.parentScope == Symbols.currentScope.parentScope){
 			return member.name;
 		}
-		else if(!member.typeKind.Equals(SymbolTable.KindAlias)&&!(member.typeKind.Equals(SymbolTable.KindPointer))){
+		else if(!member.symbolKind.Equals(SymbolTable.KindAlias)&&!(member.symbolKind.Equals(SymbolTable.KindPointer))){
 			return "Unit."+member.name;
 		}
 		else{	
@@ -961,9 +961,9 @@ public string GetQualifiedName(MemberDefinition member)
 		}
 	}
 	else{
-		if(member.typeKind.Equals(SymbolTable.KindNamespace))
+		if(member.symbolKind.Equals(SymbolTable.KindNamespace))
 		{
-			if(member.parentScope.typeKind.Equals(SymbolTable.KindAlias)||member.returnType.IsEnumLike())
+			if(member.parentScope.symbolKind.Equals(SymbolTable.KindAlias)||member.returnType.IsEnumLike())
 			{
 				return member.parentScope.name+"."+member.name;
 			}

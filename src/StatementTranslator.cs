@@ -495,7 +495,7 @@ public class StatementTranslator
         if (name.ToLower().Equals("self"))
         {
             MemberDefinition owner = this.unit.Symbols.currentScope;
-            for (; owner != null && owner.typeKind != SymbolTable.KindAlias; owner = owner.parentScope)
+            for (; owner != null && owner.symbolKind != SymbolTable.KindAlias; owner = owner.parentScope)
             {
             }
 
@@ -616,7 +616,7 @@ public class StatementTranslator
 
                     return;
                 }
-                else if (content.typeKind == SymbolTable.KindValue || content.typeKind == SymbolTable.KindVoid)
+                else if (content.symbolKind == SymbolTable.KindValue || content.symbolKind == SymbolTable.KindVoid)
                 {
                     string contentString = this.unit.GetQualifiedName(content);
 
@@ -643,7 +643,7 @@ public class StatementTranslator
             {
                 // An alias or pointer type used with arguments is a type cast in the source.
                 // "TFoo(x)" becomes "((TFoo)x)", and array types add their rank brackets.
-                if (content.typeKind == SymbolTable.KindAlias || content.typeKind == SymbolTable.KindPointer)
+                if (content.symbolKind == SymbolTable.KindAlias || content.symbolKind == SymbolTable.KindPointer)
                 {
                     paramString = this.unit.Options.BuildAccessor(isIndexer);
                     string typeName = content.returnType.TypeName;
@@ -704,7 +704,7 @@ public class StatementTranslator
             // The name is not in the symbol table, so it is tried as a member of the enclosing
             // class and emitted as "this.member".
             MemberDefinition owner = this.unit.Symbols.currentScope;
-            for (; owner != null && owner.typeKind != SymbolTable.KindAlias; owner = owner.parentScope)
+            for (; owner != null && owner.symbolKind != SymbolTable.KindAlias; owner = owner.parentScope)
             {
             }
 
@@ -1184,7 +1184,7 @@ public class StatementTranslator
 
             // Default- and namespace-kind members are written as-is. "()" is not added because
             // they are not calls.
-            if (found.typeKind == SymbolTable.KindDefault || found.typeKind == SymbolTable.KindNamespace)
+            if (found.symbolKind == SymbolTable.KindDefault || found.symbolKind == SymbolTable.KindNamespace)
             {
                 paramString += found.name;
 
@@ -1193,7 +1193,7 @@ public class StatementTranslator
                     paramString += arguments;
                 }
             }
-            else if (found.typeKind == SymbolTable.KindValue || found.typeKind == SymbolTable.KindVoid)
+            else if (found.symbolKind == SymbolTable.KindValue || found.symbolKind == SymbolTable.KindVoid)
             {
                 MemberDefinition nestedSelf = this.unit.Symbols.currentScope;
                 // A constructor becomes "create(...)" when the parser flag is set and the current
@@ -1259,7 +1259,7 @@ public class StatementTranslator
 
                 }
             }
-            else if (found.typeKind == SymbolTable.KindAlias || found.typeKind == SymbolTable.KindPointer)
+            else if (found.symbolKind == SymbolTable.KindAlias || found.symbolKind == SymbolTable.KindPointer)
             {
 
                 paramString += found.name;

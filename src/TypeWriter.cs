@@ -512,7 +512,7 @@ public class TypeWriter
 			bool IsArray = Member.IsArray();
 			// Members of this kind become constants, except arrays, which become static fields
 			// because C# cannot declare a const array.
-			if( Member.typeKind == SymbolTable.KindNamespace )
+			if( Member.symbolKind == SymbolTable.KindNamespace )
 			{
 				Buffer.Append( MemberIndent ).Append( "public " );
 				Buffer.Append( IsArray ? "static " : "const " );
