@@ -580,7 +580,7 @@ public class TextFormatHelper
     }
 
     // various data conversions
-    private static string c_Boolean_Boolean(string val) {
+    private static string c_Literal_Boolean(string val) {
 
         // Any number parses to true unless zero, for example "-1" and "2" give "true"; non-numeric
         // text other than true or false becomes a runtime conversion call.
@@ -605,7 +605,7 @@ public class TextFormatHelper
         return "Convert.ToBoolean(" + val + ")";
     }
 
-    private static string c_Boolean_Double(string val) {
+    private static string c_Literal_Double(string val) {
 
         try
         {
@@ -622,7 +622,7 @@ public class TextFormatHelper
         return "Convert.ToDouble(\"" + val + "\")";
     }
 
-    private static string c_Boolean_Int(string val) {
+    private static string c_Literal_Int(string val) {
 
         // convert a numeric literal to a 32 bit int
         try
@@ -641,7 +641,7 @@ public class TextFormatHelper
         return "Convert.ToInt32(\"" + val + "\")";
     }
 
-    private static string c_Boolean_Int64(string val) {
+    private static string c_Literal_Int64(string val) {
 
         // convert a numeric literal to a 64 bit
         // integer type
@@ -661,7 +661,7 @@ public class TextFormatHelper
         return "(long)" + val;
     }
 
-    private static string c_Boolean_Integer(string val) {
+    private static string c_Literal_Integer(string val) {
 
         // convert a numeric literal to a 32 bit integer type
         try
@@ -677,7 +677,7 @@ public class TextFormatHelper
         return "(int)" + val;
     }
 
-    private static string c_Boolean_Byte(string val) {
+    private static string c_Literal_Byte(string val) {
 
         // convert a numeric literal to byte
 
@@ -696,7 +696,7 @@ public class TextFormatHelper
         return "(byte)" + val;
     }
 
-    private static string c_Boolean_SmallInt(string val) {
+    private static string c_Literal_SmallInt(string val) {
 
         // convert a numeric literal to SmallInt
 
@@ -742,7 +742,7 @@ public class TextFormatHelper
                 return val;
 
             case TypeKind.Boolean:
-                return c_Boolean_Boolean(val);
+                return c_Literal_Boolean(val);
 
             case TypeKind.Char:
                 // A one-character string literal becomes a char literal by swapping double quotes
@@ -755,14 +755,14 @@ public class TextFormatHelper
                 return val;
 
             case TypeKind.Int16:
-                return c_Boolean_SmallInt(val);
+                return c_Literal_SmallInt(val);
 
             case TypeKind.Int64:
                 // A literal outside the int range falls back to a "(long)" cast of its text.
-                return c_Boolean_Int64(val);
+                return c_Literal_Int64(val);
 
             case TypeKind.Int32:
-                return c_Boolean_Integer(val);
+                return c_Literal_Integer(val);
 
             case TypeKind.Single:
                 // The float cast is written in front of a double literal, for example "2" becomes
@@ -826,11 +826,11 @@ public class TextFormatHelper
                         return "(byte)" + raw;
                     case TypeKind.Single:
                     case TypeKind.Double:
-                        return c_Boolean_Byte(raw);
+                        return c_Literal_Byte(raw);
                     case TypeKind.String:
                         // A string is folded as a number first; text that does not parse yields a
                         // cast of a Convert.ToInt32 call.
-                        return "(byte)" + c_Boolean_Int(raw);
+                        return "(byte)" + c_Literal_Int(raw);
                     case TypeKind.Boolean:
                         // true becomes 1, as Byte(True) is in Delphi; -1 is not a valid byte
                         // constant.
@@ -851,7 +851,7 @@ public class TextFormatHelper
                     case TypeKind.Int64:
                     case TypeKind.Single:
                     case TypeKind.Double:
-                        return c_Boolean_Boolean(raw);
+                        return c_Literal_Boolean(raw);
                     default:
                         return "Convert.ToBoolean(" + text + ")";
                 }
@@ -873,9 +873,9 @@ public class TextFormatHelper
                     case TypeKind.Boolean:
                         return "(short)" + c_Boolean(raw);
                     case TypeKind.Double:
-                        return c_Boolean_SmallInt(raw);
+                        return c_Literal_SmallInt(raw);
                     case TypeKind.String:
-                        return "(short)" + c_Boolean_Int(raw);
+                        return "(short)" + c_Literal_Int(raw);
                     default:
                         return "Convert.ToInt16(" + text + ")";
                 }
@@ -891,10 +891,10 @@ public class TextFormatHelper
                     case TypeKind.Int64:
                         return raw;
                     case TypeKind.Double:
-                        return c_Boolean_Int64(raw);
+                        return c_Literal_Int64(raw);
                     case TypeKind.String:
                         // Conversion from string to Int64 goes through the 32-bit helper.
-                        return c_Boolean_Int(raw);
+                        return c_Literal_Int(raw);
                     default:
                         return "Convert.ToInt64(" + text + ")";
                 }
@@ -911,9 +911,9 @@ public class TextFormatHelper
                         return "(int)" + raw;
                     case TypeKind.Single:
                     case TypeKind.Double:
-                        return c_Boolean_Integer(raw);
+                        return c_Literal_Integer(raw);
                     case TypeKind.String:
-                        return c_Boolean_Int(raw);
+                        return c_Literal_Int(raw);
                     case TypeKind.Boolean:
                         return c_Boolean(raw);
                     default:
@@ -934,7 +934,7 @@ public class TextFormatHelper
                     case TypeKind.Double:
                         return "(float)" + raw;
                     case TypeKind.String:
-                        return "(float)" + c_Boolean_Double(raw);
+                        return "(float)" + c_Literal_Double(raw);
                     case TypeKind.Boolean:
                         // Boolean sources yield -1 or 0 with no float cast, relying on implicit
                         // widening.
@@ -959,7 +959,7 @@ public class TextFormatHelper
                     case TypeKind.Boolean:
                         return c_Boolean(raw);
                     case TypeKind.String:
-                        return c_Boolean_Double(raw);
+                        return c_Literal_Double(raw);
                     default:
                         return "Convert.ToDouble(" + text + ")";
                 }
@@ -1010,7 +1010,7 @@ public class TextFormatHelper
                     case TypeKind.String:
                         // The parsed value, or its runtime conversion, is cast to decimal, for
                         // example "1.5" becomes "(decimal)1.5".
-                        return "(decimal)" + c_Boolean_Double(raw);
+                        return "(decimal)" + c_Literal_Double(raw);
                     default:
                         return "Convert.ToDecimal(" + text + ")";
                 }
