@@ -31,15 +31,15 @@ public class PascalScanner : SourceScanner, ILexer
 		"var", "virtual", "while", "with", "write", "writeonly", "xor"                 
 	};
     private int[] keywordTokens = new int[] {
-		Parser4.ParseCode69, Parser4.ParseCode70, Parser4.ParseCode01, Parser4.ParseCode04, Parser4.ParseCode02, Parser4.ParseCode03, Parser4.ParseCode71, Parser4.ParseCode72,  
-		Parser4.ParseCode73, Parser4.ParseCode05, Parser4.ParseCode06, Parser4.ParseCode74, Parser4.ParseCode07, Parser4.ParseCode08, Parser4.ParseCode09, Parser4.ParseCode75, Parser4.ParseCode76, Parser4.ParseCode13,
-		Parser4.ParseCode10, Parser4.ParseCode77, Parser4.ParseCode11, Parser4.ParseCode12, Parser4.ParseCode14, Parser4.ParseCode15, Parser4.ParseCode78, Parser4.ParseCode16, Parser4.ParseCode17, Parser4.ParseCode18, Parser4.ParseCode79, Parser4.ParseCode19, Parser4.ParseCode80, Parser4.ParseCode122, Parser4.ParseCode81, 
-		Parser4.ParseCode20, Parser4.ParseCode21, Parser4.ParseCode22, Parser4.ParseCode23, Parser4.ParseCode82, Parser4.ParseCode24, Parser4.ParseCode25, Parser4.ParseCode26, Parser4.ParseCode27, Parser4.ParseCode83, Parser4.ParseCode28, Parser4.ParseCode29, Parser4.ParseCode31, Parser4.ParseCode30, Parser4.ParseCode32, Parser4.ParseCode84, 
-		Parser4.ParseCode33, Parser4.ParseCode34, Parser4.ParseCode35, Parser4.ParseCode123, Parser4.ParseCode85, Parser4.ParseCode36, Parser4.ParseCode86, Parser4.ParseCode37, Parser4.ParseCode87, Parser4.ParseCode38, Parser4.ParseCode39, Parser4.ParseCode40, Parser4.ParseCode41, Parser4.ParseCode42, 
-		Parser4.ParseCode43, Parser4.ParseCode88, Parser4.ParseCode89, Parser4.ParseCode90, Parser4.ParseCode44, Parser4.ParseCode91, Parser4.ParseCode118, Parser4.ParseCode92, Parser4.ParseCode45, Parser4.ParseCode46, Parser4.ParseCode47, Parser4.ParseCode93, Parser4.ParseCode94, Parser4.ParseCode95, 
-		Parser4.ParseCode48, Parser4.ParseCode96, Parser4.ParseCode97, Parser4.ParseCode49, Parser4.ParseCode50, Parser4.ParseCode98, Parser4.ParseCode99, Parser4.ParseCode51, Parser4.ParseCode100, Parser4.ParseCode101, Parser4.ParseCode52, Parser4.ParseCode102, Parser4.ParseCode127, Parser4.ParseCode53, 
-		Parser4.ParseCode54, Parser4.ParseCode55, Parser4.ParseCode126, Parser4.ParseCode103, Parser4.ParseCode104, Parser4.ParseCode125, Parser4.ParseCode56, Parser4.ParseCode57, Parser4.ParseCode58, Parser4.ParseCode59, Parser4.ParseCode121, Parser4.ParseCode60, Parser4.ParseCode61, Parser4.ParseCode62, 
-		Parser4.ParseCode63, Parser4.ParseCode64, Parser4.ParseCode65, Parser4.ParseCode105, Parser4.ParseCode66, Parser4.ParseCode67, Parser4.ParseCode106, Parser4.ParseCode107, Parser4.ParseCode68
+		VariableParser.ParseCode69, VariableParser.ParseCode70, VariableParser.ParseCode01, VariableParser.ParseCode04, VariableParser.ParseCode02, VariableParser.ParseCode03, VariableParser.ParseCode71, VariableParser.ParseCode72,  
+		VariableParser.ParseCode73, VariableParser.ParseCode05, VariableParser.ParseCode06, VariableParser.ParseCode74, VariableParser.ParseCode07, VariableParser.ParseCode08, VariableParser.ParseCode09, VariableParser.ParseCode75, VariableParser.ParseCode76, VariableParser.ParseCode13,
+		VariableParser.ParseCode10, VariableParser.ParseCode77, VariableParser.ParseCode11, VariableParser.ParseCode12, VariableParser.ParseCode14, VariableParser.ParseCode15, VariableParser.ParseCode78, VariableParser.ParseCode16, VariableParser.ParseCode17, VariableParser.ParseCode18, VariableParser.ParseCode79, VariableParser.ParseCode19, VariableParser.ParseCode80, VariableParser.ParseCode122, VariableParser.ParseCode81, 
+		VariableParser.ParseCode20, VariableParser.ParseCode21, VariableParser.ParseCode22, VariableParser.ParseCode23, VariableParser.ParseCode82, VariableParser.ParseCode24, VariableParser.ParseCode25, VariableParser.ParseCode26, VariableParser.ParseCode27, VariableParser.ParseCode83, VariableParser.ParseCode28, VariableParser.ParseCode29, VariableParser.ParseCode31, VariableParser.ParseCode30, VariableParser.ParseCode32, VariableParser.ParseCode84, 
+		VariableParser.ParseCode33, VariableParser.ParseCode34, VariableParser.ParseCode35, VariableParser.ParseCode123, VariableParser.ParseCode85, VariableParser.ParseCode36, VariableParser.ParseCode86, VariableParser.ParseCode37, VariableParser.ParseCode87, VariableParser.ParseCode38, VariableParser.ParseCode39, VariableParser.ParseCode40, VariableParser.ParseCode41, VariableParser.ParseCode42, 
+		VariableParser.ParseCode43, VariableParser.ParseCode88, VariableParser.ParseCode89, VariableParser.ParseCode90, VariableParser.ParseCode44, VariableParser.ParseCode91, VariableParser.ParseCode118, VariableParser.ParseCode92, VariableParser.ParseCode45, VariableParser.ParseCode46, VariableParser.ParseCode47, VariableParser.ParseCode93, VariableParser.ParseCode94, VariableParser.ParseCode95, 
+		VariableParser.ParseCode48, VariableParser.ParseCode96, VariableParser.ParseCode97, VariableParser.ParseCode49, VariableParser.ParseCode50, VariableParser.ParseCode98, VariableParser.ParseCode99, VariableParser.ParseCode51, VariableParser.ParseCode100, VariableParser.ParseCode101, VariableParser.ParseCode52, VariableParser.ParseCode102, VariableParser.ParseCode127, VariableParser.ParseCode53, 
+		VariableParser.ParseCode54, VariableParser.ParseCode55, VariableParser.ParseCode126, VariableParser.ParseCode103, VariableParser.ParseCode104, VariableParser.ParseCode125, VariableParser.ParseCode56, VariableParser.ParseCode57, VariableParser.ParseCode58, VariableParser.ParseCode59, VariableParser.ParseCode121, VariableParser.ParseCode60, VariableParser.ParseCode61, VariableParser.ParseCode62, 
+		VariableParser.ParseCode63, VariableParser.ParseCode64, VariableParser.ParseCode65, VariableParser.ParseCode105, VariableParser.ParseCode66, VariableParser.ParseCode67, VariableParser.ParseCode106, VariableParser.ParseCode107, VariableParser.ParseCode68
 	};
 
     public PascalScanner()
@@ -58,9 +58,9 @@ public class PascalScanner : SourceScanner, ILexer
 
         // Only this exact pair of codes in a row makes the second one an identifier: the entry
         // keeps the code, and lastToken records an identifier.
-        if (lastToken == Parser4.ParseCode07 && code == Parser4.ParseCode65)
+        if (lastToken == VariableParser.ParseCode07 && code == VariableParser.ParseCode65)
         {
-            lastToken = Parser4.ParseCode114;
+            lastToken = VariableParser.ParseCode114;
         }
         else
         {
@@ -76,7 +76,7 @@ public class PascalScanner : SourceScanner, ILexer
     /// </summary>
     public int ResolveToken(int code)
     {
-        if (code == Parser4.ParseCode124)
+        if (code == VariableParser.ParseCode124)
         {
             return code;
         }
@@ -85,32 +85,32 @@ public class PascalScanner : SourceScanner, ILexer
             return code;
         }
         // A word directly after "." is a member name, even when it spells a keyword.
-        if (lastToken == Parser4.ParseCode116)
+        if (lastToken == VariableParser.ParseCode116)
         {
-            return Parser4.ParseCode114;
+            return VariableParser.ParseCode114;
         }
         char next = this.PeekNonBlank();
         // A word followed by ':' is taken as a name (a label or a field) unless it is one of the
         // reserved codes in IsReservedTokenValue.
         if (next == ':' && code > 256 && !this.IsReservedTokenValue(code))
         {
-            return Parser4.ParseCode114;
+            return VariableParser.ParseCode114;
         }
-        if (code == Parser4.ParseCode96 || code == Parser4.ParseCode106)
+        if (code == VariableParser.ParseCode96 || code == VariableParser.ParseCode106)
         {
             if (!this.IsIdentStart(next))
             {
-                return Parser4.ParseCode114;
+                return VariableParser.ParseCode114;
             }
         }
         if (this.IsDeclarationKeyword(lastToken) && code > 256)
         {
-            return Parser4.ParseCode114;
+            return VariableParser.ParseCode114;
         }
 
         // Collects an asm block word by word up to "end" and gives the parser the whole block as
         // one token. If "end" never comes, ArgName holds only "asm ".
-        if (code == Parser4.ParseCode03)
+        if (code == VariableParser.ParseCode03)
         {
             StringBuilder asmText = new StringBuilder();
             asmText.Append("asm ");
@@ -125,13 +125,13 @@ public class PascalScanner : SourceScanner, ILexer
                 asmText.Append(this.TextSince(start));
             }
             this.tokenValue.ArgName = asmText.ToString();
-            return Parser4.ParseCode03;
+            return VariableParser.ParseCode03;
         }
         return code;
     }
     private bool IsDeclarationKeyword(int code)
     {
-        if (code == Parser4.ParseCode61 || code == Parser4.ParseCode62 || code == Parser4.ParseCode90 || code == Parser4.ParseCode46 || code == Parser4.ParseCode08 || code == Parser4.ParseCode65 || code == Parser4.ParseCode43)
+        if (code == VariableParser.ParseCode61 || code == VariableParser.ParseCode62 || code == VariableParser.ParseCode90 || code == VariableParser.ParseCode46 || code == VariableParser.ParseCode08 || code == VariableParser.ParseCode65 || code == VariableParser.ParseCode43)
         {
             return true;
         }
@@ -215,7 +215,7 @@ public class PascalScanner : SourceScanner, ILexer
             {
                 this.tokenValue.ArgName = this.tokenValue.ArgName + "0";
             }
-            return Parser4.ParseCode119;
+            return VariableParser.ParseCode119;
         }
         if (ch == '.')
         {
@@ -227,16 +227,16 @@ public class PascalScanner : SourceScanner, ILexer
                 this.tokenValue.ArgName = this.ReadNumber();
                 this.tokenValue.Kind = TypeKind.Double;
                 this.tokenValue.IsVariadic = true;
-                return Parser4.ParseCode119;
+                return VariableParser.ParseCode119;
             }
             // ".." is the range token. Both dots are consumed.
             if (nextChar == '.')
             {
-                return Parser4.ParseCode109;
+                return VariableParser.ParseCode109;
             }
             this.StepBack();
             this.tokenValue.ArgName = ".";
-            return Parser4.ParseCode116;
+            return VariableParser.ParseCode116;
         }
         if (ch == '$')
         {
@@ -250,7 +250,7 @@ public class PascalScanner : SourceScanner, ILexer
 
                 this.tokenValue.Kind = TypeKind.Int32;
                 this.tokenValue.IsVariadic = true;
-                return Parser4.ParseCode119;
+                return VariableParser.ParseCode119;
             }
             this.StepBack();
         }
@@ -266,7 +266,7 @@ public class PascalScanner : SourceScanner, ILexer
                     // advanced here.
                     LineNumber++;
 
-                    return Parser4.ParseCode124;
+                    return VariableParser.ParseCode124;
                 }
                 this.StepBack();
                 return '/';
@@ -286,14 +286,14 @@ public class PascalScanner : SourceScanner, ILexer
                     this.tokenValue.Kind = TypeKind.String;
                 }
                 this.tokenValue.IsVariadic = true;
-                return Parser4.ParseCode120;
+                return VariableParser.ParseCode120;
             }
             if (ch == '{')
             {
 
                 this.StepBack();
                 this.tokenValue.ArgName = this.ReadToken();
-                return Parser4.ParseCode124;
+                return VariableParser.ParseCode124;
             }
             if (ch == '(')
             {
@@ -304,7 +304,7 @@ public class PascalScanner : SourceScanner, ILexer
                 {
                     this.StepBack();
                     this.tokenValue.ArgName = this.ReadToken();
-                    return Parser4.ParseCode124;
+                    return VariableParser.ParseCode124;
                 }
             }
             else if (ch != '?')
@@ -323,7 +323,7 @@ public class PascalScanner : SourceScanner, ILexer
                         this.tokenValue.Kind = TypeKind.String;
                     }
                     this.tokenValue.IsVariadic = true;
-                    return Parser4.ParseCode120;
+                    return VariableParser.ParseCode120;
                 }
                 else if (ch == '@')
                 {
@@ -341,11 +341,11 @@ public class PascalScanner : SourceScanner, ILexer
                     ch = this.Next();
                     if (ch == '>')
                     {
-                        return Parser4.ParseCode112;
+                        return VariableParser.ParseCode112;
                     }
                     if (ch == '=')
                     {
-                        return Parser4.ParseCode111;
+                        return VariableParser.ParseCode111;
                     }
                     this.StepBack();
                     return first;
@@ -356,12 +356,12 @@ public class PascalScanner : SourceScanner, ILexer
                     ch = this.Next();
                     if (ch == '=')
                     {
-                        return Parser4.ParseCode110;
+                        return VariableParser.ParseCode110;
                     }
                     // "><" and "=<" are taken as "<>" (not equal), and "=>" is taken as ">=".
                     if (ch == '<')
                     {
-                        return Parser4.ParseCode112;
+                        return VariableParser.ParseCode112;
                     }
                     this.StepBack();
                     return first;
@@ -372,11 +372,11 @@ public class PascalScanner : SourceScanner, ILexer
                     ch = this.Next();
                     if (ch == '>')
                     {
-                        return Parser4.ParseCode110;
+                        return VariableParser.ParseCode110;
                     }
                     if (ch == '<')
                     {
-                        return Parser4.ParseCode112;
+                        return VariableParser.ParseCode112;
                     }
                     this.StepBack();
                     return first;
@@ -386,7 +386,7 @@ public class PascalScanner : SourceScanner, ILexer
                     char assign = this.Next();
                     if (assign == '=')
                     {
-                        return Parser4.ParseCode108;
+                        return VariableParser.ParseCode108;
                     }
                     this.StepBack();
                 }
@@ -443,7 +443,7 @@ public class PascalScanner : SourceScanner, ILexer
         {
             return keywordTokens[index];
         }
-        return Parser4.ParseCode114;
+        return VariableParser.ParseCode114;
     }
     /// <summary>
     /// Case-insensitive binary search over the sorted keywords array. Returns -1 when the word is
@@ -477,7 +477,7 @@ public class PascalScanner : SourceScanner, ILexer
     }
     private bool IsSkippedKeyword(int code)
     {
-        if (code == Parser4.ParseCode74 || code == Parser4.ParseCode91 || code == Parser4.ParseCode102 || code == Parser4.ParseCode103 || code == Parser4.ParseCode13 || code == Parser4.ParseCode88 || code == Parser4.ParseCode71)
+        if (code == VariableParser.ParseCode74 || code == VariableParser.ParseCode91 || code == VariableParser.ParseCode102 || code == VariableParser.ParseCode103 || code == VariableParser.ParseCode13 || code == VariableParser.ParseCode88 || code == VariableParser.ParseCode71)
         {
             return true;
         }
@@ -490,11 +490,11 @@ public class PascalScanner : SourceScanner, ILexer
     private bool IsReservedTokenValue(int code)
     {
         int[] codes = new int[] {
-		    Parser4.ParseCode01, Parser4.ParseCode04, Parser4.ParseCode02, Parser4.ParseCode03, Parser4.ParseCode05, Parser4.ParseCode06, Parser4.ParseCode07, Parser4.ParseCode08, Parser4.ParseCode09, Parser4.ParseCode10, Parser4.ParseCode11, Parser4.ParseCode12, Parser4.ParseCode14, Parser4.ParseCode15, Parser4.ParseCode16, Parser4.ParseCode17, Parser4.ParseCode18, Parser4.ParseCode19, 
-		    Parser4.ParseCode20, Parser4.ParseCode21, Parser4.ParseCode22, Parser4.ParseCode23, Parser4.ParseCode24, Parser4.ParseCode25, Parser4.ParseCode26, Parser4.ParseCode27, Parser4.ParseCode28, Parser4.ParseCode29, Parser4.ParseCode31, Parser4.ParseCode30, Parser4.ParseCode32, Parser4.ParseCode33, Parser4.ParseCode34, Parser4.ParseCode35, Parser4.ParseCode36, 
-		    Parser4.ParseCode37, Parser4.ParseCode38, Parser4.ParseCode39, Parser4.ParseCode40, Parser4.ParseCode42, Parser4.ParseCode43, Parser4.ParseCode44, Parser4.ParseCode45, Parser4.ParseCode46, Parser4.ParseCode47, Parser4.ParseCode48, Parser4.ParseCode49, Parser4.ParseCode51, Parser4.ParseCode52, 
-		    Parser4.ParseCode53, Parser4.ParseCode54, Parser4.ParseCode55, Parser4.ParseCode57, Parser4.ParseCode58, Parser4.ParseCode59, Parser4.ParseCode60, Parser4.ParseCode61, Parser4.ParseCode62, Parser4.ParseCode63, Parser4.ParseCode64, Parser4.ParseCode65, Parser4.ParseCode66, Parser4.ParseCode67, 
-		    Parser4.ParseCode68, Parser4.ParseCode120, Parser4.ParseCode119, Parser4.ParseCode121, Parser4.ParseCode122
+		    VariableParser.ParseCode01, VariableParser.ParseCode04, VariableParser.ParseCode02, VariableParser.ParseCode03, VariableParser.ParseCode05, VariableParser.ParseCode06, VariableParser.ParseCode07, VariableParser.ParseCode08, VariableParser.ParseCode09, VariableParser.ParseCode10, VariableParser.ParseCode11, VariableParser.ParseCode12, VariableParser.ParseCode14, VariableParser.ParseCode15, VariableParser.ParseCode16, VariableParser.ParseCode17, VariableParser.ParseCode18, VariableParser.ParseCode19, 
+		    VariableParser.ParseCode20, VariableParser.ParseCode21, VariableParser.ParseCode22, VariableParser.ParseCode23, VariableParser.ParseCode24, VariableParser.ParseCode25, VariableParser.ParseCode26, VariableParser.ParseCode27, VariableParser.ParseCode28, VariableParser.ParseCode29, VariableParser.ParseCode31, VariableParser.ParseCode30, VariableParser.ParseCode32, VariableParser.ParseCode33, VariableParser.ParseCode34, VariableParser.ParseCode35, VariableParser.ParseCode36, 
+		    VariableParser.ParseCode37, VariableParser.ParseCode38, VariableParser.ParseCode39, VariableParser.ParseCode40, VariableParser.ParseCode42, VariableParser.ParseCode43, VariableParser.ParseCode44, VariableParser.ParseCode45, VariableParser.ParseCode46, VariableParser.ParseCode47, VariableParser.ParseCode48, VariableParser.ParseCode49, VariableParser.ParseCode51, VariableParser.ParseCode52, 
+		    VariableParser.ParseCode53, VariableParser.ParseCode54, VariableParser.ParseCode55, VariableParser.ParseCode57, VariableParser.ParseCode58, VariableParser.ParseCode59, VariableParser.ParseCode60, VariableParser.ParseCode61, VariableParser.ParseCode62, VariableParser.ParseCode63, VariableParser.ParseCode64, VariableParser.ParseCode65, VariableParser.ParseCode66, VariableParser.ParseCode67, 
+		    VariableParser.ParseCode68, VariableParser.ParseCode120, VariableParser.ParseCode119, VariableParser.ParseCode121, VariableParser.ParseCode122
 	    };
         for (int i = 0; i < codes.Length; i++)
         {

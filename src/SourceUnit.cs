@@ -486,7 +486,7 @@ ProjectConverter.ErrorReporter=this;
 	ShowParsing();
 	Thread.Sleep(1);
 	if(ProjectConverter.LoggingEnabled){
-	new Parser4(this);
+	new VariableParser(this);
 	} else {
 	new ShiftReduceParser(this);
 	}

@@ -12,7 +12,7 @@
  * same in all passes.  Several unit productions exist only to let the three passes put their
  * actions on different productions (for example type_decl / type_decl_body).
  *
- * Token codes: 256 + NN, NN as in PascalScanner's keyword table (Parser4.ParseCodeNN);
+ * Token codes: 256 + NN, NN as in PascalScanner's keyword table (VariableParser.ParseCodeNN);
  * characters are their own code.  NOTE: the scanner never produces the character '.', every
  * period is DOT (372); '@' and the directives deprecated/assembler/cdecl/overload/pascal/
  * safecall/stdcall are dropped by the scanner; repeated ';' collapse; comments (380) are

@@ -2,7 +2,7 @@
 /// The variable pass of the default mode: ShiftReduceParser under the name SourceUnit and
 /// PascalScanner use. ParseCodeNN is the token code 256 + NN of the scanner's words and symbols.
 /// </summary>
-public class Parser4 : ShiftReduceParser
+public class VariableParser : ShiftReduceParser
 {
 	public const int ParseCode01 = 257;
 	public const int ParseCode02 = 258;
@@ -132,7 +132,7 @@ public class Parser4 : ShiftReduceParser
 	public const int ParseCode126 = 382;
 	public const int ParseCode127 = 383;
 
-	public Parser4(SourceUnit unit) : base(unit)
+	public VariableParser(SourceUnit unit) : base(unit)
 	{
 	}
 }
